@@ -1,0 +1,6 @@
+namespace LibSVC.Contrats
+{
+    public partial class GestionContrats
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace LibSVC.Steam
+{
+
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class CallbacksSteam
+    {
+    }
+}

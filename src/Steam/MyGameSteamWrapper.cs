@@ -1,0 +1,8 @@
+namespace LibSVC.Steam
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class MyGameSteamWrapper{
+    }
+}
