@@ -2,7 +2,6 @@
 
 using System;
 using LibDAO;
-using LibDAO._Interface;
 
 #endregion
 

@@ -90,7 +90,7 @@ namespace LibSVC.Matchs
     /// Match service. The part here turns moves in the all-time rankings after a match into inbox
     /// messages and news feed items.
     /// </summary>
-    public class Matchs_SVC
+    public partial class Matchs_SVC
     {
 
         /// <summary>

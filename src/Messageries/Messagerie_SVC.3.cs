@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace LibSVC.Messageries
 {
-    public class Messagerie_SVC
+    public partial class Messagerie_SVC
     {
 
         public static void EnvoyerRumeurDeTrade(LibMETIER.Competitions.NBA.Trade_NBA _trade)

@@ -13,7 +13,7 @@ using LibMETIER.Equipes;
 
 namespace LibSVC.Competitions.Phases
 {
-    public class Phases_SVC
+    public partial class Phases_SVC
     {
         /// <summary>
         /// Déterminer le sous type du match dans le cas de phases en poules des coupes

@@ -1,0 +1,282 @@
+-- Competitions: the club and national-team competitions, their phases and the rule tables read by
+-- LibMETIER.Competitions (ReglesCompetition.Charger, Phases_SVC) and the NCAA conference table.
+
+-- Club competitions (CompetitionClub; filtered by country and type in CompetitionsClubs_SVC).
+-- type and joue are the first-commit names of the competition type (0 = league) and simulation type.
+CREATE TABLE DYN_championnat (
+    id INTEGER PRIMARY KEY,
+    nom TEXT,
+    abrev TEXT,
+    nom_organisateur TEXT,
+    abrev_logo TEXT,
+    sexe INTEGER NOT NULL DEFAULT 0,
+    reputation INTEGER NOT NULL DEFAULT 0,
+    type INTEGER NOT NULL DEFAULT 0,
+    joue INTEGER NOT NULL DEFAULT 0,
+    categorie_age INTEGER NOT NULL DEFAULT 0,
+    id_competition_associee INTEGER NOT NULL DEFAULT 0,
+    type_association INTEGER NOT NULL DEFAULT 0,
+    is_active INTEGER NOT NULL DEFAULT 1,
+    championnat_pays INTEGER NOT NULL DEFAULT 0,
+    division INTEGER NOT NULL DEFAULT 1,
+    id_continent INTEGER NOT NULL DEFAULT 0,
+    min_budget INTEGER NOT NULL DEFAULT 0,
+    min_ms INTEGER NOT NULL DEFAULT 0,
+    -- match rules and quotas (ReglesCompetition); defaults are those of a friendly
+    nb_quart_temps INTEGER NOT NULL DEFAULT 4,
+    quart_temps_duree INTEGER NOT NULL DEFAULT 10,
+    faute_max INTEGER NOT NULL DEFAULT 5,
+    points_victoire INTEGER NOT NULL DEFAULT 2,
+    points_defaite INTEGER NOT NULL DEFAULT 1,
+    usa_max INTEGER NOT NULL DEFAULT 100,
+    etranger_max INTEGER NOT NULL DEFAULT 100,
+    age_min_espoirs INTEGER NOT NULL DEFAULT 18,
+    age_max_espoirs INTEGER NOT NULL DEFAULT 22,
+    nombre_joueurs_autorises INTEGER NOT NULL DEFAULT 12,
+    a_un_cursus INTEGER NOT NULL DEFAULT 0,
+    nombre_annees_max_cursus INTEGER NOT NULL DEFAULT 0,
+    nationalite_joueurs_nationaux INTEGER NOT NULL DEFAULT 0,
+    duree_min_pigistes_medicaux INTEGER NOT NULL DEFAULT 255,
+    schedule_over_several_years INTEGER NOT NULL DEFAULT 0,
+    date_debut INTEGER NOT NULL DEFAULT 0 -- seconds (DateMetier)
+);
+
+-- National-team competitions (CompetitionInternationale); type is the tournament family.
+CREATE TABLE DYN_championnat_international (
+    id INTEGER PRIMARY KEY,
+    nom TEXT,
+    abrev TEXT,
+    nom_organisateur TEXT,
+    abrev_logo TEXT,
+    sexe INTEGER NOT NULL DEFAULT 0,
+    reputation INTEGER NOT NULL DEFAULT 0,
+    type_competition INTEGER NOT NULL DEFAULT 0,
+    type_simulation INTEGER NOT NULL DEFAULT 0,
+    categorie_age INTEGER NOT NULL DEFAULT 0,
+    id_competition_associee INTEGER NOT NULL DEFAULT 0,
+    type_association INTEGER NOT NULL DEFAULT 0,
+    is_active INTEGER NOT NULL DEFAULT 1,
+    type INTEGER NOT NULL DEFAULT 0,
+    id_continent INTEGER NOT NULL DEFAULT 0,
+    frequence INTEGER NOT NULL DEFAULT 1,
+    generate_schedule_on_july_1st INTEGER NOT NULL DEFAULT 0,
+    a_un_pays_organisateur INTEGER NOT NULL DEFAULT 0,
+    nb_quart_temps INTEGER NOT NULL DEFAULT 4,
+    quart_temps_duree INTEGER NOT NULL DEFAULT 10,
+    faute_max INTEGER NOT NULL DEFAULT 5,
+    points_victoire INTEGER NOT NULL DEFAULT 2,
+    points_defaite INTEGER NOT NULL DEFAULT 1,
+    usa_max INTEGER NOT NULL DEFAULT 100,
+    etranger_max INTEGER NOT NULL DEFAULT 100,
+    age_min_espoirs INTEGER NOT NULL DEFAULT 18,
+    age_max_espoirs INTEGER NOT NULL DEFAULT 22,
+    nombre_joueurs_autorises INTEGER NOT NULL DEFAULT 12,
+    a_un_cursus INTEGER NOT NULL DEFAULT 0,
+    nombre_annees_max_cursus INTEGER NOT NULL DEFAULT 0,
+    nationalite_joueurs_nationaux INTEGER NOT NULL DEFAULT 0,
+    duree_min_pigistes_medicaux INTEGER NOT NULL DEFAULT 255,
+    schedule_over_several_years INTEGER NOT NULL DEFAULT 0,
+    date_debut INTEGER NOT NULL DEFAULT 0 -- seconds (DateMetier)
+);
+
+-- Phases of a competition (PhaseCompetition, PhaseElimination); type_phase picks the class in Phases_SVC.
+CREATE TABLE STA_competition_phase (
+    id INTEGER PRIMARY KEY,
+    id_competition INTEGER NOT NULL,
+    ordre INTEGER NOT NULL DEFAULT 0,
+    type_phase INTEGER NOT NULL,
+    type_classement INTEGER NOT NULL DEFAULT 0,
+    provenance_equipes INTEGER NOT NULL DEFAULT 0,
+    type_date_debut INTEGER NOT NULL DEFAULT 0,
+    date_debut INTEGER NOT NULL DEFAULT 0,
+    ecart_matchs INTEGER NOT NULL DEFAULT 0,
+    nombre_matchs INTEGER NOT NULL DEFAULT 0,
+    nombre_groupes INTEGER NOT NULL DEFAULT 0,
+    nombre_equipes_par_groupe INTEGER NOT NULL DEFAULT 0,
+    nombre_equipes_total INTEGER NOT NULL DEFAULT 0,
+    nombre_equipes_qualifiees_par_groupe INTEGER NOT NULL DEFAULT 0,
+    numero_depart_groupes INTEGER NOT NULL DEFAULT 0,
+    type_nommage_groupes INTEGER NOT NULL DEFAULT 0,
+    type_repartition INTEGER NOT NULL DEFAULT 0,
+    type_groupe INTEGER NOT NULL DEFAULT 0,
+    report_classement INTEGER NOT NULL DEFAULT 0,
+    is_active INTEGER NOT NULL DEFAULT 1,
+    nom_phase TEXT,
+    description_phase TEXT,
+    recompenses_journee_annulees INTEGER NOT NULL DEFAULT 0,
+    recompenses_semaine_annulees INTEGER NOT NULL DEFAULT 0,
+    recompenses_mois_annulees INTEGER NOT NULL DEFAULT 0,
+    -- knockout phases only
+    nombre_equipes_qualifiees INTEGER NOT NULL DEFAULT 0,
+    nombre_matchs_finale INTEGER NOT NULL DEFAULT 0,
+    tour_max INTEGER NOT NULL DEFAULT 0
+);
+
+CREATE TABLE STA_competition_phase_concurrente (
+    id_phase INTEGER NOT NULL,
+    id_phase_concurrente INTEGER NOT NULL
+);
+
+CREATE TABLE STA_competition_schedules_to_generate_after (
+    id_phase INTEGER NOT NULL,
+    id_competition_to_generate INTEGER NOT NULL,
+    nb_days_to_wait INTEGER NOT NULL DEFAULT 0
+);
+
+CREATE TABLE STA_phase_start_meeting_national_team (
+    id_phase INTEGER NOT NULL,
+    journee INTEGER NOT NULL,
+    nb_days_before INTEGER NOT NULL DEFAULT 0
+);
+
+CREATE TABLE STA_phase_end_meeting_national_team (
+    id_phase INTEGER NOT NULL,
+    journee INTEGER NOT NULL,
+    nb_days_after INTEGER NOT NULL DEFAULT 0,
+    end_phase_all_teams INTEGER NOT NULL DEFAULT 0
+);
+
+CREATE TABLE STA_competition_phase_nom_tours (
+    id_phase INTEGER NOT NULL,
+    tour INTEGER NOT NULL,
+    cle_localisation TEXT NOT NULL DEFAULT ''
+);
+
+CREATE TABLE STA_competition_a_attendre (
+    id INTEGER PRIMARY KEY,
+    id_phase INTEGER NOT NULL,
+    id_competition_a_attendre INTEGER NOT NULL,
+    ordre_phase_a_attendre INTEGER NOT NULL DEFAULT 0,
+    type_attente INTEGER NOT NULL DEFAULT 0,
+    journee_a_attendre INTEGER NOT NULL DEFAULT 0
+);
+
+CREATE TABLE STA_competition_phase_equipes_qualifiees (
+    id INTEGER PRIMARY KEY,
+    id_phase INTEGER NOT NULL,
+    id_competition_origine INTEGER NOT NULL DEFAULT 0,
+    phase_origine INTEGER NOT NULL DEFAULT 0,
+    position_origine INTEGER NOT NULL DEFAULT 0,
+    type_position_origine INTEGER NOT NULL DEFAULT 0,
+    groupe_origine INTEGER NOT NULL DEFAULT 0,
+    id_conference_origine INTEGER NOT NULL DEFAULT 0,
+    type_qualification INTEGER NOT NULL DEFAULT 0,
+    type_anteriorite INTEGER NOT NULL DEFAULT 0,
+    est_ce_optionnel INTEGER NOT NULL DEFAULT 0,
+    id_equipe_origine INTEGER NOT NULL DEFAULT 0
+);
+
+-- Draw slots (CompetitionBracket). type_provenance_equipe and id_competition_equipe_qualifiee (the team
+-- of a fixed slot) are the names used by NouvellePartie_SVC.
+CREATE TABLE STA_competition_phase_brackets (
+    id INTEGER PRIMARY KEY,
+    id_phase INTEGER NOT NULL,
+    tour INTEGER NOT NULL DEFAULT 0,
+    position_equipe_phase_precedente INTEGER NOT NULL DEFAULT 0,
+    position_adversaire INTEGER NOT NULL DEFAULT 0,
+    groupe_equipe_phase_precedente INTEGER NOT NULL DEFAULT 0,
+    id_competition_phase_precedente INTEGER NOT NULL DEFAULT 0,
+    ordre_phase_precedente INTEGER NOT NULL DEFAULT 0,
+    type_provenance_equipe INTEGER NOT NULL DEFAULT 0,
+    index_match_tour_precedent INTEGER NOT NULL DEFAULT 0,
+    tour_precedent INTEGER NOT NULL DEFAULT 0,
+    index_match INTEGER NOT NULL DEFAULT 0,
+    type_position_phase_precedente INTEGER NOT NULL DEFAULT 0,
+    id_conference INTEGER NOT NULL DEFAULT 0,
+    id_groupe INTEGER NOT NULL DEFAULT 0,
+    id_competition_equipe_qualifiee INTEGER NOT NULL DEFAULT 0
+);
+
+-- Breaks in a phase's schedule, as day/month.
+CREATE TABLE STA_competition_coupure (
+    id_phase INTEGER NOT NULL,
+    jour_debut INTEGER NOT NULL,
+    mois_debut INTEGER NOT NULL,
+    jour_fin INTEGER NOT NULL,
+    mois_fin INTEGER NOT NULL
+);
+
+CREATE TABLE STA_competition_jours_matchs (
+    id_phase INTEGER NOT NULL,
+    journee INTEGER NOT NULL DEFAULT 0,
+    tour INTEGER NOT NULL DEFAULT 0,
+    numero_match INTEGER NOT NULL DEFAULT 0,
+    jour_semaine INTEGER NOT NULL DEFAULT 0,
+    numero_semaine INTEGER NOT NULL DEFAULT 0
+);
+
+CREATE TABLE STA_competition_relegation_promotion (
+    id INTEGER PRIMARY KEY,
+    id_competition INTEGER NOT NULL,
+    type INTEGER NOT NULL,
+    ordre_phase INTEGER NOT NULL DEFAULT 0,
+    position INTEGER NOT NULL,
+    id_competition_future INTEGER NOT NULL DEFAULT 0,
+    id_conference INTEGER NOT NULL DEFAULT 0,
+    groupe INTEGER NOT NULL DEFAULT 0
+);
+
+CREATE TABLE STA_competition_equipe_non_relegable (
+    id_competition INTEGER NOT NULL,
+    id_equipe INTEGER NOT NULL,
+    peut_monter INTEGER NOT NULL DEFAULT 0,
+    peut_descendre INTEGER NOT NULL DEFAULT 0,
+    PRIMARY KEY (id_competition, id_equipe)
+);
+
+CREATE TABLE STA_competition_classement_final_impose (
+    id_competition INTEGER NOT NULL,
+    position_finale INTEGER NOT NULL,
+    ordre_phase INTEGER NOT NULL DEFAULT 0,
+    position_equipe_phase INTEGER NOT NULL,
+    groupe_equipe INTEGER NOT NULL DEFAULT 0,
+    conference_equipe INTEGER NOT NULL DEFAULT 0
+);
+
+-- Individual awards handed out by a competition (one row per competition).
+CREATE TABLE STA_competition_informations_recompenses (
+    id_competition INTEGER PRIMARY KEY,
+    type_recompense_mvp_journee INTEGER NOT NULL DEFAULT 0,
+    type_repartition_mvp_journee INTEGER NOT NULL DEFAULT 0,
+    type5a_generer_journee INTEGER NOT NULL DEFAULT 0,
+    nombre5a_generer_journee INTEGER NOT NULL DEFAULT 0,
+    type_recompense_mvp_semaine INTEGER NOT NULL DEFAULT 0,
+    type_repartition_mvp_semaine INTEGER NOT NULL DEFAULT 0,
+    type5a_generer_semaine INTEGER NOT NULL DEFAULT 0,
+    nombre5a_generer_semaine INTEGER NOT NULL DEFAULT 0,
+    type_repartition_mvp_mois INTEGER NOT NULL DEFAULT 0,
+    type_recompense_jeune_mois INTEGER NOT NULL DEFAULT 0,
+    type_repartition_mvp_jeune_mois INTEGER NOT NULL DEFAULT 0,
+    type5a_generer_mois INTEGER NOT NULL DEFAULT 0,
+    nombre5a_generer_mois INTEGER NOT NULL DEFAULT 0,
+    type_recompense_mvp_phase INTEGER NOT NULL DEFAULT 0,
+    type_recompense_mvp_annee INTEGER NOT NULL DEFAULT 0,
+    type_repartition_mvp_annee INTEGER NOT NULL DEFAULT 0,
+    type_recompense_jeune_annee INTEGER NOT NULL DEFAULT 0,
+    type_repartition_mvp_jeune_annee INTEGER NOT NULL DEFAULT 0,
+    type_recompense_defenseur_annee INTEGER NOT NULL DEFAULT 0,
+    type_repartition_defenseur_annee INTEGER NOT NULL DEFAULT 0,
+    type_recompense6eme_homme_annee INTEGER NOT NULL DEFAULT 0,
+    type_repartition6eme_homme_annee INTEGER NOT NULL DEFAULT 0,
+    type_recompense_coach_annee INTEGER NOT NULL DEFAULT 0,
+    type5a_generer_annee INTEGER NOT NULL DEFAULT 0,
+    nombre5a_generer_annee INTEGER NOT NULL DEFAULT 0,
+    type5jeune_a_generer_annee INTEGER NOT NULL DEFAULT 0,
+    nombre5jeune_a_generer_annee INTEGER NOT NULL DEFAULT 0,
+    type_choix_jeune INTEGER NOT NULL DEFAULT 0,
+    age_max_jeune INTEGER NOT NULL DEFAULT 0,
+    ordre_phase_generer_recompenses_annuelles INTEGER NOT NULL DEFAULT 0
+);
+
+-- Phases currently waiting for another competition.
+CREATE TABLE DYN_competition_en_attente (
+    id_competition INTEGER NOT NULL,
+    id_phase INTEGER NOT NULL,
+    id_attente INTEGER NOT NULL
+);
+
+-- Conference of each team in the NCAA standings (Ncaa_SVC): idt = team id.
+CREATE TABLE DYN_classement_divisions (
+    idt INTEGER NOT NULL,
+    conf INTEGER NOT NULL
+);

@@ -1,0 +1,2 @@
+-- The achievements list read by Achievements_SVC.
+VACUUM;

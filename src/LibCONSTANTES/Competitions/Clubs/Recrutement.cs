@@ -1,0 +1,11 @@
+namespace LibCONSTANTES.Competitions.Clubs
+{
+    /// <summary>Recruitment mode of a club (DYN_equipe.type_recrutement) read at new game.</summary>
+    public enum Recrutement : byte
+    {
+        /// <summary>Roster kept as in the database; players without a contract get one.</summary>
+        manuel = 0,
+        /// <summary>Club outside the played world: its player contracts are removed.</summary>
+        off = 2
+    }
+}

@@ -1,0 +1,14 @@
+using LibMETIER.Contrats.RaisonsRefus;
+
+namespace LibMETIER.Contrats
+{
+    /// <summary>
+    /// The coach or staff member does not want the job offered.
+    /// </summary>
+    public class RaisonRefusPasInteresseParLeJob : RaisonRefus
+    {
+        public RaisonRefusPasInteresseParLeJob(byte importance) : base(importance)
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace LibMETIER.Contrats.RaisonsRefus
+{
+    /// <summary>
+    /// The salary offered is below what the player asks.
+    /// </summary>
+    public class RaisonRefusSalaireTropBas : RaisonRefus
+    {
+        public RaisonRefusSalaireTropBas(byte importance) : base(importance)
+        {
+        }
+    }
+}

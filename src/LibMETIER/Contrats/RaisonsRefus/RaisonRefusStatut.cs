@@ -1,0 +1,12 @@
+namespace LibMETIER.Contrats.RaisonsRefus
+{
+    /// <summary>
+    /// The squad role offered is too low for the player.
+    /// </summary>
+    public class RaisonRefusStatut : RaisonRefus
+    {
+        public RaisonRefusStatut(byte importance) : base(importance)
+        {
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace LibMETIER.Contrats.RaisonsRefus
+{
+    /// <summary>
+    /// The player will not play in this competition at all.
+    /// </summary>
+    public class RefusDeJouerDansCetteCompetitionAucuneChance : RaisonRefus
+    {
+        public int IdCompetition { get; set; }
+
+        public RefusDeJouerDansCetteCompetitionAucuneChance(int id_competition)
+        {
+            IdCompetition = id_competition;
+        }
+    }
+}

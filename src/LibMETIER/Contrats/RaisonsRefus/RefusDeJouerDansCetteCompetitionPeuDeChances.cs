@@ -1,0 +1,15 @@
+namespace LibMETIER.Contrats.RaisonsRefus
+{
+    /// <summary>
+    /// The player is unlikely to agree to play in this competition.
+    /// </summary>
+    public class RefusDeJouerDansCetteCompetitionPeuDeChances : RaisonRefus
+    {
+        public int IdCompetition { get; set; }
+
+        public RefusDeJouerDansCetteCompetitionPeuDeChances(int id_competition)
+        {
+            IdCompetition = id_competition;
+        }
+    }
+}

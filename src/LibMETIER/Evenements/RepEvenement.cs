@@ -1,0 +1,9 @@
+namespace LibMETIER.Evenements
+{
+    /// <summary>
+    /// Reply of an event handler; carries no data.
+    /// </summary>
+    public class RepEvenement
+    {
+    }
+}

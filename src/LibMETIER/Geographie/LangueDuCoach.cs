@@ -1,0 +1,13 @@
+namespace LibMETIER.Geographie
+{
+    /// <summary>
+    /// A language spoken by a coach or staff member (table DYN_langue_person).
+    /// </summary>
+    public class LangueDuCoach : LangueDeLHumain
+    {
+        public LangueDuCoach(int idPerson, int idLangue, int apprentissage)
+            : base(idPerson, idLangue, apprentissage)
+        {
+        }
+    }
+}

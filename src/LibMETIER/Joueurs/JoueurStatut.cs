@@ -1,0 +1,11 @@
+namespace LibMETIER.Joueurs
+{
+    /// <summary>
+    /// Value of Joueur.Statut.
+    /// </summary>
+    public enum JoueurStatut : byte
+    {
+        PRO = 0,
+        ESPOIRS = 1
+    }
+}
