@@ -1,0 +1,40 @@
+-- Schedule: fixtures (CalendrierMatch), their results and the links of knockout games to their series.
+
+-- date is in seconds (DateMetier); journe is the matchday.
+CREATE TABLE DYN_calendrier (
+    match_id INTEGER PRIMARY KEY,
+    competition_id INTEGER NOT NULL DEFAULT 0,
+    equipe_home INTEGER NOT NULL,
+    equipe_away INTEGER NOT NULL,
+    id_salle INTEGER NOT NULL DEFAULT 0,
+    date INTEGER NOT NULL,
+    pays_id INTEGER NOT NULL DEFAULT 0,
+    cote_home REAL NOT NULL DEFAULT 0,
+    cote_away REAL NOT NULL DEFAULT 0,
+    type_competition INTEGER NOT NULL DEFAULT 0,
+    journe INTEGER NOT NULL DEFAULT 0,
+    archive INTEGER NOT NULL DEFAULT 0,
+    id_phase INTEGER NOT NULL DEFAULT 0,
+    groupe INTEGER NOT NULL DEFAULT 0
+);
+CREATE INDEX IX_DYN_calendrier_date ON DYN_calendrier (date);
+
+-- One row per played match; homme_match is the player of the game.
+CREATE TABLE DYN_resultat (
+    id_match INTEGER PRIMARY KEY,
+    home_score INTEGER NOT NULL DEFAULT 0,
+    away_score INTEGER NOT NULL DEFAULT 0,
+    homme_match INTEGER NOT NULL DEFAULT 0
+);
+
+-- Place of a knockout game in its series (round, series index, conference, group, season).
+CREATE TABLE DYN_playoff_correspondance (
+    id_match INTEGER PRIMARY KEY,
+    id_competition INTEGER NOT NULL,
+    id_phase INTEGER NOT NULL,
+    tour INTEGER NOT NULL,
+    annee INTEGER NOT NULL,
+    index_match INTEGER NOT NULL,
+    conference INTEGER NOT NULL DEFAULT 0,
+    groupe INTEGER NOT NULL DEFAULT 0
+);

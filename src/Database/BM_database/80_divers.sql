@@ -1,0 +1,151 @@
+-- Miscellaneous: career settings, geography, languages, image resources, plays, mail and awards.
+
+-- Settings of the career (one row). path_mod_associe / id_mod_associe name the mod it was created with.
+CREATE TABLE DYN_param_partie (
+    entrainement_on INTEGER NOT NULL DEFAULT 1,
+    display_important_messages INTEGER NOT NULL DEFAULT 1,
+    frequence_auto_save INTEGER NOT NULL DEFAULT 0,
+    avoid_club_offers INTEGER NOT NULL DEFAULT 0,
+    avoid_international_offers INTEGER NOT NULL DEFAULT 0,
+    path_mod_associe TEXT NOT NULL DEFAULT '',
+    id_mod_associe TEXT NOT NULL DEFAULT ''
+);
+
+CREATE TABLE STA_continent (
+    id INTEGER PRIMARY KEY,
+    nom TEXT NOT NULL DEFAULT '',
+    id_continent_parent INTEGER NOT NULL DEFAULT 0
+);
+
+-- Countries. pays_composes lists the member countries of a composite country, separated by ';'.
+CREATE TABLE DYN_pays (
+    id INTEGER PRIMARY KEY,
+    nom TEXT NOT NULL DEFAULT '',
+    abreviation TEXT NOT NULL DEFAULT '',
+    nationalite_masculine TEXT NOT NULL DEFAULT '',
+    nationalite_feminine TEXT NOT NULL DEFAULT '',
+    id_continent INTEGER NOT NULL DEFAULT 0,
+    superficie INTEGER NOT NULL DEFAULT 0,
+    id_capitale INTEGER NOT NULL DEFAULT 0,
+    est_nationalite INTEGER NOT NULL DEFAULT 1,
+    coefficient_salaire REAL NOT NULL DEFAULT 1,
+    coefficient_loyer INTEGER NOT NULL DEFAULT 1,
+    pays_composes TEXT NOT NULL DEFAULT ''
+);
+
+CREATE TABLE DYN_region (
+    id INTEGER PRIMARY KEY,
+    id_pays INTEGER NOT NULL,
+    nom TEXT NOT NULL DEFAULT ''
+);
+
+CREATE TABLE DYN_ville (
+    id INTEGER PRIMARY KEY,
+    nom TEXT NOT NULL DEFAULT '',
+    id_pays INTEGER NOT NULL,
+    id_region INTEGER NOT NULL DEFAULT 0,
+    latitude REAL NOT NULL DEFAULT 0,
+    longitude REAL NOT NULL DEFAULT 0
+);
+
+-- Map outlines: points is the serialized polygon, type_affichage the display kind.
+CREATE TABLE DYN_frontiere_pays (
+    id_pays INTEGER NOT NULL,
+    type_affichage INTEGER NOT NULL DEFAULT 0,
+    points TEXT NOT NULL DEFAULT ''
+);
+
+CREATE TABLE DYN_frontiere_region (
+    id_region INTEGER NOT NULL,
+    type_affichage INTEGER NOT NULL DEFAULT 0,
+    points TEXT NOT NULL DEFAULT ''
+);
+
+CREATE TABLE DYN_affichage_ile (
+    id_pays INTEGER NOT NULL,
+    points TEXT NOT NULL DEFAULT ''
+);
+
+CREATE TABLE DYN_langue (
+    id INTEGER PRIMARY KEY,
+    nom TEXT NOT NULL DEFAULT ''
+);
+
+-- Languages of a country with the share of speakers (percent).
+CREATE TABLE DYN_langue_pays (
+    id_pays INTEGER NOT NULL,
+    id_langue INTEGER NOT NULL,
+    pourcentage INTEGER NOT NULL DEFAULT 0,
+    PRIMARY KEY (id_pays, id_langue)
+);
+
+-- Images used to generate logos and faces (type 1 = city shapes, 2 = motifs).
+CREATE TABLE STA_ressource_generation_image (
+    id INTEGER PRIMARY KEY,
+    nom_image TEXT NOT NULL DEFAULT '',
+    type INTEGER NOT NULL DEFAULT 0
+);
+
+-- Offensive plays (Systemes_SVC): content is the play XML.
+CREATE TABLE DYN_systemes (
+    id INTEGER PRIMARY KEY,
+    nom TEXT NOT NULL DEFAULT '',
+    formation_depart INTEGER NOT NULL DEFAULT 0,
+    defense INTEGER NOT NULL DEFAULT 0,
+    type INTEGER NOT NULL DEFAULT 0,
+    player_shooting INTEGER NOT NULL DEFAULT 0,
+    content TEXT NOT NULL DEFAULT ''
+);
+
+-- In-game mail (MessageEmail); date in seconds (DateMetier), info_complet and info2..info9 are the
+-- arguments of the mail type.
+CREATE TABLE DYN_messagerie (
+    id INTEGER PRIMARY KEY,
+    sujet TEXT NOT NULL DEFAULT '',
+    auteur TEXT NOT NULL DEFAULT '',
+    type INTEGER NOT NULL DEFAULT 0,
+    date INTEGER NOT NULL DEFAULT 0,
+    lu INTEGER NOT NULL DEFAULT 0,
+    info_complet TEXT NOT NULL DEFAULT '',
+    info2 INTEGER NOT NULL DEFAULT 0,
+    info3 INTEGER NOT NULL DEFAULT 0,
+    info4 INTEGER NOT NULL DEFAULT 0,
+    info5 INTEGER NOT NULL DEFAULT 0,
+    info6 INTEGER NOT NULL DEFAULT 0,
+    info7 INTEGER NOT NULL DEFAULT 0,
+    info8 INTEGER NOT NULL DEFAULT 0,
+    info9 INTEGER NOT NULL DEFAULT 0,
+    interaction INTEGER NOT NULL DEFAULT 0
+);
+
+-- Individual awards (RecompenseIndividuelle): periodicite 0 day, 1 week, 2 month, 3 season, 4 phase;
+-- 255 = none for phase, day or month.
+CREATE TABLE DYN_recompense_joueur (
+    id INTEGER PRIMARY KEY,
+    id_joueur INTEGER NOT NULL,
+    id_competition INTEGER NOT NULL DEFAULT 0,
+    id_equipe INTEGER NOT NULL DEFAULT 0,
+    type_recompense INTEGER NOT NULL,
+    id_phase INTEGER NOT NULL DEFAULT 255,
+    id_conference INTEGER NOT NULL DEFAULT 0,
+    groupe INTEGER NOT NULL DEFAULT 0,
+    annee INTEGER NOT NULL,
+    mois INTEGER NOT NULL DEFAULT 255,
+    journee INTEGER NOT NULL DEFAULT 255,
+    periodicite INTEGER NOT NULL DEFAULT 3
+);
+
+CREATE TABLE DYN_recompense_coach (
+    id INTEGER PRIMARY KEY,
+    id_coach INTEGER NOT NULL,
+    id_competition INTEGER NOT NULL DEFAULT 0,
+    id_equipe INTEGER NOT NULL DEFAULT 0,
+    type_recompense INTEGER NOT NULL,
+    id_phase INTEGER NOT NULL DEFAULT 255,
+    id_conference INTEGER NOT NULL DEFAULT 0,
+    groupe INTEGER NOT NULL DEFAULT 0,
+    annee INTEGER NOT NULL,
+    mois INTEGER NOT NULL DEFAULT 255,
+    journee INTEGER NOT NULL DEFAULT 255,
+    periodicite INTEGER NOT NULL DEFAULT 3
+);
