@@ -2039,7 +2039,7 @@ namespace LibSVC.Classements
             // GetAnneeDebut.
             if(year == 0)
             {
-                year = LibCONSTANTES.Calendriers.Calculs.GetAnneeDebut(competition);
+                year = Calculs.GetAnneeDebut(competition);
             }
 
             return year;

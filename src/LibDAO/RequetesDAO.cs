@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
+using System.Text.RegularExpressions;
 using LibBDD;
 
 namespace LibDAO
@@ -29,8 +30,13 @@ namespace LibDAO
         public static SQLiteCommand Commande(SQLiteConnection connexion, string sql, object[] parametres)
         {
             var cmd = new SQLiteCommand(sql, connexion);
+            // Only the parameters that the statement names are bound, so one set can serve several statements.
             for (int i = 0; i + 1 < parametres.Length; i += 2)
-                cmd.Parameters.AddWithValue((string)parametres[i], Valeur(parametres[i + 1]));
+            {
+                string nom = (string)parametres[i];
+                if (Regex.IsMatch(sql, Regex.Escape(nom) + @"\b"))
+                    cmd.Parameters.AddWithValue(nom, Valeur(parametres[i + 1]));
+            }
             return cmd;
         }
 
@@ -130,12 +136,13 @@ namespace LibDAO
             }
         }
 
+        /// <summary>Dates are stored as seconds (LibMETIER.Dates.DateMetier), as the first-commit SQL stores them.</summary>
         public static int DateVersEntier(DateTime date)
         {
-            return date.Year * 10000 + date.Month * 100 + date.Day;
+            return LibMETIER.Dates.DateMetier.RechercherNombreSecondesDansLaDate(date);
         }
 
-        /// <summary>yyyymmdd integer column to a date (DateTime.MinValue for 0 or NULL).</summary>
+        /// <summary>Seconds column to a date (DateTime.MinValue for 0 or NULL).</summary>
         public static DateTime Date(object valeur)
         {
             if (valeur == null || valeur == DBNull.Value)
@@ -143,7 +150,7 @@ namespace LibDAO
             int v = Convert.ToInt32(valeur);
             if (v <= 0)
                 return DateTime.MinValue;
-            return new DateTime(v / 10000, Math.Max(1, v / 100 % 100), Math.Max(1, v % 100));
+            return LibMETIER.Dates.DateMetier.RechercherDateDepuisSecondes(v);
         }
 
         /// <summary>Date held in three columns (day, month, year), DateTime.MinValue when the year is 0.</summary>

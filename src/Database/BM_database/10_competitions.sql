@@ -275,6 +275,14 @@ CREATE TABLE DYN_competition_en_attente (
     id_attente INTEGER NOT NULL
 );
 
+-- Divisions of a championship's conferences (DivisionChampionnat); DYN_conference_equipe.division points here.
+CREATE TABLE DYN_division_championnat (
+    id INTEGER PRIMARY KEY,
+    id_competition INTEGER NOT NULL,
+    id_conference INTEGER NOT NULL DEFAULT 0,
+    nom TEXT NOT NULL DEFAULT ''
+);
+
 -- Conference of each team in the NCAA standings (Ncaa_SVC): idt = team id.
 CREATE TABLE DYN_classement_divisions (
     idt INTEGER NOT NULL,

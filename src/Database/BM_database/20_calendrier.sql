@@ -24,10 +24,12 @@ CREATE TABLE DYN_resultat (
     id_match INTEGER PRIMARY KEY,
     home_score INTEGER NOT NULL DEFAULT 0,
     away_score INTEGER NOT NULL DEFAULT 0,
-    homme_match INTEGER NOT NULL DEFAULT 0
+    homme_match INTEGER NOT NULL DEFAULT 0,
+    avance_max_home INTEGER NOT NULL DEFAULT 0,
+    avance_max_away INTEGER NOT NULL DEFAULT 0
 );
 
--- Place of a knockout game in its series (round, series index, conference, group, season).
+-- Place of a knockout game in its series (round, series index, game number, conference, group, season).
 CREATE TABLE DYN_playoff_correspondance (
     id_match INTEGER PRIMARY KEY,
     id_competition INTEGER NOT NULL,
@@ -35,6 +37,7 @@ CREATE TABLE DYN_playoff_correspondance (
     tour INTEGER NOT NULL,
     annee INTEGER NOT NULL,
     index_match INTEGER NOT NULL,
+    match_nb INTEGER NOT NULL DEFAULT 1,
     conference INTEGER NOT NULL DEFAULT 0,
     groupe INTEGER NOT NULL DEFAULT 0
 );

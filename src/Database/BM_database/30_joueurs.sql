@@ -33,3 +33,17 @@ CREATE TABLE DYN_rapport_espoir (
     id_espoir INTEGER NOT NULL,
     fini INTEGER NOT NULL DEFAULT 0
 );
+
+-- A player's retirement wish (Retraite_DAO).
+CREATE TABLE DYN_retraite (
+    id_joueur INTEGER PRIMARY KEY,
+    choix_retraite INTEGER NOT NULL DEFAULT 0
+);
+
+-- Languages a player speaks; apprentissage is the learning progress (Langues_DAO).
+CREATE TABLE DYN_langue_joueur (
+    id INTEGER PRIMARY KEY,
+    id_joueur INTEGER NOT NULL,
+    id_langue INTEGER NOT NULL,
+    apprentissage INTEGER NOT NULL DEFAULT 0
+);

@@ -10,6 +10,7 @@ CREATE INDEX IX_DYN_contrat_joueur ON DYN_contrat (id_joueur);
 
 -- Coach and staff contracts: type_contrat is a ContratPerson.Type (club or national team), job_type a JobType.
 CREATE TABLE DYN_contrat_person (
+    id INTEGER PRIMARY KEY,
     id_person INTEGER NOT NULL,
     id_equipe INTEGER NOT NULL,
     type_contrat INTEGER NOT NULL DEFAULT 0,

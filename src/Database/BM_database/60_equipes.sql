@@ -75,3 +75,20 @@ CREATE TABLE DYN_conference_equipe (
     division INTEGER NOT NULL DEFAULT 0,
     PRIMARY KEY (id_equipe, id_competition)
 );
+
+-- Season objectives of a team per competition (Objectif): the board's and the coach's objective types,
+-- each reached at a phase order of a competition, the competition's weight and the board's mark.
+CREATE TABLE DYN_objectif (
+    id_equipe INTEGER NOT NULL,
+    id_competition INTEGER NOT NULL,
+    objectif_dirigeant INTEGER NOT NULL DEFAULT 0,
+    ordre_phase_objectif INTEGER NOT NULL DEFAULT 0,
+    id_competition_objectif INTEGER NOT NULL DEFAULT 0,
+    objectif_coach INTEGER NOT NULL DEFAULT 0,
+    ordre_phase_objectif_coach INTEGER NOT NULL DEFAULT 0,
+    id_competition_objectif_coach INTEGER NOT NULL DEFAULT 0,
+    poid_competition INTEGER NOT NULL DEFAULT 1,
+    note_satisfaction INTEGER NOT NULL DEFAULT 0,
+    type_objectif_pre_decale INTEGER NOT NULL DEFAULT 255, -- 255 = not moved (Objectif.NON_DECALE)
+    PRIMARY KEY (id_equipe, id_competition)
+);

@@ -2,8 +2,8 @@
 
 -- Settings of the career (one row). path_mod_associe / id_mod_associe name the mod it was created with.
 CREATE TABLE DYN_param_partie (
-    entrainement_on INTEGER NOT NULL DEFAULT 1,
-    display_important_messages INTEGER NOT NULL DEFAULT 1,
+    entrainement_on INTEGER NOT NULL DEFAULT 0,
+    display_important_messages INTEGER NOT NULL DEFAULT 0,
     frequence_auto_save INTEGER NOT NULL DEFAULT 0,
     avoid_club_offers INTEGER NOT NULL DEFAULT 0,
     avoid_international_offers INTEGER NOT NULL DEFAULT 0,
@@ -86,10 +86,13 @@ CREATE TABLE STA_ressource_generation_image (
     type INTEGER NOT NULL DEFAULT 0
 );
 
--- Offensive plays (Systemes_SVC): content is the play XML.
+-- Offensive plays (Systemes_SVC, DatabaseSystem): content is the play XML, fichier the play file it
+-- is reloaded from.
 CREATE TABLE DYN_systemes (
     id INTEGER PRIMARY KEY,
     nom TEXT NOT NULL DEFAULT '',
+    fichier TEXT NOT NULL DEFAULT '',
+    protection INTEGER NOT NULL DEFAULT 0,
     formation_depart INTEGER NOT NULL DEFAULT 0,
     defense INTEGER NOT NULL DEFAULT 0,
     type INTEGER NOT NULL DEFAULT 0,
@@ -148,4 +151,29 @@ CREATE TABLE DYN_recompense_coach (
     mois INTEGER NOT NULL DEFAULT 255,
     journee INTEGER NOT NULL DEFAULT 255,
     periodicite INTEGER NOT NULL DEFAULT 3
+);
+
+-- Tutorial steps per screen (Tutoriel) and the championships a tutorial is limited to.
+CREATE TABLE STA_tutoriel (
+    id INTEGER PRIMARY KEY,
+    ordre INTEGER NOT NULL DEFAULT 0,
+    id_page TEXT NOT NULL DEFAULT '',
+    est_realise INTEGER NOT NULL DEFAULT 0
+);
+
+CREATE TABLE STA_tutoriel_championnat (
+    id_tutoriel INTEGER NOT NULL,
+    id_championnat INTEGER NOT NULL
+);
+
+-- Face generation: skin colours by country with their weight, hair styles by sex (Couleurs_Peau_DAO, Coiffures_DAO).
+CREATE TABLE STA_couleur_peau_pays (
+    id_pays INTEGER NOT NULL,
+    couleur_peau INTEGER NOT NULL,
+    poids INTEGER NOT NULL DEFAULT 1
+);
+
+CREATE TABLE STA_coiffure (
+    type_coiffure INTEGER NOT NULL,
+    sexe INTEGER NOT NULL
 );

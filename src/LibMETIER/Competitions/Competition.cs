@@ -16,8 +16,11 @@ namespace LibMETIER.Competitions
             IsActive = true;
         }
 
-        /// <summary>Reads the columns shared by both competition tables; text columns are compressed when crypte is set.</summary>
-        protected Competition(SQLiteDataReader r, bool crypte)
+        /// <summary>
+        /// Reads the columns shared by both competition tables (each names its type and simulation columns); text
+        /// columns are compressed when crypte is set.
+        /// </summary>
+        protected Competition(SQLiteDataReader r, bool crypte, string colonneType, string colonneSimulation)
         {
             Id = Convert.ToInt32(r["id"]);
             NomCompetition = LireTexte(r, "nom", crypte);
@@ -26,8 +29,8 @@ namespace LibMETIER.Competitions
             AbrevLogo = LireTexte(r, "abrev_logo", crypte);
             Sexe = Convert.ToByte(r["sexe"]);
             Reputation = Convert.ToByte(r["reputation"]);
-            TypeCompetition = Convert.ToByte(r["type_competition"]);
-            TypeDeSimulation = Convert.ToByte(r["type_simulation"]);
+            TypeCompetition = Convert.ToByte(r[colonneType]);
+            TypeDeSimulation = Convert.ToByte(r[colonneSimulation]);
             CategorieAgeCalendrier = Convert.ToByte(r["categorie_age"]);
             IdCompetitionAssociee = Convert.ToInt32(r["id_competition_associee"]);
             TypeAssociation = Convert.ToByte(r["type_association"]);

@@ -75,6 +75,8 @@ namespace LibMETIER.Competitions
         /// <summary>Minimum length of a medical-joker contract, 255 = none allowed.</summary>
         public byte DureeMinPigistesMedicauxEnSemaines { get; set; }
         public bool ScheduleOverSeveralYears { get; set; }
+        /// <summary>Referees of a played match (the match engine keeps it within 2-3).</summary>
+        public byte NombreArbitres { get; set; } = 3;
         public DateTime DateDebutChampionnat { get; set; }
 
         public List<PhaseCompetition> ListePhases { get; set; } = new List<PhaseCompetition>();

@@ -11,7 +11,7 @@ namespace LibMETIER.Geographie
         public int Id { get; set; }
         public string Nom { get; set; }
 
-        public Langue(SQLiteDataReader reader)
+        public Langue(SQLiteDataReader reader, SQLiteConnection connev)
         {
             Id = Convert.ToInt32(reader["id"]);
             Nom = Convert.ToString(reader["nom"]);

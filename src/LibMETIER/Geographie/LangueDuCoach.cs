@@ -1,3 +1,5 @@
+using System;
+
 namespace LibMETIER.Geographie
 {
     /// <summary>
@@ -5,8 +7,8 @@ namespace LibMETIER.Geographie
     /// </summary>
     public class LangueDuCoach : LangueDeLHumain
     {
-        public LangueDuCoach(int idPerson, int idLangue, int apprentissage)
-            : base(idPerson, idLangue, apprentissage)
+        public LangueDuCoach(int idPerson, int idLangue, float apprentissage)
+            : base(idPerson, idLangue, (int)Math.Round(apprentissage))
         {
         }
     }

@@ -20,7 +20,7 @@ namespace LibMETIER.Geographie
         public int IdCapitalCity { get; set; }
         public bool EstCeUneNationalite { get; set; }
         public float CoefficientSalaryWanted { get; set; }
-        public int CoefficientCoutLoyer { get; set; }
+        public double CoefficientCoutLoyer { get; set; }
         /// <summary>Countries that make up this one (e.g. a union of nations); empty for a plain country.</summary>
         public List<int> PaysQuiComposent { get; set; } = new List<int>();
         public List<LangueDuPays> LanguesParlees { get; set; } = new List<LangueDuPays>();
@@ -46,7 +46,7 @@ namespace LibMETIER.Geographie
             IdCapitalCity = Convert.ToInt32(reader["id_capitale"]);
             EstCeUneNationalite = Convert.ToBoolean(reader["est_nationalite"]);
             CoefficientSalaryWanted = Convert.ToSingle(reader["coefficient_salaire"]);
-            CoefficientCoutLoyer = Convert.ToInt32(reader["coefficient_loyer"]);
+            CoefficientCoutLoyer = Convert.ToDouble(reader["coefficient_loyer"]);
             // pays_composes holds the ids of the member countries separated by ';' (empty for a plain country).
             string composes = Convert.ToString(reader["pays_composes"]);
             PaysQuiComposent = composes.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(s => Convert.ToInt32(s)).ToList();

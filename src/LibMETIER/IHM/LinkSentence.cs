@@ -37,7 +37,7 @@ namespace LibMETIER.IHM
                     TypeLien = IHM_CONSTANTES.TYPE_LINK_JOUEUR;
                     ObjetAssocie = joueur.EtatCivil.IdJoueur;
                     break;
-                case Competition competition:
+                case Competitions.Competition competition:
                     TypeLien = IHM_CONSTANTES.TYPE_LINK_COMPETITION;
                     ObjetAssocie = competition.Id;
                     break;
@@ -56,7 +56,7 @@ namespace LibMETIER.IHM
         }
 
         /// <summary>Link to a phase of a competition.</summary>
-        public LinkSentence(string texteARemplacer, string texteDeRemplacement, Competition competition, PhaseCompetition phase, bool misEnValeur)
+        public LinkSentence(string texteARemplacer, string texteDeRemplacement, Competitions.Competition competition, PhaseCompetition phase, bool misEnValeur)
         {
             TexteARemplacer = texteARemplacer;
             TexteDeRemplacement = texteDeRemplacement;

@@ -35,7 +35,7 @@ namespace LibMETIER.IHM
         private DevisePartie _devisePartie;
         public DevisePartie DevisePartie
         {
-            get { return _devisePartie ?? (_devisePartie = new DevisePartie("€", 1.0)); }
+            get { return _devisePartie ?? (_devisePartie = new DevisePartie("Euro", "€", 1.0)); }
             private set { _devisePartie = value; }
         }
         public List<Tuple<ShortcutType, HashSet<KeyCode>>> CustomShorcuts { get; set; } = new List<Tuple<ShortcutType, HashSet<KeyCode>>>();
@@ -52,9 +52,9 @@ namespace LibMETIER.IHM
         {
             switch (CodeDevise)
             {
-                case "USD": DevisePartie = new DevisePartie("$", 1.09); break;
-                case "GBP": DevisePartie = new DevisePartie("£", 0.86); break;
-                default: DevisePartie = new DevisePartie("€", 1.0); break;
+                case "USD": DevisePartie = new DevisePartie("US dollar", "$", 1.09); break;
+                case "GBP": DevisePartie = new DevisePartie("Pound sterling", "£", 0.86); break;
+                default: DevisePartie = new DevisePartie("Euro", "€", 1.0); break;
             }
         }
 

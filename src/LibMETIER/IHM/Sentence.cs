@@ -9,5 +9,9 @@ namespace LibMETIER.IHM
     {
         public string Text { get; set; } = string.Empty;
         public List<LinkSentence> Links { get; set; } = new List<LinkSentence>();
+        /// <summary>Resource key the text was built from (empty when none).</summary>
+        public string Key { get; set; } = string.Empty;
+        /// <summary>What the sentence is about (a group number, a conference id...), used to sort or group sentences.</summary>
+        public object Tag { get; set; }
     }
 }

@@ -45,6 +45,9 @@ namespace LibMETIER.Joueurs
 
         private readonly double[] _valeurs = new double[NOMBRE_ATTRIBUTS + 1];
 
+        /// <summary>The player these attributes belong to (DYN_joueur.joueur_id), so that they can be saved alone.</summary>
+        public int IdJoueur { get; set; }
+
         /// <summary>True when an attribute changed since the last save.</summary>
         public bool IsModified { get; set; }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using LibMETIER.Competitions.Coefficients;
 
 namespace LibMETIER.Journal
 {

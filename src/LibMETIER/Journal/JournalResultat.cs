@@ -19,7 +19,7 @@ namespace LibMETIER.Journal
         public JournalResultat(SQLiteDataReader reader)
         {
             IdMatch = Convert.ToInt32(reader["id_match"]);
-            DateDuMatch = Convert.ToDateTime(reader["date_match"]);
+            DateDuMatch = LibMETIER.Dates.DateMetier.RechercherDateDepuisSecondes(Convert.ToInt32(reader["date_match"]));
             EquipeHome = Convert.ToInt32(reader["equipe_home"]);
             EquipeAway = Convert.ToInt32(reader["equipe_away"]);
             ScoreHome = Convert.ToInt32(reader["score_home"]);

@@ -13,7 +13,7 @@ namespace LibMETIER.Matchs
         /// <summary>Rank of the side that actually plays at home.</summary>
         public byte EquipeQuiJoueADomicile { get; set; }
         public CalendrierMatch ObjetMatch { get; set; }
-        public Competition CompetitionDuMatch { get; set; }
+        public Competitions.Competition CompetitionDuMatch { get; set; }
 
         /// <summary>Rank of the opponent of the side of rank <paramref name="rank"/>.</summary>
         public static byte GetRankOtherTeam(byte rank)

@@ -23,14 +23,14 @@ namespace LibMETIER.Recompenses
         public int Journee { get; set; }
         public byte Periodicite { get; set; }
 
-        protected RecompenseIndividuelle(int id_competition, int id_equipe, byte type_recompense, int idConference, int groupe, short annee, int mois, byte journee, byte periodicite, int idPhase)
+        protected RecompenseIndividuelle(int id_competition, int id_equipe, byte type_recompense, int idConference, int groupe, int annee, int mois, byte journee, byte periodicite, int idPhase)
         {
             Id_competition = id_competition;
             Id_equipe = id_equipe;
             Type_recompense = type_recompense;
             IdConference = idConference;
             Groupe = groupe;
-            Annee = annee;
+            Annee = (short)annee;
             Mois = mois;
             Journee = journee;
             Periodicite = periodicite;

@@ -11,7 +11,7 @@ namespace LibMETIER.Recompenses
         public int Id_Coach { get; set; }
 
         /// <summary>Award from a (coach, type, conference, group) tuple.</summary>
-        public RecompenseIndividuelleCoach(TupleIndivAwardCoach award, int id_competition, int id_equipe, short annee, int mois, byte journee, byte periodicite, int idPhase)
+        public RecompenseIndividuelleCoach(TupleIndivAwardCoach award, int id_competition, int id_equipe, int annee, int mois, byte journee, byte periodicite, int idPhase)
             : base(id_competition, id_equipe, award.Item2, award.Item3, award.Item4, annee, mois, journee, periodicite, idPhase)
         {
             Id_Coach = award.Item1;

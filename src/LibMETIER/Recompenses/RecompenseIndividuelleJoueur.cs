@@ -12,7 +12,7 @@ namespace LibMETIER.Recompenses
         public int Id_joueur { get; set; }
 
         /// <summary>Award from a (player, type, conference, group) tuple.</summary>
-        public RecompenseIndividuelleJoueur(TupleIndivAwardPlayer award, int id_competition, int id_equipe, short annee, int mois, byte journee, byte periodicite, int idPhase)
+        public RecompenseIndividuelleJoueur(TupleIndivAwardPlayer award, int id_competition, int id_equipe, int annee, int mois, byte journee, byte periodicite, int idPhase)
             : base(id_competition, id_equipe, award.Item2, award.Item3, award.Item4, annee, mois, journee, periodicite, idPhase)
         {
             Id_joueur = award.Item1;

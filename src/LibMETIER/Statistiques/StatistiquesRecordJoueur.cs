@@ -51,7 +51,7 @@ namespace LibMETIER.Statistiques
             TypeRecord = Convert.ToByte(reader["type_record"]);
             Valeur = Convert.ToInt32(reader["valeur"]);
             IdEquipeContre = Convert.ToInt32(reader["id_equipe_contre"]);
-            Date = Convert.ToDateTime(reader["date"]);
+            Date = LibMETIER.Dates.DateMetier.RechercherDateDepuisSecondes(Convert.ToInt32(reader["date"]));
         }
     }
 }

@@ -9,7 +9,7 @@ namespace LibMETIER.Competitions.Clubs
     {
         /// <summary>Reads the row; the rule tables are loaded from connexion. chargerEquipes also fills ListEquipes.</summary>
         public CompetitionClub(SQLiteDataReader r, SQLiteConnection connexion, bool crypte, bool chargerEquipes = false)
-            : base(r, crypte)
+            : base(r, crypte, "type", "joue")
         {
             ChampionnatPays = Convert.ToInt32(r["championnat_pays"]);
             Division = Convert.ToByte(r["division"]);
@@ -31,17 +31,17 @@ namespace LibMETIER.Competitions.Clubs
         /// <summary>A league can be played by the user once it has teams and phases.</summary>
         public bool CetteCompetitionPeutElleEtreJouable => IsActive && Regles.ListePhases.Count > 0;
 
-        /// <summary>Reloads the ids of the active clubs of the league (DYN_equipe.championnat_id).</summary>
+        /// <summary>Reloads the ids of the clubs of the league (DYN_equipe.championnat_id).</summary>
         public void RemplirListeEquipe(SQLiteConnection connexion)
         {
             var equipes = new List<int>();
-            using (var commande = new SQLiteCommand("SELECT id FROM DYN_equipe WHERE championnat_id=@id AND is_active=1", connexion))
+            using (var commande = new SQLiteCommand("SELECT id_equipe FROM DYN_equipe WHERE championnat_id=@id", connexion))
             {
                 commande.Parameters.Add(new SQLiteParameter("@id") { Value = Id, DbType = System.Data.DbType.Int32 });
                 using (var lecteur = commande.ExecuteReader())
                 {
                     while (lecteur.Read())
-                        equipes.Add(Convert.ToInt32(lecteur["id"]));
+                        equipes.Add(Convert.ToInt32(lecteur["id_equipe"]));
                 }
             }
             ListEquipes = equipes;

@@ -7,7 +7,7 @@ namespace LibMETIER.Competitions.Nationales
     public class CompetitionInternationale : Competition
     {
         public CompetitionInternationale(SQLiteDataReader r, SQLiteConnection connexion)
-            : base(r, false)
+            : base(r, false, "type_competition", "type_simulation")
         {
             Type = Convert.ToInt32(r["type"]);
             IdContinent = Convert.ToInt32(r["id_continent"]);

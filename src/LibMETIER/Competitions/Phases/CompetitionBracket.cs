@@ -13,10 +13,10 @@ namespace LibMETIER.Competitions.Phases
             : this(Convert.ToInt32(r["id"]), Convert.ToInt32(r["id_phase"]), Convert.ToByte(r["tour"]),
                 Convert.ToInt16(r["position_equipe_phase_precedente"]), Convert.ToInt16(r["position_adversaire"]),
                 Convert.ToByte(r["groupe_equipe_phase_precedente"]), Convert.ToInt32(r["id_competition_phase_precedente"]),
-                Convert.ToByte(r["ordre_phase_precedente"]), Convert.ToByte(r["type_provenance_equipes"]),
+                Convert.ToByte(r["ordre_phase_precedente"]), Convert.ToByte(r["type_provenance_equipe"]),
                 Convert.ToByte(r["index_match_tour_precedent"]), Convert.ToByte(r["tour_precedent"]),
                 Convert.ToInt16(r["index_match"]), Convert.ToByte(r["type_position_phase_precedente"]),
-                Convert.ToInt32(r["id_conference"]), Convert.ToByte(r["id_groupe"]), Convert.ToInt32(r["id_equipe_qualifiee"]))
+                Convert.ToInt32(r["id_conference"]), Convert.ToByte(r["id_groupe"]), Convert.ToInt32(r["id_competition_equipe_qualifiee"]))
         {
         }
 

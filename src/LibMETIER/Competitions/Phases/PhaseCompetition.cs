@@ -44,7 +44,7 @@ namespace LibMETIER.Competitions.Phases
             _id = Convert.ToInt32(r["id"]);
             _idCompetition = Convert.ToInt32(r["id_competition"]);
             _ordre = Convert.ToByte(r["ordre"]);
-            _type = Convert.ToByte(r["type"]);
+            _type = Convert.ToByte(r["type_phase"]);
             _typeClassement = Convert.ToByte(r["type_classement"]);
             _provenanceEquipes = Convert.ToByte(r["provenance_equipes"]);
             _typeDateDebut = Convert.ToByte(r["type_date_debut"]);

@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using LibBDD;
+using LibCONSTANTES.Options;
+using LibMEMOIRE.Partie;
+using LibMETIER.Calendrier;
+using LibMETIER.Classements;
+using LibMETIER.Competitions.Clubs;
+using LibMETIER.Equipes.Clubs;
+using LibSVC;
+using LibSVC.Calendriers;
+using LibSVC.Classements;
+using LibSVC.Competitions.Clubs;
+using LibSVC.Equipes;
+using LibSVC.Options;
+using LibSVC.Partie;
+using LibSVC.Steam;
+using LibSVC.Systemes;
+
+namespace Exemple
+{
+    /// <summary>
+    /// Plays the front end's part, and no more: sets up what the screens set up, starts a new career with the club
+    /// given on the command line, simulates days printing each day's results and the league table, saves, and
+    /// loads the save again. Usage: Exemple.exe [club id] [days] [documents folder]
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            int idClub = args.Length > 0 ? int.Parse(args[0]) : 1;
+            int jours = args.Length > 1 ? int.Parse(args[1]) : 30;
+            if (args.Length > 2)
+                Options_CONSTANTES.dossierMesDocuments = Path.GetFullPath(args[2]);
+
+            // What the front end does at start-up.
+            Directory.CreateDirectory(Path.Combine(Options_CONSTANTES.dossierMesDocuments, "Parameters"));
+            Options_SVC.ChargerLesParametres();
+            Options_SVC.ChargerLesOptions();
+            Systemes_SVC.InitialiserLeDossierDesSystemes();
+            Steam_SVC.Call_Add_Achievement = cle => Console.WriteLine("[achievement] " + cle);
+
+            // J1: a new career on the default reference database.
+            string nomBase = NouvellePartie_SVC.RechercherToutesLesBasesLocales().First(b => b[1] == "BM_database")[1];
+            string nomPartie = "exemple";
+            Connexion_Bdd.CreerUneSauvegarde(Path.Combine(Connexion_Bdd.FOLDER_LOCAL_DATABASE, nomBase + ".pbmsave"),
+                Path.Combine(Connexion_Bdd.FOLDER_LOCAL_DATABASE, "BM_database_stats.pbmsave"), nomPartie);
+            if (NouvellePartie_SVC.ValiderLaCreationDeLaPartie(0, nomPartie, 0, false, null, 0, 100) != 0)
+                return Echec("the career could not be created");
+            Charger_SVC.InitialiserLaPartie(true);
+
+            EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(idClub);
+            List<CompetitionClub> competitions = CompetitionsClubs_SVC.RechercherToutesLesCompetitions();
+            NouvellePartie_SVC.DeterminerLesCompetitionsJouables(idClub, competitions, competitions);
+            var choix = competitions.Select(c => Tuple.Create(c.Id, c.TypeDeSimulation)).ToList();
+            NouvellePartie_SVC.ValiderLeChoixDeLEquipe(null, "Coach", "Example", 1, 1, 1980, 0, idClub, 0, club.PaysId, choix, 0, 0, 0, 0);
+            Console.WriteLine("New career: " + club.NomEquipe + " (" + Partie_Memoire.DateActuelle.ToString("yyyy-MM-dd") + ")");
+
+            // J3: one day at a time.
+            for (int i = 0; i < jours; i++)
+            {
+                Partie_SVC.SimulerUnJourWorker(null, null);
+                DateTime jour = Partie_Memoire.DateActuelle.AddDays(-1);
+                Console.WriteLine("== " + jour.ToString("yyyy-MM-dd"));
+                foreach (CalendrierMatch match in Calendrier_SVC.RechercherMatchParDate(jour))
+                {
+                    int[] score = Calendrier_SVC.RechercherResultatMatch(match.IdMatch);
+                    Console.WriteLine("   " + Nom(match.EquipeHome) + " " + score[0] + " - " + score[1] + " " + Nom(match.EquipeAway));
+                }
+                if (Calendrier_SVC.RechercherMatchParDateEtCompetition(jour, club.ChampionnatId).Count > 0)
+                    foreach (Classement ligne in Classements_SVC.RechercherLeClassementDeLaCompetition(club.ChampionnatId, 0))
+                        Console.WriteLine("   " + ligne.Position + ". " + Nom(ligne.IdEquipe) + " " + ligne.Victoires + "-" + ligne.Defaites);
+            }
+
+            // J4: save.
+            ParametresPartie_SVC.MettreAJourTousLesParametres();
+            Connexion_Bdd.SauvegarderPartie();
+
+            // J2: load the save again.
+            var infos = Charger_SVC.RechercherLesInformationsDeLaPartie(nomPartie);
+            Partie_Memoire.info_db = nomPartie;
+            Connexion_Bdd.MettreString(nomPartie);
+            Charger_SVC.InitialiserLaPartie(false);
+            Console.WriteLine("Loaded: " + infos.NomCoach + ", " + infos.NomEquipe + ", " + Partie_Memoire.DateActuelle.ToString("yyyy-MM-dd"));
+            return 0;
+        }
+
+        private static string Nom(int idEquipe)
+        {
+            return Equipes_SVC.RechercherEquipeParId(idEquipe).NomEquipe;
+        }
+
+        private static int Echec(string message)
+        {
+            Console.Error.WriteLine(message);
+            return 1;
+        }
+    }
+}
