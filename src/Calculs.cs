@@ -1,14 +1,10 @@
 #region using
 
 using System;
-using LibDAO.Nations;
 using LibMETIER.Calendrier;
 using LibMETIER.Competitions;
 using LibMETIER.Competitions.Coefficients;
-using LibMETIER.Competitions.Journee;
-using LibMETIER.Competitions.Matchs;
 using LibMETIER.Competitions.Nationales;
-using LibMETIER.Divers;
 using LibMETIER.Equipes;
 using LibMEMOIRE.Partie;
 

@@ -4,8 +4,6 @@ using System.IO;
 using System.Reflection;
 using LibCONSTANTES.Achievements;
 using LibCONSTANTES.Competitions;
-using LibCONSTANTES.Generics;
-using LibCONSTANTES.Geographie;
 using LibDAO.Achievements;
 using LibDAO.Competitions;
 using LibDAO.Geographie;

@@ -29,7 +29,6 @@ using LibSVC.Messageries;
 using LibTRANSVERSE.Helper;
 
 using System.Data.SQLite;
-using LibSVC.Kit;
 using LibDAO.Competitions;
 using LibDAO.Competitions.Nationales;
 using LibMETIER.Competitions;
@@ -39,8 +38,6 @@ using LibMETIER.Competitions.Clubs;
 using LibMETIER.Competitions.Nationales;
 using LibSVC.Competitions;
 using LibMETIER.Competitions.Phases;
-using LibTRANSVERSE.Archivage;
-using LibDAO.Competitions.Phases;
 
 namespace LibSVC.Calendriers
 {

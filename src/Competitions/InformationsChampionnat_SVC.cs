@@ -5,13 +5,9 @@ using LibTRANSVERSE.Helper;
 using LibBDD;
 using LibMETIER.Equipes;
 using LibMEMOIRE.Partie;
-using LibSVC.Common;
-using LibTRANSVERSE.Utils;
 using LibMETIER.Championnat;
-using LibTRANSVERSE.Tipsy;
 using LibDAO.Competitions;
 using LibMETIER.Competitions;
-using LibMETIER.Temporel;
 using LibMETIER.Coachs;
 
 namespace LibSVC.Competitions

@@ -1,8 +1,6 @@
 using LibDAO.Competitions;
 using LibMETIER.Competitions;
 using LibMEMOIRE.Partie;
-using LibTRANSVERSE.Tipsy;
-using LibTRANSVERSE.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

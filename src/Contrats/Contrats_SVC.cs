@@ -22,7 +22,6 @@ using LibSVC.Equipes.Staffs;
 using LibSVC.Entrainements;
 using LibMEMOIRE.Persons;
 using LibMETIER.Persons;
-using LibMEMOIRE.Championnats.Epsilon;
 using LibSVC.Design;
 using LibSVC.Persons;
 using LibMETIER.Humains;

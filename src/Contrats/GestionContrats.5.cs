@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using LibSVC.Evenements;
 
 namespace LibSVC.Contrats
 {

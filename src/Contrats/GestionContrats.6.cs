@@ -8,16 +8,7 @@ using LibMETIER.Contrats.ExceptionNBA;
 using LibMETIER.Equipes.Clubs;
 using LibMETIER.Joueurs;
 using LibMEMOIRE.Partie;
-using LibSVC.Challenges.Etats.GenerationDecouvertes;
-using LibSVC.Championnats;
-using LibSVC.Coupes;
-using LibSVC.Equipes.Affectation;
-using LibSVC.ImportExport;
 using LibTRANSVERSE.Helper;
-using LibTRANSVERSE.Helper.Display;
-using LibTRANSVERSE.Helper.Misc;
-using LibTRANSVERSE.Resources;
-using LibTRANSVERSE.Resources.Path.PathEquipesClub;
 using System;
 using System.Linq;
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Linq;
-using LibCONSTANTES.Equipes.Composition;
-using LibCONSTANTES.Joueurs;
 using LibDAO.Contrats;
 using LibDAO.Equipes.Clubs;
 using LibLOCA;

@@ -4,14 +4,10 @@ using System.Data.SQLite;
 using System.Linq;
 
 using LibBDD;
-using LibCONSTANTES.Preferences;
 
 using LibDAO.Competitions.Clubs;
-using LibDAO.Competitions.Exhibitions;
-using LibDAO.Competitions.International;
 using LibDAO.Contrats;
 using LibDAO.Equipes.Nationales;
-using LibDAO.Partie;
 using LibDAO.Persons;
 
 using LibLOCA;
@@ -23,38 +19,25 @@ using LibMETIER.Calendrier;
 using LibMETIER.Coachs;
 using LibMETIER.Competition;
 using LibMETIER.Contrats;
-using LibMETIER.Contrats.RubriquesSituationsFinancieres;
 using LibMETIER.Equipes;
 using LibMETIER.Equipes.Clubs;
 using LibMETIER.Equipes.Nationales;
 using LibMETIER.Evenements;
 using LibMETIER.Joueurs;
-using LibMETIER.Joueurs.Evenements;
-using LibMETIER.Personnalites;
-using LibMETIER.Preferences;
-using LibMETIER.Structures;
-using LibMETIER.Structures.Finances;
 
 using LibSVC.Calendriers;
 using LibSVC.Competitions;
 using LibSVC.Competitions.Clubs;
-using LibSVC.Competitions.Exhibitions;
-using LibSVC.Competitions.International;
 using LibSVC.Contrats.ContratChoix;
 using LibSVC.Design;
 using LibSVC.Equipes;
-using LibSVC.Equipes.Circuit;
 using LibSVC.Evenements;
 using LibSVC.Joueurs;
-using LibSVC.Joueurs.Apparences;
 using LibSVC.Messageries;
-using LibSVC.News;
-using LibSVC.Parametres;
 using LibSVC.Partie;
 using LibSVC.Persons;
 
 using LibTRANSVERSE.Helper;
-using LibSVC.Structures;
 
 namespace LibSVC.Contrats
 {

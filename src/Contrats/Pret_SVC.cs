@@ -1,22 +1,17 @@
-using LibCONSTANTES.Constantes;
 using LibCONSTANTES.Contrats;
 using LibDAO.Contrats;
 using LibLOCA;
 using LibMEMOIRE.Partie;
-using LibMEMOIRE.Ressources;
 using LibMETIER.Contrats;
 using LibMETIER.Equipes.Clubs;
 using LibMETIER.Joueurs;
-using LibMETIER.Temps;
 using LibSVC.Competitions;
 using LibSVC.Design;
 using LibSVC.Evenements;
 using LibSVC.Equipes;
 using LibSVC.Joueurs;
 using LibSVC.Messageries;
-using LibSVC.Schedule;
 using LibTRANSVERSE.Helper;
-using LibTRANSVERSE.Utils;
 using System;
 using System.Collections.Generic;
 

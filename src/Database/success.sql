@@ -1,8 +1,59 @@
--- The achievements list read by Achievements_SVC: cle is the Steam key, type_achievement and type_icone
--- TypeDeSuccess values (Achievement).
+-- The achievements list read by Achievements_DAO from the player's local copy of success.db: cle is the key sent to
+-- Steam and the online standings, type_achievement and type_icone TypeDeSuccess values (Achievement: 0 generic,
+-- 1 league, 2 cup, 3 number of titles, 4 international). The rows are the keys the code awards: the generic ones,
+-- the international ones and CHAMPIONNAT_VICTOIRES_<n> (n titles in a row, Trophee_SVC) / SAISON_<n>. The
+-- per-competition keys VICTOIRE_CHAMP_<id>, SECOND_CHAMP_<id> and VICTOIRE_COUPE_<id> depend on the competition ids
+-- of the reference world and are added with it.
 CREATE TABLE achievement (
     cle TEXT PRIMARY KEY,
     type_achievement INTEGER NOT NULL DEFAULT 0,
     type_icone INTEGER NOT NULL DEFAULT 0
 );
+INSERT INTO achievement (cle, type_achievement, type_icone) VALUES
+    ('VICTOIRE_MATCH', 0, 0),
+    ('VICTOIRE_1PT', 0, 0),
+    ('VICTOIRE_20PTS', 0, 0),
+    ('VICTOIRE_30PTS', 0, 0),
+    ('SERIE_VICTOIRES_5', 0, 0),
+    ('SERIE_VICTOIRES_15', 0, 0),
+    ('VICTOIRE_CHAMPIONNAT', 0, 0),
+    ('DOUBLE_COUPE_CHAMPIONNAT', 0, 0),
+    ('MVP_SEMAINE', 0, 0),
+    ('MVP_MOIS_CHAMP', 0, 0),
+    ('MVP_ANNEE', 0, 0),
+    ('MVP_JEUNE_MOIS', 0, 0),
+    ('MVP_JEUNE_ANNEE', 0, 0),
+    ('MVP_6HOMME', 0, 0),
+    ('MVP_DEFENSEUR_ANNEE', 0, 0),
+    ('M5_JOURNEE', 0, 0),
+    ('M5_SEMAINE', 0, 0),
+    ('M5_MOIS', 0, 0),
+    ('M5_ANNEE', 0, 0),
+    ('M52_ANNEE', 0, 0),
+    ('M53_ANNEE', 0, 0),
+    ('MEILLEUR_COACH_COMPETITION', 0, 0),
+    ('RECRUTEMENT', 0, 0),
+    ('FIRE_PLAYER', 0, 0),
+    ('LICENCIE', 0, 0),
+    ('HOSPICE', 0, 0),
+    ('TANT_PIS', 0, 0),
+    ('MVP_COMPETITION_INTERNATIONALE', 4, 4),
+    ('MVP_JEUNE_COMPETITION_INTERNATIONALE', 4, 4),
+    ('M5_COMPETITION_INTERNATIONALE', 4, 4),
+    ('MEILLEUR_COACH_COMPETITION_INTERNATIONALE', 4, 4),
+    ('COACH_COMPETITION_JO', 4, 4),
+    ('LE_SELECTIONNEUR', 4, 4),
+    ('CHAMPIONNAT_VICTOIRES_2', 3, 3),
+    ('CHAMPIONNAT_VICTOIRES_3', 3, 3),
+    ('CHAMPIONNAT_VICTOIRES_4', 3, 3),
+    ('CHAMPIONNAT_VICTOIRES_5', 3, 3),
+    ('CHAMPIONNAT_VICTOIRES_6', 3, 3),
+    ('CHAMPIONNAT_VICTOIRES_7', 3, 3),
+    ('CHAMPIONNAT_VICTOIRES_8', 3, 3),
+    ('CHAMPIONNAT_VICTOIRES_9', 3, 3),
+    ('CHAMPIONNAT_VICTOIRES_10', 3, 3),
+    ('SAISON_1', 3, 3),
+    ('SAISON_5', 3, 3),
+    ('SAISON_10', 3, 3),
+    ('SAISON_20', 3, 3);
 VACUUM;

@@ -22,7 +22,6 @@ using LibMETIER.Evenements;
 using LibMETIER.Geographie;
 using LibMETIER.Images;
 using LibMETIER.Joueurs;
-using LibMETIER.Messageries;
 using LibMETIER.Statistiques;
 using LibMETIER.Tactiques;
 using LibSVC.Classements;

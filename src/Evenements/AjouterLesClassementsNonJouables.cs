@@ -3,7 +3,6 @@ namespace LibSVC.Evenements
 	using System.Runtime.CompilerServices;
 	using LibMEMOIRE.Partie;
 	using LibMETIER.Evenements;
-	using LibTRANSVERSE.Xml;
 	
 	/// <summary>
 	/// Adds the standings of non-playable competitions; no event arguments are read.

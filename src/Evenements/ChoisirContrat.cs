@@ -4,11 +4,7 @@ namespace LibSVC.Evenements
 	using LibMEMOIRE.Partie;
 	using LibMETIER.Contrats;
 	using LibMETIER.Evenements;
-	using LibMETIER.Utilisateur;
 	using LibSVC.Contrats;
-	using LibSVC.Utilisateur;
-	using LibTRANSVERSE.Sauvegarde;
-	using LibTRANSVERSE.Xml;
 	
 	/// <summary>
 	/// Decides a pending player contract; Arg_id and Arg_id2 are passed through to the contract

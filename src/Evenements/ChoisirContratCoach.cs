@@ -4,11 +4,7 @@ namespace LibSVC.Evenements
 	using LibMEMOIRE.Partie;
 	using LibMETIER.Contrats;
 	using LibMETIER.Evenements;
-	using LibMETIER.Utilisateur;
 	using LibSVC.Contrats;
-	using LibSVC.Utilisateur;
-	using LibTRANSVERSE.Sauvegarde;
-	using LibTRANSVERSE.Xml;
 	
 	/// <summary>
 	/// Decides a pending coach contract, identified only by Arg_id.

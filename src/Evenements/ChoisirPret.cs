@@ -6,13 +6,9 @@ namespace LibSVC.Evenements
     using LibMETIER.Equipes;
     using LibMETIER.Evenements;
     using LibMETIER.Options;
-    using LibMETIER.Utilisateur;
     using LibSVC.Contrats;
     using LibSVC.Equipes;
     using LibSVC.Options;
-    using LibSVC.Utilisateur;
-    using LibTRANSVERSE.Sauvegarde;
-    using LibTRANSVERSE.Xml;
     using LibMETIER.Competitions.Nationales;
     using LibSVC.Competitions;
     using LibSVC.Competitions.Nationales;

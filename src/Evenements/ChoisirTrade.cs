@@ -9,8 +9,6 @@ namespace LibSVC.Evenements
 	using LibSVC.Contrats;
 	using LibSVC.Equipes;
 	using LibSVC.Joueurs;
-	using LibTRANSVERSE.Sauvegarde;
-	using LibTRANSVERSE.Xml;
 	using System.Runtime.CompilerServices;
 	using LibMETIER.Partie;
 	using LibMETIER.Competitions.NBA;

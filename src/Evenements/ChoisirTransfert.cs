@@ -14,8 +14,6 @@ namespace LibSVC.Evenements
 	using LibSVC.Equipes;
 	using LibSVC.Joueurs;
 	using LibSVC.Messageries;
-	using LibTRANSVERSE.Sauvegarde;
-	using LibTRANSVERSE.Xml;
 	using LibLOCA;
 
 	/// <summary>

@@ -1,29 +1,16 @@
 using System;
 using LibCONSTANTES.Competitions;
-using LibCONSTANTES.Evenements;
 
 using LibMEMOIRE.Partie;
 using LibMETIER.Evenements;
-using LibMETIER.Donnees;
-using LibMETIER.Saisons;
 using LibMETIER.Equipes;
-using LibMETIER.References;
 using LibMETIER.Competitions;
 using LibSVC.Joueurs;
-using LibMETIER.Stades;
-using LibDAO.MetierBDD;
-using LibMETIER.Communications.Mails;
-using LibDAO.TablesBase.Evenements;
 using LibMETIER.Joueurs;
 using LibSVC.Competitions.Regles;
-using LibMETIER.Divertissements;
 using LibMETIER.Persons;
-using LibTRANSVERSE.Random;
 using LibSVC.Contrats;
-using LibTRANSVERSE.InitParties;
 using UnityEngine;
-using LibMEMOIRE.Cooperation.Secondes;
-using LibMEMOIRE.Cooperation;
 
 namespace LibSVC.Evenements
 {

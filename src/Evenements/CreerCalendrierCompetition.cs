@@ -3,8 +3,6 @@ namespace LibSVC.Evenements
 	using System.Runtime.CompilerServices;
 	using LibMETIER.Evenements;
 	using LibSVC.Competitions;
-	using LibTRANSVERSE.Sauvegarde;
-	using LibTRANSVERSE.Xml;
 	
 	/// <summary>
 	/// Event handler registered under the name "calendrier_competition"; Arg_id carries the

@@ -12,8 +12,6 @@ namespace LibSVC.Evenements
     using LibSVC.Equipes;
     using LibSVC.Joueurs;
     using LibSVC.Messageries;
-    using LibTRANSVERSE.Sauvegarde;
-    using LibTRANSVERSE.Xml;
     using LibLOCA;
     using LibMETIER.Joueurs;
     using System.Runtime.CompilerServices;

@@ -1,6 +1,5 @@
 using System;
 using LibSVC.Equipes;
-using LibSVC.Stades;
 using LibSVC.Persons;
 using LibMETIER.Evenements;
 

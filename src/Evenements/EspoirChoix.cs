@@ -1,4 +1,3 @@
-using LibMETIER.Donnees;
 using LibMETIER.Evenements;
 using LibMETIER.Joueurs;
 using System;

@@ -3,8 +3,6 @@ namespace LibSVC.Evenements
     using System.Runtime.CompilerServices;
     using LibMETIER.Evenements;
     using LibSVC.Contrats;
-    using LibTRANSVERSE.Sauvegarde;
-    using LibTRANSVERSE.Xml;
 
     /// <summary>
     /// Computer recruitment for non-playable teams, followed by assigning the youth teams.

@@ -3,7 +3,6 @@ namespace LibSVC.Evenements
 	using System.Runtime.CompilerServices;
 	using LibMETIER.Evenements;
 	using LibSVC.Objectifs;
-	using LibTRANSVERSE.Xml;
 
 	/// <summary>
 	/// Closes the period in which objectives can still be changed; the whole request is passed on.

@@ -9,8 +9,6 @@ namespace LibSVC.Evenements
 	using LibSVC.Evenements;
 	using LibSVC.Messageries;
 	using LibSVC.Scouting;
-	using LibTRANSVERSE.Sauvegarde;
-	using LibTRANSVERSE.Xml;
 	using System.Runtime.CompilerServices;
 
 	/// <summary>

@@ -4,8 +4,6 @@ namespace LibSVC.Evenements
     using LibMEMOIRE.Partie;
     using LibMETIER.Evenements;
     using LibSVC.Messageries;
-    using LibTRANSVERSE.Sauvegarde;
-    using LibTRANSVERSE.Xml;
     using LibLOCA;
 
     /// <summary>

@@ -3,7 +3,6 @@ namespace LibSVC.Evenements
 	using System.Runtime.CompilerServices;
 	using LibMETIER.Evenements;
 	using LibSVC.Competitions.Phases;
-	using LibTRANSVERSE.Xml;
 
 	/// <summary>
 	/// Closes the phase given by Arg_id and Arg_id2.

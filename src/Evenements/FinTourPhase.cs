@@ -2,10 +2,7 @@ namespace LibSVC.Evenements
 {
 	using LibMETIER.Competitions;
 	using LibMETIER.Evenements;
-	using LibMETIER.Xml;
 	using LibSVC.Competitions;
-	using LibTRANSVERSE.Sauvegarde;
-	using LibTRANSVERSE.Xml;
 	using System.Runtime.CompilerServices;
 
 	/// <summary>

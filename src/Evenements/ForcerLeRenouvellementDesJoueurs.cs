@@ -12,7 +12,6 @@ namespace LibSVC.Evenements
 	using LibSVC.Contrats;
 	using LibSVC.Equipes;
 	using LibTRANSVERSE.Helper;
-	using LibTRANSVERSE.Xml;
 	using System;
 	using System.Data.SQLite;
 	using System.Runtime.CompilerServices;

@@ -3,7 +3,6 @@ namespace LibSVC.Evenements
 	using System.Runtime.CompilerServices;
 	using LibMETIER.Evenements;
 	using LibSVC.Contrats;
-	using LibTRANSVERSE.Xml;
 	
 	/// <summary>
 	/// Runs the computer trade analysis for all NBA teams; it takes no event arguments.

@@ -3,7 +3,6 @@ namespace LibSVC.Evenements
 	using System.Runtime.CompilerServices;
 	using LibMETIER.Evenements;
 	using LibSVC.Contrats;
-	using LibTRANSVERSE.Xml;
 	
 	/// <summary>
 	/// Fires at the staff contract sending deadline; Arg_id and Arg_id2 are passed through

@@ -9,8 +9,6 @@ namespace LibSVC.Evenements
     using LibSVC.Joueurs;
     using LibSVC.Messageries;
     using LibSVC.Scouting;
-    using LibTRANSVERSE.Sauvegarde;
-    using LibTRANSVERSE.Xml;
 
     /// <summary>
     /// Produces a new country observation report; only Arg_id2 is used.

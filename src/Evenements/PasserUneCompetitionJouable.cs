@@ -12,8 +12,6 @@ namespace LibSVC.Evenements
     using LibSVC.Design;
     using LibSVC.Equipes;
     using LibSVC.Messageries;
-    using LibTRANSVERSE.Sauvegarde;
-    using LibTRANSVERSE.Xml;
 
     /// <summary>
     /// Switches a competition to the simulation type held in Arg_id2 from next season, then sets

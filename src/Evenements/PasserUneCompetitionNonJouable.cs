@@ -4,8 +4,6 @@ namespace LibSVC.Evenements
     using LibMETIER.Competitions;
     using LibMETIER.Evenements;
     using LibSVC.Competitions;
-    using LibTRANSVERSE.Sauvegarde;
-    using LibTRANSVERSE.Xml;
 
     /// <summary>
     /// Makes a competition non-playable from next season by setting its simulation type to 0.

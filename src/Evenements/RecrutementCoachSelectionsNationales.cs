@@ -4,8 +4,6 @@ namespace LibSVC.Evenements
 	using LibMEMOIRE.Partie;
 	using LibMETIER.Evenements;
 	using LibSVC.Contrats;
-	using LibTRANSVERSE.Sauvegarde;
-	using LibTRANSVERSE.Xml;
 	
 	/// <summary>
 	/// Has the national teams recruit their coaches; no event arguments are read.

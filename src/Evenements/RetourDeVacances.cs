@@ -6,8 +6,6 @@ namespace LibSVC.Evenements
 	using LibSVC.Equipes;
 	using LibSVC.Evenements;
 	using LibSVC.Messageries;
-	using LibTRANSVERSE.Sauvegarde;
-	using LibTRANSVERSE.Xml;
 	
 	/// <summary>
 	/// Brings back from holiday the team given by Arg_id.

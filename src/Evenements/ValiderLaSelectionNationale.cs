@@ -5,8 +5,6 @@ namespace LibSVC.Evenements
 	using LibMETIER.Evenements;
 	using LibSVC.Contrats;
 	using LibSVC.Equipes;
-	using LibTRANSVERSE.Sauvegarde;
-	using LibTRANSVERSE.Xml;
 	
 	/// <summary>
 	/// Asks the player to confirm the squad, but only when the managed national team is the one in

@@ -1,10 +1,10 @@
 using LibCONSTANTES.Humains;
 using LibMETIER.Equipes;
 using LibMETIER.Joueurs;
+using Joueur = LibMETIER.Joueurs.Joueur;
 using LibMETIER.Persons;
 using LibMEMOIRE.Partie;
 using LibSVC.Equipes;
-using LibTRANSVERSE.Classes;
 using LibTRANSVERSE.Helper;
 using LibTRANSVERSE.Helper.Images;
 using System;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LibCONSTANTES.Equipes;
-using LibCONSTANTES.MailsAndNews;
-using LibCONSTANTES.Persons;
 using LibDAO.Humains;
 using LibDAO.Joueurs;
 using LibLOCA;

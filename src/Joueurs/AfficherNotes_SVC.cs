@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LibCONSTANTES.Joueurs;
 using LibDAO.Joueurs;
 using LibMEMOIRE.Partie;
 using LibMETIER.Competition;

@@ -1,6 +1,5 @@
 namespace LibSVC.Joueurs
 {
-    using LibCONSTANTES.Affichages;
     using LibDAO.Joueurs;
     using LibLOCA;
     using LibMEMOIRE.Partie;
@@ -11,7 +10,6 @@ namespace LibSVC.Joueurs
     using LibSVC.Competitions;
     using LibSVC.Contrats;
     using LibSVC.Messageries;
-    using LibTRANSVERSE.Enumeration;
     using LibTRANSVERSE.Helper;
     using System;
     using System.Collections.Generic;

@@ -5,8 +5,6 @@ using LibDAO.Joueurs;
 using LibMEMOIRE.Partie;
 using LibMETIER.Competitions;
 using LibMETIER.Competitions.Clubs;
-using LibMETIER.Competitions.Divers;
-using LibMETIER.Competitions.Equipes;
 using LibMETIER.Equipes;
 using LibMETIER.Equipes.Clubs;
 using LibMETIER.Geographie;

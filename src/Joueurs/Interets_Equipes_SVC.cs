@@ -10,9 +10,7 @@ namespace LibSVC.Joueurs
     using LibMETIER.Equipes.Clubs;
     using LibMETIER.Joueurs;
     using LibMETIER.Joueurs.ManifestationInterets;
-    using LibMETIER.Recherche;
     using LibSVC.Classements;
-    using LibSVC.Communication.Mail.MessageJoueurs;
     using LibSVC.Contrats;
     using LibSVC.Equipes.Clubs;
     using LibSVC.Joueurs.ManifestationInterets;

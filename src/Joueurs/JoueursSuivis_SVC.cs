@@ -5,7 +5,6 @@ namespace LibSVC.Joueurs
     using LibMEMOIRE.Partie;
     using LibLOCA;
     using LibMETIER.Joueurs;
-    using LibMETIER.UI;
     using LibTRANSVERSE.Helper;
     using System;
     using System.Collections.Generic;

@@ -1,10 +1,8 @@
 namespace LibSVC.Joueurs
 {
     using LibDAO.Joueurs;
-    using LibMEMOIRE.Equipe;
     using LibMEMOIRE.Partie;
     using LibMETIER.Joueurs;
-    using LibSVC.Attributs;
     using LibSVC.Joueurs;
     using LibTRANSVERSE.Helper;
     using System;

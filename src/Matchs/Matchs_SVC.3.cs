@@ -19,8 +19,6 @@ using LibMETIER.Matchs;
 using LibMETIER.Matchs.Simule;
 using LibMETIER.Persons;
 using LibMETIER.Simulations;
-using LibMETIER.Sponsorships;
-using LibMETIER.Stades;
 using LibMETIER.Statistiques;
 using LibSVC.Comparaisons;
 using LibSVC.Competitions;
@@ -28,26 +26,18 @@ using LibSVC.Competitions.Clubs;
 using LibSVC.Competitions.Nationales;
 using LibSVC.Contrats;
 using LibSVC.Design;
-using LibSVC.Elections;
 using LibSVC.Entrainements;
 using LibSVC.Equipes;
-using LibSVC.Featuring.People;
-using LibSVC.Histoires;
 using LibSVC.Joueurs;
-using LibSVC.Journals;
 using LibSVC.Matchs;
 using LibSVC.Messageries;
-using LibSVC.Matchs.Moteur;
 using LibSVC.Persons;
 using LibSVC.Simulations;
-using LibSVC.Sponsorships;
 using LibSVC.Statistiques;
-using LibTRANSVERSE.DatesHelper;
 using LibTRANSVERSE.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LibSVC.SimulationBAL;
 
 namespace LibSVC.Matchs
 {

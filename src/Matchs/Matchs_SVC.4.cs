@@ -2,22 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using LibTRANSVERSE.Tournois.Helper;
 
 using LibTRANSVERSE.Helper;
-using LibTRANSVERSE.Manipulations;
 
-using LibTRANSVERSE.Xml;
-using LibTRANSVERSE.Xml.Specific;
 
 using LibMEMOIRE.Partie;
-using LibDAO.Partie;
 
-using LibMETIER.Games;
 using LibMETIER.Competitions;
 using LibMETIER.Contrats;
-using LibMETIER.Tactics.Enums;
-using LibMETIER.Tactics.Tactiques;
 using LibMETIER.Equipes;
 using LibMETIER.Equipes.Clubs;
 using LibMETIER.Equipes.Nationales;
@@ -26,16 +18,13 @@ using LibMETIER.Joueurs.Morals;
 using LibMETIER.Joueurs.Morals.Negatifs;
 using LibMETIER.Joueurs.Morals.Positifs;
 using LibMETIER.Persons;
-using LibMETIER.Randoms;
 using LibMETIER.Statistiques;
 using LibMETIER.Matchs;
 
 using LibLOCA;
 using LibCONSTANTES.Matchs;
 
-using LibCONSTANTES.Partie;
 
-using LibBDD.Vues.Records;
 
 using LibSVC.Partie;
 using LibCONSTANTES.Contrats;

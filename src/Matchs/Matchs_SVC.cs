@@ -1,5 +1,3 @@
-using LibBDD.Designs;
-using LibBDD.Matchs;
 using LibCONSTANTES.Calendriers;
 using LibCONSTANTES.Systemes;
 using LibCONSTANTES.Tactiques;
@@ -10,14 +8,12 @@ using LibMETIER.Calendrier;
 using LibMETIER.Competitions;
 using LibMETIER.Equipes;
 using LibMETIER.Equipes.Clubs;
-using LibMETIER.Ingame;
 using LibMETIER.Joueurs;
 using LibMETIER.Joueurs.Blessures;
 using LibMETIER.Matchs;
 using LibMETIER.Matchs.Joue;
 using LibMETIER.Matchs.Joue.Arbitres;
 using LibMETIER.Matchs.Joue.Coachs;
-using LibMETIER.Matchs.Joue.Decisions;
 using LibMETIER.Persons;
 using LibMETIER.Tactiques;
 using LibSVC.Calendriers;
@@ -25,7 +21,6 @@ using LibSVC.Competitions;
 using LibSVC.Competitions.Phases;
 using LibSVC.Design;
 using LibSVC.Equipes;
-using LibSVC.Equipess;
 using LibSVC.Joueurs;
 using LibTRANSVERSE.Helper;
 using System;
@@ -36,13 +31,10 @@ using LibCONSTANTES.Equipes;
 using LibDAO.Matchs;
 using LibSVC.Humains;
 using LibSVC.Persons;
-using LibSVC.Settings;
 using LibSVC.Tactiques;
-using LibMETIER.Matchs.Joue.Rapports;
 using LibTRANSVERSE;
 using LibCONSTANTES.Matchs;
 using LibMETIER.Humains;
-using LibTRANSVERSE.SKernel.Tactiques;
 
 
 namespace LibSVC.Matchs

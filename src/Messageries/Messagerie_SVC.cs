@@ -4,7 +4,6 @@ using System.Linq;
 using LibCONSTANTES.Calendriers;
 using LibMETIER.Calendrier;
 using LibMETIER.Competitions;
-using LibMETIER.Competitions.Equipes_En_Cours;
 using LibMETIER.Contrats;
 using LibMETIER.Equipes;
 using LibMETIER.Equipes.Clubs;
@@ -13,9 +12,7 @@ using LibMETIER.Equipes.Staffs;
 using LibMETIER.IHM;
 using LibMETIER.Joueurs;
 using LibMETIER.Joueurs.Blessures;
-using LibMETIER.Joueurs.Stats;
 using LibMETIER.Messagerie;
-using LibMETIER.Monnaie;
 using LibMETIER.Simulations;
 
 

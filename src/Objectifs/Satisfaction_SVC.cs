@@ -1,8 +1,4 @@
 using LibBDD;
-using LibCONSTANTES.Games;
-using LibCONSTANTES.Others;
-using LibCONSTANTES.Positions;
-using LibCONSTANTES.Results;
 using LibDAO.Calendriers;
 using LibDAO.Classements;
 using LibDAO.Equipes.Clubs;
@@ -22,7 +18,6 @@ using LibMETIER.Equipes.Nationales;
 using LibMETIER.Humains;
 using LibMETIER.Objectifs;
 using LibMETIER.Persons;
-using LibMETIER.Positions;
 using LibMETIER.Recompenses;
 using LibSVC.Achievements;
 using LibSVC.Classements;

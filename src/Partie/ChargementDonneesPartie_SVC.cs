@@ -9,10 +9,8 @@ namespace LibSVC.Partie
 
     using LibBDD;
 
-    using LibCONSTANTES.Nationalites;
     using LibCONSTANTES.Options;
 
-    using LibCONSTANTES.Techniques;
 
     using LibDAO.Competitions;
     using LibDAO.Competitions.Regles;
@@ -53,7 +51,6 @@ namespace LibSVC.Partie
     using LibSVC.Contrats;
     using LibSVC.Equipes;
     using LibSVC.Equipes.Clubs;
-    using LibSVC.Equipes.Nationales;
     using LibSVC.Geographie;
     using LibSVC.Joueurs;
     using LibSVC.Persons;

@@ -33,6 +33,7 @@ using System.Data;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using LibSVC.Evenements;
 
 namespace LibSVC.Partie
 {

@@ -6,6 +6,7 @@ using System.Data.SQLite;
 using System.Linq;
 using LibCONSTANTES.Parties;
 using LibLOCA;
+using LibSVC.Evenements;
 
 namespace LibSVC.Partie
 {
@@ -187,7 +188,7 @@ namespace LibSVC.Partie
 
                 // mise a jour de la date de la partie
                 var dateDuJourDeSimulation = LibMEMOIRE.Partie.Partie_Memoire.DateActuelle.AddDays(1);
-                LibSVC.Partie.Date_SVC.MiseAJourDeLaDate((byte)dateDuJourDeSimulation.Day,
+                Date_SVC.MiseAJourDeLaDate((byte)dateDuJourDeSimulation.Day,
                     (byte)dateDuJourDeSimulation.Month, (short)dateDuJourDeSimulation.Year);
 
                 // lance les simulations des matchs des autres équipes

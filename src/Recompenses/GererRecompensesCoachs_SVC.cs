@@ -7,13 +7,11 @@ using System.Linq;
 using LibMETIER.Contrats;
 using LibMETIER.Recompenses;
 using LibSVC.Recompenses.Helpers;
-using LibSVC.Referentiel;
 using LibSVC.Contrats;
 using LibSVC.Competitions.Clubs;
 using LibMETIER.Statistiques;
 using LibSVC.Competitions.Phases;
 using LibSVC.Classements;
-using LibSVC.Competitions.Elites;
 using LibSVC.Statistiques;
 using LibMETIER.Competitions.Clubs;
 

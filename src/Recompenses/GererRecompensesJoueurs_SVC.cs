@@ -1,6 +1,3 @@
-using LibBDD.Calendrier;
-using LibBDD.Commun;
-using LibBDD.Statistiques;
 using LibDAO.Statistiques;
 using LibMEMOIRE.Partie;
 using LibMETIER.Calendrier;
@@ -9,8 +6,6 @@ using LibMETIER.Competitions.Clubs;
 using LibMETIER.Recompenses;
 using LibMETIER.Statistiques;
 using LibTRANSVERSE.Helper;
-using LibTRANSVERSE.PrivateEnvironnement;
-using LibTRANSVERSE.Ressources;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,6 @@ using LibDAO.Statistiques;
 using LibLOCA;
 using LibMEMOIRE;
 using LibMEMOIRE.IHM;
-using LibMEMOIRE.Messages;
 using LibMEMOIRE.Options;
 using LibMEMOIRE.Partie;
 using LibMETIER.Calendrier;

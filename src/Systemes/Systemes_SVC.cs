@@ -6,7 +6,6 @@ using LibMEMOIRE.Partie;
 using LibMEMOIRE.Systemes;
 using LibMETIER.Systemes;
 using LibMETIER.Systemes.ElementsSystemes.Attaque;
-using LibTRANSVERSE.Classes;
 using LibTRANSVERSE.Helper;
 using System;
 using System.Collections.Generic;

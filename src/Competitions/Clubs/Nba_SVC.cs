@@ -11,7 +11,6 @@ using LibMETIER.Competitions.Clubs;
 using LibSVC.Contrats;
 using LibMETIER.Contrats;
 using LibMETIER.Contrats.ContratsNBA;
-using LibMEMOIRE.Database;
 
 namespace LibSVC.Competitions.Clubs
 {

@@ -10,7 +10,6 @@ using LibMETIER.Dates;
 using LibSVC.Calendriers;
 using LibSVC.Classements;
 using LibTRANSVERSE.Helper;
-using LibMEMOIRE.Database;
 
 namespace LibSVC.Competitions.Clubs
 {

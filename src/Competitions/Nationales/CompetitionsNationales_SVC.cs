@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LibDAO.Competitions.Nationales;
-using LibDAO.Partie;
 using LibMEMOIRE.Championnats;
 using LibMEMOIRE.Partie;
 using LibMETIER.Competitions;

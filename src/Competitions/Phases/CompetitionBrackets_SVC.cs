@@ -1,6 +1,4 @@
-using LibBDD.Competitions.Phases;
 using LibCONSTANTES.Calendriers;
-using LibMEMOIRE.Datas;
 using LibMEMOIRE.Partie;
 using LibMETIER.Competitions.Phases;
 using LibSVC.Competitions.Phases.PhasesClassements;

@@ -8,7 +8,6 @@ using LibMETIER.Competitions.Nationales;
 using LibMETIER.Competitions.Phases;
 using LibMETIER.Equipes;
 using LibMETIER.Equipes.Clubs;
-using LibMETIER.Competitions.Regles.Phases;
 using LibSVC.Classements;
 using LibSVC.Competitions.Clubs;
 using LibSVC.Competitions.Nationales;

@@ -1,5 +1,4 @@
 using LibBDD;
-using LibCONSTANTES.Competitions.Championnat;
 using LibDAO.Calendriers;
 using LibDAO.Competitions.Regles;
 using LibDAO.Equipes;
@@ -10,11 +9,9 @@ using LibMETIER.Competitions;
 using LibMETIER.Competitions.Nationales;
 using LibMETIER.Competitions.Phases;
 using LibMETIER.Competitions.Regles;
-using LibMETIER.Competitions.Regles.Phases;
 using LibMETIER.Equipes;
 using LibMETIER.Equipes.Clubs;
 using LibMETIER.Evenements;
-using LibMETIER.Messageries;
 using LibMETIER.Options;
 using LibSVC.Calendriers;
 using LibSVC.Competitions.Nationales;

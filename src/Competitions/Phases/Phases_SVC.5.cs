@@ -4,7 +4,6 @@ using System.Linq;
 using LibTRANSVERSE.Helper;
 using LibMETIER.Competitions;
 using LibMETIER.Competitions.Phases;
-using LibMETIER.Championnats;
 using LibMETIER.Competitions.Regles;
 using LibMETIER.Calendrier;
 using LibMETIER.Classements;

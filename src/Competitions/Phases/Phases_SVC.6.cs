@@ -9,14 +9,12 @@ namespace LibSVC.Competitions.Phases
     using System.Linq;
     #endregion
     #region using Classes Externes
-    using LibDAO.Impl;
 
     using LibMETIER.Competitions.Phases;
     using LibMETIER.Competitions.Clubs;
 
     using LibCONSTANTES.Calendriers;
     using LibCONSTANTES.Competitions;
-    using LibCONSTANTES.Competitions.Phases;
     using LibCONSTANTES.Competitions.Clubs;
     using LibCONSTANTES.Equipes;
 

@@ -1,35 +1,15 @@
 using System;
 using System.Linq;
-using LibBDD.Games.Util;
 using LibMEMOIRE.Partie;
-using LibBDD.Games.Competitions;
-using LibBDD.Games.Equipes;
-using LibCONSTANTES.Comparaisons;
-using LibTRANSVERSE.Divers;
 using LibTRANSVERSE.Helper;
-using LibTRANSVERSE.Extensions;
 using LibCONSTANTES.Calendriers;
-using LibTRANSVERSE.Texte;
-using LibTRANSVERSE.Graphic;
 using LibMETIER.Competitions;
 using LibMETIER.Equipes;
-using LibCONSTANTES.Selections;
-using LibTRANSVERSE.Fichiers;
-using LibLOCA.TeamSelections.Regles;
 using LibCONSTANTES.Competitions;
-using LibSVC.Competitions.Phases.EnchainementMatch;
 using LibMETIER.Calendrier;
-using LibLOCA.Calendriers;
-using LibLOCA.Classements.Temps;
-using LibSVC.Personnes;
-using LibLOCA.Competitions.Phases.EnchainementMatch;
 using LibMETIER.Classements;
-using LibLOCA.Classements;
 using LibMETIER.Competitions.Phases;
-using LibLOCA.Competitions.Temps;
-using LibSVC.Competitions.Temps;
 using LibSVC.Classements;
-using LibLOCA.Personnes;
 
 namespace LibSVC.Competitions.Phases
 {

@@ -1,5 +1,4 @@
 using System.Linq;
-using LibCONSTANTES.Partie;
 using LibMETIER.Calendrier;
 using LibMETIER.Competitions;
 using LibMETIER.Competitions.Phases;
@@ -12,11 +11,9 @@ using LibMEMOIRE.Partie;
 using LibLOCA;
 using LibSVC.Equipes;
 using LibMETIER;
-using LibCONSTANTES.Calendriers.CalendrierConstantes;
 using LibCONSTANTES.Competitions;
 using LibBDD;
 using System;
-using LibMETIER.Championnats;
 using LibSVC.Competitions;
 
 namespace LibSVC.Competitions.Phases

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LibCONSTANTES.Constantes;
 using LibMETIER.Competitions;
 using LibMETIER.Competitions.Phases;
-using LibMETIER.Competitions.Phases.PhasesClassements;
-using LibMETIER.Competitions.Regles.Phases;
 using LibSVC.Competitions.Phases.PhasesClassements;
 using LibSVC.Competitions.Phases.PhasesClassements.InternationalQualifiers;
 using LibSVC.Competitions.Phases.PhasesClassements.WorldCup;
@@ -15,8 +12,6 @@ using LibDAO.Calendriers;
 using LibSVC.Competitions.Nationales;
 using LibSVC.Competitions.Clubs;
 using LibSVC.Classements;
-using LibMETIER.Competitions.Leagues;
-using LibSVC.Competitions.Leagues;
 
 namespace LibSVC.Competitions.Phases
 {

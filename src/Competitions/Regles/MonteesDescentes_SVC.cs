@@ -4,7 +4,6 @@ using System.Linq;
 
 using LibBDD;
 
-using LibCONSTANTES.Joueurs;
 
 using LibMEMOIRE.Partie;
 

@@ -4,9 +4,6 @@ using LibMETIER.Contrats;
 using LibMETIER.Contrats.RaisonsRefus;
 using LibMETIER.Humains;
 using LibMETIER.Humains.Affinites;
-using LibMETIER.Humains.Entourages;
-using LibMETIER.Humains.Externes;
-using LibMETIER.Humains.Joueurs;
 using LibSVC.Equipes.Staffs;
 using System;
 

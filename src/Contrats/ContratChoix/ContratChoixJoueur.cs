@@ -1,11 +1,8 @@
 using LibDAO.Contrats;
 using LibMEMOIRE.Partie;
 using LibMETIER.Contrats;
-using LibMETIER.Equipes.ClassementsEquipes;
 using LibMETIER.Equipes.Clubs;
 using LibMETIER.Humains.Affinites;
-using LibMETIER.Humains.Entourages;
-using LibMETIER.Humains.Externes;
 using LibMETIER.Joueurs;
 using LibSVC.Competitions;
 using LibSVC.Competitions.Clubs;

@@ -5,7 +5,6 @@ using System;
 using LibSVC.Persons;
 using LibMETIER.Persons;
 using LibMETIER.Equipes.Clubs;
-using LibMETIER.Equipes.Sélections;
 
 namespace LibSVC.Contrats.ContratChoix
 {

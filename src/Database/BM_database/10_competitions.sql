@@ -288,3 +288,204 @@ CREATE TABLE DYN_classement_divisions (
     idt INTEGER NOT NULL,
     conf INTEGER NOT NULL
 );
+
+-- Standings per competition, phase and season (Classements_DAO): one row per team (idt); historique is the
+-- text form of the standings history (ClassementX.EtatsHistoriqueString). Plain leagues, groups, conferences.
+CREATE TABLE DYN_classement_classique (
+    id INTEGER PRIMARY KEY,
+    id_competition INTEGER NOT NULL,
+    id_phase INTEGER NOT NULL,
+    idt INTEGER NOT NULL,
+    annee INTEGER NOT NULL,
+    position INTEGER NOT NULL DEFAULT 0,
+    points INTEGER NOT NULL DEFAULT 0,
+    victoires INTEGER NOT NULL DEFAULT 0,
+    defaites INTEGER NOT NULL DEFAULT 0,
+    historique TEXT NOT NULL DEFAULT ''
+);
+
+CREATE TABLE DYN_classement_poules (
+    id INTEGER PRIMARY KEY,
+    id_competition INTEGER NOT NULL,
+    id_phase INTEGER NOT NULL,
+    idt INTEGER NOT NULL,
+    annee INTEGER NOT NULL,
+    groupe INTEGER NOT NULL DEFAULT 0,
+    position INTEGER NOT NULL DEFAULT 0,
+    points INTEGER NOT NULL DEFAULT 0,
+    victoires INTEGER NOT NULL DEFAULT 0,
+    defaites INTEGER NOT NULL DEFAULT 0,
+    historique TEXT NOT NULL DEFAULT ''
+);
+
+CREATE TABLE DYN_classement_conferences (
+    id INTEGER PRIMARY KEY,
+    id_competition INTEGER NOT NULL,
+    id_phase INTEGER NOT NULL,
+    idt INTEGER NOT NULL,
+    annee INTEGER NOT NULL,
+    conference INTEGER NOT NULL DEFAULT 0,
+    division INTEGER NOT NULL DEFAULT 0,
+    position INTEGER NOT NULL DEFAULT 0,
+    position_conference INTEGER NOT NULL DEFAULT 0,
+    position_division INTEGER NOT NULL DEFAULT 0,
+    points INTEGER NOT NULL DEFAULT 0,
+    victoires INTEGER NOT NULL DEFAULT 0,
+    defaites INTEGER NOT NULL DEFAULT 0,
+    victoires_conference INTEGER NOT NULL DEFAULT 0,
+    defaites_conference INTEGER NOT NULL DEFAULT 0,
+    historique TEXT NOT NULL DEFAULT ''
+);
+
+-- Final ranking of a competition per season; phase_elimination is the knockout phase a team went out in.
+CREATE TABLE DYN_classement_final (
+    id INTEGER PRIMARY KEY,
+    id_competition INTEGER NOT NULL,
+    idt INTEGER NOT NULL,
+    annee INTEGER NOT NULL,
+    position INTEGER NOT NULL DEFAULT 0,
+    phase_elimination INTEGER NOT NULL DEFAULT 0,
+    victoires INTEGER NOT NULL DEFAULT 0,
+    defaites INTEGER NOT NULL DEFAULT 0
+);
+
+-- Progress of each competition through its season (Championnats_DAO).
+CREATE TABLE DYN_avancement_championnat (
+    id_competition INTEGER PRIMARY KEY,
+    avancement INTEGER NOT NULL DEFAULT 0
+);
+
+-- Average level of the players of a league by reputation and sex, per tier (stars, good players, bench, weak),
+-- with the yearly salaries of each tier (CompetitionNiveauMoyen_DAO); the youth table is also by age.
+CREATE TABLE STA_competition_niveau_moyen_pro (
+    reputation INTEGER NOT NULL,
+    sexe INTEGER NOT NULL,
+    nb_joueur INTEGER NOT NULL DEFAULT 12,
+    min_star REAL NOT NULL DEFAULT 0,
+    max_star REAL NOT NULL DEFAULT 0,
+    min_bon REAL NOT NULL DEFAULT 0,
+    max_bon REAL NOT NULL DEFAULT 0,
+    min_remplacant REAL NOT NULL DEFAULT 0,
+    max_remplacant REAL NOT NULL DEFAULT 0,
+    min_mauvais REAL NOT NULL DEFAULT 0,
+    max_mauvais REAL NOT NULL DEFAULT 0,
+    nb_stars_approx INTEGER NOT NULL DEFAULT 0,
+    nb_bons_approx INTEGER NOT NULL DEFAULT 0,
+    nb_remplacants_approx INTEGER NOT NULL DEFAULT 0,
+    nb_mauvais_approx INTEGER NOT NULL DEFAULT 0,
+    salaire_annuel_star INTEGER NOT NULL DEFAULT 0,
+    salaire_annuel_bon INTEGER NOT NULL DEFAULT 0,
+    salaire_annuel_remplacant INTEGER NOT NULL DEFAULT 0,
+    salaire_annuel_mauvais INTEGER NOT NULL DEFAULT 0,
+    PRIMARY KEY (reputation, sexe)
+);
+
+CREATE TABLE STA_competition_niveau_moyen_espoir (
+    reputation INTEGER NOT NULL,
+    sexe INTEGER NOT NULL,
+    age INTEGER NOT NULL,
+    nb_joueur INTEGER NOT NULL DEFAULT 12,
+    min_star REAL NOT NULL DEFAULT 0,
+    max_star REAL NOT NULL DEFAULT 0,
+    min_bon REAL NOT NULL DEFAULT 0,
+    max_bon REAL NOT NULL DEFAULT 0,
+    min_remplacant REAL NOT NULL DEFAULT 0,
+    max_remplacant REAL NOT NULL DEFAULT 0,
+    min_mauvais REAL NOT NULL DEFAULT 0,
+    max_mauvais REAL NOT NULL DEFAULT 0,
+    nb_stars_approx INTEGER NOT NULL DEFAULT 0,
+    nb_bons_approx INTEGER NOT NULL DEFAULT 0,
+    nb_remplacants_approx INTEGER NOT NULL DEFAULT 0,
+    nb_mauvais_approx INTEGER NOT NULL DEFAULT 0,
+    taille_moyenne INTEGER NOT NULL DEFAULT 190,
+    PRIMARY KEY (reputation, sexe, age)
+);
+
+-- League news items (InformationsChampionnat_DAO); date in seconds (DateMetier), info1..info10 the item arguments.
+CREATE TABLE DYN_information_championnat (
+    id INTEGER PRIMARY KEY,
+    date INTEGER NOT NULL,
+    ligue_id INTEGER NOT NULL,
+    sujet TEXT NOT NULL DEFAULT '',
+    type INTEGER NOT NULL DEFAULT 0,
+    info1 INTEGER NOT NULL DEFAULT 0,
+    info2 INTEGER NOT NULL DEFAULT 0,
+    info3 INTEGER NOT NULL DEFAULT 0,
+    info4 INTEGER NOT NULL DEFAULT 0,
+    info5 INTEGER NOT NULL DEFAULT 0,
+    info6 INTEGER NOT NULL DEFAULT 0,
+    info7 INTEGER NOT NULL DEFAULT 0,
+    info8 INTEGER NOT NULL DEFAULT 0,
+    info9 INTEGER NOT NULL DEFAULT 0,
+    info10 TEXT NOT NULL DEFAULT ''
+);
+
+-- Host country of a national-team competition per season, and the teams qualified for it (CompetitionsNationales_DAO).
+CREATE TABLE DYN_lieu_competition (
+    id_competition INTEGER NOT NULL,
+    annee INTEGER NOT NULL,
+    id_pays INTEGER NOT NULL,
+    PRIMARY KEY (id_competition, annee)
+);
+
+CREATE TABLE DYN_equipe_qualifiee (
+    id_competition INTEGER NOT NULL,
+    id_equipe INTEGER NOT NULL,
+    annee INTEGER NOT NULL,
+    type_qualification INTEGER NOT NULL DEFAULT 0,
+    PRIMARY KEY (id_competition, id_equipe, annee)
+);
+
+-- Conferences of a championship (ConferenceChampionnat); their divisions are DYN_division_championnat.
+CREATE TABLE DYN_conference_championnat (
+    id INTEGER PRIMARY KEY,
+    id_competition INTEGER NOT NULL,
+    nom TEXT NOT NULL DEFAULT '',
+    has_playoffs INTEGER NOT NULL DEFAULT 0,
+    nombre_equipes_playoffs INTEGER NOT NULL DEFAULT 0
+);
+
+-- NBA rookie salary scale by draft pick and contract year (NBA_DAO).
+CREATE TABLE STA_nba_rookie_scale (
+    position INTEGER NOT NULL,
+    annee_contrat INTEGER NOT NULL,
+    salaire INTEGER NOT NULL,
+    PRIMARY KEY (position, annee_contrat)
+);
+
+-- Recruitment windows (PeriodesRecrutement_DAO): the theoretical ones of each competition (dates as text rules,
+-- limites_contrats "type:limit;...", types_contrats_sans_limites "type;...") and the dated ones of the season
+-- (dates in seconds).
+CREATE TABLE STA_periode_recrutement_theorique (
+    id INTEGER PRIMARY KEY,
+    id_competition INTEGER NOT NULL,
+    type_date_debut_negociations INTEGER NOT NULL DEFAULT 0,
+    date_debut_negociations TEXT NOT NULL DEFAULT '',
+    type_date_debut_signature INTEGER NOT NULL DEFAULT 0,
+    date_debut_signature TEXT NOT NULL DEFAULT '',
+    type_date_fin INTEGER NOT NULL DEFAULT 0,
+    date_fin TEXT NOT NULL DEFAULT '',
+    limites_contrats TEXT NOT NULL DEFAULT '',
+    types_contrats_sans_limites TEXT NOT NULL DEFAULT '',
+    limite_nb_joueurs INTEGER NOT NULL DEFAULT 255,
+    renouvellement INTEGER NOT NULL DEFAULT 1,
+    limite_nb_joueurs_etrangers INTEGER NOT NULL DEFAULT 255,
+    trades INTEGER NOT NULL DEFAULT 0,
+    type_periode INTEGER NOT NULL DEFAULT 0
+);
+
+CREATE TABLE DYN_periode_recrutement (
+    id INTEGER PRIMARY KEY,
+    id_competition INTEGER NOT NULL,
+    id_periode_theorique INTEGER NOT NULL DEFAULT 0,
+    date_debut_negociations INTEGER NOT NULL,
+    date_debut_signature INTEGER NOT NULL,
+    date_fin INTEGER NOT NULL,
+    limites_contrats TEXT NOT NULL DEFAULT '',
+    types_contrats_sans_limites TEXT NOT NULL DEFAULT '',
+    limite_nb_joueurs INTEGER NOT NULL DEFAULT 255,
+    renouvellement INTEGER NOT NULL DEFAULT 1,
+    limite_renouvellements INTEGER NOT NULL DEFAULT 255,
+    trades INTEGER NOT NULL DEFAULT 0,
+    type_periode INTEGER NOT NULL DEFAULT 0
+);

@@ -41,3 +41,26 @@ CREATE TABLE DYN_playoff_correspondance (
     conference INTEGER NOT NULL DEFAULT 0,
     groupe INTEGER NOT NULL DEFAULT 0
 );
+
+-- Score of each quarter of a played match (Matchs_DAO, ScoreQT).
+CREATE TABLE DYN_resultat_qt (
+    id_match INTEGER NOT NULL,
+    quart_temps INTEGER NOT NULL,
+    score_home INTEGER NOT NULL,
+    score_away INTEGER NOT NULL,
+    PRIMARY KEY (id_match, quart_temps)
+);
+
+-- Shooting references by competition and match length in minutes (InformationsTirsMatchs_DAO); id_competition 0
+-- holds the defaults used when a competition has no row of its own.
+CREATE TABLE STA_informations_tirs_matchs (
+    id_competition INTEGER NOT NULL,
+    duree_match INTEGER NOT NULL,
+    pourcentage_2pts REAL NOT NULL,
+    pourcentage_3pts REAL NOT NULL,
+    pourcentage_lf REAL NOT NULL,
+    part_tirs_3pts REAL NOT NULL,
+    PRIMARY KEY (id_competition, duree_match)
+);
+INSERT INTO STA_informations_tirs_matchs (id_competition, duree_match, pourcentage_2pts, pourcentage_3pts, pourcentage_lf, part_tirs_3pts)
+    VALUES (0, 40, 0.50, 0.35, 0.75, 0.38), (0, 48, 0.52, 0.36, 0.78, 0.40);

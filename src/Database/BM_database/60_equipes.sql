@@ -92,3 +92,22 @@ CREATE TABLE DYN_objectif (
     type_objectif_pre_decale INTEGER NOT NULL DEFAULT 255, -- 255 = not moved (Objectif.NON_DECALE)
     PRIMARY KEY (id_equipe, id_competition)
 );
+
+-- Collective tactics of a team (Tactiques_DAO; Tactiques_CONSTANTES enum values) and each player's shot tactic
+-- (PlayerShotTactic) in a team.
+CREATE TABLE DYN_tactique_equipe (
+    id_equipe INTEGER PRIMARY KEY,
+    type_formation INTEGER NOT NULL DEFAULT 0,
+    duree_possession INTEGER NOT NULL DEFAULT 0,
+    distance_tirs INTEGER NOT NULL DEFAULT 0,
+    rebonds_offensifs INTEGER NOT NULL DEFAULT 0,
+    pression_porteur INTEGER NOT NULL DEFAULT 0,
+    pression_hors_ballon INTEGER NOT NULL DEFAULT 0
+);
+
+CREATE TABLE DYN_tactique_individuelle (
+    id_joueur INTEGER NOT NULL,
+    id_equipe INTEGER NOT NULL,
+    autorisation_tir INTEGER NOT NULL DEFAULT 0,
+    PRIMARY KEY (id_joueur, id_equipe)
+);

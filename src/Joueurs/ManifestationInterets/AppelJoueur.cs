@@ -8,7 +8,6 @@ using LibMETIER.Geographie;
 using LibMETIER.Humains.Affinites;
 using LibMETIER.Joueurs;
 using LibMETIER.Joueurs.ManifestationInterets;
-using LibMETIER.Joueurs.Selection;
 using LibSVC.Contrats;
 using LibSVC.Equipes;
 using LibSVC.Geographie;

@@ -7,7 +7,7 @@ using LibMETIER.Equipes.Salle;
 namespace LibDAO.Equipes
 {
     /// <summary>
-    /// Arenas (table DYN_salle). capacite keeps the total of the stands of propriete_salle so that arenas can be
+    /// Arenas (table DYN_salle) and the crowds of the matches (table DYN_affluence). capacite keeps the total of the stands of propriete_salle so that arenas can be
     /// ranked in SQL; an arena of a country (id_equipe 0) lies in a city of DYN_ville.
     /// </summary>
     public class Salle_DAO
@@ -66,6 +66,24 @@ namespace LibDAO.Equipes
         {
             return Requete.Lire("SELECT s.id_salle FROM DYN_salle s INNER JOIN DYN_ville v ON v.id=s.id_ville WHERE v.id_pays=@pays " +
                 "ORDER BY s.capacite DESC, s.id_salle LIMIT @nombre", new { pays = id_pays, nombre }, r => Convert.ToInt32(r["id_salle"]));
+        }
+
+        /// <summary>Number of arenas in the cities of the country.</summary>
+        public static int RechercherLeNombreDeSallesDuPays(int id_pays)
+        {
+            return Requete.Entier("SELECT COUNT(*) FROM DYN_salle s INNER JOIN DYN_ville v ON v.id=s.id_ville WHERE v.id_pays=@pays", new { pays = id_pays });
+        }
+
+        /// <summary>Records the crowd of a match (table DYN_affluence).</summary>
+        public static void InsererAffluence(int id_match, int id_salle, int id_equipe, int affluence, DateTime date)
+        {
+            Requete.Modifier("INSERT OR REPLACE INTO DYN_affluence (id_match, id_salle, id_equipe, affluence, date) VALUES (@match, @salle, @equipe, @affluence, @date)",
+                new { match = id_match, salle = id_salle, equipe = id_equipe, affluence, date });
+        }
+
+        public static void ViderLaTableAffluence()
+        {
+            Requete.Modifier("DELETE FROM DYN_affluence", null);
         }
 
         private static object Parametres(SalleXML s)

@@ -242,5 +242,27 @@ namespace LibDAO.Statistiques
                 new { equipes = ids, amical = MATCH_AMICAL, minimum = Math.Max(1, tentativesMin), pourcentage },
                 r => new TupleStatJoueurDouble(Convert.ToInt32(r["id_joueur"]), Convert.ToDouble(r["pourcentage"])));
         }
+    
+        // --- Added for LibSVC.Statistiques.StatistiquesArchivesJoueurs_SVC (season archives) ---
+
+        public static List<StatistiquesArchivesJoueur> RechercherLesStatsArchiveesDeLEquipe(int id_equipe)
+        {
+            return Requete.Lire("SELECT * FROM DYN_statistiques_archives_joueur WHERE id_equipe=@id_equipe", new { id_equipe }, r => new StatistiquesArchivesJoueur(r));
+        }
+
+        public static List<StatistiquesArchivesJoueur> RechercherLesStatsArchiveesDeLaCompetition(int id_competition)
+        {
+            return Requete.Lire("SELECT * FROM DYN_statistiques_archives_joueur WHERE id_competition=@id_competition", new { id_competition }, r => new StatistiquesArchivesJoueur(r));
+        }
+
+        public static void InsererStatistiquesArchivees(StatistiquesArchivesJoueur a)
+        {
+            Requete.Modifier("INSERT INTO DYN_statistiques_archives_joueur (id_joueur, id_equipe, id_competition, type_competition, id_phase, nb_matchs, secondes, points, " +
+                "tirs_tentes, tirs_reussis, trois_pts_tentes, trois_pts_reussis, lf_tentes, lf_reussis, rebonds_off, rebonds_def, passes_decisives, interceptions, contres, " +
+                "balles_perdues, fautes, fautes_provoquees) VALUES (@IdJoueur, @IdEquipe, @IdCompetition, @TypeCompetition, @IdPhase, @NbMatchsJoues, @SecondesPeriode, " +
+                "@PointsTotalPeriode, @TirsTentesPeriode, @TirsReussisPeriode, @TirsA3ptsTentesPeriode, @TirsA3ptsReussisPeriode, @LFTentesPeriode, @LFReussisPeriode, " +
+                "@RebondsOffensifsPeriode, @RebondsDefensifsPeriode, @PassesDecisivesPeriode, @InterceptionsPeriode, @ContresPeriode, @BallesPerduesPeriode, @FautesPeriode, " +
+                "@FautesProvoqueesPeriode)", a);
+        }
     }
 }

@@ -9,7 +9,7 @@ namespace LibDAO.Tactiques
 {
     /// <summary>
     /// Team tactics (DYN_tactique_equipe, one row per team), individual shot tactics (DYN_tactique_individuelle),
-    /// line-ups (DYN_composition) and players lent to a team (DYN_joueur.equipe_disposition).
+    /// line-ups (DYN_composition) and players lent to a team (DYN_joueur.team_disposition_id).
     /// </summary>
     public static class Tactiques_DAO
     {
@@ -101,7 +101,7 @@ namespace LibDAO.Tactiques
         /// <summary>Records the team the player is lent to (0: none).</summary>
         public static void MettreUnJoueurADispositionDUneEquipe(Joueur joueur, int id_equipe)
         {
-            Requete.Modifier("UPDATE DYN_joueur SET equipe_disposition=@idt WHERE joueur_id=@idj", new { idt = id_equipe, idj = joueur.EtatCivil.IdJoueur });
+            Requete.Modifier("UPDATE DYN_joueur SET team_disposition_id=@idt WHERE joueur_id=@idj", new { idt = id_equipe, idj = joueur.EtatCivil.IdJoueur });
         }
     }
 }

@@ -2,14 +2,11 @@
 
 using System;
 using LibCONSTANTES;
-using LibDAO._Interface;
 using LibMETIER.Journal;
 using LibSVC;
-using LibTRANSVERSE.Exceptions;
 using LibTRANSVERSE.Helper;
 using LibLOCA;
 using LibTRANSVERSE;
-using LibSVC.Journals;
 using LibSVC.Calendriers;
 using LibSVC.Competitions;
 using LibMETIER.Competitions.Coefficients;

@@ -1,8 +1,6 @@
 using LibMEMOIRE.Partie;
-using LibSVC.Competitions.Calendriers.MatchsPoules;
 using LibSVC.Evenements;
 using LibSVC.Geographie;
-using LibSVC.SQLite;
 using LibTRANSVERSE.Helper;
 using System;
 using System.Data.SQLite;

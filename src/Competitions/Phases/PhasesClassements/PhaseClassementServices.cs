@@ -11,7 +11,6 @@ using LibMETIER.Competitions;
 using LibMETIER.Competitions.Clubs;
 using LibMETIER.Competitions.Nationales;
 using LibMETIER.Competitions.Phases;
-using LibMETIER.Competitions.Regles.Phases;
 using LibMETIER.Dates;
 using LibMETIER.Equipes;
 using LibMETIER.IHM;

@@ -1,10 +1,7 @@
 using LibMEMOIRE.Partie;
 using LibSVC.Classements;
-using LibSVC.Competitions.Calendriers.MatchsPoules;
 using LibSVC.Equipes;
 using LibSVC.Geographie;
-using LibSVC.SQLite;
-using LibSVC.Transferts;
 using LibTRANSVERSE.Helper;
 using System;
 using System.Collections.Generic;

@@ -1,9 +1,7 @@
-using LibCONSTANTES.Classements;
 using LibMEMOIRE.Partie;
 using LibMETIER.Calendrier;
 using LibMETIER.Competitions;
 using LibMETIER.Competitions.Nationales;
-using LibMETIER.Compteurs;
 using LibSVC.Competitions.Nationales;
 using LibTRANSVERSE.Helper;
 using System;

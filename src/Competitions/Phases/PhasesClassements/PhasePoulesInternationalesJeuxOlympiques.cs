@@ -1,15 +1,11 @@
-using LibCONSTANTES.Classements;
 using LibMEMOIRE.Partie;
 using LibMETIER.Calendrier;
 using LibMETIER.Competitions;
 using LibMETIER.Competitions.Nationales;
-using LibMETIER.Compteurs;
 using LibSVC.Competitions.Nationales;
 using LibTRANSVERSE.Helper;
 using System.Data.SQLite;
 using LibLOCA;
-using LibSVC.Competitions.Calendriers.DetailCreationJourneeCoupe;
-using LibSVC.Competitions.Calendriers;
 
 namespace LibSVC.Competitions.Phases.PhasesClassements
 {

@@ -1,15 +1,11 @@
 using LibMETIER.Competitions.Nationales;
 using LibMETIER.IHM;
-using LibMETIER.Phases.Generator;
 using LibMEMOIRE.Partie;
 using LibSVC.Classements;
 using LibSVC.Competitions.Nationales;
 using LibSVC.Equipes;
 using LibSVC.Geographie;
-using LibSVC.SQLite;
-using LibSVC.Transferts;
 using LibTRANSVERSE.Helper;
-using LibTRANSVERSE.Threading;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;

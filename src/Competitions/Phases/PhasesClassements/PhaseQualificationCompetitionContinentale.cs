@@ -1,15 +1,10 @@
-using LibCONSTANTES.Classements;
 using LibMEMOIRE.Partie;
 using LibMETIER.Calendrier;
 using LibMETIER.Competitions;
 using LibMETIER.Competitions.Nationales;
-using LibMETIER.Compteurs;
 using LibMETIER.Equipes;
-using LibSVC.Competitions.Calendriers;
-using LibSVC.Competitions.Calendriers.DetailCreationJourneeCoupe;
 using LibSVC.Competitions.Nationales;
 using LibSVC.Equipes;
-using LibSVC.StatistiquesGlobales;
 using LibTRANSVERSE;
 using LibTRANSVERSE.Helper;
 using System;

@@ -1,12 +1,7 @@
-using LibCONSTANTES.Joueurs;
 using LibCONSTANTES.Competitions;
-using LibCONSTANTES.Evenements;
-using LibCONSTANTES.Match;
 using LibDAO.Calendriers;
 using LibDAO.Classements;
 using LibDAO.Competitions;
-using LibDAO.Competitions.Phases;
-using LibMEMOIRE.InformationsChampionnat;
 using LibMEMOIRE.Partie;
 using LibMETIER.Calendrier;
 using LibMETIER.Classements;
@@ -23,8 +18,6 @@ using LibSVC.Competitions.Nationales;
 using LibSVC.Equipes;
 using LibSVC.Equipes.Clubs;
 using LibSVC.Evenements;
-using LibSVC.Match;
-using LibTRANSVERSE.Extentions;
 using LibTRANSVERSE.Helper;
 using System;
 using System.Collections.Generic;
@@ -32,7 +25,6 @@ using System.Data.SQLite;
 using System.Linq;
 using System.Xml.XPath;
 using LibLOCA;
-using LibSVC.Competitions.Calendriers;
 using PM = LibMEMOIRE.Partie.Partie_Memoire;
 
 namespace LibSVC.Competitions.Phases.PhasesClassements

@@ -1,4 +1,3 @@
-using LibCONSTANTES.Classements;
 using LibDAO.Classements;
 using LibDAO.Equipes;
 using LibMEMOIRE.Partie;

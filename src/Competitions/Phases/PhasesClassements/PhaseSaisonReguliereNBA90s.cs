@@ -1,14 +1,8 @@
 using LibMETIER.Competitions.Clubs;
 using LibMETIER.Evenements;
-using LibMETIER.Pays;
 using LibMEMOIRE.Partie;
 using LibSVC.Classements;
-using LibSVC.Competitions.Calendriers;
 using LibSVC.Equipes;
-using LibSVC.InformationsClub;
-using LibSVC.Pays;
-using LibSVC.SQLite;
-using LibSVC.Transferts;
 using LibTRANSVERSE.Helper;
 using System.Data.SQLite;
 

@@ -13,7 +13,6 @@ using LibMETIER.Competitions;
 using LibMETIER.Equipes;
 using LibMETIER.Dates;
 using LibBDD;
-using LibDAO.Compta;
 using LibCONSTANTES.Calendriers;
 using LibLOCA;
 using LibSVC.Competitions;
@@ -22,7 +21,6 @@ using LibSVC.Competitions.Phases;
 using LibSVC.Classements;
 using LibSVC.Calendriers;
 using LibSVC.Objectifs;
-using LibSVC.Jours;
 using LibMETIER.IHM;
 using LibDAO.Calendriers;
 

@@ -16,6 +16,7 @@ using LibTRANSVERSE.Helper;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
+using LibSVC.Evenements;
 
 
 namespace LibSVC.Competitions.Phases.PhasesEliminations

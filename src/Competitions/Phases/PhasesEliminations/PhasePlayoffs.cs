@@ -10,7 +10,6 @@ using LibSVC.Equipes;
 using LibSVC.Calendriers;
 using LibLOCA;
 using LibCONSTANTES.Calendriers;
-using LibLOCA.LocalizationServices;
 using LibMETIER.Competitions;
 using LibSVC.Competitions;
 using LibCONSTANTES.Parties;

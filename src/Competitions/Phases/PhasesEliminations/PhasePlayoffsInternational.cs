@@ -20,7 +20,6 @@ using LibSVC.Competitions.Nationales;
 using LibSVC.Equipes;
 using LibSVC.Evenements;
 using LibTRANSVERSE.Helper;
-using LibTRANSVERSE.Math;
 
 namespace LibSVC.Competitions.Phases.PhasesEliminations
 {

@@ -7,7 +7,7 @@ namespace LibDAO.Competitions.Regles
     /// </summary>
     public static class Phases_DAO
     {
-        private const string Colonnes = "id_competition, ordre, type, type_classement, provenance_equipes, type_date_debut, date_debut, ecart_matchs, nombre_matchs, " +
+        private const string Colonnes = "id_competition, ordre, type_phase, type_classement, provenance_equipes, type_date_debut, date_debut, ecart_matchs, nombre_matchs, " +
             "nombre_groupes, nombre_equipes_par_groupe, nombre_equipes_total, nombre_equipes_qualifiees_par_groupe, numero_depart_groupes, type_nommage_groupes, " +
             "type_repartition, type_groupe, report_classement, is_active, recompenses_journee_annulees, recompenses_semaine_annulees, recompenses_mois_annulees, " +
             "nombre_equipes_qualifiees, nombre_matchs_finale, tour_max";
@@ -17,7 +17,7 @@ namespace LibDAO.Competitions.Regles
             var elimination = phase as PhaseElimination;
             return new
             {
-                id = phase.Id, id_competition = phase.IdCompetition, ordre = phase.Ordre, type = phase.Type, type_classement = (byte)phase.TypeClassement,
+                id = phase.Id, id_competition = phase.IdCompetition, ordre = phase.Ordre, type_phase = phase.Type, type_classement = (byte)phase.TypeClassement,
                 provenance_equipes = phase.ProvenanceEquipes, type_date_debut = (byte)phase.TypeDateDebut, date_debut = phase.DateDebut, ecart_matchs = phase.EcartMatchs,
                 nombre_matchs = phase.NombreMatchs, nombre_groupes = phase.NombreGroupes, nombre_equipes_par_groupe = phase.NombreEquipesParGroupe,
                 nombre_equipes_total = phase.NombreEquipesTotal, nombre_equipes_qualifiees_par_groupe = phase.NombreEquipesQualifieesParGroupe,
