@@ -101,5 +101,27 @@ namespace LibDAO.Contrats
         {
             RequetesDAO.Ecrire("UPDATE DYN_besoin_joueur_equipe SET phase=@phase WHERE id=@id", "@phase", reussi ? PHASE_SATISFAIT : PHASE_RECHERCHE, "@id", trade.IdBesoin);
         }
+    
+        /// <summary>Open needs of one team (searching, offer or trade sent, interest shown).</summary>
+        public static List<BesoinJoueurEquipe> RechercherLesBesoinsEnRechercheDeLEquipe(int id_equipe)
+        {
+            return Rechercher("id_equipe=@id_equipe AND phase NOT IN (@analyse, @satisfait)", "@id_equipe", id_equipe, "@analyse", PHASE_ANALYSE_DEMANDEE, "@satisfait", PHASE_SATISFAIT);
+        }
+
+        /// <summary>Drops the team's pending analysis requests once the analysis is done.</summary>
+        public static void SupprimerLesDemandesDAnalyse(int id_equipe)
+        {
+            RequetesDAO.Ecrire("DELETE FROM DYN_besoin_joueur_equipe WHERE id_equipe=@id_equipe AND phase=@analyse", "@id_equipe", id_equipe, "@analyse", PHASE_ANALYSE_DEMANDEE);
+        }
+
+        /// <summary>Drops every need and approached player (end of season).</summary>
+        public static void ViderTable()
+        {
+            RequetesDAO.EnTransaction(cnx =>
+            {
+                RequetesDAO.Ecrire(cnx, "DELETE FROM DYN_besoin_joueur_equipe_joueur");
+                RequetesDAO.Ecrire(cnx, "DELETE FROM DYN_besoin_joueur_equipe");
+            });
+        }
     }
 }

@@ -489,5 +489,12 @@ namespace LibDAO.Contrats
         private static int Jour(DateTime d) => d == DateTime.MinValue ? 0 : d.Day;
         private static int Mois(DateTime d) => d == DateTime.MinValue ? 0 : d.Month;
         private static int Annee(DateTime d) => d == DateTime.MinValue ? 0 : d.Year;
+    
+        /// <summary>Salary-cap exceptions (type_exception above Normal) of the team's signed contracts starting on or after the date.</summary>
+        public static List<byte> RechercherLesExceptionsUtilisees(int id_equipe, DateTime depuis)
+        {
+            return RequetesDAO.Lire("SELECT type_exception FROM DYN_contrat WHERE id_equipe=@id_equipe AND accepte IN (@en_vigueur, @signe) AND type_exception>@normal AND " + DEBUT + ">=@depuis",
+                r => Convert.ToByte(r["type_exception"]), P("@id_equipe", id_equipe, "@normal", (byte)ContratType.Normal, "@depuis", depuis.Year * 10000 + depuis.Month * 100 + depuis.Day));
+        }
     }
 }
