@@ -31,6 +31,7 @@ using LibSVC.Objectifs;
 using LibSVC.Persons;
 using LibSVC.Recompenses;
 using LibTRANSVERSE.Helper;
+using Helper = LibTRANSVERSE.Helper;
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;

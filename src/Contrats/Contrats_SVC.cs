@@ -1542,7 +1542,7 @@ namespace LibSVC.Contrats
                 {
                     string personGenre = Design_SVC.RechercherStringSexe(mc.Sexe);
                     string message_ligue = Localisation.GetStringFromResources("INFO_LIGUE_TITRE_25_" + Partie_Memoire.random.Next(0, 4) + personGenre).Replace("#t1", Equipes_SVC.RechercherEquipeParId(id_equipe_qui_licencie).NomCourtEquipe).Replace("#c1", mc.NomCourt);
-                    LibSVC.Competitions.InformationsChampionnat_SVC.envoyerInformationLigue(Partie_Memoire.DateActuelle, id_championnat, message_ligue, 25, mc.IdPerson, id_equipe_qui_licencie);
+                    LibSVC.Competitions.InformationsChampionnat_SVC.envoyerInformationLigue(Partie_Memoire.DateActuelle, id_championnat, message_ligue, 25, mc.IdPerson, id_equipe_qui_licencie, 0, 0, 0, 0, 0, 0, 0);
                 }
 
                 if (mc.IdPerson == Partie_Memoire.Coach_id)
@@ -1552,7 +1552,7 @@ namespace LibSVC.Contrats
 
                     string expediteur = Localisation.GetStringFromResources("TITRE_DIRIGEANT");
                     string message = Localisation.GetStringFromResources("MESSAGE_SUJET_86");
-                    LibSVC.Messageries.Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, expediteur, message, 5007, mc.IdPerson, id_equipe_qui_licencie, motif);
+                    LibSVC.Messageries.Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, expediteur, message, 5007, mc.IdPerson, id_equipe_qui_licencie, motif, 0, 0, 0, 0, 0, 0);
                     Messagerie_SVC.SupprimerEmailsParType(10002);
                 }
                 EtatJoueurs_SVC.GererLaSatisfactionQuandCoachQuiQuitteSonEquipe(mc, Equipes_SVC.RechercherEquipeParId(id_equipe_qui_licencie));
@@ -1949,7 +1949,7 @@ namespace LibSVC.Contrats
                             typecontrat = exception_suppr;
                         }
 
-                        Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, expediteur, message, 5031, 0, joueur.EtatCivil.IdJoueur, contratspendings[i].TypeContrat, LibMETIER.Dates.DateMetier.RechercherNombreSecondesDansLaDate(contratspendings[i].DateDebutContrat), contratspendings[i] is ContratJoueurPigisteMedical ? ((ContratJoueurPigisteMedical)contratspendings[i]).IdJoueurBlesse : 0, equipe.ChampionnatId, typecontrat, (int)contratspendings[i].TypeException);
+                        Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, expediteur, message, 5031, 0, joueur.EtatCivil.IdJoueur, contratspendings[i].TypeContrat, LibMETIER.Dates.DateMetier.RechercherNombreSecondesDansLaDate(contratspendings[i].DateDebutContrat), contratspendings[i] is ContratJoueurPigisteMedical ? ((ContratJoueurPigisteMedical)contratspendings[i]).IdJoueurBlesse : 0, equipe.ChampionnatId, typecontrat, (int)contratspendings[i].TypeException, 0);
                     }
                 }
 

@@ -77,12 +77,12 @@ namespace LibSVC.Contrats
                         // game random.
                         string messageNewjoueur = Localisation.GetStringFromResources("TITRE_INFO_LIGUE_6_" + Partie_Memoire.random.Next(0, 5).ToString() + sexe_string).Replace("#t1", contrat.Equipe.NomCourtEquipe).Replace("#j1", contrat.Joueur.EtatCivil.NomCourt);
                         int id_ch = EquipesClubs_SVC.RechercherChampionnatIdFromEquipe(contrat.Equipe.IdEquipe);
-                        InformationsChampionnat_SVC.envoyerInformationLigue(Partie_Memoire.DateActuelle, id_ch, messageNewjoueur, 1, idj, contrat.Equipe.IdEquipe);
+                        InformationsChampionnat_SVC.envoyerInformationLigue(Partie_Memoire.DateActuelle, id_ch, messageNewjoueur, 1, idj, contrat.Equipe.IdEquipe, 0, 0, 0, 0, 0, 0, 0);
                         if (contrat.Equipe.IdEquipe == Partie_Memoire.Equipe_id)
                         {
                             string _message_admin = Localisation.GetStringFromResources("MESSAGE_ADMIN");
                             string _message = Localisation.GetStringFromResources("MESSAGE_NOUVEAU_JOUEUR" + sexe_string).Replace("#j1", joueur.EtatCivil.NomComplet);
-                            Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, _message_admin, _message, 5022, idj, 0, contrat.Equipe.IdEquipe);
+                            Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, _message_admin, _message, 5022, idj, 0, contrat.Equipe.IdEquipe, 0, 0, 0, 0, 0, 0);
                         }
                     }
                     else if (ancienne_equipe == 0)
@@ -91,7 +91,7 @@ namespace LibSVC.Contrats
                         idequipe_concernee = contrat.Equipe.IdEquipe;
                         int id_ch = EquipesClubs_SVC.RechercherChampionnatIdFromEquipe(contrat.Equipe.IdEquipe);
                         string messageNewjoueur = Localisation.GetStringFromResources("TITRE_INFO_LIGUE_6_" + Partie_Memoire.random.Next(0, 5).ToString() + sexe_string).Replace("#t1", contrat.Equipe.NomCourtEquipe).Replace("#j1", contrat.Joueur.EtatCivil.NomCourt);
-                        InformationsChampionnat_SVC.envoyerInformationLigue(Partie_Memoire.DateActuelle, id_ch, messageNewjoueur, 1, idj, contrat.Equipe.IdEquipe);
+                        InformationsChampionnat_SVC.envoyerInformationLigue(Partie_Memoire.DateActuelle, id_ch, messageNewjoueur, 1, idj, contrat.Equipe.IdEquipe, 0, 0, 0, 0, 0, 0, 0);
                         messageSubject = Localisation.GetStringFromResources("MESSAGE_ADMIN");
                         messageBody = Localisation.GetStringFromResources("MESSAGE_NOUVEAU_JOUEUR" + sexe_string).Replace("#j1", joueur.EtatCivil.NomCourt);
                         idClubConcerne = 5022;
@@ -106,7 +106,7 @@ namespace LibSVC.Contrats
                             idequipe_concernee = contrat.Equipe.IdEquipe;
                             int id_ch = EquipesClubs_SVC.RechercherChampionnatIdFromEquipe(contrat.Equipe.IdEquipe);
                             string messageNewjoueur = Localisation.GetStringFromResources("TITRE_INFO_LIGUE_6_" + Partie_Memoire.random.Next(0, 5).ToString() + sexe_string).Replace("#t1", contrat.Equipe.NomCourtEquipe).Replace("#j1", contrat.Joueur.EtatCivil.NomCourt);
-                            InformationsChampionnat_SVC.envoyerInformationLigue(Partie_Memoire.DateActuelle, id_ch, messageNewjoueur, 1, idj, contrat.Equipe.IdEquipe);
+                            InformationsChampionnat_SVC.envoyerInformationLigue(Partie_Memoire.DateActuelle, id_ch, messageNewjoueur, 1, idj, contrat.Equipe.IdEquipe, 0, 0, 0, 0, 0, 0, 0);
                             messageSubject = Localisation.GetStringFromResources("MESSAGE_ADMIN");
                             messageBody = Localisation.GetStringFromResources("MESSAGE_NOUVEAU_JOUEUR" + sexe_string).Replace("#j1", joueur.EtatCivil.NomCourt);
                             idClubConcerne = 5022;
@@ -131,7 +131,7 @@ namespace LibSVC.Contrats
                                 messageBody = Localisation.GetStringFromResources("MESSAGE_NOUVEAU_JOUEUR" + sexe_string).Replace("#j1", joueur.EtatCivil.NomCourt);
                             }
                             // Type 2 also carries the previous team and the contract id.
-                            InformationsChampionnat_SVC.envoyerInformationLigue(Partie_Memoire.DateActuelle, id_ch, messageInfoLigue, 2, idj, contrat.Equipe.IdEquipe, joueur.EtatCivil.IdEquipe, contrat.Contrat.Id);
+                            InformationsChampionnat_SVC.envoyerInformationLigue(Partie_Memoire.DateActuelle, id_ch, messageInfoLigue, 2, idj, contrat.Equipe.IdEquipe, joueur.EtatCivil.IdEquipe, contrat.Contrat.Id, 0, 0, 0, 0, 0);
                             messageSubject = Localisation.GetStringFromResources("MESSAGE_ADMIN");
                             idClubConcerne = 5023;
                         }
@@ -158,14 +158,14 @@ namespace LibSVC.Contrats
                         Achievements_SVC.AjouterAchievment("RECRUTEMENT");
                     }
 
-                    Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, messageSubject, messageBody, idClubConcerne, idj, idClubConcerne, idequipe_concernee, joueur.EtatCivil.IdEquipe, contrat.Contrat.Id);
+                    Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, messageSubject, messageBody, idClubConcerne, idj, idClubConcerne, idequipe_concernee, joueur.EtatCivil.IdEquipe, contrat.Contrat.Id, 0, 0, 0, 0);
                 }
                 else if (index_eq != -1 && contrat.Equipe.IdEquipe != Partie_Memoire.Equipe_id)
                 {
                     messageSubject = Localisation.GetStringFromResources("MESSAGE_ADMIN");
                     messageBody = Localisation.GetStringFromResources("TITRE_CONTRAT_REFUSE" + sexe_string).Replace("#j1", joueur.EtatCivil.NomCourt);
                     idClubConcerne = 7;
-                    Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, messageSubject, messageBody, idClubConcerne, idj, contrat.Equipe.IdEquipe, (int)contrat.Refus);
+                    Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, messageSubject, messageBody, idClubConcerne, idj, contrat.Equipe.IdEquipe, (int)contrat.Refus, 0, 0, 0, 0, 0, 0);
                 }
                 else if (JoueursSuivis_SVC.isJoueurSuivi(idj) && contrat.Equipe.IdEquipe != Partie_Memoire.Equipe_id)
                 {
@@ -212,7 +212,7 @@ namespace LibSVC.Contrats
                 int id_ch = EquipesClubs_SVC.RechercherChampionnatIdFromEquipe(ccj.Equipe.IdEquipe);
                 string sexe_string = Design_SVC.RechercherStringSexe(ccj.Joueur.EtatCivil.Sexe);
                 string messageInfoLigue = Localisation.GetStringFromResources("INFO_LIGUE_TITRE_14" + sexe_string).Replace("#j1", ccj.Joueur.EtatCivil.NomCourt).Replace("#t1", ccj.Equipe.NomCourtEquipe);
-                InformationsChampionnat_SVC.envoyerInformationLigue(Partie_Memoire.DateActuelle, id_ch, messageInfoLigue, 14, idj, ccj.Equipe.IdEquipe, ancienne_equipe);
+                InformationsChampionnat_SVC.envoyerInformationLigue(Partie_Memoire.DateActuelle, id_ch, messageInfoLigue, 14, idj, ccj.Equipe.IdEquipe, ancienne_equipe, 0, 0, 0, 0, 0, 0);
 
                 // Bank entries are made only for the manager's club, not for other clubs. Each
                 // side gets a transaction plus a budget update so the two stay in step. For a
@@ -220,14 +220,14 @@ namespace LibSVC.Contrats
                 if (Partie_Memoire.Equipe_id == ccj.Equipe.IdEquipe)
                 {
                     // sortie d'argent
-                    Banque_SVC.addTransaction(Partie_Memoire.Equipe_id, (byte)TypeTransaction.TRANSFERTS, Partie_Memoire.DateActuelle, -transfert.Montant);
+                    Banque_SVC.addTransaction(Partie_Memoire.Equipe_id, (byte)TypeTransaction.TRANSFERTS, Partie_Memoire.DateActuelle, -transfert.Montant, true);
                     Budgets_SVC.MiseAJourBudgetActuelEquipe(ccj.Equipe.IdEquipe, -transfert.Montant);
                 }
 
                 if (Partie_Memoire.Equipe_id == ancienne_equipe)
                 {
                     // entrée d'argent
-                    Banque_SVC.addTransaction(Partie_Memoire.Equipe_id, (byte)TypeTransaction.TRANSFERTS, Partie_Memoire.DateActuelle, transfert.Montant);
+                    Banque_SVC.addTransaction(Partie_Memoire.Equipe_id, (byte)TypeTransaction.TRANSFERTS, Partie_Memoire.DateActuelle, transfert.Montant, true);
                     Budgets_SVC.MiseAJourBudgetActuelEquipe(ancienne_equipe, transfert.Montant);
                 }
 
@@ -266,7 +266,7 @@ namespace LibSVC.Contrats
                             string sexe_string = Design_SVC.RechercherStringSexe(joueur.EtatCivil.Sexe);
                             string _message_admin = Localisation.GetStringFromResources("MESSAGE_ADMIN");
                             string _message = Localisation.GetStringFromResources("MESSAGE_JOUEUR_REFUS_OFFRE" + sexe_string).Replace("#j1", joueur.EtatCivil.NomCourt).Replace("#t1", Equipes_SVC.RechercherNomCourtEquipe(Contrats[index_a].Equipe.IdEquipe));
-                            Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, _message_admin, _message, 45, 0, joueur.EtatCivil.IdJoueur, Contrats[index_a].Equipe.IdEquipe);
+                            Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, _message_admin, _message, 45, 0, joueur.EtatCivil.IdJoueur, Contrats[index_a].Equipe.IdEquipe, 0, 0, 0, 0, 0, 0);
                         }
                     }
                 }

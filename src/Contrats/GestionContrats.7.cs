@@ -262,7 +262,7 @@ namespace LibSVC.Contrats
 													.Replace("#j1", joueur.EtatCivil.NomCourt)
 													.Replace("#t1", equipe.NomCourtEquipe);
 
-							Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, expediteur, sujet, 11, 0, idj, bje.Id_equipe);
+							Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, expediteur, sujet, 11, 0, idj, bje.Id_equipe, 0, 0, 0, 0, 0, 0);
 						}
 					}
 				}
@@ -563,7 +563,7 @@ namespace LibSVC.Contrats
 							var sexe = Design_SVC.RechercherStringSexe(joueur.EtatCivil.Sexe);
 							var sujet = Localisation.GetStringFromResources("SUJET_MESSAGE_11_0" + sexe).Replace("#j1", joueur.EtatCivil.NomCourt).Replace("#t1", equipe.NomCourtEquipe);
 
-							Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, expediteur, sujet, 11, 0, id_joueur, equipe.IdEquipe);
+							Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, expediteur, sujet, 11, 0, id_joueur, equipe.IdEquipe, 0, 0, 0, 0, 0, 0);
 						}
 					}
 				}

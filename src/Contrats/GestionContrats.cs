@@ -319,5 +319,306 @@ namespace LibSVC.Contrats
                 Monitoring.Exception(ex, nomClasse + " > " + MethodInfoHelper.GetCurrentMethod(), Partie_Memoire.DateActuelle);
             }
         }
+
+        /// <summary>
+        /// A coach decides on his pending offers. National-team offers go through
+        /// Choisir_contrat_coach_international. Among club offers, the highest positive Calcul wins,
+        /// and a refused offer wins only with an interest of 50 or more. When every club offer is
+        /// refused, the user's club is told why and keeps ten days to improve its offer. The other
+        /// clubs' offers are withdrawn so that those clubs can approach another coach.
+        /// </summary>
+        public static void Choisir_contrat_coach(int idc)
+        {
+            try
+            {
+                List<ContratPerson> contratspendings = Contrats_SVC.rechercherContratsPendingsPerson(idc).Where(u => u.TypeNegociation != 2).ToList();
+                List<ContratPerson> contratsNationaux = contratspendings.Where(u => u.TypeContrat == (byte)Contrat_Person.TYPE_CONTRAT_PERSON.COACH_NATIONAL).ToList();
+                if (contratsNationaux.Count > 0)
+                {
+                    Choisir_contrat_coach_international(idc, contratsNationaux);
+                }
+
+                byte type = (byte)Contrat_Person.TYPE_CONTRAT_PERSON.COACH_CLUB;
+                List<ContratChoixCoachClub> contrats = contratspendings.Where(u => u.TypeContrat == type).Select(u => new ContratChoixCoachClub(u)).ToList();
+                if (contrats.Count == 0 || Contrats_SVC.rechercherContratsSignesCoach(idc, type) != null)
+                {
+                    return;
+                }
+
+                LibMETIER.Persons.Person person = LibSVC.Persons.Persons_SVC.GetPersonById(idc);
+                string sexe = Design_SVC.RechercherStringSexe(person.Sexe);
+                int ancienne_equipe = person.EquipeId;
+                // The sort is stable, so the earliest offer wins a tie, as in the national choice.
+                ContratChoixCoachClub choisi = contrats.Where(u => u.Calcul > 0 && (u.Refus == 0 || u.InteretGlobal >= 50)).OrderByDescending(u => u.Calcul).FirstOrDefault();
+
+                if (choisi != null)
+                {
+                    int type_email = 0;
+                    if (ancienne_equipe == 0)
+                    {
+                        Contrats_SVC.AccepterContratCoachLibre(idc, choisi);
+                        type_email = 5038;
+                    }
+                    else if (choisi.Contrat.Accepte == 2)
+                    {
+                        Contrats_SVC.AccepterContratCoachNonLibre(idc, choisi);
+                        type_email = 5039;
+                    }
+
+                    if (type_email > 0 && choisi.Equipe.IdEquipe == Partie_Memoire.Equipe_id)
+                    {
+                        string contenu_email = Localisation.GetStringFromResources("MESSAGE_NOUVEAU_JOUEUR" + sexe).Replace("#j1", person.NomCourt);
+                        Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, Localisation.GetStringFromResources("MESSAGE_ADMIN"), contenu_email, type_email, 0, person.IdPerson, choisi.Equipe.IdEquipe, ancienne_equipe, choisi.Contrat.Id, 0, 0, 0, 0);
+                    }
+                    else
+                    {
+                        ContratChoixCoachClub offreUtilisateur = contrats.FirstOrDefault(u => u.Equipe.IdEquipe == Partie_Memoire.Equipe_id && u != choisi);
+                        if (offreUtilisateur != null)
+                        {
+                            string contenu_email = Localisation.GetStringFromResources("TITRE_CONTRAT_REFUSE" + sexe).Replace("#j1", person.NomCourt);
+                            Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, Localisation.GetStringFromResources("MESSAGE_ADMIN"), contenu_email, 0x98, 0, person.IdPerson, choisi.Equipe.IdEquipe, (int)choisi.Refus, offreUtilisateur.Equipe.IdEquipe, 0, 0, 0, 0);
+                        }
+                    }
+
+                    SupprimerContratsCoach(idc, type);
+                }
+                else
+                {
+                    for (int j = 0; j < contrats.Count; j++)
+                    {
+                        if (contrats[j].Equipe.IdEquipe != Partie_Memoire.Equipe_id)
+                        {
+                            Contrats_SVC.supprimerContratPending(contrats[j].Contrat);
+                            continue;
+                        }
+
+                        string contenu_email = Localisation.GetStringFromResources("MESSAGE_REFUS_CONTRAT").Replace("#j1", person.NomCourt);
+                        Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, Localisation.GetStringFromResources("MESSAGE_ADMIN"), contenu_email, 0x97, String_Utils.SerializeObject(contrats[j].RaisonsDuRefus), person.IdPerson, contrats[j].Equipe.IdEquipe, 0, 0, 0, 0, 0, 0);
+
+                        // Marked as refused, the offer is left out of the next choice until the
+                        // club sends a new one.
+                        contrats[j].Contrat.TypeNegociation = 2;
+                        Contrats_SVC.PersistContratPerson(contrats[j].Contrat);
+
+                        DateTime date_limite = Partie_Memoire.DateActuelle.AddDays(10);
+                        List<IEvenement> evenements = LibSVC.Evenements.Evenement.rechercherEvenementsParArgId12EtFonction("limite_envoi_contrat_staff", person.IdPerson, contrats[j].Equipe.IdEquipe);
+                        if (evenements != null && evenements.Count > 0)
+                        {
+                            evenements[0].Date = date_limite;
+                            Evenements_SVC.UpdateDateEvenement(evenements[0]);
+                        }
+                        else
+                        {
+                            Evenements_SVC.AjouterEvenement(0, date_limite, new LimiteEnvoiContratStaff(), person.IdPerson, contrats[j].Equipe.IdEquipe, 0, 0, 0, 0, 0, 0, 0, "");
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Monitoring.Exception(ex, nomClasse + " > " + MethodInfoHelper.GetCurrentMethod("Choisir_contrat_coach"), Partie_Memoire.DateActuelle);
+            }
+        }
+
+        /// <summary>
+        /// Withdraws the coach's pending offers of this kind (club or national). The decision event
+        /// is removed once no offer at all is left.
+        /// </summary>
+        private static void SupprimerContratsCoach(int idc, byte type_contrat)
+        {
+            Contrats_SVC.supprimerContratsPendingsPersonne(idc, type_contrat);
+            if (Contrats_SVC.rechercherContratsPendingsPerson(idc).Count == 0)
+            {
+                LibSVC.Evenements.Evenement.supprimerEvenementsParArgIdEtFonction("choisir_contrat_coach", idc);
+            }
+        }
+
+        /// <summary>
+        /// The club offers its coach a renewal of one or two more seasons.
+        /// </summary>
+        public static void envoyerRenouvellementCoachClub(LibMETIER.Persons.Person coach, Equipe equipe)
+        {
+            EnvoyerRenouvellementCoach(coach, equipe, (byte)Contrat_Person.TYPE_CONTRAT_PERSON.COACH_CLUB, 1, 3);
+        }
+
+        /// <summary>
+        /// The national team offers its coach a renewal of two or three more seasons, which covers
+        /// the next international cycle.
+        /// </summary>
+        public static void envoyerRenouvellementCoachInternational(LibMETIER.Persons.Person coach, Equipe equipe)
+        {
+            EnvoyerRenouvellementCoach(coach, equipe, (byte)Contrat_Person.TYPE_CONTRAT_PERSON.COACH_NATIONAL, 2, 4);
+        }
+
+        /// <summary>
+        /// Writes the renewal offer. It adds annees_min to annees_max - 1 seasons to the current
+        /// contract, ends on 1 July, and raises the salary by 0 to 10 percent. The user's coach
+        /// gets the offer by mail, and any other coach decides on it within two to four days. A
+        /// coach without a dated contract of this kind, or with an offer from this team already
+        /// pending, gets nothing.
+        /// </summary>
+        private static void EnvoyerRenouvellementCoach(LibMETIER.Persons.Person coach, Equipe equipe, byte type_contrat, int annees_min, int annees_max)
+        {
+            try
+            {
+                ContratPerson actuel = coach.RechercherContratFromType(type_contrat);
+                if (actuel == null || !actuel.HasExpirationDate || Contrats_SVC.isContractSentBetweenPersonTeam(coach.IdPerson, equipe.IdEquipe))
+                {
+                    return;
+                }
+
+                Random random = Partie_Memoire.random;
+                DateTime date_fin = new DateTime(actuel.DateFinContrat.AddYears(random.Next(annees_min, annees_max)).Year, 7, 1);
+                int salaire = (int)(actuel.Salaire * (1 + random.Next(0, 11) / 100.0));
+                ContratPerson offre = new ContratPerson(coach.IdPerson, equipe.IdEquipe, Partie_Memoire.DateActuelle, date_fin, salaire, 2, Partie_Memoire.DateActuelle,
+                    actuel.Prime, actuel.Victoire_championnat, actuel.Victoire_coupe, actuel.Job, type_contrat);
+                Contrats_SVC.PersistContratPerson(offre);
+
+                if (coach.IdPerson == Partie_Memoire.Coach_id)
+                {
+                    string contenu_email = Localisation.GetStringFromResources("MESSAGE_TITRE_81").Replace("#t1", equipe.NomCourtEquipe);
+                    Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, Localisation.GetStringFromResources("MESSAGE_ADMIN"), contenu_email, 0x2711, offre.Id, 0, 0, 0, 0, 0, 0, 0, 0);
+                }
+                else if (LibSVC.Evenements.Evenement.rechercherEvenementsParArgIdEtFonction("choisir_contrat_coach", coach.IdPerson).Count == 0)
+                {
+                    Evenements_SVC.AjouterEvenement(0, Partie_Memoire.DateActuelle.AddDays(random.Next(2, 5)), new ChoisirContratCoach(), coach.IdPerson);
+                }
+            }
+            catch (Exception ex)
+            {
+                Monitoring.Exception(ex, nomClasse + " > " + MethodInfoHelper.GetCurrentMethod("EnvoyerRenouvellementCoach"), Partie_Memoire.DateActuelle);
+            }
+        }
+
+        /// <summary>
+        /// Weekly recruitment of the youth teams of playable championships. Each computer-run youth
+        /// team that is short of players renews its youth need and approaches young players.
+        /// </summary>
+        public static void RecrutementDesEquipesJeunesJouables()
+        {
+            GenererAnalyseToutesLesEquipesJeunes();
+        }
+
+        /// <summary>
+        /// NBA renewals. Contracts ending after this season are offered again, best players first,
+        /// so that the stars are renewed before the payroll fills up. Players below the weakest
+        /// band of the team (niveauEquipe, or else the league's) are let go.
+        /// </summary>
+        public static void RenouvelerEquipeNBA(EquipeClub equipeClub, List<ContratJoueur> listeContrats, LibMETIER.Competitions.Clubs.CompetitionNiveauMoyen niveauEquipe, LibMETIER.Competitions.Clubs.CompetitionNiveauMoyenPro niveauCompetition, LibMETIER.Competitions.Competition competition, bool isCompetitionJouable)
+        {
+            try
+            {
+                int fin_annee_contrat = LibSVC.Classements.Classements_SVC.GetLatestYearFromCompetitionOrYearStart(equipeClub.ChampionnatId) + 1;
+                LibMETIER.Competitions.Clubs.CompetitionNiveauMoyen niveau = niveauEquipe ?? niveauCompetition;
+
+                var renouvellements = listeContrats.Where(u => u != null && u.Fin_annee == fin_annee_contrat)
+                    .Select(u => new { Contrat = u, Joueur = Joueurs_SVC.RechercherJoueurParId(u.Id_joueur) })
+                    .Where(u => u.Joueur != null && (niveau == null || u.Joueur.EtatCivil.Moyenne >= niveau.Min_Mauvais))
+                    .OrderByDescending(u => u.Joueur.EtatCivil.Moyenne).ToList();
+
+                for (int i = 0; i < renouvellements.Count; i++)
+                {
+                    if (isCompetitionJouable)
+                    {
+                        envoyerContratRenouvellementJouable(renouvellements[i].Contrat, equipeClub, competition, renouvellements[i].Joueur, niveauCompetition);
+                    }
+                    else
+                    {
+                        envoyerContratRenouvellementNonJouable(renouvellements[i].Contrat, equipeClub, renouvellements[i].Joueur, niveauCompetition);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Monitoring.Exception(ex, nomClasse + " > " + MethodInfoHelper.GetCurrentMethod("RenouvelerEquipeNBA"), Partie_Memoire.DateActuelle);
+            }
+        }
+
+        /// <summary>
+        /// Renewal in a playable championship. The offer is written as pending when the current
+        /// window allows renewals, and the player answers in two to four days like any other offer,
+        /// so other clubs and the user can still compete.
+        /// </summary>
+        public static void envoyerContratRenouvellementJouable(ContratJoueur ancien_contrat, EquipeClub equipe, LibMETIER.Competitions.Competition competition, LibMETIER.Joueurs.Joueur joueur, LibMETIER.Competitions.Clubs.CompetitionNiveauMoyenPro niveauCompetition)
+        {
+            try
+            {
+                if (competition != null && !LibSVC.Competitions.Regles.PeriodesRecrutement_SVC.EstCeQueJePeuxRenouvelerCeJoueur(joueur, competition.Regles.RechercherPeriodeEnCours(Partie_Memoire.DateActuelle)))
+                {
+                    return;
+                }
+
+                if (EcrireLOffreDeRenouvellement(ancien_contrat, equipe, joueur, niveauCompetition)
+                    && LibSVC.Evenements.Evenement.rechercherEvenementsParArgIdEtFonction("choisir_contrat", joueur.EtatCivil.IdJoueur).Count == 0)
+                {
+                    Evenements_SVC.AjouterEvenement(0, Partie_Memoire.DateActuelle.AddDays(Partie_Memoire.random.Next(2, 5)), new ChoisirContrat(), joueur.EtatCivil.IdJoueur);
+                }
+            }
+            catch (Exception ex)
+            {
+                Monitoring.Exception(ex, nomClasse + " > " + MethodInfoHelper.GetCurrentMethod("envoyerContratRenouvellementJouable"), Partie_Memoire.DateActuelle);
+            }
+        }
+
+        /// <summary>
+        /// Renewal in a computer-run championship. The offer is written and the player decides on
+        /// it at once, together with any other offer he has.
+        /// </summary>
+        public static void envoyerContratRenouvellementNonJouable(ContratJoueur ancien_contrat, EquipeClub equipe, LibMETIER.Joueurs.Joueur joueur, LibMETIER.Competitions.Clubs.CompetitionNiveauMoyenPro niveauCompetition)
+        {
+            try
+            {
+                if (EcrireLOffreDeRenouvellement(ancien_contrat, equipe, joueur, niveauCompetition))
+                {
+                    Choisir_contrat(joueur.EtatCivil.IdJoueur, 0);
+                }
+            }
+            catch (Exception ex)
+            {
+                Monitoring.Exception(ex, nomClasse + " > " + MethodInfoHelper.GetCurrentMethod("envoyerContratRenouvellementNonJouable"), Partie_Memoire.DateActuelle);
+            }
+        }
+
+        /// <summary>
+        /// Writes the pending renewal offer that fits the current contract. An NBA contract is
+        /// renewed under the Rose rule when the rookie is eligible, otherwise as a veteran contract
+        /// within the payroll left without him. A simple contract gets a simple renewal. Youth
+        /// contracts, the user's club (which renews its players itself) and a club with an offer
+        /// already pending for the player get nothing. Returns whether an offer was written.
+        /// </summary>
+        private static bool EcrireLOffreDeRenouvellement(ContratJoueur ancien_contrat, EquipeClub equipe, LibMETIER.Joueurs.Joueur joueur, LibMETIER.Competitions.Clubs.CompetitionNiveauMoyenPro niveauCompetition)
+        {
+            if (equipe.IdEquipe == Partie_Memoire.Equipe_id || ancien_contrat is ContratJoueurEspoir
+                || Contrats_SVC.isContractSentBetweenPlayerTeam(joueur.EtatCivil.IdJoueur, equipe.IdEquipe))
+            {
+                return false;
+            }
+
+            if (ancien_contrat is ContratJoueurNBA)
+            {
+                ContratJoueurNBA ancien_nba = (ContratJoueurNBA)ancien_contrat;
+                int masseSalariale = Contrats_SVC.RechercherContratsEquipe(equipe.IdEquipe).Where(u => u != null && u.Id != ancien_contrat.Id).Sum(u => u.SalaireAnnuel);
+                ContratJoueur offre = null;
+                if (ancien_contrat is Contrat_Rookie_scale && ContratNBA_SVC.EligibleALaRoseRule(joueur.EtatCivil.IdJoueur))
+                {
+                    offre = cr_NBA_contratRoseRule(ancien_nba, masseSalariale);
+                }
+                if (offre == null)
+                {
+                    // The best offer the club could reasonably make caps the renewal salary.
+                    int salaireMax = ContratNBA_SVC.RechercherLaMeilleureOffreRaisonablePossiblePourCeJoueur(joueur, equipe, niveauCompetition, null, ancien_contrat)[1];
+                    offre = cr_NBA_contratAncien(ancien_nba, joueur, niveauCompetition, salaireMax, masseSalariale);
+                }
+                return offre != null;
+            }
+
+            if (ancien_contrat is ContratJoueurSimple)
+            {
+                contratRenouvellementSimple((ContratJoueurSimple)ancien_contrat, equipe);
+                return true;
+            }
+
+            return false;
+        }
     }
 }

@@ -21,6 +21,7 @@ using LibMETIER.Joueurs;
 using LibMETIER.Joueurs.Blessures;
 using LibMETIER.Statistiques;
 using LibSVC.Calendriers;
+using LibSVC.Classements;
 using LibSVC.Competitions;
 using LibSVC.Design;
 using LibSVC.Evenements;
@@ -420,7 +421,7 @@ namespace LibSVC.Equipes
                             Localisation.GetStringFromResources("AUTEUR_MESSAGE_FEDERATION"),
                             Localisation.GetStringFromResources("TITRE_MESSAGE_104_2"),
                             104,
-                            0, equipe.IdEquipe);
+                            "0", equipe.IdEquipe);
 
                     // Each player of the manager's club who is in the squad gets a call-up
                     // message.
@@ -434,7 +435,7 @@ namespace LibSVC.Equipes
                                     Localisation.GetStringFromResources("TITRE_MESSAGE_105" + genre)
                                         .Replace("#j1", Joueurs_SVC.RechercherNomJoueur(equipe.ListeJoueurs[index_joueur])),
                                     5010,
-                                    0, equipe.IdEquipe, equipe.ListeJoueurs[index_joueur]);
+                                    "0", equipe.IdEquipe, equipe.ListeJoueurs[index_joueur]);
                     }
                 }
             }
@@ -944,7 +945,7 @@ namespace LibSVC.Equipes
                             Localisation.GetStringFromResources("AUTEUR_MESSAGE_FEDERATION"),
                             Localisation.GetStringFromResources("TITRE_MESSAGE_106" + genre).Replace("#j1",
                                 Joueurs_SVC.RechercherNomJoueur(id_joueur_a_remplacer)),
-                            5011, 0, equipe.IdEquipe, id_joueur_a_remplacer);
+                            5011, "0", equipe.IdEquipe, id_joueur_a_remplacer);
                     }
                     else if (equipe_club.ListeJoueurs.Contains(joueurQuiArrive.EtatCivil.IdJoueur))
                     {
@@ -953,7 +954,7 @@ namespace LibSVC.Equipes
                             Localisation.GetStringFromResources("AUTEUR_MESSAGE_FEDERATION"),
                             Localisation.GetStringFromResources("TITRE_MESSAGE_105" + genre).Replace("#j1",
                                 Joueurs_SVC.RechercherNomJoueur(joueurQuiArrive.EtatCivil.IdJoueur)),
-                            5010, 0, equipe.IdEquipe, joueurQuiArrive.EtatCivil.IdJoueur);
+                            5010, "0", equipe.IdEquipe, joueurQuiArrive.EtatCivil.IdJoueur);
                     }
                 }
             }
@@ -1128,7 +1129,7 @@ namespace LibSVC.Equipes
                                     Localisation.GetStringFromResources("TITRE_MESSAGE_106" + genre).Replace("#j1",
                                         Joueurs_SVC.RechercherNomJoueur(team.ListeJoueurs[index_joueur])),
                                     5011,
-                                    0, team.IdEquipe, team.ListeJoueurs[index_joueur]);
+                                    "0", team.IdEquipe, team.ListeJoueurs[index_joueur]);
                     }
 
                     if (team.IdEquipe == Partie_Memoire.EquipeNationaleId)
@@ -1136,7 +1137,7 @@ namespace LibSVC.Equipes
                             Localisation.GetStringFromResources("AUTEUR_MESSAGE_FEDERATION"),
                             Localisation.GetStringFromResources("TITRE_MESSAGE_126"),
                             126,
-                            0, team.IdEquipe);
+                            "0", team.IdEquipe);
                     ChangerLeStatutEnSelection(team, false);
                     ChangerLeStatutModifiableDeLEffectif(team, true);
                 }
@@ -1191,7 +1192,7 @@ namespace LibSVC.Equipes
                                     Evenement = new Evenement(
                                         0, (byte)date.Day, (byte)date.Month, (short)date.Year,
                                         new ReunionEquipeNationale(),
-                                        id_equipe
+                                        id_equipe, 0, 0, 0, 0, 0, 0, 0, 0, string.Empty
                                     )
                                 });
                             else
@@ -1231,7 +1232,7 @@ namespace LibSVC.Equipes
                                     {
                                         Evenement = new Evenement(0, (byte)todos[0].Date.Day,
                                             (byte)todos[0].Date.Month, (short)todos[0].Date.Year,
-                                            new ReunionEquipeNationale(), id_equipe)
+                                            new ReunionEquipeNationale(), id_equipe, 0, 0, 0, 0, 0, 0, 0, 0, string.Empty)
                                     });
                                     if (LibMEMOIRE.Partie.Partie_Memoire.EquipeNationaleId == id_equipe)
                                     {
@@ -1320,7 +1321,7 @@ namespace LibSVC.Equipes
             {
                 // Reports cover only the 40 best players by Moyenne.
                 var joueurs_sortis = Joueurs_SVC.RechercherJoueursParPays(equipe.PaysId,
-                        true, equipe.Sexe).OrderByDescending(u => u.EtatCivil.Moyenne)
+                        true, equipe.Sexe, false, false).OrderByDescending(u => u.EtatCivil.Moyenne)
                     .Take(40).ToList();
 
                 for (var i = 0; i < joueurs_sortis.Count; i++)

@@ -57,18 +57,19 @@ namespace LibSVC.Equipes
         }
 
         /// <summary>
-        /// Crowd of a match: the arena capacity filled according to the stake of the game and the home team's
-        /// renown; the figure is stored (DYN_affluence) and returned.
+        /// Crowd of a match: the arena capacity filled according to the stake of the game (coefficient 0-100,
+        /// playoff games draw more) and the competition's renown; the figure is stored (DYN_affluence) and returned.
         /// </summary>
         public static int simuAffluence(int idSalle, int idEquipeSalle, int idEquipeDomicile, int idEquipeExterieur, byte typeCompetition,
-            DateTime dateMatch, CalendrierMatch match, double importance, double coefficientImportance, Competition competition)
+            DateTime dateMatch, CalendrierMatch match, LibCONSTANTES.Calendriers.Calendrier_CONSTANTES.ImportanceGame importance, double coefficientImportance, Competition competition)
         {
             try
             {
                 EquipeClub equipe = idEquipeSalle < 50000 ? EquipesClubs_SVC.RechercherEquipeParId(idEquipeSalle) : null;
                 int capacite = equipe?.Salle != null ? equipe.Salle.getTribuneCapaciteTotale() : (equipe?.CapaciteSalle ?? 5000);
                 if (capacite <= 0) capacite = 1000;
-                double remplissage = 0.45 + 0.25 * Math.Max(0, Math.Min(1, importance * Math.Max(0.5, coefficientImportance)))
+                double remplissage = 0.45 + 0.25 * Math.Max(0, Math.Min(1, coefficientImportance / 100.0))
+                    + (importance == LibCONSTANTES.Calendriers.Calendrier_CONSTANTES.ImportanceGame.PLAYOFFS ? 0.1 : 0)
                     + (competition != null ? competition.Reputation / 500.0 : 0) + Partie_Memoire.random.NextDouble() * 0.1;
                 int affluence = (int)(capacite * Math.Min(1, remplissage));
                 Salle_DAO.InsererAffluence(match.IdMatch, idSalle, idEquipeDomicile, affluence, dateMatch);

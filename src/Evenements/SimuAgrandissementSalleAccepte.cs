@@ -20,14 +20,14 @@ namespace LibSVC.Evenements
             RepEvenement rep = new RepEvenement();
 
             // Arg_id is read into a byte, so the confort value must fit 0 to 255.
-            byte Confort = req.Evenement.Arg_id;// le nouveau confort en 1 a 5
+            byte Confort = (byte)req.Evenement.Arg_id;// le nouveau confort en 1 a 5
             // In this handler the team id comes from Arg_id2; the budget and refused handlers read
             // it from Arg_id9.
-            UInt64 IdEquipe = req.Evenement.Arg_id2;// ID equipe en reference que c est sur
+            UInt64 IdEquipe = (UInt64)req.Evenement.Arg_id2;// ID equipe en reference que c est sur
             double cout = req.Evenement.Arg_id3;
-            UInt64 idSalle = req.Evenement.Arg_id4;
+            UInt64 idSalle = (UInt64)req.Evenement.Arg_id4;
             // The target city is taken from Arg_id10, out of sequence with the other slots.
-            UInt64 idVillleCible = req.Evenement.Arg_id10;
+            UInt64 idVillleCible = Convert.ToUInt64(req.Evenement.Arg_id10);
             double prixLocation = req.Evenement.Arg_id5;
             double abonnes = req.Evenement.Arg_id6;
             double remplissage = req.Evenement.Arg_id7;

@@ -17,10 +17,10 @@ namespace LibSVC.Evenements
         public override RepEvenement Start(ReqEvenement req)
         {
             RepEvenement rep = new RepEvenement();
-            byte Confort = req.Evenement.Arg_id;// le nouveau confort en 1 a 5
+            byte Confort = (byte)req.Evenement.Arg_id;// le nouveau confort en 1 a 5
             // The team id is read from Arg_id9, matching the budget handler and not the accepted
             // one.
-            UInt64 IdEquipe = req.Evenement.Arg_id9;// ID equipe en reference que c est sur
+            UInt64 IdEquipe = (UInt64)req.Evenement.Arg_id9;// ID equipe en reference que c est sur
             LibSVC.Equipes.Salle_SVC.simuAgrandissementSalleRefuse(Confort, IdEquipe);
             return rep;
         }

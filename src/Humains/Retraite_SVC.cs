@@ -4,6 +4,7 @@ using System.Linq;
 using LibCONSTANTES.Equipes;
 using LibDAO.Humains;
 using LibDAO.Joueurs;
+using LibDAO.Persons;
 using LibLOCA;
 using LibMEMOIRE.Joueurs;
 using LibMEMOIRE.Partie;

@@ -239,7 +239,7 @@ namespace LibSVC.Joueurs
                                 string emetteur = Localisation.GetStringFromResources("EMAIL_PREPARATEUR");
                                 string sujet = Localisation.GetStringFromResources("SUJET_RETOUR_BLESSURE").Replace("#j1", joueur.EtatCivil.Joueur_nom);
                                 // On envoi le mail
-                                Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, emetteur, sujet, 5013, joueur.EtatCivil.IdJoueur, pigiste_puis_libere != null ? pigiste_puis_libere.Id_joueur : 0);
+                                Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, emetteur, sujet, 5013, joueur.EtatCivil.IdJoueur.ToString(), pigiste_puis_libere != null ? pigiste_puis_libere.Id_joueur : 0);
                             }
                             // League news is sent for any club player, but only when a
                             // championship is found for the team (id > 0).
@@ -250,7 +250,7 @@ namespace LibSVC.Joueurs
                                 {
                                     string sujet2 = Localisation.GetStringFromResources("SUJET_RETOUR_BLESSURE").Replace("#j1", joueur.EtatCivil.NomCourt);
                                     // On envoi le mail
-                                    InformationsChampionnat_SVC.envoyerInformationLigue(Partie_Memoire.DateActuelle, id_championnat, sujet2, 9, joueur.EtatCivil.IdJoueur, joueur.EtatCivil.IdEquipe, derniere_blessure.IdBlessure, derniere_blessure.DureeBlessure);
+                                    InformationsChampionnat_SVC.envoyerInformationLigue(Partie_Memoire.DateActuelle, id_championnat, sujet2, 9, joueur.EtatCivil.IdJoueur, joueur.EtatCivil.IdEquipe, derniere_blessure.IdBlessure, derniere_blessure.DureeBlessure, 0, 0, 0, 0, 0);
                                 }
                             }
                         }
@@ -274,7 +274,7 @@ namespace LibSVC.Joueurs
                                     const int categorie = 21;
                                     string sujet = Localisation.GetStringFromResources("SUJET_REPRISE");
                                     // On envoi le mail
-                                    Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, emetteur, sujet, categorie, joueur.EtatCivil.IdJoueur);
+                                    Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, emetteur, sujet, categorie, joueur.EtatCivil.IdJoueur.ToString());
                                 }
                             }
                         }

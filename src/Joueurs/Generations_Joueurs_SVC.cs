@@ -81,10 +81,10 @@ namespace LibSVC.Joueurs
 
                     var _competitionsClubs = CompetitionsClubs_SVC.RechercherToutesLesCompetitions(false).Where(u => u.ChampionnatPays > 0).Select(u => new { PaysObjet = Geographie.Pays_SVC.RechercherPaysParId(u.ChampionnatPays), CompetitionObjet = u }).ToList();
 
-                    var _tousLesPays = Geographie.Pays_SVC.RechercherTousLesPays();
+                    var _tousLesPays = Geographie.Pays_SVC.RechercherTousLesPays(false);
 
                     //recherche des pays  des qui ont une équipe nationale
-                    var _equipesNationales = Equipes.EquipesNationales_SVC.RechercherToutesLesEquipesNationales();
+                    var _equipesNationales = Equipes.EquipesNationales_SVC.RechercherToutesLesEquipesNationales(100, true);
 
                     // A country counts when it is among the members of some national team's
                     // country.
@@ -98,12 +98,12 @@ namespace LibSVC.Joueurs
 
                     List<Joueur> _listejoueurs = null;
 
-                    CompetitionNiveauMoyenEspoir _niveauMoyen = CompetitionNiveauMoyen_SVC.RechercherCompetitionEspoirNiveauMoyen();
+                    CompetitionNiveauMoyenEspoir _niveauMoyen = CompetitionNiveauMoyen_SVC.RechercherCompetitionEspoirNiveauMoyen(0, 0, 18);
 
                     for (int i = 0; i < _paysSans_Mixte.Count; i++)
                     {
                         _listejoueurs = Joueurs_SVC
-                            .RechercherJoueursParPays(_paysSans_Mixte[i].Id);
+                            .RechercherJoueursParPays(_paysSans_Mixte[i].Id, false, 0, false, false);
 
                         // Each such country is topped up to 10 players of that sex. With 7
                         // existing players, 3 are created. With 10 or more, none are.
@@ -118,12 +118,12 @@ namespace LibSVC.Joueurs
 
                     // The level is looked up again for sex 1, so the two loops never share a
                     // level.
-                    _niveauMoyen = CompetitionNiveauMoyen_SVC.RechercherCompetitionEspoirNiveauMoyen(sexe: 1);
+                    _niveauMoyen = CompetitionNiveauMoyen_SVC.RechercherCompetitionEspoirNiveauMoyen(0, sexe: 1, age: 18);
                     for (int i = 0; i < _paysSans_Male.Count; i++)
                     {
 
                         _listejoueurs = Joueurs_SVC
-                             .RechercherJoueursParPays(_paysSans_Male[i].Id, sexe: 1);
+                             .RechercherJoueursParPays(_paysSans_Male[i].Id, false, sexe: 1, false, false);
 
                         var _nbjoueurs = 10 - _listejoueurs.Count;
 

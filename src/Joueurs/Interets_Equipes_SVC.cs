@@ -198,7 +198,7 @@ namespace LibSVC.Joueurs
                         // coach visit.
                         if (de <= 3)
                         {
-                            manifestationInteret = new AppelJoueur(joueur.EtatCivil.IdJoueur, equipe.IdEquipe, Partie_Memoire.DateActuelle);
+                            manifestationInteret = new AppelJoueur(joueur.EtatCivil.IdJoueur, equipe.IdEquipe, Partie_Memoire.DateActuelle, (byte)Partie_Memoire.random.Next(0, 5));
                         }
                         else if (de <= 8)
                         {
@@ -220,7 +220,7 @@ namespace LibSVC.Joueurs
                         // 50% coach visit.
                         if (test <= 1)
                         {
-                            manifestationInteret = new AppelJoueur(joueur.EtatCivil.IdJoueur, equipe.IdEquipe, Partie_Memoire.DateActuelle);
+                            manifestationInteret = new AppelJoueur(joueur.EtatCivil.IdJoueur, equipe.IdEquipe, Partie_Memoire.DateActuelle, (byte)Partie_Memoire.random.Next(0, 5));
                         }
                         else if (test <= 4)
                         {

@@ -40,7 +40,7 @@ namespace LibDAO
             return cmd;
         }
 
-        // Booleans are stored as 0/1 and dates as yyyymmdd integers.
+        // Booleans are stored as 0/1 and dates as seconds (DateVersEntier).
         private static object Valeur(object valeur)
         {
             if (valeur is bool b)

@@ -257,7 +257,7 @@ namespace LibSVC.Matchs
                 Person coach = Persons_SVC.RechercherCoachParEquipe(equipe.IdEquipe);
                 if (coach == null)
                     coach = new Person();
-                Calendrier_CONSTANTES.ImportanceGame importance = getImportanceGameTeam(parent.ObjetMatch, parent.CompetitionDuMatch, equipe);
+                Calendrier_CONSTANTES.ImportanceGame importance = getImportanceGameTeam(parent.ObjetMatch, parent.CompetitionDuMatch, equipe, Calendrier_SVC.RechercherMatchIsPlayoff(parent.ObjetMatch.IdMatch), false);
                 EquipeMatchJoue retour = new EquipeMatchJoue(equipe, coach, parent, importance, Phases_SVC.GetCoefficientImportanceGame(importance, parent.ObjetMatch.EquipeHome, parent.ObjetMatch.EquipeAway));
 
                 InitEnervementCoach(retour);
@@ -516,5 +516,203 @@ namespace LibSVC.Matchs
             }
         }
         #endregion
+
+        /// <summary>
+        /// Gives each side the plays of the library that start from its offensive formation, keeping those drawn up
+        /// against the defence the other side plays when there are some.
+        /// </summary>
+        private static void ChargerLesSystemesAUtiliser(MatchJoue mj)
+        {
+            try
+            {
+                List<LibMETIER.Systemes.DatabaseSystem> systemes = LibSVC.Systemes.Systemes_SVC.RechercherTousLesSystemes();
+                for (int i = 0; i <= 1; i++)
+                {
+                    EquipeMatchJoue equipe = mj.Equipes[i];
+                    EquipeMatchJoue adversaire = mj.Equipes[Match.GetRankOtherTeam((byte)i)];
+                    List<LibMETIER.Systemes.DatabaseSystem> formation = systemes.Where(u => u.FormationDepart == equipe.Type_formation).ToList();
+                    List<LibMETIER.Systemes.DatabaseSystem> contreLaDefense = formation.Where(u => u.TypeDefense == adversaire.TypeDefense).ToList();
+                    equipe.Systemes.Clear();
+                    equipe.Systemes.AddRange(contreLaDefense.Count > 0 ? contreLaDefense : formation);
+                }
+            }
+            catch (Exception e)
+            {
+                Monitoring.Exception(e, nomClasse + " > " + MethodInfoHelper.GetCurrentMethod("ChargerLesSystemesAUtiliser"), Partie_Memoire.DateActuelle);
+            }
+        }
+
+        /// <summary>
+        /// The player's liking for his coach drops by valeur (the coach's for the player too); nothing happens when
+        /// the player has no relation with the coach yet.
+        /// </summary>
+        private static void ImpactNegatifSurLaRelationAvecLeCoach(Person coach, Joueur joueur, int valeur)
+        {
+            try
+            {
+                if (coach == null || coach.IdPerson <= 0)
+                    return;
+                LibMETIER.Humains.Affinites.Affinite affinite = joueur.EtatDuJoueur.ListeDAffinites.FirstOrDefault(u => u.TypePersonneAimee == LibMETIER.Humains.Affinites.Affinite.TYPE_PERSONNE_COACH && u.IdPersonneAimee == coach.IdPerson);
+                if (affinite != null)
+                    Affinites_SVC.FaireRegresserAffinite(affinite, joueur, valeur);
+            }
+            catch (Exception e)
+            {
+                Monitoring.Exception(e, nomClasse + " > " + MethodInfoHelper.GetCurrentMethod("ImpactNegatifSurLaRelationAvecLeCoach"), Partie_Memoire.DateActuelle);
+            }
+        }
+
+        /// <summary>
+        /// The player's liking for his coach grows by valeur (and the coach's for the player when he has one); a
+        /// player without a relation with the coach starts one at valeur.
+        /// </summary>
+        private static void ImpactPositifSurLaRelationAvecLeCoach(Person coach, Joueur joueur, int valeur)
+        {
+            try
+            {
+                if (coach == null || coach.IdPerson <= 0)
+                    return;
+                int id_joueur = joueur.EtatCivil.IdJoueur;
+                LibMETIER.Humains.Affinites.Affinite affinite = joueur.EtatDuJoueur.ListeDAffinites.FirstOrDefault(u => u.TypePersonneAimee == LibMETIER.Humains.Affinites.Affinite.TYPE_PERSONNE_COACH && u.IdPersonneAimee == coach.IdPerson);
+                if (affinite == null)
+                    affinite = LibMETIER.Humains.Affinites.Affinite.Creer(LibMETIER.Humains.Affinites.Affinite.TYPE_AFFINITE_ANCIENS_COACH, 0, LibMETIER.Humains.Affinites.Affinite.TYPE_PERSONNE_JOUEUR, LibMETIER.Humains.Affinites.Affinite.TYPE_PERSONNE_COACH, id_joueur, coach.IdPerson);
+                affinite.ValeurAffinite = (byte)Math.Min(LibMETIER.Humains.Affinites.Affinite.VALEUR_MAX, affinite.ValeurAffinite + valeur);
+                Affinites_SVC.PersisterAffinite(affinite, joueur);
+
+                LibMETIER.Humains.Affinites.Affinite affinite_coach = coach.ListeDAffinites.FirstOrDefault(u => u.TypePersonneAimee == LibMETIER.Humains.Affinites.Affinite.TYPE_PERSONNE_JOUEUR && u.IdPersonneAimee == id_joueur);
+                if (affinite_coach != null)
+                {
+                    affinite_coach.ValeurAffinite = (byte)Math.Min(LibMETIER.Humains.Affinites.Affinite.VALEUR_MAX, affinite_coach.ValeurAffinite + valeur);
+                    Affinites_SVC.PersisterAffinite(affinite_coach, coach);
+                }
+            }
+            catch (Exception e)
+            {
+                Monitoring.Exception(e, nomClasse + " > " + MethodInfoHelper.GetCurrentMethod("ImpactPositifSurLaRelationAvecLeCoach"), Partie_Memoire.DateActuelle);
+            }
+        }
+
+        /// <summary>
+        /// Performance score 0-20 (below 8 poor, 8-12 fair, 13 or more very good): the player's rank in the side by
+        /// evaluation against the band of ranks expected from his level, from the teammates clearly above him
+        /// (index_moyenne_min) to those above or close (index_moyenne_max). A player who got fewer minutes than his
+        /// level is judged against his minutes rank instead (index_temps_jeu_min / _max).
+        /// </summary>
+        private static int CalculerLaSatisfactionSurLesPerformances(Joueur joueur, LibMETIER.Contrats.ContratJoueur contrat, LibMETIER.Statistiques.StatistiquesJoueur statistiquesJoueur, Equipe equipe,
+            List<JoueurMatch> list, int index_moyenne, int index_moyenne_min, int index_moyenne_max, int index_temps_jeu, int index_temps_jeu_min, int index_temps_jeu_max)
+        {
+            int satis = 10;
+            try
+            {
+                int evaluation = statistiquesJoueur.Evaluation;
+                int rang = list.Count(u => u.ObjetJoueur.EtatCivil.IdJoueur != joueur.EtatCivil.IdJoueur && u.Stats.Evaluation > evaluation);
+                int attendu_min = Math.Max(index_moyenne_min, index_temps_jeu_min);
+                int attendu_max = Math.Max(index_moyenne_max, index_temps_jeu_max);
+                if (rang < attendu_min)
+                    satis = Math.Min(20, 13 + 2 * (attendu_min - rang - 1));
+                else if (rang <= attendu_max)
+                    satis = 10;
+                else
+                    satis = Math.Max(0, 7 - 2 * (rang - attendu_max - 1));
+
+                // A negative evaluation is never a good match, a very high one always is.
+                if (evaluation < 0)
+                    satis = Math.Min(satis, 5);
+                else if (evaluation >= 25)
+                    satis = Math.Max(satis, 15);
+            }
+            catch (Exception e)
+            {
+                Monitoring.Exception(e, nomClasse + " > " + MethodInfoHelper.GetCurrentMethod("CalculerLaSatisfactionSurLesPerformances"), Partie_Memoire.DateActuelle);
+            }
+            return satis;
+        }
+
+        /// <summary>
+        /// Record messages of the user's side after a match, before its box scores are stored: single-game
+        /// records (competition, club, personal), then moves in the all-time totals of the competition and the
+        /// club. The opponents' marks of the match are counted in the competition records first, so a record
+        /// they set in the same game is not credited to the user's players. Friendlies are left out.
+        /// </summary>
+        private static void EnvoyerLesMessagesPourLesRecordsDeMonEquipe(CalendrierMatch game, Competition competition, Equipe mon_equipe, List<JoueurMatch> _joueurs, List<JoueurMatch> _joueurs_adverses)
+        {
+            try
+            {
+                if (competition == null || competition.Id <= 0 || game.Type_competition == 2)
+                    return;
+                int id_adversaire = game.EquipeHome == mon_equipe.IdEquipe ? game.EquipeAway : game.EquipeHome;
+                // Opponent id as stored in records: negative when the side played at home.
+                int contre_nous = game.EquipeHome == mon_equipe.IdEquipe ? mon_equipe.IdEquipe : -mon_equipe.IdEquipe;
+                int contre_eux = game.EquipeHome == mon_equipe.IdEquipe ? -id_adversaire : id_adversaire;
+
+                List<LibMETIER.Competitions.RecordsCompetition> recordsCompetition = LibSVC.Statistiques.Records_Competitions_SVC.RechercherLesRecordsDeLaCompetitionSurUnMatch(competition, out _);
+                foreach (LibMETIER.Competitions.RecordsCompetition records in recordsCompetition.Where(u => u.IdPhase == game.IdPhase))
+                {
+                    foreach (JoueurMatch jm in _joueurs_adverses)
+                    {
+                        AjouterUneMarqueAuRecord(records.RecordPoints, jm, competition.Id, game, LibMETIER.Statistiques.TypeStatistique.Points, jm.Stats.Points, id_adversaire, contre_nous);
+                        AjouterUneMarqueAuRecord(records.RecordRebonds, jm, competition.Id, game, LibMETIER.Statistiques.TypeStatistique.Rebonds, jm.Stats.Rebonds, id_adversaire, contre_nous);
+                        AjouterUneMarqueAuRecord(records.RecordPassesDecisives, jm, competition.Id, game, LibMETIER.Statistiques.TypeStatistique.PassesDecisives, jm.Stats.PassesDecisives, id_adversaire, contre_nous);
+                    }
+                }
+                List<RecordsEquipe> recordsEquipe = LibSVC.Statistiques.Records_Equipes_SVC.RechercherLesRecordsDeLEquipeSurUnMatchAbsolu(mon_equipe, (List<LibMETIER.Statistiques.TupleStatsAndDatePlayer>)null);
+
+                // Each player's best single-game marks per competition and phase, from his stored box scores.
+                Dictionary<int, List<RecordsJoueur>> recordsJoueurs = new Dictionary<int, List<RecordsJoueur>>();
+                foreach (JoueurMatch jm in _joueurs)
+                {
+                    int id_joueur = jm.ObjetJoueur.EtatCivil.IdJoueur;
+                    if (recordsJoueurs.ContainsKey(id_joueur))
+                        continue;
+                    recordsJoueurs.Add(id_joueur, LibSVC.Statistiques.Statistiques_SVC.RechercherToutesLesStatistiquesDUnJoueur(id_joueur)
+                        .Where(u => u.Item1.IdCompetition > 0)
+                        .GroupBy(u => new { u.Item1.IdCompetition, u.Item1.IdPhase })
+                        .Select(g => new RecordsJoueur
+                        {
+                            IdJoueur = id_joueur,
+                            IdCompetition = g.Key.IdCompetition,
+                            IdPhase = (byte)g.Key.IdPhase,
+                            RecordPoints = MeilleureMarque(g, LibMETIER.Statistiques.TypeStatistique.Points, u => u.Points),
+                            RecordRebonds = MeilleureMarque(g, LibMETIER.Statistiques.TypeStatistique.Rebonds, u => u.Rebonds),
+                            RecordPassesDecisives = MeilleureMarque(g, LibMETIER.Statistiques.TypeStatistique.PassesDecisives, u => u.PassesDecisives)
+                        }).ToList());
+                }
+                EnvoyerLesMessagesPourLesRecordsSurUnMatch(game, competition, mon_equipe, _joueurs, recordsCompetition, recordsEquipe, recordsJoueurs);
+
+                // All-time totals before and with this match (the match's box scores are not stored yet).
+                List<LibMETIER.Statistiques.TupleStatsAndDatePlayer> statsCompetition = LibDAO.Statistiques.Statistiques_DAO.RechercherLesStatistiquesDeLaCompetition(competition.Id, 255).Where(u => u.Item1.IdCompetition > 0).ToList();
+                List<LibMETIER.Statistiques.TupleStatsAndDatePlayer> statsEquipe = LibDAO.Statistiques.Statistiques_DAO.RechercherLesStatistiquesDeLEquipe(mon_equipe.IdEquipe).Where(u => u.Item1.IdCompetition > 0).ToList();
+                List<LibMETIER.Statistiques.TupleStatsAndDatePlayer> statsDuMatch = _joueurs.Select(u => new LibMETIER.Statistiques.TupleStatsAndDatePlayer(u.Stats, game.DateDuMatch, contre_eux)).ToList();
+                EnvoyerLesMessagesPourLesRecordsTotaux(game, competition, mon_equipe, _joueurs,
+                    LibSVC.Statistiques.Records_Competitions_SVC.RechercherLesTotauxDUneCompetition(competition.Id, statsCompetition),
+                    LibSVC.Statistiques.Records_Equipes_SVC.RechercherLesTotauxDUneEquipe(mon_equipe.IdEquipe, statsEquipe),
+                    LibSVC.Statistiques.Records_Competitions_SVC.RechercherLesTotauxDUneCompetition(competition.Id, statsCompetition.Concat(statsDuMatch).ToList()),
+                    LibSVC.Statistiques.Records_Equipes_SVC.RechercherLesTotauxDUneEquipe(mon_equipe.IdEquipe, statsEquipe.Concat(statsDuMatch).ToList()));
+            }
+            catch (Exception e)
+            {
+                Monitoring.Exception(e, nomClasse + " > " + MethodInfoHelper.GetCurrentMethod("EnvoyerLesMessagesPourLesRecordsDeMonEquipe"), Partie_Memoire.DateActuelle);
+            }
+        }
+
+        /// <summary>A mark above the standing record replaces its holders; an equal one joins them.</summary>
+        private static void AjouterUneMarqueAuRecord(List<LibMETIER.Statistiques.StatistiquesRecordJoueur> record, JoueurMatch jm, int id_competition, CalendrierMatch game,
+            LibMETIER.Statistiques.TypeStatistique type, int valeur, int id_equipe, int id_equipe_contre)
+        {
+            if (record == null || valeur <= 0 || (record.Count > 0 && valeur < record[0].Valeur))
+                return;
+            if (record.Count > 0 && valeur > record[0].Valeur)
+                record.Clear();
+            record.Add(new LibMETIER.Statistiques.StatistiquesRecordJoueur(jm.ObjetJoueur.EtatCivil.IdJoueur, id_competition, game.IdPhase, (byte)type, valeur, id_equipe, id_equipe_contre, game.DateDuMatch));
+        }
+
+        /// <summary>Best single-game mark of a set of box scores for one statistic, null when it never went above 0.</summary>
+        private static LibMETIER.Statistiques.StatistiquesRecordJoueur MeilleureMarque(IEnumerable<LibMETIER.Statistiques.TupleStatsAndDatePlayer> stats, LibMETIER.Statistiques.TypeStatistique type, Func<LibMETIER.Statistiques.StatistiquesJoueur, int> valeur)
+        {
+            LibMETIER.Statistiques.TupleStatsAndDatePlayer meilleure = stats.OrderByDescending(u => valeur(u.Item1)).ThenBy(u => u.Item2).FirstOrDefault();
+            if (meilleure == null || valeur(meilleure.Item1) <= 0)
+                return null;
+            return new LibMETIER.Statistiques.StatistiquesRecordJoueur(meilleure.Item1, meilleure.Item2, meilleure.Item3, (byte)type, valeur(meilleure.Item1));
+        }
     }
 }

@@ -587,6 +587,155 @@ namespace LibSVC.Messageries
             return liste_phrases_stats;
         }
 
+        /// <summary>
+        /// Career of the player in one competition up to date_max: games and averages there, then those
+        /// with the given team when the player already played for it there. Empty when he never played in it.
+        /// </summary>
+        public static List<Sentence> RechercherDescriptionCarriereJoueurDansCompetition(Joueur joueur, int id_competition, DateTime date_max, int id_equipe)
+        {
+            List<Sentence> phrases = new List<Sentence>();
+            List<LibMETIER.Statistiques.StatistiquesJoueur> stats = LibSVC.Statistiques.Statistiques_SVC.RechercherToutesLesStatistiquesDUnJoueur(joueur.EtatCivil.IdJoueur)
+                .Where(u => u.Item2 <= date_max && u.Item1.IdCompetition == id_competition).Select(u => u.Item1).ToList();
+            if (stats.Count > 0)
+            {
+                Competition competition = LibSVC.Competitions.Competitions_SVC.RechercherCompetitionParId(id_competition);
+                Sentence phrase = new Sentence { Text = LibLOCA.Localisation.GetStringFromResources("MESSAGE_PLAYER_CAREER_COMPETITION").Replace("#c1", "#c500") + LibLOCA.Localisation.GetColon() + DecrireLesStatistiquesDeCarriere(stats) };
+                phrase.Links.Add(new LinkSentence("#c500", competition.NomCompetition, competition, false));
+                phrases.Add(phrase);
+                List<LibMETIER.Statistiques.StatistiquesJoueur> stats_equipe = stats.Where(u => u.IdEquipe == id_equipe).ToList();
+                Equipe equipe = LibSVC.Equipes.Equipes_SVC.RechercherEquipeParId(id_equipe);
+                if (stats_equipe.Count > 0 && equipe != null)
+                {
+                    Sentence phrase_equipe = new Sentence { Text = "<BR>" + LibLOCA.Localisation.GetStringFromResources("MESSAGE_PLAYER_CAREER_TEAM").Replace("#t1", "#t500") + LibLOCA.Localisation.GetColon() + DecrireLesStatistiquesDeCarriere(stats_equipe) };
+                    phrase_equipe.Links.Add(new LinkSentence("#t500", equipe.NomCourtEquipe, equipe, false));
+                    phrases.Add(phrase_equipe);
+                }
+            }
+            return phrases;
+        }
+
+        /// <summary>
+        /// Whole career of the player up to date_max: games and averages over all his official matches, then
+        /// the same in each of the (at most three) competitions he played in most recently.
+        /// </summary>
+        public static List<Sentence> RechercherDescriptionCarriereJoueur(Joueur joueur, DateTime date_max)
+        {
+            List<Sentence> phrases = new List<Sentence>();
+            List<LibMETIER.Statistiques.TupleStatsAndDatePlayer> stats = LibSVC.Statistiques.Statistiques_SVC.RechercherToutesLesStatistiquesDUnJoueur(joueur.EtatCivil.IdJoueur)
+                .Where(u => u.Item2 <= date_max && u.Item1.IdCompetition > 0).ToList();
+            if (stats.Count > 0)
+            {
+                phrases.Add(new Sentence { Text = LibLOCA.Localisation.GetStringFromResources("MESSAGE_PLAYER_CAREER") + LibLOCA.Localisation.GetColon() + DecrireLesStatistiquesDeCarriere(stats.Select(u => u.Item1).ToList()) });
+                int cpt_link = 500;
+                foreach (IGrouping<int, LibMETIER.Statistiques.TupleStatsAndDatePlayer> groupe in stats.GroupBy(u => u.Item1.IdCompetition).OrderByDescending(g => g.Max(u => u.Item2)).Take(3))
+                {
+                    Competition competition = LibSVC.Competitions.Competitions_SVC.RechercherCompetitionParId(groupe.Key);
+                    if (competition == null)
+                        continue;
+                    Sentence phrase = new Sentence { Text = "<BR>#c" + cpt_link + LibLOCA.Localisation.GetColon() + DecrireLesStatistiquesDeCarriere(groupe.Select(u => u.Item1).ToList()) };
+                    phrase.Links.Add(new LinkSentence("#c" + cpt_link, competition.NomCompetition, competition, false));
+                    cpt_link--;
+                    phrases.Add(phrase);
+                }
+            }
+            return phrases;
+        }
+
+        /// <summary>
+        /// "N games, " then the per-game averages (points, rebounds, assists, minutes; playing time is in
+        /// milliseconds) rounded to one decimal, as in the award descriptions.
+        /// </summary>
+        private static string DecrireLesStatistiquesDeCarriere(List<LibMETIER.Statistiques.StatistiquesJoueur> stats)
+        {
+            double tot_match = stats.Count;
+            string matchs = tot_match == 1 ? LibLOCA.Localisation.GetStringFromResources("MESSAGE_PLAYER_CAREER_NB_GAMES_1") : LibLOCA.Localisation.GetStringFromResources("MESSAGE_PLAYER_CAREER_NB_GAMES_X").Replace("#nb", tot_match.ToString());
+            return matchs + ", " + LibLOCA.Localisation.GetStringFromResources("STATS_DESCRIPTION")
+                .Replace("#nb4", Math.Round(stats.Sum(u => (double)u.TempsDeJeu) / (60000 * tot_match), 1).ToString())
+                .Replace("#nb3", Math.Round(stats.Sum(u => (double)u.PassesDecisives) / tot_match, 1).ToString())
+                .Replace("#nb2", Math.Round(stats.Sum(u => (double)u.Rebonds) / tot_match, 1).ToString())
+                .Replace("#nb1", Math.Round(stats.Sum(u => (double)u.Points) / tot_match, 1).ToString());
+        }
+
+        #endregion
+
+        #region Gestion de messages de fins de période de recrutement
+
+        /// <summary>
+        /// Daily: warns the user's club that the current transfer window of its league closes in seven days,
+        /// and again on its last day (type 114; info2 the team, info3 the days left, info4 the window).
+        /// </summary>
+        public static void EnvoyerUnMessagePourLesFinsDePeriodeDeRecrutement()
+        {
+            try
+            {
+                if (LibMEMOIRE.Partie.Partie_Memoire.Equipe_id > 0)
+                {
+                    EquipeClub equipe_club = LibSVC.Equipes.EquipesClubs_SVC.RechercherEquipeParId(LibMEMOIRE.Partie.Partie_Memoire.Equipe_id);
+                    if (equipe_club != null && equipe_club.ChampionnatId > 0)
+                    {
+                        Competition championnat = LibSVC.Competitions.Competitions_SVC.RechercherCompetitionParId(equipe_club.ChampionnatId);
+                        LibMETIER.Competitions.Regles.PeriodeRecrutement periode = championnat.Regles.RechercherPeriodeEnCours(LibMEMOIRE.Partie.Partie_Memoire.DateActuelle);
+                        if (periode != null)
+                        {
+                            int nb_jours = (periode.DateFin.Date - LibMEMOIRE.Partie.Partie_Memoire.DateActuelle.Date).Days;
+                            if (nb_jours == 7 || nb_jours == 0)
+                            {
+                                string sujet = (nb_jours == 0 ? LibLOCA.Localisation.GetStringFromResources("TITRE_MESSAGE_114_1") : LibLOCA.Localisation.GetStringFromResources("TITRE_MESSAGE_114_0").Replace("#nb", nb_jours.ToString())).Replace("#c1", championnat.NomCompetition);
+                                envoyerEmail(LibMEMOIRE.Partie.Partie_Memoire.DateActuelle, LibLOCA.Localisation.GetStringFromResources("TITRE_DIRIGEANT"), sujet, 114, 0, equipe_club.IdEquipe, nb_jours, periode.Id, 0, 0, 0, 0, 0);
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                LibTRANSVERSE.Helper.Monitoring.Exception(ex, nomClasse + " > " + LibTRANSVERSE.Helper.MethodInfoHelper.GetCurrentMethod(), LibMEMOIRE.Partie.Partie_Memoire.DateActuelle);
+            }
+        }
+
+        /// <summary>
+        /// League rumour about an offer just sent: the player is linked with the club in the club's
+        /// league news (type 29, the signing counterpart of trade rumours, type 28). One headline
+        /// variant is drawn among those that the situation allows.
+        /// </summary>
+        public static void EnvoyerRumeurDeSignature(Joueur joueur, EquipeClub equipe, ContratJoueur contrat, BesoinJoueurEquipe bje)
+        {
+            try
+            {
+                if (equipe.ChampionnatId <= 0)
+                    return;
+
+                // 0: the club is interested, 1: talks are advanced, 2: the offer's yearly salary
+                // is leaked. 3 (leaving his club) needs a player under contract elsewhere, 4 (the
+                // club filling a gap in its squad) needs the need behind the offer.
+                List<int> types_rumeur = new List<int> { 0, 1, 2 };
+                Equipe ancienne_equipe = null;
+                if (joueur.EtatCivil.IdEquipe > 0 && joueur.EtatCivil.IdEquipe != equipe.IdEquipe)
+                {
+                    ancienne_equipe = LibSVC.Equipes.Equipes_SVC.RechercherEquipeParId(joueur.EtatCivil.IdEquipe);
+                    if (ancienne_equipe != null)
+                        types_rumeur.Add(3);
+                }
+                if (bje != null)
+                    types_rumeur.Add(4);
+                int type_rumeur = types_rumeur[LibMEMOIRE.Partie.Partie_Memoire.random.Next(0, types_rumeur.Count)];
+
+                string sexe_traduction = LibSVC.Design.Design_SVC.RechercherStringSexe(joueur.EtatCivil.Sexe);
+                string message_subject = LibLOCA.Localisation.GetStringFromResources("MESSAGE_RUMOR_SIGNING_SUBJECT_" + type_rumeur.ToString() + sexe_traduction)
+                    .Replace("#j1", joueur.EtatCivil.NomCourt).Replace("#t1", equipe.NomCourtEquipe)
+                    .Replace("#t2", ancienne_equipe != null ? ancienne_equipe.NomCourtEquipe : string.Empty)
+                    .Replace("#s", contrat.SalaireAnnuel.ToString("N0"));
+
+                // Info fields: player, club, former club, yearly salary, rumour type, need id; the
+                // sex is taken from the club, as for trade rumours.
+                LibSVC.Competitions.InformationsChampionnat_SVC.envoyerInformationLigue(LibMEMOIRE.Partie.Partie_Memoire.DateActuelle, equipe.ChampionnatId, message_subject, 29,
+                    joueur.EtatCivil.IdJoueur, equipe.IdEquipe, ancienne_equipe != null ? ancienne_equipe.IdEquipe : 0, contrat.SalaireAnnuel, type_rumeur, bje != null ? bje.Id : 0, 0, 0, equipe.Sexe);
+            }
+            catch (Exception ex)
+            {
+                LibTRANSVERSE.Helper.Monitoring.Exception(ex, nomClasse + " > " + LibTRANSVERSE.Helper.MethodInfoHelper.GetCurrentMethod("EnvoyerRumeurDeSignature"), LibMEMOIRE.Partie.Partie_Memoire.DateActuelle);
+            }
+        }
 
         #endregion
     }

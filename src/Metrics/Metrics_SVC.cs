@@ -22,9 +22,9 @@ namespace LibSVC.Metrics
 
         private const string nomClasse = "Metrics_SVC";
 
-        private const string url_metric = "http://www.stats-server.example/stats/metrics.php";
+        public static string url_metric = "http://www.stats-server.example/stats/metrics.php";
 
-        private const string url_server_version = "http://www.stats-server.example/stats/server_version.php";
+        public static string url_server_version = "http://www.stats-server.example/stats/server_version.php";
 
         private const string parameters = "type=#type&jeu=BPM#annee";
 

@@ -281,7 +281,7 @@ namespace LibSVC.Objectifs
                         objectifDefini.UpdateSatisfactionNonBornee(objectif_type_pre_decale);
                         string msg = Localisation.GetStringFromResources("SUJET_MESSAGE_110").Replace("#c1", competition.NomCompetition);
                         var titre = Localisation.GetStringFromResources("TITRE_DIRIGEANT");
-                        Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, titre, msg, 5012, 0, objectifDefini.Id_equipe, competition.Id, (int)competition.TypeCompetition, competition.ChampionnatPays, 10);
+                        Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, titre, msg, 5012, "0", objectifDefini.Id_equipe, competition.Id, (int)competition.TypeCompetition, competition.ChampionnatPays, 10);
                         // This event triggers MettreLaFinDePossibiliteDeChangerLEvenement 10 days
                         // later, which locks the choice.
                         Evenements_SVC.AjouterEvenement(0, Partie_Memoire.DateActuelle.AddDays(10), new FinDeModificationDesObjectifs(), objectifDefini.Id_equipe, objectifDefini.IdCompetition, 0, 0, 0, 0, 0, 0, 0, "");
@@ -1813,7 +1813,7 @@ namespace LibSVC.Objectifs
                     {
                         string titre = Localisation.GetStringFromResources("TITRE_DIRIGEANT");
                         string sujet = Localisation.GetStringFromResources("SUJET_MESSAGE_111");
-                        Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, titre, sujet, 111, 0, facteur, facteur2, budget.Id_equipe, objectif.IdCompetition);
+                        Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, titre, sujet, 111, "0", facteur, facteur2, budget.Id_equipe, objectif.IdCompetition);
                     }
                 }
             }

@@ -127,7 +127,7 @@ namespace LibSVC.Objectifs
                     {
                         string auteur = Localisation.GetStringFromResources("MESSAGE_AUTEUR_82");
                         string sujet = Localisation.GetStringFromResources("MESSAGE_SUJET_82_1");
-                        Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, auteur, sujet, 82, 1, objVic.Id_equipe);
+                        Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, auteur, sujet, 82, "1", objVic.Id_equipe);
                     }
                 }
                 else if (objVic.Id_equipe == Partie_Memoire.Equipe_id || objVic.Id_equipe == Partie_Memoire.EquipeNationaleId)
@@ -136,7 +136,7 @@ namespace LibSVC.Objectifs
                     {
                         string auteur = Localisation.GetStringFromResources("MESSAGE_AUTEUR_82");
                         string sujet = Localisation.GetStringFromResources("MESSAGE_SUJET_82_0");
-                        Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, auteur, sujet, 82, 0, objDef.Id_equipe);
+                        Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, auteur, sujet, 82, "0", objDef.Id_equipe);
                     }
                 }
             }
@@ -997,10 +997,10 @@ namespace LibSVC.Objectifs
                             // The win-streak email needs a competition id. The losing-streak email
                             // below is sent even when id_champ is 0.
                             if(id_champ > 0)
-                                Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, Localisation.GetStringFromResources("MESSAGE_AUTEUR_82"), Localisation.GetStringFromResources("SUJET_MESSAGE_122_0"), 122, 0, objEq.Id_equipe, id_champ, seriePos);
+                                Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, Localisation.GetStringFromResources("MESSAGE_AUTEUR_82"), Localisation.GetStringFromResources("SUJET_MESSAGE_122_0"), 122, "0", objEq.Id_equipe, id_champ, seriePos);
                         }
                         else
-                            Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, Localisation.GetStringFromResources("MESSAGE_AUTEUR_82"), Localisation.GetStringFromResources("SUJET_MESSAGE_123_0"), 123, 0, objEq.Id_equipe, id_champ, seriePos);
+                            Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, Localisation.GetStringFromResources("MESSAGE_AUTEUR_82"), Localisation.GetStringFromResources("SUJET_MESSAGE_123_0"), 123, "0", objEq.Id_equipe, id_champ, seriePos);
                     }
                     else if (seriePos == 15 && !amical && signe == 1)
                         Achievements_SVC.AjouterAchievment("SERIE_VICTOIRES_15");

@@ -30,7 +30,17 @@ namespace LibSVC.Online
         /// <summary>
         /// API URL
         /// </summary>
-        private const String _urlAPI = "http://www.gamestats.example/apipbm/";
+        public static String _urlAPI = "http://www.gamestats.example/apipbm/";
+
+        /// <summary>
+        /// Site des classements en ligne (testé avant chaque envoi, et hôte de la page du classement)
+        /// </summary>
+        public static String UrlSite = "http://www.gamestats.example";
+
+        /// <summary>
+        /// Adresse testée pour savoir si la machine est connectée
+        /// </summary>
+        public static String UrlTestConnexion = "http://www.google.com";
 
         /// <summary>
         /// Nom de la classe
@@ -172,7 +182,7 @@ namespace LibSVC.Online
                 IsConnected = false;
                 String url = _urlAPI + "login/?pseudo=" + pseudo + "&pass=" + password + "&v=" + NUMERO_VERSION.ToString();
 
-                if (!ConnexionInternet_SVC.VerifierConnexion("http://www.google.com"))
+                if (!ConnexionInternet_SVC.VerifierConnexion(UrlTestConnexion))
                 {
                     callback(TYPE_ERREUR_CONNEXION.NO_CONNECTION);
                 }
@@ -250,7 +260,7 @@ namespace LibSVC.Online
                 IsConnected = false;
                 String url = _urlAPI + "resetpass/?email=" + email;
 
-                if (!ConnexionInternet_SVC.VerifierConnexion("http://www.google.com"))
+                if (!ConnexionInternet_SVC.VerifierConnexion(UrlTestConnexion))
                 {
                     callback(TYPE_ERREUR_RESET_PASSWORD.NO_CONNECTION);
                 }
@@ -318,7 +328,7 @@ namespace LibSVC.Online
                 _callBackRegister = callback;
                 String url = _urlAPI + "subscribe/?pseudo=" + pseudo + "&pass=" + mdp + "&email=" + email + "&country=" + id_pays.ToString();
 
-                if (!ConnexionInternet_SVC.VerifierConnexion("http://www.google.com"))
+                if (!ConnexionInternet_SVC.VerifierConnexion(UrlTestConnexion))
                 {
                     callback(TYPE_ERREUR_INSCRIPTION.NO_CONNECTION);
                 }
@@ -407,7 +417,7 @@ namespace LibSVC.Online
                 if (date_start.Length == 0)
                     date_start = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 
-                if (ConnexionInternet_SVC.VerifierConnexion("http://www.gamestats.example") && OnlineStandings_SVC.IsConnected && _user != null)
+                if (ConnexionInternet_SVC.VerifierConnexion(UrlSite) && OnlineStandings_SVC.IsConnected && _user != null)
                 {
                     String url = _urlAPI + "game/?action=create&id=" + _user.id.ToString() + "&token=" + _user.token + "&date_start=" + date_start + "&id_equipe_club=" + id_equipe_club.ToString() + "&id_equipe_nationale=" + id_equipe_nationale.ToString() + "&id_championnat=" + id_championnat.ToString() + "&nom_partie=" + nomPartie + "&annee_jeu=" + NUMERO_VERSION.ToString() + "&v=" + NUMERO_VERSION.ToString();
 
@@ -468,7 +478,7 @@ namespace LibSVC.Online
                 if (date_start.Length == 0)
                     date_start = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 
-                if (ConnexionInternet_SVC.VerifierConnexion("http://www.gamestats.example") && OnlineStandings_SVC.IsConnected && _user != null)
+                if (ConnexionInternet_SVC.VerifierConnexion(UrlSite) && OnlineStandings_SVC.IsConnected && _user != null)
                 {
                     String url = _urlAPI + "game/?action=start&id=" + _user.id.ToString() + "&token=" + _user.token + "&date_start=" + date_start + "&by_name=1&id_partie=" + nomPartie + "&v=" + NUMERO_VERSION.ToString();
 
@@ -534,7 +544,7 @@ namespace LibSVC.Online
                 if(date_end.Length == 0)
                     date_end = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 
-                if (ConnexionInternet_SVC.VerifierConnexion("http://www.gamestats.example") && OnlineStandings_SVC.IsConnected && _user != null)
+                if (ConnexionInternet_SVC.VerifierConnexion(UrlSite) && OnlineStandings_SVC.IsConnected && _user != null)
                 {
                     String url = _urlAPI + "game/?action=end&id=" + _user.id.ToString() + "&token=" + _user.token + "&date_end=" + date_end + "&v=" + NUMERO_VERSION.ToString();
 
@@ -644,7 +654,7 @@ namespace LibSVC.Online
         {
             try
             {
-                if (ConnexionInternet_SVC.VerifierConnexion("http://www.gamestats.example") && OnlineStandings_SVC.IsConnected && _user != null)
+                if (ConnexionInternet_SVC.VerifierConnexion(UrlSite) && OnlineStandings_SVC.IsConnected && _user != null)
                 {
                     if (_currentPartie != null)
                     {
@@ -715,7 +725,7 @@ namespace LibSVC.Online
         {
             try
             {
-                if (ConnexionInternet_SVC.VerifierConnexion("http://www.gamestats.example") && OnlineStandings_SVC.IsConnected && _user != null && (_currentPartie != null || id_partie>0))
+                if (ConnexionInternet_SVC.VerifierConnexion(UrlSite) && OnlineStandings_SVC.IsConnected && _user != null && (_currentPartie != null || id_partie>0))
                 {
                     String url = _urlAPI + "game/?action=trophy&id=" + _user.id.ToString() + "&token=" + _user.token + "&id_partie=" + (id_partie > 0 ? id_partie : _currentPartie.id).ToString() + "&id_competition=" + id_competition.ToString() + "&id_equipe=" + id_equipe.ToString() + "&position_equipe=" + position_equipe.ToString() + "&reputation_competition=" + reputation_competition.ToString() + "&saison=" + annee.ToString() + "&v=" + NUMERO_VERSION.ToString();
 
@@ -770,7 +780,7 @@ namespace LibSVC.Online
         {
             try
             {
-                if (ConnexionInternet_SVC.VerifierConnexion("http://www.gamestats.example") && OnlineStandings_SVC.IsConnected && _user != null)
+                if (ConnexionInternet_SVC.VerifierConnexion(UrlSite) && OnlineStandings_SVC.IsConnected && _user != null)
                 {
                     String url = _urlAPI + "success/?action=trophy&id=" + _user.id.ToString() + "&token=" + _user.token + "&cle_succes=" + cle_succes + "&v=" + NUMERO_VERSION.ToString();
 
@@ -825,7 +835,7 @@ namespace LibSVC.Online
         {
             try
             {
-                if (_informationsEchouees.Count > 0 && ConnexionInternet_SVC.VerifierConnexion("http://www.google.com"))
+                if (_informationsEchouees.Count > 0 && ConnexionInternet_SVC.VerifierConnexion(UrlTestConnexion))
                 {
                     if (_callbackRafraichissement != null)
                         _callbackRafraichissement(Localisation.GetStringFromResources("ONLINE_RAFRAICHISSEMENT_ENCOURS"));
@@ -978,7 +988,7 @@ namespace LibSVC.Online
             {
                 _callBackClassement = callback;
 
-                if (ConnexionInternet_SVC.VerifierConnexion("http://www.gamestats.example") && IsConnected && _user != null)
+                if (ConnexionInternet_SVC.VerifierConnexion(UrlSite) && IsConnected && _user != null)
                 {
                     String url = _urlAPI + "ranking/?id=" + _user.id.ToString() + "&token=" + _user.token + "&v=" + NUMERO_VERSION.ToString();
                     AppelerLeServeur(url, TYPE_REQUETE.GET_RANKING);
@@ -1025,7 +1035,7 @@ namespace LibSVC.Online
             if(_user == null || !IsConnected)
                 return String.Empty;
 
-            return "http://www.gamestats.example/getBPM.php?type=rank&lang=FR&v=" + NUMERO_VERSION.ToString() + "&idr=" + _user.id.ToString() + "&tokenr=" + _user.token + "&pager=" + (is_national ? classement.page_country.ToString() : classement.page.ToString()) + ( is_national ? "&countryr=1" : "") + "&v=" + NUMERO_VERSION.ToString();
+            return UrlSite + "/getBPM.php?type=rank&lang=FR&v=" + NUMERO_VERSION.ToString() + "&idr=" + _user.id.ToString() + "&tokenr=" + _user.token + "&pager=" + (is_national ? classement.page_country.ToString() : classement.page.ToString()) + ( is_national ? "&countryr=1" : "") + "&v=" + NUMERO_VERSION.ToString();
         }
         #endregion
 

@@ -507,7 +507,7 @@ namespace LibSVC.Partie
                         {
                             Pays pays = new Pays(read, connev, true);
                             
-                            pays.Frontieres = Pays_SVC.RechercherLesFrontieresDUnPays(pays.Id);
+                            pays.Frontieres = Pays_SVC.RechercherLesFrontieresDUnPays(pays.Id, 0);
 
                             // The country id is concatenated into the SQL text; it comes from the
                             // integer Id just read.

@@ -269,7 +269,7 @@ namespace LibSVC.Partie
 
                 List<LibMETIER.Matchs.ParametresThreadSimulations> dataMatchs = new List<LibMETIER.Matchs.ParametresThreadSimulations>();
                 LibSVC.Simulations.simulation.match_equipe = null;
-                var matchs = LibSVC.Calendriers.Calendrier_SVC.RechercherMatchParDateSimulation(Compar);
+                var matchs = LibSVC.Calendriers.Calendrier_SVC.RechercherMatchParDateSimulation(Compar, 0);
                 bool isDone = false;
 
                 int count = matchs.Count;

@@ -222,7 +222,7 @@ namespace LibSVC.Simulations {
 				                     false, false);
 
 				// Scores are written as Int16; they fit easily in the range produced above.
-				Matchs_SVC.InsererResultat(cm, Convert.ToInt16(score_home), Convert.ToInt16(score_away), 0, 0, 0);
+				Matchs_SVC.InsererResultat(cm, Convert.ToInt16(score_home), Convert.ToInt16(score_away), 0, 0, 0, null);
 			}
 			catch (Exception ex) {
 				Monitoring.Exception(ex, nomClasse + " > " + MethodInfoHelper.GetCurrentMethod(), Partie_Memoire.DateActuelle);

@@ -874,7 +874,7 @@ namespace LibSVC.Tactiques
 						if (equipe.IdEquipe == Partie_Memoire.Equipe_id && id_equipe != equipe.IdEquipe)
 						{
 							string texte_parametres = Design_SVC.RechercherStringSexe(joueur.EtatCivil.Sexe);
-							Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, Localisation.GetStringFromResources("TITRE_DIRIGEANT"), Localisation.GetStringFromResources("TITRE_MESSAGE_5029_0" + texte_parametres).Replace("#j1", joueur.EtatCivil.NomCourt), 5029, 0, joueur.EtatCivil.IdJoueur, joueur.EtatCivil.IdEquipe);
+							Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, Localisation.GetStringFromResources("TITRE_DIRIGEANT"), Localisation.GetStringFromResources("TITRE_MESSAGE_5029_0" + texte_parametres).Replace("#j1", joueur.EtatCivil.NomCourt), 5029, "0", joueur.EtatCivil.IdJoueur, joueur.EtatCivil.IdEquipe);
 						}
 					}
 				}
@@ -886,7 +886,7 @@ namespace LibSVC.Tactiques
 					if (id_equipe == Partie_Memoire.Equipe_id)
 					{
 						string texte_parametres2 = Design_SVC.RechercherStringSexe(joueur.EtatCivil.Sexe);
-						Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, Localisation.GetStringFromResources("TITRE_DIRIGEANT"), Localisation.GetStringFromResources("TITRE_MESSAGE_5028_0" + texte_parametres2).Replace("#j1", joueur.EtatCivil.NomCourt), 5028, 0, joueur.EtatCivil.IdJoueur, id_equipe, joueur.EtatCivil.IdEquipe);
+						Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, Localisation.GetStringFromResources("TITRE_DIRIGEANT"), Localisation.GetStringFromResources("TITRE_MESSAGE_5028_0" + texte_parametres2).Replace("#j1", joueur.EtatCivil.NomCourt), 5028, "0", joueur.EtatCivil.IdJoueur, id_equipe, joueur.EtatCivil.IdEquipe);
 					}
 				}
 			}

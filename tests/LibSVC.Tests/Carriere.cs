@@ -12,6 +12,12 @@ namespace LibSVC.Tests
     {
         public static readonly object Verrou = new object();
 
+        // Days simulated report to the online standings: their addresses point at the stand-in from the start.
+        static Carriere()
+        {
+            ServeursLocaux.Brancher();
+        }
+
         public static string Nouvelle(string nom)
         {
             Options_CONSTANTES.dossierMesDocuments = Path.Combine(Path.GetTempPath(), "libsvc-tests-" + Guid.NewGuid().ToString("N"));

@@ -31,7 +31,7 @@ namespace LibSVC.Competitions.Nationales
             {
                 // Goes through the id-to-index map; an unknown id throws, gets logged, and the
                 // method returns null.
-                competition = CompetitionsNationales_Memoire.ListeCompetitionsInternationales[CompetitionsNationales_Memoire.CorrespondanceIdCompetitionsInternationales[id_competition]];
+                competition = CompetitionsNationales_Memoire.ListeCompetitionsInternationales[(int)CompetitionsNationales_Memoire.CorrespondanceIdCompetitionsInternationales[id_competition]];
             }
             catch (Exception ex)
             {
@@ -266,7 +266,7 @@ namespace LibSVC.Competitions.Nationales
         /// Inserts teams one at a time; an exception stops the loop and leaves the earlier teams
         /// already qualified.
         /// </summary>
-        public static void QualifierLesEquipesPourUneCompetition(int id_competition, short annee, List<int> _equipes, byte type_qualification)
+        public static void QualifierLesEquipesPourUneCompetition(int id_competition, short annee, List<int> _equipes, byte type_qualification = 0)
         {
             try
             {

@@ -22,7 +22,7 @@ namespace LibSVC.Competitions.Phases
         /// <summary>
         /// On veut generer les matchs de la phase D'ELIMINATION, pour le tour INITIAL 
         /// </summary>
-        public static List<CompetitionBracket> GenererDesBracketsPremierTourParDefaut(int id_competition, byte tour, PhaseCompetition phase_future, PhaseCompetition phase_precedente, int nombre_equipe, int id_conference, byte id_groupe)
+        public static List<CompetitionBracket> GenererDesBracketsPremierTourParDefaut(int id_competition, byte tour, PhaseCompetition phase_future, PhaseCompetition phase_precedente, int nombre_equipe, int id_conference = 0, byte id_groupe = 0)
         {
             // Each generator starts from an empty list and returns it unchanged when no case
             // applies.
@@ -493,7 +493,7 @@ namespace LibSVC.Competitions.Phases
         /// <summary>
         /// On veut générer les match-up des équipes pour la phase d'élimination, sans phase de provenance
         /// </summary>
-        public static List<CompetitionBracket> GenererBracketsPremierTourSansProvenance(int id_competition, byte tour, PhaseElimination phase_future, int nombre_equipe, int id_conference, byte id_groupe)
+        public static List<CompetitionBracket> GenererBracketsPremierTourSansProvenance(int id_competition, byte tour, PhaseElimination phase_future, int nombre_equipe, int id_conference = 0, byte id_groupe = 0)
         {
             List<CompetitionBracket> list_generee = new List<CompetitionBracket>();
 
@@ -641,7 +641,7 @@ namespace LibSVC.Competitions.Phases
         /// <summary>
         /// On sait que nous avons une phase d'élimination, on génère les brackets des tours suivants
         /// </summary>
-        public static List<CompetitionBracket> GenererDesBracketsTourSuivantParDefaut(int id_competition, byte tour_futur, PhaseCompetition phase_future, PhaseCompetition phase_precedente, int NbSeries, byte tour_precedent, int id_conference, byte id_groupe)
+        public static List<CompetitionBracket> GenererDesBracketsTourSuivantParDefaut(int id_competition, byte tour_futur, PhaseCompetition phase_future, PhaseCompetition phase_precedente, int NbSeries, byte tour_precedent, int id_conference = 0, byte id_groupe = 0)
         {
             List<CompetitionBracket> list_generee = new List<CompetitionBracket>();
 

@@ -666,7 +666,7 @@ namespace LibSVC.Competitions.Phases
                         List<Classement> l3 = Classements_SVC.RechercherTousLesClassementsDeLaPhase(phase_precedente, true, 0).Where(u => u.Position == positionSouhaitee).ToList();
                         // Teams knocked out in the same round share one position. The tie-break
                         // order decides which team is first, second and so on.
-                        l3 = l3.TrierLEgalite(phase_precedente);
+                        l3 = Classements_SVC.TrierLEgalite(l3, phase_precedente);
                         // With position 2 among the semi-finalists, the second team after the
                         // tie-break is taken, provided there are at least two.
                         if (l3.Count > competitionBracket.PositionEquipePhasePrecedente - 1)

@@ -595,5 +595,214 @@ namespace LibSVC.Competitions.Phases
         #endregion
 
         #endregion
+
+        #region Descriptions et situations.
+
+        /// <summary>
+        /// Name of a group of the phase: groups are lettered from 1 (1 = A, 2 = B...), in capitals or small
+        /// letters after the phase's TypeNommageGroupes. Empty when there is no phase or no group.
+        /// </summary>
+        public static string RechercherLeNomDuGroupe(int groupe, PhaseCompetition phase)
+        {
+            if (phase == null || groupe <= 0)
+                return string.Empty;
+
+            char premiereLettre = phase.TypeNommageGroupes == (byte)LibMETIER.EnumNomGroupe.LETTRE_MINUSCULE ? 'a' : 'A';
+            return ((char)(premiereLettre + (groupe - 1) % 26)).ToString();
+        }
+
+        /// <summary>Name of the phase of the competition with that id (old phases included when asked); empty when not found.</summary>
+        public static string RechercherNomDelaPhase(Competition competition, int id_phase, bool avec_anciennes_phases)
+        {
+            PhaseCompetition phase = competition.Regles.RechercherPhaseDepuisId(id_phase, avec_anciennes_phases);
+            return phase != null ? phase.NomPhase : string.Empty;
+        }
+
+        /// <summary>Plain text of a description: each link marker is replaced by the text of its link.</summary>
+        public static string EnleverLesLiens(string texte, List<LibMETIER.IHM.LinkSentence> liens)
+        {
+            // Markers count down from #c999, so a longer marker is replaced before a shorter one that prefixes it
+            // (#c1 inside #c10): the longest markers go first.
+            foreach (LibMETIER.IHM.LinkSentence lien in liens.OrderByDescending(u => u.TexteARemplacer.Length))
+            {
+                texte = texte.Replace(lien.TexteARemplacer, lien.TexteDeRemplacement);
+            }
+            return texte;
+        }
+
+        /// <summary>
+        /// Describes where the teams of the phase come from: one sentence per origin (competition, phase,
+        /// conference and group), joined by "&lt;BR&gt;", with one link per origin added to liens. Rules without
+        /// an origin competition (teams given by name) are not described.
+        /// </summary>
+        public static string DescriptionGroupeeSansLienDesEquipesQualifieesDebut(PhaseCompetition phase, ref List<LibMETIER.IHM.LinkSentence> liens)
+        {
+            string resultat = string.Empty;
+            int clef = 999;
+
+            try
+            {
+                var groupes = phase.ListeEquipesQualifiees.Where(u => u.IdCompetitionOrigine > 0)
+                    .GroupBy(u => new CleQualification<int, int, byte, int, byte>(u.IdPhase, u.IdCompetitionOrigine, u.PhaseOrigine, u.IdConferenceOrigine, u.GroupeOrigine))
+                    .Select(grp => new Groupement<CleQualification<int, int, byte, int, byte>, List<CompetitionEquipeQualifiee>>(grp.Key, grp.ToList()))
+                    .ToList();
+
+                foreach (var groupement in groupes)
+                {
+                    Competition origine = Competitions_SVC.RechercherCompetitionParId(groupement.Infos.IdCompetitionOrigine);
+                    if (origine == null)
+                        continue;
+
+                    // The origin phase is read by its order; 255 is the final ranking of the competition.
+                    bool finCompetition = groupement.Infos.PhaseOrigine == (byte)EnumPhaseOrigine.PASDEPHASE;
+                    PhaseCompetition phaseOrigine = finCompetition ? null : origine.Regles.RechercherPhaseDepuisIndex(groupement.Infos.PhaseOrigine);
+                    string lien = "#c" + clef.ToString(); clef--;
+                    liens.Add(new LibMETIER.IHM.LinkSentence(lien, origine.NomCompetition + (phaseOrigine != null ? " - " + phaseOrigine.NomPhase : string.Empty), origine, phaseOrigine, false));
+
+                    string suffixe = finCompetition ? "_FIN_COMPETITION"
+                        : groupement.Infos.GroupeOrigine > 0 ? "_FIN_PHASE_GROUPE"
+                        : groupement.Infos.IdConferenceOrigine > 0 ? "_FIN_PHASE_CONFERENCE"
+                        : "_FIN_PHASE";
+                    string nomGroupe = RechercherLeNomDuGroupe(groupement.Infos.GroupeOrigine, phaseOrigine);
+                    string nomConference = suffixe == "_FIN_PHASE_CONFERENCE" ? CompetitionsClubs_SVC.RechercherConferenceParId(groupement.Infos.IdConferenceOrigine).Nom : string.Empty;
+
+                    // Like the end-of-phase texts: a run of consecutive positions makes one plural sentence,
+                    // anything else one sentence per position.
+                    List<short> positions = groupement.Liste.Select(u => u.PositionOrigine).OrderBy(u => u).ToList();
+                    List<string> phrases = new List<string>();
+                    if (positions.Count >= 2 && positions[positions.Count - 1] - positions[0] == positions.Count - 1)
+                    {
+                        phrases.Add(LibLOCA.Localisation.GetStringFromResources("EQUIPES_QUALIFIEES" + suffixe).Replace("#pos2", positions[positions.Count - 1].ToString()).Replace("#pos", positions[0].ToString()));
+                    }
+                    else
+                    {
+                        phrases.AddRange(positions.Select(p => LibLOCA.Localisation.GetStringFromResources("EQUIPE_QUALIFIEE" + suffixe).Replace("#pos", p.ToString())));
+                    }
+
+                    foreach (string phrase in phrases)
+                    {
+                        resultat += (resultat.Length > 0 ? "<BR>" : string.Empty)
+                            + phrase.Replace("#c1", lien).Replace("#groupe", nomGroupe).Replace("#conference", nomConference);
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                LibTRANSVERSE.Helper.Monitoring.Exception(e, "Phases_SVC > " + LibTRANSVERSE.Helper.MethodInfoHelper.GetCurrentMethod("DescriptionGroupeeSansLienDesEquipesQualifieesDebut"), LibMEMOIRE.Partie.Partie_Memoire.DateActuelle);
+            }
+
+            return resultat;
+        }
+
+        /// <summary>
+        /// Organisers of the competition for the season: the host country of an international competition
+        /// that has one that year, otherwise the competition's organising body.
+        /// </summary>
+        public static string DescriptionDesOrganisateurs(Competition competition, short annee)
+        {
+            if (competition is LibMETIER.Competitions.Nationales.CompetitionInternationale internationale && internationale.AUnPaysOrganisateur)
+            {
+                int id_pays = CompetitionsNationales_SVC.RechercherLeLieuDeLaCompetition(competition.Id, annee);
+                LibMETIER.Geographie.Pays pays = id_pays > 0 ? LibSVC.Geographie.Pays_SVC.RechercherPaysParId(id_pays) : null;
+                if (pays != null)
+                    return pays.NomPays;
+            }
+            return competition.NomOrganisateur;
+        }
+
+        /// <summary>
+        /// Situation of a team before a match of the phase: { situation code, value that goes with it, 0, 0 }
+        /// (codes listed in RechercherLaSituationTextuelleDUneEquipeAvantUnMatch) and the stake of the match.
+        /// Ranking phases are read from the team's standings and remaining matches; knockout phases from the
+        /// round and the series against the opponent. { 0, 0, 0, 0 } and Aucune when nothing applies.
+        /// </summary>
+        public static int[] RechercherLaSituationDUneEquipeAvantUnMatch(Competition competition, LibMETIER.Equipes.Equipe equipe, PhaseCompetition phase, LibMETIER.Calendrier.CalendrierMatch match_a_jouer, out LibCONSTANTES.Calendriers.Calendrier_CONSTANTES.ImportanceGame importance)
+        {
+            importance = LibCONSTANTES.Calendriers.Calendrier_CONSTANTES.ImportanceGame.Aucune;
+            int[] retour = new int[] { 0, 0, 0, 0 };
+            if (competition == null || equipe == null || phase == null || match_a_jouer == null)
+                return retour;
+
+            try
+            {
+                short annee = Classements_SVC.GetLatestYearFromCompetitionOrYearStart(competition);
+                if (phase is PhaseClassement phaseClassement)
+                {
+                    // The matches of the team in the phase this season; the unplayed ones include this match.
+                    var matchs = Calendrier_DAO.RechercherMatchSelonCompetitionEquipe(equipe.IdEquipe, competition.Id, phase.Id, 0).Games;
+                    int nombre_matchs_a_jouer = matchs.Count;
+                    int nombre_matchs_restants = matchs.Count(u => u.Result == null);
+
+                    switch ((byte)phase.TypeClassement)
+                    {
+                        case LibMETIER.Classements.TypeClassement.GROUPE:
+                            retour = DeterminerSousTypeAvantMatchPhaseClassementPoule(competition, phaseClassement, equipe, match_a_jouer, annee, nombre_matchs_a_jouer, nombre_matchs_restants, out importance);
+                            break;
+                        case LibMETIER.Classements.TypeClassement.CONFERENCE:
+                            retour = DeterminerSousTypeAvantMatchPhaseClassementConference(competition, phaseClassement, equipe, match_a_jouer, annee, nombre_matchs_a_jouer, nombre_matchs_restants, out importance);
+                            break;
+                        case LibMETIER.Classements.TypeClassement.CLASSIQUE:
+                            LibMETIER.Classements.Classement classement = Classements_SVC.RechercherClassementClassique(competition.Id, equipe.IdEquipe, phase.Id, annee);
+                            if (classement != null)
+                                retour = DeterminerSousTypeAvantMatchPhaseClassementClassique(competition, phaseClassement, equipe, match_a_jouer, classement, annee, nombre_matchs_a_jouer, nombre_matchs_restants, out importance);
+                            break;
+                    }
+                }
+                else if (phase is PhaseElimination)
+                {
+                    retour = DeterminerSousTypeAvantMatchPhaseElimination(competition, phase, equipe, match_a_jouer, out importance);
+                }
+            }
+            catch (Exception e)
+            {
+                LibTRANSVERSE.Helper.Monitoring.Exception(e, "Phases_SVC > " + LibTRANSVERSE.Helper.MethodInfoHelper.GetCurrentMethod("RechercherLaSituationDUneEquipeAvantUnMatch"), LibMEMOIRE.Partie.Partie_Memoire.DateActuelle);
+            }
+
+            return retour;
+        }
+
+        /// <summary>
+        /// Knockout situation: 13 for the final, 14 for the third-place match, 1 for a one-match tie, 3 for the
+        /// second leg of a two-leg tie; in a best-of-N series 16 before its first game, then 17 when the team
+        /// leads, 18 when it trails and 19 when level, each with the number of wins the team still needs.
+        /// </summary>
+        private static int[] DeterminerSousTypeAvantMatchPhaseElimination(Competition competition, PhaseCompetition phase, LibMETIER.Equipes.Equipe equipe, LibMETIER.Calendrier.CalendrierMatch match_a_jouer, out LibCONSTANTES.Calendriers.Calendrier_CONSTANTES.ImportanceGame importance)
+        {
+            importance = LibCONSTANTES.Calendriers.Calendrier_CONSTANTES.ImportanceGame.PLAYOFFS;
+            LibMETIER.Calendrier.PlayoffsCorrespondance correspondance = Calendrier_DAO.RechercherMatchPlayoffsParId(match_a_jouer.IdMatch);
+            byte tour = correspondance != null ? correspondance.Tour : (byte)0;
+
+            if (tour == (byte)PHASE_ELIMINATION_TOUR.FINALE)
+            {
+                importance = LibCONSTANTES.Calendriers.Calendrier_CONSTANTES.ImportanceGame.AVEC_ENJEU_FINALE;
+                return new int[] { 13, 0, 0, 0 };
+            }
+            if (tour == 75)
+            {
+                importance = LibCONSTANTES.Calendriers.Calendrier_CONSTANTES.ImportanceGame.SANS_ENJEU_PETITE_FINALE;
+                return new int[] { 14, 0, 0, 0 };
+            }
+
+            int nombre_matchs = Math.Max(1, (int)phase.NombreMatchs);
+            if (nombre_matchs == 1)
+                return new int[] { 1, 0, 0, 0 };
+
+            // Games already played this season between the two teams in the phase.
+            int adversaire = match_a_jouer.EquipeHome == equipe.IdEquipe ? match_a_jouer.EquipeAway : match_a_jouer.EquipeHome;
+            var joues = Calendrier_DAO.RechercherMatchsSelonPhaseEtEquipes(competition.Id, phase.Id, 0, equipe.IdEquipe, new List<int> { adversaire }).Games
+                .Where(u => u.Result != null && u.Game.IdMatch != match_a_jouer.IdMatch).ToList();
+
+            // An even number of games is a tie on aggregate: only the last leg is told apart.
+            if (nombre_matchs % 2 == 0)
+                return new int[] { joues.Count == nombre_matchs - 1 ? 3 : 0, 0, 0, 0 };
+
+            int victoires = joues.Count(u => (u.Game.EquipeHome == equipe.IdEquipe) == (u.Result.ScoreHome > u.Result.ScoreAway));
+            int defaites = joues.Count - victoires;
+            int victoires_manquantes = nombre_matchs / 2 + 1 - victoires;
+            int code = joues.Count == 0 ? 16 : victoires > defaites ? 17 : victoires < defaites ? 18 : 19;
+            return new int[] { code, victoires_manquantes, 0, 0 };
+        }
+
+        #endregion
     }
 }

@@ -918,7 +918,7 @@ namespace LibSVC.Contrats.ContratChoix
             {
                 temp += 22;
                 // An unranked team is treated as mid-table for the age-based bonuses below.
-                tmpValue = competitionEquipe.ListEquipes.Count / 2;
+                tmpValue = (short)(competitionEquipe.ListEquipes.Count / 2);
             }
             else if (tmpValue <= 2)
             {

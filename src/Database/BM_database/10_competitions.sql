@@ -22,6 +22,8 @@ CREATE TABLE DYN_championnat (
     id_continent INTEGER NOT NULL DEFAULT 0,
     min_budget INTEGER NOT NULL DEFAULT 0,
     min_ms INTEGER NOT NULL DEFAULT 0,
+    -- 1 when the clubs of the league pay their staff salaries out of their budget (Banque_SVC)
+    salaries_staff_in_payroll INTEGER NOT NULL DEFAULT 1,
     -- match rules and quotas (ReglesCompetition); defaults are those of a friendly
     nb_quart_temps INTEGER NOT NULL DEFAULT 4,
     quart_temps_duree INTEGER NOT NULL DEFAULT 10,
@@ -106,6 +108,9 @@ CREATE TABLE STA_competition_phase (
     recompenses_journee_annulees INTEGER NOT NULL DEFAULT 0,
     recompenses_semaine_annulees INTEGER NOT NULL DEFAULT 0,
     recompenses_mois_annulees INTEGER NOT NULL DEFAULT 0,
+    type_mvp_phase INTEGER NOT NULL DEFAULT 0,
+    autorise_selections_nationales INTEGER NOT NULL DEFAULT 1,
+    priorite_matchs INTEGER NOT NULL DEFAULT 0,
     -- knockout phases only
     nombre_equipes_qualifiees INTEGER NOT NULL DEFAULT 0,
     nombre_matchs_finale INTEGER NOT NULL DEFAULT 0,
@@ -265,7 +270,14 @@ CREATE TABLE STA_competition_informations_recompenses (
     nombre5jeune_a_generer_annee INTEGER NOT NULL DEFAULT 0,
     type_choix_jeune INTEGER NOT NULL DEFAULT 0,
     age_max_jeune INTEGER NOT NULL DEFAULT 0,
-    ordre_phase_generer_recompenses_annuelles INTEGER NOT NULL DEFAULT 0
+    ordre_phase_generer_recompenses_annuelles INTEGER NOT NULL DEFAULT 0,
+    -- localisation keys naming the yearly awards of this competition ('' = the generic name)
+    cle_loca_mvp_annee TEXT NOT NULL DEFAULT '',
+    cle_loca_jeune_annee TEXT NOT NULL DEFAULT '',
+    cle_loca6eme_homme_annee TEXT NOT NULL DEFAULT '',
+    cle_loca_defenseur_annee TEXT NOT NULL DEFAULT '',
+    cle_loca_meilleure_progression TEXT NOT NULL DEFAULT '',
+    cle_loca_coach_annee TEXT NOT NULL DEFAULT ''
 );
 
 -- Phases currently waiting for another competition.
@@ -488,4 +500,39 @@ CREATE TABLE DYN_periode_recrutement (
     limite_renouvellements INTEGER NOT NULL DEFAULT 255,
     trades INTEGER NOT NULL DEFAULT 0,
     type_periode INTEGER NOT NULL DEFAULT 0
+);
+
+-- Trophies (places 1-3) of the teams and their coaches per season of a competition (Trophée_DAO).
+CREATE TABLE DYN_trophee (
+    id INTEGER PRIMARY KEY,
+    id_equipe INTEGER NOT NULL,
+    id_competition INTEGER NOT NULL,
+    position INTEGER NOT NULL DEFAULT 1,
+    pays_id INTEGER NOT NULL DEFAULT 0,
+    saison_debut INTEGER NOT NULL,
+    saison_fin INTEGER NOT NULL,
+    id_coach INTEGER NOT NULL DEFAULT 0
+);
+CREATE INDEX IX_DYN_trophee_competition ON DYN_trophee (id_competition, saison_debut);
+
+-- NBA drafts (NBA_DAO, Drafts_SVC): the picks of each draft (annee = year of the draft), their owner (idt), the team
+-- whose record sets the position (idt_origine), round, position (0 before the draw), the player chosen and the team
+-- he came from; and the players who declared for a draft.
+CREATE TABLE DYN_draft_pick (
+    id INTEGER PRIMARY KEY,
+    id_competition INTEGER NOT NULL,
+    annee INTEGER NOT NULL,
+    idt INTEGER NOT NULL,
+    idt_origine INTEGER NOT NULL,
+    tour INTEGER NOT NULL,
+    position INTEGER NOT NULL DEFAULT 0,
+    joueur_choisi INTEGER NOT NULL DEFAULT 0,
+    idt_origine_joueur INTEGER NOT NULL DEFAULT 0
+);
+
+CREATE TABLE DYN_draft_inscrit (
+    id_competition INTEGER NOT NULL,
+    annee INTEGER NOT NULL,
+    id_joueur INTEGER NOT NULL,
+    PRIMARY KEY (id_competition, annee, id_joueur)
 );

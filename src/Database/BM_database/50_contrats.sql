@@ -121,3 +121,24 @@ CREATE TABLE DYN_besoin_joueur_equipe_joueur (
     id_joueur INTEGER NOT NULL,
     PRIMARY KEY (id_besoin, id_joueur)
 );
+
+-- NBA trades (ContratsNBA_DAO, ContratNBA_SVC): date in seconds; etat 1 done, 2 refused, 3 sent and awaiting an
+-- answer; the players (idj) or picks (id_draft) each team sends.
+CREATE TABLE DYN_trade_nba (
+    id INTEGER PRIMARY KEY,
+    id_besoin INTEGER NOT NULL DEFAULT 0,
+    date INTEGER NOT NULL DEFAULT 0,
+    idt1 INTEGER NOT NULL,
+    idt2 INTEGER NOT NULL,
+    idt3 INTEGER NOT NULL DEFAULT 0,
+    etat INTEGER NOT NULL DEFAULT 0,
+    accepte_idt1 INTEGER NOT NULL DEFAULT 0
+);
+
+CREATE TABLE DYN_trade_nba_element (
+    id_trade INTEGER NOT NULL,
+    idj INTEGER NOT NULL DEFAULT 0,
+    id_draft INTEGER NOT NULL DEFAULT 0,
+    idt_emet INTEGER NOT NULL,
+    idt_recep INTEGER NOT NULL
+);

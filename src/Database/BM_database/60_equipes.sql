@@ -111,3 +111,132 @@ CREATE TABLE DYN_tactique_individuelle (
     autorisation_tir INTEGER NOT NULL DEFAULT 0,
     PRIMARY KEY (id_joueur, id_equipe)
 );
+
+-- Arenas (Salle_DAO): the stands, attendance and takings are XML (SalleXML); capacite is the total of the stands, kept
+-- for ranking; id_equipe 0 = a country's arena (its country is the one of id_ville). DYN_affluence is the crowd of each
+-- match (date in seconds).
+CREATE TABLE DYN_salle (
+    id_salle INTEGER PRIMARY KEY,
+    id_equipe INTEGER NOT NULL DEFAULT 0,
+    nom_salle TEXT NOT NULL DEFAULT '',
+    propriete_salle TEXT NOT NULL DEFAULT '',
+    affluence_salle TEXT NOT NULL DEFAULT '',
+    recettes_salle TEXT NOT NULL DEFAULT '',
+    id_ville INTEGER NOT NULL DEFAULT 0,
+    capacite INTEGER NOT NULL DEFAULT 0
+);
+CREATE INDEX IX_DYN_salle_equipe ON DYN_salle (id_equipe);
+
+CREATE TABLE DYN_affluence (
+    id_match INTEGER PRIMARY KEY,
+    id_salle INTEGER NOT NULL DEFAULT 0,
+    id_equipe INTEGER NOT NULL DEFAULT 0,
+    affluence INTEGER NOT NULL DEFAULT 0,
+    date INTEGER NOT NULL DEFAULT 0
+);
+
+-- Current squad of a national team (EquipesNationales_DAO); reserviste 1 for a stand-by player.
+CREATE TABLE DYN_selection (
+    id_equipe INTEGER NOT NULL,
+    id_joueur INTEGER NOT NULL,
+    reserviste INTEGER NOT NULL DEFAULT 0,
+    PRIMARY KEY (id_equipe, id_joueur)
+);
+
+-- Generated logo of a club (Logos_Equipes_DAO): colours ARGB, layers are ids of STA_ressource_generation_image
+-- (0 = none), date in seconds.
+CREATE TABLE DYN_logo_equipe (
+    id_equipe INTEGER PRIMARY KEY,
+    couleur_home INTEGER NOT NULL DEFAULT 0,
+    couleur_away INTEGER NOT NULL DEFAULT 0,
+    id_forme INTEGER NOT NULL DEFAULT 0,
+    id_motif INTEGER NOT NULL DEFAULT 0,
+    id_outline INTEGER NOT NULL DEFAULT 0,
+    id_symbole INTEGER NOT NULL DEFAULT 0,
+    date INTEGER NOT NULL DEFAULT 0
+);
+
+-- Club finances: bank lines (Banque_DAO; prix > 0 income, < 0 charge, fait 1 once applied to the budget), the season
+-- budget (Budget_DAO) and the monthly balance.
+CREATE TABLE DYN_banque (
+    id INTEGER PRIMARY KEY,
+    id_equipe INTEGER NOT NULL,
+    type INTEGER NOT NULL DEFAULT 0,
+    prix INTEGER NOT NULL DEFAULT 0,
+    jour INTEGER NOT NULL DEFAULT 1,
+    mois INTEGER NOT NULL DEFAULT 1,
+    annee INTEGER NOT NULL DEFAULT 0,
+    fait INTEGER NOT NULL DEFAULT 0,
+    complement INTEGER NOT NULL DEFAULT 0,
+    complement2 INTEGER NOT NULL DEFAULT 0
+);
+CREATE INDEX IX_DYN_banque_equipe ON DYN_banque (id_equipe, annee, mois);
+
+CREATE TABLE DYN_budget (
+    id_equipe INTEGER PRIMARY KEY,
+    budget_init INTEGER NOT NULL DEFAULT 0,
+    budget_actuel INTEGER NOT NULL DEFAULT 0,
+    sponsor INTEGER NOT NULL DEFAULT 0,
+    sponsor_collectivite INTEGER NOT NULL DEFAULT 0,
+    subvention INTEGER NOT NULL DEFAULT 0,
+    droit_tv INTEGER NOT NULL DEFAULT 0,
+    centre_formation INTEGER NOT NULL DEFAULT 0,
+    masse_salariale INTEGER NOT NULL DEFAULT 0
+);
+
+CREATE TABLE DYN_budget_mois (
+    id_equipe INTEGER NOT NULL,
+    budget INTEGER NOT NULL DEFAULT 0,
+    mois INTEGER NOT NULL,
+    annee INTEGER NOT NULL,
+    PRIMARY KEY (id_equipe, annee, mois)
+);
+
+-- Youth budget split of a youth competition for teams from a national renown upwards; id_competition 0 holds the
+-- default split (Budget_DAO).
+CREATE TABLE STA_repartition_budget_jeunes (
+    id_competition INTEGER NOT NULL DEFAULT 0,
+    reputation INTEGER NOT NULL DEFAULT 0,
+    nombre_joueurs_par_equipe INTEGER NOT NULL DEFAULT 0,
+    budget_par_bourse INTEGER NOT NULL DEFAULT 0,
+    budget_staff INTEGER NOT NULL DEFAULT 0
+);
+
+-- Satisfaction (0-100) of the supporters and the board and the renown of each team (Satisfaction_DAO).
+CREATE TABLE DYN_satisfaction (
+    id_equipe INTEGER PRIMARY KEY,
+    satisfaction_supporter REAL NOT NULL DEFAULT 50,
+    satisfaction_dirigeant REAL NOT NULL DEFAULT 50,
+    renommee_champ REAL NOT NULL DEFAULT 0,
+    renommee_mondiale REAL NOT NULL DEFAULT 0
+);
+
+-- Objectives offered in a competition (ObjectifCompetition, Objectif_DAO); when a competition has none,
+-- Objectifs_SVC generates them.
+CREATE TABLE STA_objectif_competition (
+    id_competition INTEGER NOT NULL,
+    ordre_phase_objectif INTEGER NOT NULL DEFAULT 255,
+    type_objectif INTEGER NOT NULL DEFAULT 0,
+    position_budget_ou_renomee INTEGER NOT NULL DEFAULT 0,
+    id_competition_objectif INTEGER NOT NULL DEFAULT 0
+);
+
+-- Training plan of a team (hours per day of each kind, intensity) and each player's individual plan.
+CREATE TABLE DYN_entrainement (
+    id_equipe INTEGER PRIMARY KEY,
+    intensite INTEGER NOT NULL DEFAULT 2,
+    heures_equipe INTEGER NOT NULL DEFAULT 2,
+    heures_individuel INTEGER NOT NULL DEFAULT 1,
+    heures_veille_match INTEGER NOT NULL DEFAULT 1,
+    heures_lendemain_match INTEGER NOT NULL DEFAULT 1,
+    entrainement_vacances INTEGER NOT NULL DEFAULT 0
+);
+
+CREATE TABLE DYN_entrainement_individuel (
+    id_equipe INTEGER NOT NULL,
+    id_joueur INTEGER NOT NULL,
+    intensite INTEGER NOT NULL DEFAULT 2,
+    est_en_repos INTEGER NOT NULL DEFAULT 0,
+    poste_secondaire INTEGER NOT NULL DEFAULT 0,
+    PRIMARY KEY (id_equipe, id_joueur)
+);

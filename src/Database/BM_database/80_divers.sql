@@ -135,7 +135,8 @@ CREATE TABLE DYN_recompense_joueur (
     annee INTEGER NOT NULL,
     mois INTEGER NOT NULL DEFAULT 255,
     journee INTEGER NOT NULL DEFAULT 255,
-    periodicite INTEGER NOT NULL DEFAULT 3
+    periodicite INTEGER NOT NULL DEFAULT 3,
+    date INTEGER NOT NULL DEFAULT 0 -- game date the award was given on, seconds (DateMetier)
 );
 
 CREATE TABLE DYN_recompense_coach (
@@ -150,7 +151,8 @@ CREATE TABLE DYN_recompense_coach (
     annee INTEGER NOT NULL,
     mois INTEGER NOT NULL DEFAULT 255,
     journee INTEGER NOT NULL DEFAULT 255,
-    periodicite INTEGER NOT NULL DEFAULT 3
+    periodicite INTEGER NOT NULL DEFAULT 3,
+    date INTEGER NOT NULL DEFAULT 0 -- game date the award was given on, seconds (DateMetier)
 );
 
 -- Tutorial steps per screen (Tutoriel) and the championships a tutorial is limited to.
@@ -158,7 +160,8 @@ CREATE TABLE STA_tutoriel (
     id INTEGER PRIMARY KEY,
     ordre INTEGER NOT NULL DEFAULT 0,
     id_page TEXT NOT NULL DEFAULT '',
-    est_realise INTEGER NOT NULL DEFAULT 0
+    est_realise INTEGER NOT NULL DEFAULT 0,
+    annee INTEGER NOT NULL DEFAULT 0 -- game year the tutorials were last set for
 );
 
 CREATE TABLE STA_tutoriel_championnat (
@@ -176,4 +179,37 @@ CREATE TABLE STA_couleur_peau_pays (
 CREATE TABLE STA_coiffure (
     type_coiffure INTEGER NOT NULL,
     sexe INTEGER NOT NULL
+);
+
+-- Patterns (STA_ressource_generation_image.type 3) and outline (type 4) drawn with a shape (type 1); type 2 = symbols
+-- (Ressources_Generation_Images_DAO).
+CREATE TABLE STA_ressource_generation_image_forme (
+    id_forme INTEGER NOT NULL,
+    id_ressource INTEGER NOT NULL,
+    PRIMARY KEY (id_forme, id_ressource)
+);
+
+-- Press interviews (Interview_DAO; date in seconds) and their questions and answers in order.
+CREATE TABLE DYN_interview (
+    id INTEGER PRIMARY KEY,
+    date INTEGER NOT NULL DEFAULT 0,
+    id_match INTEGER NOT NULL DEFAULT 0,
+    id_coach INTEGER NOT NULL DEFAULT 0,
+    type_interview TEXT NOT NULL DEFAULT '',
+    id_titre_interview TEXT NOT NULL DEFAULT '',
+    info1 INTEGER NOT NULL DEFAULT 0,
+    info2 INTEGER NOT NULL DEFAULT 0,
+    info3 INTEGER NOT NULL DEFAULT 0,
+    info4 INTEGER NOT NULL DEFAULT 0
+);
+
+CREATE TABLE DYN_interview_question (
+    id_interview INTEGER NOT NULL,
+    ordre INTEGER NOT NULL DEFAULT 0,
+    id_question TEXT NOT NULL DEFAULT '',
+    id_reponse TEXT NOT NULL DEFAULT '',
+    info1 INTEGER NOT NULL DEFAULT 0,
+    info2 INTEGER NOT NULL DEFAULT 0,
+    info3 INTEGER NOT NULL DEFAULT 0,
+    info4 INTEGER NOT NULL DEFAULT 0
 );

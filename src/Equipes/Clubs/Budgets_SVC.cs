@@ -20,6 +20,7 @@ using LibMETIER.Equipes.Clubs;
 using LibMETIER.Joueurs;
 using LibMETIER.Objectifs;
 using LibMETIER.Persons;
+using LibSVC.Competitions;
 using LibSVC.Competitions.Clubs;
 using LibSVC.Contrats;
 using LibSVC.Geographie;
@@ -376,7 +377,7 @@ namespace LibSVC.Equipes.Clubs
   {
    try
    {
-    var comps = CompetitionsClubs_SVC.RechercherToutesLesCompetitions();
+    var comps = CompetitionsClubs_SVC.RechercherToutesLesCompetitions(false);
     foreach (var comp in comps)
     {
      var detailReputation = CompetitionNiveauMoyen_SVC.RechercherCompetitionNiveauMoyen(comp);
@@ -612,7 +613,7 @@ namespace LibSVC.Equipes.Clubs
     // the method returns 0 through the catch.
     var lesBudgets = _repartitions.Where(u => (u.Reputation <= equipe.RenomeeNationale)).FirstOrDefault();
 
-    var nbJoueursQuiPartentDeLEquipe = EquipesClubs_SVC.RechercherLesJoueursQuiQuittentLEquipeEnFinDeSaison(equipe, competition).Count;
+    var nbJoueursQuiPartentDeLEquipe = EquipesClubs_SVC.RechercherLesJoueursQuiQuittentLEquipeEnFinDeSaison(equipe, competition, 0).Count;
     var nbTotalJoueurs = equipe.ListeJoueurs.Count - nbJoueursQuiPartentDeLEquipe;
     var nbJoueurAajouterDeManiereAleatoire = lesBudgets.NombreDeJoueursParEquipe - nbTotalJoueurs;
     // Only missing roster places are funded. Example: a target of 12 players, 14 on the roster and

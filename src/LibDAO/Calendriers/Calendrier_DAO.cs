@@ -159,6 +159,15 @@ namespace LibDAO.Calendriers
             return Matchs("date>=@debut AND date<@fin" + (id_equipe != 0 ? " AND" + Equipe : ""), new { idt = id_equipe, debut = Jour(date), fin = Jour(date).AddDays(1) });
         }
 
+        /// <summary>Games of the day in the given competitions; friendlies (type_competition 3) only when asked.</summary>
+        public static List<CalendrierMatch> RechercherMatchParDate(DateTime date, List<Competition> competitions, bool includeFriendlyGames)
+        {
+            if (competitions.Count == 0)
+                return new List<CalendrierMatch>();
+            return Matchs("date>=@debut AND date<@fin AND competition_id IN (" + string.Join(",", competitions.Select(u => u.Id)) + ")"
+                + (includeFriendlyGames ? "" : " AND type_competition<>3"), new { debut = Jour(date), fin = Jour(date).AddDays(1) });
+        }
+
         public static List<CalendrierMatch> RechercherMatchParDateEtEquipe(DateTime date, int id_equipe)
         {
             return Matchs("date>=@debut AND date<@fin AND" + Equipe, new { idt = id_equipe, debut = Jour(date), fin = Jour(date).AddDays(1) });

@@ -30,8 +30,8 @@ namespace LibDAO.Classements
             c.Annee = Convert.ToInt16(r["annee"]);
             c.Position = Convert.ToInt16(r["position"]);
             c.Points = Convert.ToInt16(r["points"]);
-            c.Victoires = Convert.ToInt16(r["victoires"]);
-            c.Defaites = Convert.ToInt16(r["defaites"]);
+            c.Victoires = Convert.ToByte(r["victoires"]);
+            c.Defaites = Convert.ToByte(r["defaites"]);
         }
 
         private static string Historique(SQLiteDataReader r) => r["historique"] == DBNull.Value ? string.Empty : Convert.ToString(r["historique"]);
@@ -73,8 +73,8 @@ namespace LibDAO.Classements
                 Convert.ToInt16(r["annee"]), Convert.ToByte(r["phase_elimination"]))
             {
                 Id = Convert.ToInt32(r["id"]),
-                Victoires = Convert.ToInt16(r["victoires"]),
-                Defaites = Convert.ToInt16(r["defaites"])
+                Victoires = Convert.ToByte(r["victoires"]),
+                Defaites = Convert.ToByte(r["defaites"])
             };
         }
 

@@ -138,12 +138,13 @@ namespace LibDAO.Competitions
                 id = c.Id, nom = texte(c.NomCompetition), abrev = texte(c.AbrevChamp), nom_organisateur = texte(c.NomOrganisateur), abrev_logo = texte(c.AbrevLogo),
                 sexe = c.Sexe, reputation = c.Reputation, type = c.TypeCompetition, joue = c.TypeDeSimulation, categorie_age = c.CategorieAgeCalendrier,
                 id_competition_associee = c.IdCompetitionAssociee, type_association = c.TypeAssociation, is_active = c.IsActive ? 1 : 0,
-                championnat_pays = c.ChampionnatPays, division = c.Division, id_continent = c.IdContinent, min_budget = c.MinBudget, min_ms = c.MinMs
+                championnat_pays = c.ChampionnatPays, division = c.Division, id_continent = c.IdContinent, min_budget = c.MinBudget, min_ms = c.MinMs,
+                salaries_staff_in_payroll = c.SalariesStaffInPayroll ? 1 : 0
             };
         }
 
         private const string ColonnesCompetition = "nom, abrev, nom_organisateur, abrev_logo, sexe, reputation, type, joue, categorie_age, " +
-            "id_competition_associee, type_association, is_active, championnat_pays, division, id_continent, min_budget, min_ms";
+            "id_competition_associee, type_association, is_active, championnat_pays, division, id_continent, min_budget, min_ms, salaries_staff_in_payroll";
 
         /// <summary>Adds the competition and gives it its new id.</summary>
         public static void InsertCompetition(CompetitionClub competition)

@@ -26,9 +26,10 @@ namespace LibDAO.Contrats
         /// <summary>Offer refused by the player, kept until the next month.</summary>
         private const byte REFUSE = 5;
 
-        private const string DEBUT = "(debut_annee*10000+debut_mois*100+debut_jour)";
-        private const string FIN = "(fin_annee*10000+fin_mois*100+fin_jour)";
-        private const string EMISSION = "(emission_annee*10000+emission_mois*100+emission_jour)";
+        // The day/month/year columns as seconds, the unit of the DateTime parameters (RequetesDAO.DateVersEntier).
+        private const string DEBUT = "CAST(strftime('%s', printf('%04d-%02d-%02d', debut_annee, debut_mois, debut_jour)) AS INTEGER)";
+        private const string FIN = "CAST(strftime('%s', printf('%04d-%02d-%02d', fin_annee, fin_mois, fin_jour)) AS INTEGER)";
+        private const string EMISSION = "CAST(strftime('%s', printf('%04d-%02d-%02d', emission_annee, emission_mois, emission_jour)) AS INTEGER)";
         private const string OFFRES = "accepte IN (@en_reflexion, @offre_transfert)";
 
         /// <summary>The accepte states as parameters, added to every query.</summary>
@@ -494,7 +495,7 @@ namespace LibDAO.Contrats
         public static List<byte> RechercherLesExceptionsUtilisees(int id_equipe, DateTime depuis)
         {
             return RequetesDAO.Lire("SELECT type_exception FROM DYN_contrat WHERE id_equipe=@id_equipe AND accepte IN (@en_vigueur, @signe) AND type_exception>@normal AND " + DEBUT + ">=@depuis",
-                r => Convert.ToByte(r["type_exception"]), P("@id_equipe", id_equipe, "@normal", (byte)ContratType.Normal, "@depuis", depuis.Year * 10000 + depuis.Month * 100 + depuis.Day));
+                r => Convert.ToByte(r["type_exception"]), P("@id_equipe", id_equipe, "@normal", (byte)ContratType.Normal, "@depuis", depuis));
         }
     }
 }

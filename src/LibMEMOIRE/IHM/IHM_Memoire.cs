@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using LibMETIER.Messagerie;
 using LibMETIER.Simulations;
@@ -22,14 +23,26 @@ namespace LibMEMOIRE.IHM
         /// <summary>1 when the calendar view must be refreshed.</summary>
         public static byte Calendrier_a_change;
 
+        /// <summary>1 when the ranking of the player's league must be refreshed.</summary>
+        public static byte Classement_a_change;
+
         /// <summary>Screens to open, in request order: control name and its argument (an id, a match...).</summary>
-        public static readonly List<KeyValuePair<string, object>> ControlesAAfficher = new List<KeyValuePair<string, object>>();
+        public static readonly List<Tuple<string, object>> ControlesAAfficher = new List<Tuple<string, object>>();
 
         public static void AjouterUnControleAAfficher(string nomControle, object argument)
         {
             lock (ControlesAAfficher)
             {
-                ControlesAAfficher.Add(new KeyValuePair<string, object>(nomControle, argument));
+                ControlesAAfficher.Add(new Tuple<string, object>(nomControle, argument));
+            }
+        }
+
+        /// <summary>Snapshot of the screens still waiting to be shown.</summary>
+        public static List<Tuple<string, object>> GetControlesAAfficher()
+        {
+            lock (ControlesAAfficher)
+            {
+                return new List<Tuple<string, object>>(ControlesAAfficher);
             }
         }
 

@@ -19,7 +19,7 @@ namespace LibMETIER.Calendrier
         public float CoteHome { get; set; }
         public float CoteAway { get; set; }
         public byte Type_competition { get; set; }
-        public int Journee { get; set; }
+        public short Journee { get; set; }
         public byte Archives { get; set; }
         public int IdPhase { get; set; }
         public int Groupe { get; set; }
@@ -37,7 +37,7 @@ namespace LibMETIER.Calendrier
             CoteHome = coteHome;
             CoteAway = coteAway;
             Type_competition = typeCompetition;
-            Journee = journee;
+            Journee = (short)journee;
             Archives = archives;
             IdPhase = idPhase;
             Groupe = groupe;
@@ -56,7 +56,7 @@ namespace LibMETIER.Calendrier
             CoteHome = Convert.ToSingle(reader["cote_home"]);
             CoteAway = Convert.ToSingle(reader["cote_away"]);
             Type_competition = Convert.ToByte(reader["type_competition"]);
-            Journee = Convert.ToInt32(reader["journe"]);
+            Journee = Convert.ToInt16(reader["journe"]);
             Archives = Convert.ToByte(reader["archive"]);
             IdPhase = Convert.ToInt32(reader["id_phase"]);
             Groupe = Convert.ToInt32(reader["groupe"]);

@@ -54,7 +54,7 @@ namespace LibMETIER.Classements
         public short Annee { get; set; }
         public short Position { get; set; }
         public short Points { get; set; }
-        public short Victoires { get; set; }
-        public short Defaites { get; set; }
+        public byte Victoires { get; set; }
+        public byte Defaites { get; set; }
     }
 }

@@ -9,6 +9,14 @@ namespace LibMETIER.Competitions
     /// </summary>
     public class EndMeetingNationalTeam
     {
+        public EndMeetingNationalTeam(int idPhase, int journee, int nbDaysAfter, bool endPhaseAllTeams)
+        {
+            IdPhase = idPhase;
+            Journee = journee;
+            NbDaysAfter = nbDaysAfter;
+            EndPhaseAllTeams = endPhaseAllTeams;
+        }
+
         public EndMeetingNationalTeam(SQLiteDataReader r)
         {
             IdPhase = Convert.ToInt32(r["id_phase"]);

@@ -124,7 +124,7 @@ namespace LibMETIER.Competitions
         public PhaseCompetition RechercherPhaseDepuisIndex(byte ordre) => ListePhases.FirstOrDefault(u => u.Ordre == ordre);
 
         /// <summary>Phase by id among the current phases, and among the old ones too when avecAnciennes is set.</summary>
-        public PhaseCompetition RechercherPhaseDepuisId(int id, bool avecAnciennes)
+        public PhaseCompetition RechercherPhaseDepuisId(int id, bool avecAnciennes = false)
         {
             return ListePhases.FirstOrDefault(u => u.Id == id)
                    ?? (avecAnciennes ? ListeAnciennesPhases.FirstOrDefault(u => u.Id == id) : null);

@@ -56,7 +56,7 @@ namespace LibMETIER.IHM
         }
 
         /// <summary>Link to a phase of a competition.</summary>
-        public LinkSentence(string texteARemplacer, string texteDeRemplacement, Competitions.Competition competition, PhaseCompetition phase, bool misEnValeur)
+        public LinkSentence(string texteARemplacer, string texteDeRemplacement, Competitions.Competition competition, PhaseCompetition phase, bool misEnValeur = false)
         {
             TexteARemplacer = texteARemplacer;
             TexteDeRemplacement = texteDeRemplacement;

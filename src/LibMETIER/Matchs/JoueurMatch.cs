@@ -15,13 +15,10 @@ namespace LibMETIER.Matchs
         public byte CinqDepart { get; set; }
         /// <summary>Injury caught in this match: 0 none, 1 slight, 2 big (level given to Blessure.FindInjuryGames).</summary>
         public byte Blesse { get; set; }
-        /// <summary>Line-up entry the player was put on the sheet with (post, role, planned minutes).</summary>
-        internal CompositionEquipe Composition { get; }
 
         public JoueurMatch(Joueur joueur, int idEquipe, int idCompetition, int idPhase, byte cinqDepart, CompositionEquipe composition)
         {
             ObjetJoueur = joueur;
-            Composition = composition;
             // A starting post (1-5) in the line-up makes the player a starter whatever the caller passed.
             CinqDepart = composition != null && composition.Poste >= 1 && composition.Poste <= 5 ? (byte)1 : cinqDepart;
             Stats = new StatistiquesJoueurMatch

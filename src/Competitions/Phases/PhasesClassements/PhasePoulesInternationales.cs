@@ -324,7 +324,7 @@ namespace LibSVC.Competitions.Phases.PhasesClassements
                 var annee = Classements.Classements_SVC.GetLatestYearFromCompetitionOrYearStart(IdCompetition);
                 // All standings of this phase are read from the database. The teams already in
                 // classement are dropped, and the rest are appended in the order returned.
-                List<LibMETIER.Classements.Classement> doubleListe = Classements.Classements_SVC.RechercherTousLesClassementsDeLaPhase(this, _estLieeALaBase: true);
+                List<LibMETIER.Classements.Classement> doubleListe = Classements.Classements_SVC.RechercherTousLesClassementsDeLaPhase(this, gerer_les_egalites: true);
                 //On met les équipes qui ne sont pas encore dans la liste en suivant leur points
                 doubleListe.RemoveAll(u => classement.Contains(u.IdEquipe));
                 //On ajoute toutes les équipes dans l'ordre pour le reste

@@ -205,7 +205,7 @@ namespace LibSVC.Competitions.Phases.PhasesClassements
 
                 //On recupere toutes les elites de la phase actuelle
                 var annee = Classements.Classements_SVC.GetLatestYearFromCompetitionOrYearStart(IdCompetition);
-                List<LibMETIER.Classements.Classement> listeDesClassementsDeLaPhase = Classements.Classements_SVC.RechercherTousLesClassementsDeLaPhase(this, _estLieeALaBase: true);
+                List<LibMETIER.Classements.Classement> listeDesClassementsDeLaPhase = Classements.Classements_SVC.RechercherTousLesClassementsDeLaPhase(this, gerer_les_egalites: true);
 
 
 

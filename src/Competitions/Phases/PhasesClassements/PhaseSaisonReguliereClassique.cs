@@ -103,7 +103,7 @@ namespace LibSVC.Competitions.Phases.PhasesClassements
 
                 //On envoi le message
                 string message = Localisation.GetStringFromResources("INFO_LIGUE_CALENDRIER");
-                InformationsChampionnat_SVC.envoyerInformationLigue(PM.DateActuelle, idCompetition, message);
+                InformationsChampionnat_SVC.envoyerInformationLigue(PM.DateActuelle, idCompetition, message, 5, 0, 0, 0, 0, 0, 0, 0, 0, 0);
 
                 //récupèration du jour respectif
                 Calendrier_DAO dao = new Calendrier_DAO();

@@ -136,7 +136,7 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                             CalendrierMatch match = new CalendrierMatch(id_competition, currentHotIdEquipe, currentAwayIdEquipe, team_home.IdSalle, date_du_match, competition.ChampionnatPays, 0, 0, competition.TypeCompetition, tour, 0, this.Id, 0);
                             // The determiner may move the date, so the latest date is tracked from
                             // match.DateDuMatch afterwards rather than from date_du_match.
-                            determinateur.DeterminerDateDuMatch(match, _annee_saison_exceptions_scolaires: null);
+                            determinateur.DeterminerDateDuMatch(match);
                             if (date_dernier_match.CompareTo(match.DateDuMatch) < 0)
                                 date_dernier_match = match.DateDuMatch;
                             /// Ajout dans la db
@@ -236,7 +236,7 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                 {
                     clubs_par_groupe = CompetitionBrackets_SVC.GenererDesBracketsTourSuivantParDefaut(competition.Id, tour, this, this_phase, nombre_match_round, ancien_tour).GroupBy(u => u.IdGroupe).Select(u => new ab<byte, List<CompetitionBracket>>(u.Key, u.ToList())).ToList();
                 }
-                LibSVC.Calendriers.DeterminerDateMatch determinateur = new LibSVC.Calendriers.DeterminerDateMatch(new List<int>(), -3, 15);
+                LibSVC.Calendriers.DeterminerDateMatch determinateur = new LibSVC.Calendriers.DeterminerDateMatch(new List<int>(), -3, 15, false);
                 for (int i = 0; i < clubs_par_groupe.Count; i++)
                 {
                     List<CompetitionBracket> tour_bracket = clubs_par_groupe[i].Liste;
@@ -310,7 +310,7 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                                 // Only club teams carry a venue. Any other team type is scheduled
                                 // with venue 0.
                                 CalendrierMatch match = new CalendrierMatch(id_competition, currentHotIdEquipe, currentAwayIdEquipe, team_home is EquipeClub ? ((EquipeClub)team_home).IdSalle : 0, date_match, competition.ChampionnatPays, 0, 0, competition.TypeCompetition, tour, 0, this.Id, idgroupe);
-                                determinateur.DeterminerDateDuMatch(match, _annee_saison_exceptions_scolaires: null);
+                                determinateur.DeterminerDateDuMatch(match);
                                 if (date_dernier_match.CompareTo(match.DateDuMatch) < 0)
                                     date_dernier_match = match.DateDuMatch;
                                 /// Ajout dans la db

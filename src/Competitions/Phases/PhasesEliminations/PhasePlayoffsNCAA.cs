@@ -470,7 +470,7 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                     case 1:
                         // Walks back through earlier brackets to find the team still in the
                         // playoffs.
-                        IdEquipe = Phases_SVC.RechercherIdEquipeQualifieeDepuisBracketDepuisTourPrecedent(this, competitionBracket, annee, id_conference);
+                        IdEquipe = Phases_SVC.RechercherIdEquipeQualifieeDepuisBracketDepuisTourPrecedent(this, competitionBracket, annee, id_conference, 0);
                         break;
                 }
             }

@@ -10,7 +10,7 @@ namespace LibDAO.Competitions.Regles
         private const string Colonnes = "id_competition, ordre, type_phase, type_classement, provenance_equipes, type_date_debut, date_debut, ecart_matchs, nombre_matchs, " +
             "nombre_groupes, nombre_equipes_par_groupe, nombre_equipes_total, nombre_equipes_qualifiees_par_groupe, numero_depart_groupes, type_nommage_groupes, " +
             "type_repartition, type_groupe, report_classement, is_active, recompenses_journee_annulees, recompenses_semaine_annulees, recompenses_mois_annulees, " +
-            "nombre_equipes_qualifiees, nombre_matchs_finale, tour_max";
+            "type_mvp_phase, autorise_selections_nationales, priorite_matchs, nombre_equipes_qualifiees, nombre_matchs_finale, tour_max";
 
         private static object Valeurs(PhaseCompetition phase)
         {
@@ -24,7 +24,8 @@ namespace LibDAO.Competitions.Regles
                 numero_depart_groupes = phase.NumeroDepartGroupes, type_nommage_groupes = phase.TypeNommageGroupes, type_repartition = phase.TypeRepartition,
                 type_groupe = phase.TypeGroupe, report_classement = phase.ReportClassementDeLaPhasePrecedente, is_active = phase.IsActive ? 1 : 0,
                 recompenses_journee_annulees = phase.RecompensesDeLaJourneeAnnulees ? 1 : 0, recompenses_semaine_annulees = phase.RecompensesDeLaSemaineAnnulees ? 1 : 0,
-                recompenses_mois_annulees = phase.RecompensesDuMoisAnnulees ? 1 : 0, nombre_equipes_qualifiees = elimination?.NombreEquipesQualifiees ?? 0,
+                recompenses_mois_annulees = phase.RecompensesDuMoisAnnulees ? 1 : 0, type_mvp_phase = phase.TypeMVPPhase,
+                autorise_selections_nationales = phase.EstCeQueLaPhaseAuthorizeLesSelectionsNationales ? 1 : 0, priorite_matchs = phase.PrioriteDesMatchs, nombre_equipes_qualifiees = elimination?.NombreEquipesQualifiees ?? 0,
                 nombre_matchs_finale = elimination?.NombreMatchsFinale ?? 0, tour_max = elimination?.TourMax ?? 0
             };
         }

@@ -105,7 +105,7 @@ namespace LibDAO.Equipes.Clubs
             Requete.Modifier("UPDATE DYN_equipe SET championnat_id=@championnat WHERE id_equipe=@id", new { championnat = id_competition, id = id_equipe });
         }
 
-        public static void ModifierCouleursEquipe(EquipeClub equipe)
+        public static void ModifierCouleursEquipe(LibMETIER.Equipes.Equipe equipe)
         {
             Requete.Modifier("UPDATE DYN_equipe SET couleur_home=@home, couleur_away=@away WHERE id_equipe=@id",
                 new { home = equipe.CouleurHome, away = equipe.CouleurAway, id = equipe.IdEquipe });

@@ -16,6 +16,7 @@ namespace LibMETIER.Competitions.Clubs
             IdContinent = Convert.ToInt32(r["id_continent"]);
             MinBudget = Convert.ToInt32(r["min_budget"]);
             MinMs = Convert.ToInt32(r["min_ms"]);
+            SalariesStaffInPayroll = Convert.ToBoolean(r["salaries_staff_in_payroll"]);
             Regles.Charger(connexion);
             if (chargerEquipes)
                 RemplirListeEquipe(connexion);
@@ -26,6 +27,8 @@ namespace LibMETIER.Competitions.Clubs
         public int MinBudget { get; set; }
         /// <summary>Smallest payroll a club of the league may have.</summary>
         public int MinMs { get; set; }
+        /// <summary>The clubs of the league pay their staff salaries out of their budget.</summary>
+        public bool SalariesStaffInPayroll { get; set; }
         public List<int> ListEquipes { get; private set; } = new List<int>();
 
         /// <summary>A league can be played by the user once it has teams and phases.</summary>

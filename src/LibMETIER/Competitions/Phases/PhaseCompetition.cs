@@ -66,6 +66,9 @@ namespace LibMETIER.Competitions.Phases
             RecompensesDeLaJourneeAnnulees = Convert.ToBoolean(r["recompenses_journee_annulees"]);
             RecompensesDeLaSemaineAnnulees = Convert.ToBoolean(r["recompenses_semaine_annulees"]);
             RecompensesDuMoisAnnulees = Convert.ToBoolean(r["recompenses_mois_annulees"]);
+            TypeMVPPhase = Convert.ToByte(r["type_mvp_phase"]);
+            PrioriteDesMatchs = Convert.ToByte(r["priorite_matchs"]);
+            EstCeQueLaPhaseAuthorizeLesSelectionsNationales = Convert.ToBoolean(r["autorise_selections_nationales"]);
         }
 
         /// <summary>Copy of the settings and rule lists of another phase (the lists are new lists).</summary>
@@ -97,6 +100,9 @@ namespace LibMETIER.Competitions.Phases
             RecompensesDeLaJourneeAnnulees = phase.RecompensesDeLaJourneeAnnulees;
             RecompensesDeLaSemaineAnnulees = phase.RecompensesDeLaSemaineAnnulees;
             RecompensesDuMoisAnnulees = phase.RecompensesDuMoisAnnulees;
+            TypeMVPPhase = phase.TypeMVPPhase;
+            PrioriteDesMatchs = phase.PrioriteDesMatchs;
+            EstCeQueLaPhaseAuthorizeLesSelectionsNationales = phase.EstCeQueLaPhaseAuthorizeLesSelectionsNationales;
             _listeBrackets = new List<CompetitionBracket>(phase._listeBrackets);
             _listeJoursDeMatch = new List<CompetitionJourDeMatch>(phase._listeJoursDeMatch);
             _listeCoupures = new List<CompetitionCoupure>(phase._listeCoupures);
@@ -162,6 +168,12 @@ namespace LibMETIER.Competitions.Phases
         public bool RecompensesDeLaJourneeAnnulees { get; set; }
         public bool RecompensesDeLaSemaineAnnulees { get; set; }
         public bool RecompensesDuMoisAnnulees { get; set; }
+        /// <summary>How the MVP of the phase is awarded (0 none, 1 one for all, 2 one per conference, 40 national and foreign).</summary>
+        public byte TypeMVPPhase { get; set; }
+        /// <summary>Rank of the phase's games when two games of a team fall on the same day: the lower one is moved.</summary>
+        public byte PrioriteDesMatchs { get; set; }
+        /// <summary>False when the clubs keep their players during the phase (no national-team call-up).</summary>
+        public bool EstCeQueLaPhaseAuthorizeLesSelectionsNationales { get; set; } = true;
         /// <summary>True once TerminerPhase has run.</summary>
         public bool EstTerminee { get; private set; }
 

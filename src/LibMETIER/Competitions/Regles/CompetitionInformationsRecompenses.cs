@@ -48,6 +48,12 @@ namespace LibMETIER.Competitions.Regles
             TypeChoixJeune = Convert.ToByte(r["type_choix_jeune"]);
             AgeMaxJeune = Convert.ToByte(r["age_max_jeune"]);
             OrdrePhaseGenererRecompensesAnnuelles = Convert.ToByte(r["ordre_phase_generer_recompenses_annuelles"]);
+            CleLocaMVPAnnee = Convert.ToString(r["cle_loca_mvp_annee"]);
+            CleLocaJeuneAnnee = Convert.ToString(r["cle_loca_jeune_annee"]);
+            CleLoca6emeHommeAnnee = Convert.ToString(r["cle_loca6eme_homme_annee"]);
+            CleLocaDefenseurAnnee = Convert.ToString(r["cle_loca_defenseur_annee"]);
+            CleLocaMeilleureProgression = Convert.ToString(r["cle_loca_meilleure_progression"]);
+            CleLocaCoachAnnee = Convert.ToString(r["cle_loca_coach_annee"]);
         }
 
         public byte TypeRecompenseMVPJournee { get; set; }
@@ -80,6 +86,13 @@ namespace LibMETIER.Competitions.Regles
         public byte TypeChoixJeune { get; set; }
         public byte AgeMaxJeune { get; set; }
         public byte OrdrePhaseGenererRecompensesAnnuelles { get; set; }
+        /// <summary>Localisation keys (without the sex suffix) overriding the generic award names; empty = generic.</summary>
+        public string CleLocaMVPAnnee { get; set; } = string.Empty;
+        public string CleLocaJeuneAnnee { get; set; } = string.Empty;
+        public string CleLoca6emeHommeAnnee { get; set; } = string.Empty;
+        public string CleLocaDefenseurAnnee { get; set; } = string.Empty;
+        public string CleLocaMeilleureProgression { get; set; } = string.Empty;
+        public string CleLocaCoachAnnee { get; set; } = string.Empty;
 
         public bool AuMoinsUneRecompenseJourneeAGenerer => TypeRecompenseMVPJournee != 0 || Nombre5AGenererJournee > 0;
         public bool AuMoinsUneRecompenseSemaineAGenerer => TypeRecompenseMVPSemaine != 0 || Nombre5AGenererSemaine > 0;

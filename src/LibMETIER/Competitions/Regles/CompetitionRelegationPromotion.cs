@@ -23,7 +23,7 @@ namespace LibMETIER.Competitions.Regles
             OrdrePhase = Convert.ToByte(r["ordre_phase"]);
             Position = Convert.ToInt16(r["position"]);
             IdCompetitionFuture = Convert.ToInt32(r["id_competition_future"]);
-            IdConference = Convert.ToInt32(r["id_conference"]);
+            IdConference = Convert.ToInt16(r["id_conference"]);
             Groupe = Convert.ToByte(r["groupe"]);
         }
 
@@ -34,7 +34,7 @@ namespace LibMETIER.Competitions.Regles
         public byte OrdrePhase { get; set; }
         public short Position { get; set; }
         public int IdCompetitionFuture { get; set; }
-        public int IdConference { get; set; }
+        public short IdConference { get; set; }
         public byte Groupe { get; set; }
 
         /// <summary>

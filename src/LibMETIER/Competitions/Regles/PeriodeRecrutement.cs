@@ -8,8 +8,8 @@ namespace LibMETIER.Competitions.Regles
     {
         public PeriodeRecrutement(int idCompetition, int idPeriodeTheorique, DateTime dateDebutNegociations,
             DateTime dateDebutSignature, DateTime dateFin, Dictionary<byte, byte> limitesContratsPossibles,
-            List<byte> typesDeContratsSansLimites, byte limitesNbJoueurs, bool renouvellement,
-            byte limiteRenouvellements, bool trades, byte typePeriode)
+            List<byte> typesDeContratsSansLimites, byte limitesNbJoueurs, byte renouvellement,
+            byte limiteRenouvellements, byte trades, byte typePeriode)
         {
             IdCompetition = idCompetition;
             IdPeriodeTheorique = idPeriodeTheorique;
@@ -25,10 +25,20 @@ namespace LibMETIER.Competitions.Regles
             TypePeriode = typePeriode;
         }
 
+        /// <summary>
+        /// Window built in memory only (e.g. a stand-in when no window is open). It has no limits until they are set;
+        /// LimitesContratsPossibles stays null, which means no limit per contract type.
+        /// </summary>
+        public PeriodeRecrutement()
+        {
+            LimitesNbJoueurs = 255;
+            LimiteRenouvellements = 255;
+        }
+
         /// <summary>Copy of another window.</summary>
         public PeriodeRecrutement(PeriodeRecrutement periode)
             : this(periode.IdCompetition, periode.IdPeriodeTheorique, periode.DateDebutNegociations, periode.DateDebutSignature,
-                periode.DateFin, new Dictionary<byte, byte>(periode.LimitesContratsPossibles),
+                periode.DateFin, periode.LimitesContratsPossibles == null ? null : new Dictionary<byte, byte>(periode.LimitesContratsPossibles),
                 periode.TypesDeContratsSansLimites == null ? null : new List<byte>(periode.TypesDeContratsSansLimites),
                 periode.LimitesNbJoueurs, periode.Renouvellement, periode.LimiteRenouvellements, periode.Trades, periode.TypePeriode)
         {
@@ -46,10 +56,14 @@ namespace LibMETIER.Competitions.Regles
         public List<byte> TypesDeContratsSansLimites { get; set; }
         /// <summary>Players a team may sign in the window, 255 = no limit.</summary>
         public byte LimitesNbJoueurs { get; set; }
-        public bool Renouvellement { get; set; }
+        /// <summary>1: renewals are not allowed in the window, 0: they are.</summary>
+        public byte Renouvellement { get; set; }
         /// <summary>Renewals allowed in the window, 255 = no limit.</summary>
         public byte LimiteRenouvellements { get; set; }
-        public bool Trades { get; set; }
+        /// <summary>1: trades are allowed in the window.</summary>
+        public byte Trades { get; set; }
+        /// <summary>Squad size the window lets a team fill up to (set on stand-in windows, not stored).</summary>
+        public byte LimiteNbJoueursEffectif { get; set; }
         public byte TypePeriode { get; set; }
     }
 }

@@ -34,6 +34,8 @@ namespace LibMETIER.Matchs.Joue
         public Tactiques_CONSTANTES.OnBallScreenTactic EcransSurPorteur { get; private set; }
         public Tactiques_CONSTANTES.OffBallScreenTactic EcransHorsBallon { get; private set; }
         public Tactiques_CONSTANTES.HedgeTactic Hedge { get; private set; }
+        /// <summary>Plays of the library the side runs in this match (chosen from its formation and the opposing defence).</summary>
+        public List<LibMETIER.Systemes.DatabaseSystem> Systemes { get; } = new List<LibMETIER.Systemes.DatabaseSystem>();
 
         public EquipeMatchJoue(Equipe equipe, Person coach, MatchJoue parent, Calendrier_CONSTANTES.ImportanceGame importance, float coefficientImportance)
         {

@@ -12,7 +12,6 @@ namespace LibMETIER.Matchs.Joue
     /// </summary>
     public class JoueurMatchJoue : JoueurMatch
     {
-        public EquipeMatchJoue Parent { get; }
         /// <summary>Position shown on screen (e.g. "PG").</summary>
         public string Poste { get; set; }
         /// <summary>Short name of the player's club, shown beside his name.</summary>
@@ -34,7 +33,6 @@ namespace LibMETIER.Matchs.Joue
             IndividualOffensiveTacticsPlayer tactique, TacticsTeam tactiquesCollectives, Blessure blessure)
             : base(joueur, parent.ObjetEquipe.IdEquipe, game.IdCompetition, game.IdPhase, cinq, composition)
         {
-            Parent = parent;
             BlessureEnCours = blessure;
             TactiqueIndividuelle = tactique;
             Stats.IdMatch = game.IdMatch;

@@ -1,0 +1,15 @@
+namespace LibSVC.Objectifs
+{
+    /// <summary>A team and its budget, for ranking teams by budget.</summary>
+    public class bp<TEquipe, TBudget>
+    {
+        public bp(TEquipe idEquipe, TBudget budget)
+        {
+            IdEquipe = idEquipe;
+            Budget = budget;
+        }
+
+        public TEquipe IdEquipe { get; }
+        public TBudget Budget { get; }
+    }
+}

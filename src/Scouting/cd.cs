@@ -1,0 +1,15 @@
+namespace LibSVC.Scouting
+{
+    /// <summary>A city and its distance to a reference city.</summary>
+    public class cd<TVille, TDistance>
+    {
+        public cd(TVille villeObjet, TDistance distance)
+        {
+            VilleObjet = villeObjet;
+            Distance = distance;
+        }
+
+        public TVille VilleObjet { get; }
+        public TDistance Distance { get; }
+    }
+}
