@@ -40,7 +40,7 @@ namespace Exemple
             Options_SVC.ChargerLesParametres();
             Options_SVC.ChargerLesOptions();
             Systemes_SVC.InitialiserLeDossierDesSystemes();
-            Steam_SVC.Call_Add_Achievement = cle => Console.WriteLine("[achievement] " + cle);
+            Steam_SVC.Call_Add_Achievement = cle => { Console.WriteLine("[achievement] " + cle); return true; };
 
             // J1: a new career on the default reference database.
             string nomBase = NouvellePartie_SVC.RechercherToutesLesBasesLocales().First(b => b[1] == "BM_database")[1];
@@ -52,7 +52,7 @@ namespace Exemple
             Charger_SVC.InitialiserLaPartie(true);
 
             EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(idClub);
-            List<CompetitionClub> competitions = CompetitionsClubs_SVC.RechercherToutesLesCompetitions();
+            List<CompetitionClub> competitions = CompetitionsClubs_SVC.RechercherToutesLesCompetitions(false);
             NouvellePartie_SVC.DeterminerLesCompetitionsJouables(idClub, competitions, competitions);
             var choix = competitions.Select(c => Tuple.Create(c.Id, c.TypeDeSimulation)).ToList();
             NouvellePartie_SVC.ValiderLeChoixDeLEquipe(null, "Coach", "Example", 1, 1, 1980, 0, idClub, 0, club.PaysId, choix, 0, 0, 0, 0);

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Data.SQLite;
 using System.IO;
 using LibCONSTANTES.Options;
@@ -91,8 +92,11 @@ namespace LibBDD
             {
                 if (_nomPartie == null)
                     throw new InvalidOperationException("No career is selected (Connexion_Bdd.MettreString).");
-                if (_connexion != null)
+                if (_connexion != null && _connexion.State == ConnectionState.Open)
                     return new DatabaseInfos(_connexion, false);
+                // Callers may close the connection themselves (Item1.Close() when Item2 says they opened it).
+                if (_connexion != null)
+                    FermerLaConnexion();
 
                 _connexion = Ouvrir(CheminCopieDeTravail(CheminSauvegarde(_nomPartie)));
                 string stats = CheminCopieDeTravail(CheminSauvegardeStats(_nomPartie));
@@ -122,12 +126,10 @@ namespace LibBDD
 
         private static void FermerLaConnexion()
         {
-            if (_transaction != null)
-            {
+            if (_transaction != null && _connexion.State == ConnectionState.Open)
                 _transaction.Commit();
-                _transaction = null;
-                _profondeurTransaction = 0;
-            }
+            _transaction = null;
+            _profondeurTransaction = 0;
             if (_connexion != null)
             {
                 _connexion.Close();
