@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using GameServers;
 using LibBDD;
+using LibCONSTANTES.Competitions.Clubs;
 using LibCONSTANTES.Options;
 using LibMEMOIRE.Partie;
 using LibMETIER.Calendrier;
@@ -10,10 +12,14 @@ using LibMETIER.Classements;
 using LibMETIER.Competitions.Clubs;
 using LibMETIER.Equipes.Clubs;
 using LibSVC;
+using LibSVC.Achievements;
 using LibSVC.Calendriers;
 using LibSVC.Classements;
 using LibSVC.Competitions.Clubs;
 using LibSVC.Equipes;
+using LibSVC.Metrics;
+using LibSVC.Modding;
+using LibSVC.Online;
 using LibSVC.Options;
 using LibSVC.Partie;
 using LibSVC.Steam;
@@ -35,12 +41,24 @@ namespace Exemple
             if (args.Length > 2)
                 Options_CONSTANTES.dossierMesDocuments = Path.GetFullPath(args[2]);
 
-            // What the front end does at start-up.
+            // The hosts: the game's web servers (a stand-in on 127.0.0.1) and Steam (records the achievements' keys).
+            var serveurs = new ServeursDuJeu();
+            OnlineStandings_SVC._urlAPI = serveurs.AdresseApi;
+            OnlineStandings_SVC.UrlSite = OnlineStandings_SVC.UrlTestConnexion = serveurs.Adresse;
+            Metrics_SVC.url_metric = serveurs.AdresseMetrics;
+            Metrics_SVC.url_server_version = serveurs.AdresseVersion;
+            var succes = new List<string>();
+            Steam_SVC.Call_Add_Achievement = cle => { succes.Add(cle); return true; };
+
+            // What the front end does at start-up, from the game's folder.
+            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             Directory.CreateDirectory(Path.Combine(Options_CONSTANTES.dossierMesDocuments, "Parameters"));
             Options_SVC.ChargerLesParametres();
             Options_SVC.ChargerLesOptions();
             Systemes_SVC.InitialiserLeDossierDesSystemes();
-            Steam_SVC.Call_Add_Achievement = cle => { Console.WriteLine("[achievement] " + cle); return true; };
+            Steam_SVC.InitialiserSteam();
+            Achievements_SVC.CreerLesAchievementsEnLocal();
+            Modding_SVC.CopierLeModParDefautDansMesDocuments(Path.Combine(Options_CONSTANTES.dossierMesDocuments, "Mods", "Default"));
 
             // J1: a new career on the default reference database.
             string nomBase = NouvellePartie_SVC.RechercherToutesLesBasesLocales().First(b => b[1] == "BM_database")[1];
@@ -54,7 +72,8 @@ namespace Exemple
             EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(idClub);
             List<CompetitionClub> competitions = CompetitionsClubs_SVC.RechercherToutesLesCompetitions(false);
             NouvellePartie_SVC.DeterminerLesCompetitionsJouables(idClub, competitions, competitions);
-            var choix = competitions.Select(c => Tuple.Create(c.Id, c.TypeDeSimulation)).ToList();
+            // The screen's check boxes: every competition that can be played is ticked "simulated".
+            var choix = competitions.Select(c => Tuple.Create(c.Id, c.CetteCompetitionPeutElleEtreJouable ? Convert.ToByte(Type_simulation.simulé) : c.TypeDeSimulation)).ToList();
             NouvellePartie_SVC.ValiderLeChoixDeLEquipe(null, "Coach", "Example", 1, 1, 1980, 0, idClub, 0, club.PaysId, choix, 0, 0, 0, 0);
             Console.WriteLine("New career: " + club.NomEquipe + " (" + Partie_Memoire.DateActuelle.ToString("yyyy-MM-dd") + ")");
 
@@ -69,8 +88,9 @@ namespace Exemple
                     int[] score = Calendrier_SVC.RechercherResultatMatch(match.IdMatch);
                     Console.WriteLine("   " + Nom(match.EquipeHome) + " " + score[0] + " - " + score[1] + " " + Nom(match.EquipeAway));
                 }
-                if (Calendrier_SVC.RechercherMatchParDateEtCompetition(jour, club.ChampionnatId).Count > 0)
-                    foreach (Classement ligne in Classements_SVC.RechercherLeClassementDeLaCompetition(club.ChampionnatId, 0))
+                CalendrierMatch matchDuClub = Calendrier_SVC.RechercherMatchParDateEtCompetition(jour, club.ChampionnatId).FirstOrDefault();
+                if (matchDuClub != null)
+                    foreach (Classement ligne in Classements_SVC.RechercherLeClassementDeLaCompetition(club.ChampionnatId, matchDuClub.IdPhase))
                         Console.WriteLine("   " + ligne.Position + ". " + Nom(ligne.IdEquipe) + " " + ligne.Victoires + "-" + ligne.Defaites);
             }
 
@@ -84,6 +104,7 @@ namespace Exemple
             Connexion_Bdd.MettreString(nomPartie);
             Charger_SVC.InitialiserLaPartie(false);
             Console.WriteLine("Loaded: " + infos.NomCoach + ", " + infos.NomEquipe + ", " + Partie_Memoire.DateActuelle.ToString("yyyy-MM-dd"));
+            Console.WriteLine("Achievements: " + string.Join(", ", succes));
             return 0;
         }
 

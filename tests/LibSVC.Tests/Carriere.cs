@@ -1,30 +1,67 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using LibBDD;
+using LibCONSTANTES.Competitions.Clubs;
 using LibCONSTANTES.Options;
+using LibMEMOIRE.Partie;
+using LibMETIER.Competitions.Clubs;
+using LibSVC.Competitions.Clubs;
+using LibSVC.Partie;
 
 namespace LibSVC.Tests
 {
     /// <summary>
-    /// Test helper: a documents folder of its own and a new career saved from the shipped reference databases.
+    /// Test helper: one documents folder for the run, bare saves made from the shipped reference databases, and one
+    /// career started as the front end starts it (J1) with the club <see cref="IdClub"/>, loaded in memory.
     /// </summary>
     internal static class Carriere
     {
-        public static readonly object Verrou = new object();
+        public const int IdClub = 101;
+        public const string NomCarriere = "carriere";
+        private static bool _demarree;
 
         // Days simulated report to the online standings: their addresses point at the stand-in from the start.
         static Carriere()
         {
+            Options_CONSTANTES.dossierMesDocuments = Path.Combine(Path.GetTempPath(), "libsvc-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(Options_CONSTANTES.dossierMesDocuments, "Parameters"));
             ServeursLocaux.Brancher();
         }
 
+        /// <summary>A new save of the reference world, selected, with nothing loaded in memory.</summary>
         public static string Nouvelle(string nom)
         {
-            Options_CONSTANTES.dossierMesDocuments = Path.Combine(Path.GetTempPath(), "libsvc-tests-" + Guid.NewGuid().ToString("N"));
             Connexion_Bdd.CreerUneSauvegarde(Path.Combine(Connexion_Bdd.FOLDER_LOCAL_DATABASE, "BM_database.pbmsave"),
                 Path.Combine(Connexion_Bdd.FOLDER_LOCAL_DATABASE, "BM_database_stats.pbmsave"), nom);
+            Partie_Memoire.info_db = nom;
             Connexion_Bdd.MettreString(nom);
             return nom;
+        }
+
+        /// <summary>
+        /// The career of the run, selected again from its save: started once (new save, creation, loading, choice of
+        /// the club, which simulates the first day and saves).
+        /// </summary>
+        public static void Demarree()
+        {
+            if (!_demarree)
+            {
+                Nouvelle(NomCarriere);
+                NouvellePartie_SVC.ValiderLaCreationDeLaPartie(0, NomCarriere, 0, false, null, 0, 100);
+                Charger_SVC.InitialiserLaPartie(true);
+                List<CompetitionClub> competitions = CompetitionsClubs_SVC.RechercherToutesLesCompetitions(false);
+                NouvellePartie_SVC.DeterminerLesCompetitionsJouables(IdClub, competitions, competitions);
+                NouvellePartie_SVC.ValiderLeChoixDeLEquipe(null, "Coach", "Test", 1, 1, 1980, 0, IdClub, 0, 1,
+                    competitions.Select(c => Tuple.Create(c.Id, c.CetteCompetitionPeutElleEtreJouable ? Convert.ToByte(Type_simulation.simulé) : c.TypeDeSimulation)).ToList(), 0, 0, 0, 0);
+                _demarree = true;
+            }
+            else
+            {
+                Partie_Memoire.info_db = NomCarriere;
+                Connexion_Bdd.MettreString(NomCarriere);
+            }
         }
     }
 }
