@@ -36,7 +36,7 @@ namespace Exemple
     {
         public static int Main(string[] args)
         {
-            int idClub = args.Length > 0 ? int.Parse(args[0]) : 1;
+            int idClub = args.Length > 0 ? int.Parse(args[0]) : 101;
             int jours = args.Length > 1 ? int.Parse(args[1]) : 30;
             if (args.Length > 2)
                 Options_CONSTANTES.dossierMesDocuments = Path.GetFullPath(args[2]);

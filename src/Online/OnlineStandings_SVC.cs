@@ -1042,6 +1042,8 @@ namespace LibSVC.Online
         #region METHODES PRIVEES
         private static void AppelerLeServeur(String url, TYPE_REQUETE type)
         {
+            // The same request and answer handling as the synchronous call, on a thread of the pool.
+            System.Threading.ThreadPool.QueueUserWorkItem(etat => AppelerLeServeurNonAsync(url, type));
         }
 
         public static String ReadHTMLPage(String url)

@@ -30,6 +30,9 @@ namespace LibSVC.Tests
             ServeursLocaux.Brancher();
         }
 
+        /// <summary>The documents folder of the run (settings, saves, mods, achievements).</summary>
+        public static string Documents => Options_CONSTANTES.dossierMesDocuments;
+
         /// <summary>A new save of the reference world, selected, with nothing loaded in memory.</summary>
         public static string Nouvelle(string nom)
         {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using LibCONSTANTES.Humains;
-using LibCONSTANTES.Options;
 using LibCONSTANTES.Systemes;
 using LibDAO.Equipes.Clubs;
 using LibLOCA;
@@ -23,8 +22,6 @@ using LibSVC.Humains;
 using LibSVC.Images;
 using LibSVC.Joueurs;
 using LibSVC.Modding;
-using LibSVC.Options;
-using LibSVC.Partie;
 using LibSVC.Systemes;
 using LibSVC.Tutoriels;
 using LibTRANSVERSE.Helper;
@@ -40,12 +37,8 @@ namespace LibSVC.Tests
         [Fact]
         public void J32_LesVisagesSontComposesDeLeursPartiesEtLesImagesSontLues()
         {
-            Carriere.Nouvelle("visages");
-            Directory.CreateDirectory(Path.Combine(Options_CONSTANTES.dossierMesDocuments, "Parameters"));
-            Options_SVC.ChargerLesParametres();
-            Assert.Equal(0, NouvellePartie_SVC.ValiderLaCreationDeLaPartie(0, "visages", 0, false, null, 0, 100));
-            Charger_SVC.InitialiserLaPartie(true);
-            Joueur joueur = Joueurs_Memoire.ListeJoueurs.First(j => j != null && j.EtatCivil.IdEquipe > 0);
+            Carriere.Demarree();
+            Joueur joueur = Joueurs_Memoire.ListeJoueurs.First(j => j != null && j.EtatCivil.IdEquipe == Carriere.IdClub);
 
             // The parts are blank 8x8 layers: the skin, tinted with the player's skin colour, shows through those above.
             Texture2D visage = Humains_SVC.RechercherLaFaceDeLaPersonne(joueur);
@@ -69,7 +62,7 @@ namespace LibSVC.Tests
         {
             Carriere.Nouvelle("logos");
             EquipeClub equipe = EquipeClub_DAO.RechercherToutesLesEquipes(null, false).First();
-            string dossier = Path.Combine(Options_CONSTANTES.dossierMesDocuments, "team_logos");
+            string dossier = Path.Combine(Carriere.Documents, "team_logos");
             LogoEquipe_SVC.CreerLogoAleatoireEquipe(RessourcesGenerationImages_SVC.RechercherTouteLesRessourcesDunType(1),
                 RessourcesGenerationImages_SVC.RechercherTouteLesRessourcesDunType(2), equipe, "", dossier);
 
@@ -88,7 +81,7 @@ namespace LibSVC.Tests
         [Fact]
         public void J47_LeModParDefautEstCopieEtLesModsSontListes()
         {
-            string docs = Options_CONSTANTES.dossierMesDocuments = HotesTests.NouveauDossier();
+            string docs = Carriere.Documents;
             string defaut = Path.Combine(docs, "Mods", "Default"), mien = Path.Combine(docs, "Mods", "Mine");
             Modding_SVC.CopierLeModParDefautDansMesDocuments(defaut);
             foreach (string fichier in new[] { "Database.pbmsave", "Stats.pbmsave", "preview.png", "flags/FRA.png" })
@@ -112,7 +105,7 @@ namespace LibSVC.Tests
         {
             Carriere.Nouvelle("systemes");
             Systemes_SVC.InitialiserLeDossierDesSystemes();
-            Assert.True(Directory.Exists(Path.Combine(Options_CONSTANTES.dossierMesDocuments, "Tactics")));
+            Assert.True(Directory.Exists(Path.Combine(Carriere.Documents, "Tactics")));
             Systemes_SVC.ChargerTouslesSystemes();
             List<DatabaseSystem> systemes = Systemes_SVC.RechercherTousLesSystemes();
             Assert.Equal(new[] { "Flex", "Horns", "Pick and roll" }, systemes.Select(s => s.Nom));

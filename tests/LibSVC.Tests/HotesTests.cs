@@ -4,8 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using GameServers;
-using LibCONSTANTES.Achievements;
-using LibCONSTANTES.Options;
 using LibMEMOIRE.Options;
 using LibMEMOIRE.Steam;
 using LibMETIER.Achievements;
@@ -46,11 +44,12 @@ namespace LibSVC.Tests
                 File.Delete(dll);
 
                 // The local success.db is made from the shipped one and read; each award goes to the Steam host.
-                Options_CONSTANTES.dossierMesDocuments = NouveauDossier();
+                string local = Path.Combine(Carriere.Documents, "Achievements", "success.db");
                 Achievements_SVC.CreerLesAchievementsEnLocal();
-                Assert.True(File.Exists(Achievements_CONSTANTES.GetLienAchievements()));
+                Assert.True(File.Exists(local));
                 List<Achievement> succes = Achievements_SVC.RechercherTousLesAchievements();
                 Assert.Contains(succes, a => a.Cle == "VICTOIRE_MATCH");
+                Assert.Equal("First win", Achievements_SVC.GetNomDeLAchievement("VICTOIRE_MATCH"));
                 Achievement titres = succes.Single(a => a.Cle == "CHAMPIONNAT_VICTOIRES_3");
                 Assert.Equal(new[] { "3 titles", "Win 3 championships." }, Achievements_SVC.GetNomDeLAchievement(titres));
                 Assert.True(File.Exists(Achievements_SVC.GetSourcesImageFromAchievement(titres).Item1));
@@ -73,8 +72,7 @@ namespace LibSVC.Tests
         public void J45_CompteCarriereMatchsTropheesEtSuccesArriventAuServeur()
         {
             ServeursDuJeu serveur = ServeursLocaux.Brancher();
-            Options_CONSTANTES.dossierMesDocuments = NouveauDossier();
-            Directory.CreateDirectory(Path.Combine(Options_CONSTANTES.dossierMesDocuments, "Parameters"));
+            Assert.True(Directory.Exists(Path.Combine(Carriere.Documents, "Parameters")));
             InitialiserLesClassementsEnLigne(null, null);
             string pseudo = "coach_" + Guid.NewGuid().ToString("N").Substring(0, 8), email = pseudo + "@example.org";
 
@@ -150,13 +148,6 @@ namespace LibSVC.Tests
             {
                 serveur.DerniereVersion = derniere;
             }
-        }
-
-        internal static string NouveauDossier()
-        {
-            string dossier = Path.Combine(Path.GetTempPath(), "libsvc-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dossier);
-            return dossier;
         }
     }
 }

@@ -1,7 +1,8 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.Linq;
 using LibDAO.Competitions.Clubs;
+using LibDAO.Equipes.Clubs;
 using LibMEMOIRE.Joueurs;
 using LibMEMOIRE.Partie;
 using LibMETIER.Classements;
@@ -40,16 +41,22 @@ namespace LibSVC.Competitions.Clubs
             return Classements_SVC.GetLatestYearFromCompetitionOrYearStart(competition) + 1;
         }
 
-        /// <summary>Creates the missing picks (two rounds) of every team of the league for the next drafts.</summary>
+        /// <summary>
+        /// Creates the missing picks (two rounds) of every team of the league for the next drafts. Works from the save
+        /// alone (date and teams), as it also runs while a new game is set up, before the world is in memory.
+        /// </summary>
         public static void GenererTousLesPicks(int id_competition)
         {
             try
             {
-                int premiereAnnee = AnneeDeLaDraft(Competitions_SVC.RechercherCompetitionParId(id_competition));
-                foreach (EquipeClub equipe in EquipesClubs_SVC.RechercherEquipeParChampionnat(id_competition))
+                DateTime date = Date_SVC.RecupererLaDate();
+                int premiereAnnee = date.Month >= 7 ? date.Year + 1 : date.Year;
+                if (DernierJeudiDeJuin(premiereAnnee) < date.Date)
+                    premiereAnnee++;
+                foreach (int idEquipe in EquipeClub_DAO.RechercherEquipeIdParChampionnat(id_competition))
                     for (int annee = premiereAnnee; annee < premiereAnnee + NB_DRAFTS_A_VENIR; annee++)
                         for (byte tour = 1; tour <= NB_TOURS; tour++)
-                            NBA_DAO.AjouterUnPickSiAbsent(id_competition, annee, equipe.IdEquipe, tour);
+                            NBA_DAO.AjouterUnPickSiAbsent(id_competition, annee, idEquipe, tour);
             }
             catch (Exception ex)
             {

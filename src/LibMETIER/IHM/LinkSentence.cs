@@ -1,3 +1,4 @@
+using System;
 using LibCONSTANTES.IHM;
 using LibMETIER.Competitions;
 using LibMETIER.Competitions.Phases;
@@ -11,6 +12,7 @@ namespace LibMETIER.IHM
     /// A link in a Sentence: the placeholder, the text shown instead, and the linked object kept as
     /// a link type (IHM_CONSTANTES.TYPE_LINK_*) and an id, so that it can be stored and resolved later.
     /// </summary>
+    [Serializable]
     public class LinkSentence
     {
         public string TexteARemplacer { get; set; }

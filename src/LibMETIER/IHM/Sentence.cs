@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace LibMETIER.IHM
@@ -5,6 +6,7 @@ namespace LibMETIER.IHM
     /// <summary>
     /// A display sentence whose placeholders (#j1, #c1...) become links to game objects.
     /// </summary>
+    [Serializable]
     public class Sentence
     {
         public string Text { get; set; } = string.Empty;

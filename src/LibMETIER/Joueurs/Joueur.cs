@@ -33,8 +33,8 @@ namespace LibMETIER.Joueurs
         public JoueurMental Mental { get; set; } = new JoueurMental();
         public AfficherNotes AffichageNotes { get; set; }
         public RapportScouting RapportSurLeJoueur { get; set; }
-        /// <summary>Contract in progress (null for a free agent).</summary>
-        public ContratJoueur ContratDuJoueur { get; set; }
+        /// <summary>Contract in progress as kept in memory; a blank one (salary 0) until one is set, e.g. for a free agent.</summary>
+        public ContratJoueur ContratDuJoueur { get; set; } = new ContratJoueur();
         /// <summary>Ongoing contract, only loaded in data-editor mode.</summary>
         public ContratJoueur ContractPlayerDataEditor { get; set; }
         /// <summary>0 = pro, 1 = youth (see JoueurStatut).</summary>

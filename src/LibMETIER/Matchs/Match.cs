@@ -10,8 +10,8 @@ namespace LibMETIER.Matchs
     {
         /// <summary>Rank of the side the user controls (0 or 1), or 10 when neither.</summary>
         public byte UserId { get; set; }
-        /// <summary>Rank of the side that actually plays at home.</summary>
-        public byte EquipeQuiJoueADomicile { get; set; }
+        /// <summary>Rank of the side that actually plays at home, -1 on neutral ground.</summary>
+        public int EquipeQuiJoueADomicile { get; set; } = -1;
         public CalendrierMatch ObjetMatch { get; set; }
         public Competitions.Competition CompetitionDuMatch { get; set; }
 

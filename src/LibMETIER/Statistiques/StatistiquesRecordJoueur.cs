@@ -7,6 +7,7 @@ namespace LibMETIER.Statistiques
     /// A single-match record held by a player (tables DYN_records_equipe / DYN_records_competition):
     /// the value reached for one TypeRecord, where and against whom.
     /// </summary>
+    [Serializable]
     public class StatistiquesRecordJoueur
     {
         public int IdJoueur { get; set; }

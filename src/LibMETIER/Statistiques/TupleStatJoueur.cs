@@ -1,8 +1,11 @@
+using System;
+
 namespace LibMETIER.Statistiques
 {
     /// <summary>
     /// A player id (Item1) with one total (Item2) in a leader board; it travels in serialized mail payloads.
     /// </summary>
+    [Serializable]
     public class TupleStatJoueur
     {
         public int Item1 { get; set; }

@@ -7,8 +7,8 @@ namespace LibMETIER.Competitions.Clubs
     /// <summary>Club competition (row of DYN_championnat) with its rule tables and, on demand, its teams.</summary>
     public class CompetitionClub : Competition
     {
-        /// <summary>Reads the row; the rule tables are loaded from connexion. chargerEquipes also fills ListEquipes.</summary>
-        public CompetitionClub(SQLiteDataReader r, SQLiteConnection connexion, bool crypte, bool chargerEquipes = false)
+        /// <summary>Reads the row; the rule tables and (unless chargerEquipes is false) ListEquipes are loaded from connexion.</summary>
+        public CompetitionClub(SQLiteDataReader r, SQLiteConnection connexion, bool crypte, bool chargerEquipes = true)
             : base(r, crypte, "type", "joue")
         {
             ChampionnatPays = Convert.ToInt32(r["championnat_pays"]);
