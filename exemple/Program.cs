@@ -6,6 +6,7 @@ using GameServers;
 using LibBDD;
 using LibCONSTANTES.Competitions.Clubs;
 using LibCONSTANTES.Options;
+using LibMEMOIRE.IHM;
 using LibMEMOIRE.Partie;
 using LibMETIER.Calendrier;
 using LibMETIER.Classements;
@@ -22,6 +23,7 @@ using LibSVC.Modding;
 using LibSVC.Online;
 using LibSVC.Options;
 using LibSVC.Partie;
+using LibSVC.Simulations;
 using LibSVC.Steam;
 using LibSVC.Systemes;
 
@@ -81,6 +83,14 @@ namespace Exemple
             for (int i = 0; i < jours; i++)
             {
                 Partie_SVC.SimulerUnJourWorker(null, null);
+                // The screen where the user plays his match is the engine host's: this front end has it simulated.
+                foreach (var controle in IHM_Memoire.GetControlesAAfficher().Where(c => c.Item1 == "JouerUnMatch"))
+                {
+                    var transaction = Connexion_Bdd.CommencerTransaction();
+                    simulation.SimulerMatch((CalendrierMatch)controle.Item2);
+                    Connexion_Bdd.CommiterTransaction(transaction);
+                }
+                IHM_Memoire.ControlesAAfficher.Clear();
                 DateTime jour = Partie_Memoire.DateActuelle.AddDays(-1);
                 Console.WriteLine("== " + jour.ToString("yyyy-MM-dd"));
                 foreach (CalendrierMatch match in Calendrier_SVC.RechercherMatchParDate(jour))

@@ -180,7 +180,7 @@ namespace LibSVC.Contrats
                     {
                         // A player on loan to the signing team has the loan ended before the
                         // release, so the loan and the new contract never overlap.
-                        if (Pret_SVC.IsJoueurPrete(joueur.EtatCivil.IdJoueur, lstCj[i].Id_equipe))
+                        if (Pret_SVC.IsJoueurPrete(lstCj[i].Id_equipe, joueur.EtatCivil.IdJoueur))
                         {
                             Pret_SVC.FinPret(joueur.EtatCivil.IdJoueur);
                         }

@@ -90,6 +90,7 @@ namespace LibSVC.Contrats
 
                     Pret pret = Pret_DAO.RecherchePretEnCours(idj);
                     pret.Accepte = 2;
+                    Pret_DAO.InsertOrupdate(pret);
 
                     int idt = pret.IdtReception;
                     string sexe = Design_SVC.RechercherStringSexe(joueur.EtatCivil.Sexe);

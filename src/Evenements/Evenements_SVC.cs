@@ -234,15 +234,15 @@ namespace LibSVC.Evenements
         #region Contrats
 
         /// <summary>
-        /// The selling club answers an offer made by team idt for player idj: it accepts when the amount reaches
-        /// the player's value, otherwise the offer lapses.
+        /// The selling club answers the bid id_transfert for player idj (the event's keys, as the bid's cancellation
+        /// deletes it): it accepts when the amount reaches the player's value, otherwise the offer lapses.
         /// </summary>
-        public static void ChoisirTransfert(int idj, int idt)
+        public static void ChoisirTransfert(int id_transfert, int idj)
         {
             try
             {
-                Transfert offre = Transfert_SVC.RechercherTransfertEnCoursParIdJoueurEtEmisEquipe(idj, idt);
-                if (offre == null) return;
+                Transfert offre = Transfert_SVC.RechercheObjetTransfertById(id_transfert);
+                if (offre == null || offre.Id_Joueur != idj) return;
                 Joueur joueur = Joueurs_SVC.RechercherJoueurParId(idj);
                 if (joueur != null && offre.Montant >= joueur.Valeur)
                 {
@@ -251,7 +251,7 @@ namespace LibSVC.Evenements
                 }
                 else
                 {
-                    Transfert_SVC.DateButoireReponseTransfert(offre.Id, idj, idt, null);
+                    Transfert_SVC.DateButoireReponseTransfert(offre.Id, idj, offre.Idt_Emission, null);
                 }
             }
             catch (Exception e)
@@ -328,7 +328,8 @@ namespace LibSVC.Evenements
         /// <summary>
         /// End of the season (DATE_FIN_SAISON): board and supporters' season review and budgets, retirements,
         /// schooling years, promotions and relegations (youth teams follow their club), then the season's data is
-        /// cleared and archived for the new season.
+        /// cleared and archived, the new school year's young players are created and the next season is queued
+        /// ("calendrier" on 1 July, as a new game does for its first season).
         /// </summary>
         public static void routineThread27Juin()
         {
@@ -344,6 +345,16 @@ namespace LibSVC.Evenements
             Etape("NettoyerLaSaison", LibSVC.Partie.Partie_SVC.NettoyerLaSaison);
             Etape("ViderLesAvancements", Competitions_SVC.ViderLesAvancements);
             Etape("ResetInformationsSimulation", LibSVC.Simulations.SimulationInformations_SVC.ResetInformationsSimulation);
+            Etape("GenererTousLesJoueursJeunesEnDebutDeSaison", () => Generations_Joueurs_SVC.GenererTousLesJoueursJeunesEnDebutDeSaison());
+            Etape("CalendrierDeLaSaisonSuivante", AjouterLeCalendrierDeLaSaisonSuivante);
+        }
+
+        /// <summary>Queues the next season's start (1 July) unless it is already queued.</summary>
+        private static void AjouterLeCalendrierDeLaSaisonSuivante()
+        {
+            DateTime debut = new DateTime(Partie_Memoire.DateActuelle.Month >= 7 ? Partie_Memoire.DateActuelle.Year + 1 : Partie_Memoire.DateActuelle.Year, 7, 1);
+            if (!Evenement.rechercherEvenementsParFonction("calendrier").Any(e => e.Date == debut))
+                AjouterEvenement(0, debut, new CreerCalendrier());
         }
 
         // Each step is logged on its own so that one failing step does not stop the season change.

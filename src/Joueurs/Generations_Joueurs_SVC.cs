@@ -520,7 +520,7 @@ namespace LibSVC.Joueurs
                     // The level is drawn between moy - 0.5 and moy. These players are type 0 and
                     // age 25, use position 255 instead of one of positions 1 to 5, and take the
                     // competition's reputation and division.
-                    List<Joueur> joueurs = new GenerationJoueur(competition.Sexe, (byte)0, (short)nb_joueurs_a_creer, pays, (byte)255, taille_moyenne, Convert.ToSingle(moy - 0.5), Convert.ToSingle(moy), 25, 255, 0, 0, 7, (byte)competition.Reputation, (byte)competition.Division, _repartitionCouleur, _villes, _prenoms, _noms).GenererTousLesJoueurs(Partie_Memoire.DateActuelle, Partie_Memoire.random, _listeProfils, _listeCoiffures); //on les simule puis les ajoutes à la base de donnees
+                    List<Joueur> joueurs = new GenerationJoueur(competition.Sexe, (byte)0, (short)1, pays, (byte)255, taille_moyenne, Convert.ToSingle(moy - 0.5), Convert.ToSingle(moy), 25, 255, 0, 0, 7, (byte)competition.Reputation, (byte)competition.Division, _repartitionCouleur, _villes, _prenoms, _noms).GenererTousLesJoueurs(Partie_Memoire.DateActuelle, Partie_Memoire.random, _listeProfils, _listeCoiffures); //on les simule puis les ajoutes à la base de donnees
 
                     for (int b = 0; b < joueurs.Count; b++)
                     {

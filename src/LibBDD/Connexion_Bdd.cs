@@ -42,9 +42,9 @@ namespace LibBDD
             return Path.Combine(FOLDER_SAVES, ".work", Path.GetFileName(chemin));
         }
 
-        private static SQLiteConnection Ouvrir(string chemin)
+        private static SQLiteConnection Ouvrir(string chemin, bool doitExister = false)
         {
-            var connexion = new SQLiteConnection("Data Source=" + chemin + ";Version=3;");
+            var connexion = new SQLiteConnection("Data Source=" + chemin + ";Version=3;" + (doitExister ? "FailIfMissing=True;" : ""));
             connexion.Open();
             return connexion;
         }
@@ -216,11 +216,12 @@ namespace LibBDD
         }
 
         /// <summary>
-        /// A connection of its own to a saved career (not its working copy); the caller disposes it.
+        /// A connection of its own to a saved career (not its working copy); the caller disposes it. A save that does
+        /// not exist is not created: opening it throws.
         /// </summary>
         public static SQLiteConnection ProvisoireDocument(string nomPartie)
         {
-            return Ouvrir(CheminSauvegarde(nomPartie));
+            return Ouvrir(CheminSauvegarde(nomPartie), true);
         }
 
         /// <summary>

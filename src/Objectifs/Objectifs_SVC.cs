@@ -1172,13 +1172,12 @@ namespace LibSVC.Objectifs
             float note = 0;
             try
             {
-                // The 17 for the top two is always overwritten by the chain below, so places 1–2
-                // end at 10. Place 1 is already handled earlier.
+                // Place 1 is already handled earlier.
                 if (classement.Position < 3)// un des deux premier passe pas si normal
                 {
                     note = 17;
                 }
-                if (classement.Position == 3)
+                else if (classement.Position == 3)
                 {
                     note = 13;
                 }

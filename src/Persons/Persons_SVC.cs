@@ -488,7 +488,8 @@ namespace LibSVC.Persons {
         /// stores the index of the element just appended.
         /// </summary>
         public static void AddPerson(Person newPerson) {
-            newPerson.IdPerson = Person.Increment.GetNewID();
+            if (newPerson.IdPerson <= 0)
+                newPerson.IdPerson = Person.Increment.GetNewID();
             if (newPerson.Age <= 0) {
                 newPerson.CalculAge(Partie_Memoire.DateActuelle);
             }

@@ -150,10 +150,11 @@ namespace LibSVC.Competitions.Clubs
             List<ClassementFinal> classement = Classements_SVC.RechercherClassementFinalDepuisCompetition(competition.Id, saison);
             if (classement.Count == 0)
                 classement = Classements_SVC.RechercherClassementFinalProvisoireDepuisCompetition(competition.Id, saison);
-            List<int> ordre = classement.OrderByDescending(u => u.Position).Select(u => u.IdEquipe).Distinct().ToList();
+            List<int> equipes = EquipesClubs_SVC.RechercherEquipeParChampionnat(competition.Id).Select(u => u.IdEquipe).ToList();
+            // Only the league's teams draft (a provisional ranking may hold other ids).
+            List<int> ordre = classement.OrderByDescending(u => u.Position).Select(u => u.IdEquipe).Where(equipes.Contains).Distinct().ToList();
             // Teams absent from the standings draft last, in random order.
-            ordre.AddRange(EquipesClubs_SVC.RechercherEquipeParChampionnat(competition.Id).Select(u => u.IdEquipe)
-                .Where(u => !ordre.Contains(u)).OrderBy(u => Partie_Memoire.random.Next()));
+            ordre.AddRange(equipes.Where(u => !ordre.Contains(u)).OrderBy(u => Partie_Memoire.random.Next()));
             return ordre;
         }
 

@@ -157,23 +157,36 @@ INSERT INTO STA_competition_phase_equipes_qualifiees (id, id_phase, id_competiti
 (6, 17, 0, 255, 0, 0, 0, 0, 0, 0, 0, 50001),
 (7, 17, 0, 255, 0, 0, 0, 0, 0, 0, 0, 50003);
 INSERT INTO STA_competition_phase_brackets (id, id_phase, tour, position_equipe_phase_precedente, position_adversaire, groupe_equipe_phase_precedente, id_competition_phase_precedente, ordre_phase_precedente, type_provenance_equipe, index_match_tour_precedent, tour_precedent, index_match, type_position_phase_precedente, id_conference, id_groupe, id_competition_equipe_qualifiee) VALUES
-(1, 10, 80, 1, 2, 1, 20, 0, 3, 0, 0, 0, 0, 0, 1, 0),
-(2, 10, 80, 2, 1, 1, 20, 0, 3, 0, 0, 0, 0, 0, 1, 0);
+(1, 10, 80, 1, 2, 1, 20, 0, 0, 0, 0, 0, 1, 0, 1, 0),
+(2, 10, 80, 2, 1, 1, 20, 0, 0, 0, 0, 0, 1, 0, 1, 0),
+(3, 18, 80, 1, 2, 1, 10001, 0, 0, 0, 0, 0, 1, 0, 1, 0),
+(4, 18, 80, 2, 1, 1, 10001, 0, 0, 0, 0, 0, 1, 0, 1, 0),
+-- The NBA playoffs start at the round named for 8 teams unless the phase has a bracket outside the conferences:
+-- with 4 teams a conference they start at round 60 (1-4, 2-3 in each conference), then 80 in each conference.
+(5, 12, 60, 1, 4, 0, 44, 0, 0, 0, 0, 0, 1, 0, 0, 0),
+(6, 12, 60, 4, 1, 0, 44, 0, 0, 0, 0, 0, 1, 0, 0, 0),
+(7, 12, 60, 2, 3, 0, 44, 0, 0, 0, 0, 1, 1, 0, 0, 0),
+(8, 12, 60, 3, 2, 0, 44, 0, 0, 0, 0, 1, 1, 0, 0, 0),
+-- The NCAA final four: the four best of the field (the conference champions first, then by RPI), 1-4 and 2-3.
+(9, 16, 60, 1, 4, 3, 71, 1, 0, 0, 0, 0, 1, 0, 0, 0),
+(10, 16, 60, 4, 1, 3, 71, 1, 0, 0, 0, 0, 1, 0, 0, 0),
+(11, 16, 60, 2, 3, 3, 71, 1, 0, 0, 0, 1, 1, 0, 0, 0),
+(12, 16, 60, 3, 2, 3, 71, 1, 0, 0, 0, 1, 1, 0, 0, 0);
 INSERT INTO STA_phase_start_meeting_national_team (id_phase, journee, nb_days_before) VALUES
 (17, 1, 10);
 INSERT INTO STA_phase_end_meeting_national_team (id_phase, journee, nb_days_after, end_phase_all_teams) VALUES
 (18, 1, 1, 1);
 INSERT INTO STA_competition_informations_recompenses (id_competition, type_recompense_mvp_journee, type_repartition_mvp_journee, type5a_generer_journee, nombre5a_generer_journee, type_recompense_mvp_semaine, type_repartition_mvp_semaine, type5a_generer_semaine, nombre5a_generer_semaine, type_repartition_mvp_mois, type_recompense_jeune_mois, type_repartition_mvp_jeune_mois, type5a_generer_mois, nombre5a_generer_mois, type_recompense_mvp_phase, type_recompense_mvp_annee, type_repartition_mvp_annee, type_recompense_jeune_annee, type_repartition_mvp_jeune_annee, type_recompense_defenseur_annee, type_repartition_defenseur_annee, type_recompense6eme_homme_annee, type_repartition6eme_homme_annee, type_recompense_coach_annee, type5a_generer_annee, nombre5a_generer_annee, type5jeune_a_generer_annee, nombre5jeune_a_generer_annee, type_choix_jeune, age_max_jeune, ordre_phase_generer_recompenses_annuelles) VALUES
-(1, 76, 1, 77, 1, 88, 1, 90, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 0, 30, 3, 0, 0, 0, 22, 1),
-(2, 76, 1, 77, 1, 88, 1, 90, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 0, 30, 3, 0, 0, 0, 22, 255),
-(3, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 100, 0, 1, 0, 0, 0, 0, 0, 0, 0, 30, 1, 0, 0, 0, 22, 255),
-(4, 76, 1, 77, 1, 88, 1, 90, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 0, 30, 3, 0, 0, 0, 22, 255),
-(5, 76, 1, 77, 1, 88, 1, 90, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 0, 30, 3, 0, 0, 0, 22, 255),
-(10, 76, 1, 77, 1, 88, 1, 90, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 0, 30, 3, 0, 0, 0, 22, 1),
-(20, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 100, 0, 1, 0, 0, 0, 0, 0, 0, 0, 30, 1, 0, 0, 0, 22, 1),
-(44, 76, 1, 77, 1, 88, 1, 90, 1, 1, 57, 1, 0, 0, 100, 0, 2, 2, 1, 6, 1, 5, 1, 0, 30, 3, 0, 0, 1, 22, 1),
-(71, 76, 1, 77, 1, 88, 1, 90, 1, 1, 58, 1, 0, 0, 100, 0, 2, 1, 1, 6, 1, 5, 1, 0, 30, 3, 0, 0, 0, 22, 1),
-(10001, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 100, 0, 1, 0, 0, 0, 0, 0, 0, 0, 30, 1, 0, 0, 0, 22, 1);
+(1, 76, 1, 1, 1, 88, 1, 1, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 0, 1, 3, 0, 0, 0, 22, 1),
+(2, 76, 1, 1, 1, 88, 1, 1, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 0, 1, 3, 0, 0, 0, 22, 255),
+(3, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 100, 0, 1, 0, 0, 0, 0, 0, 0, 0, 1, 1, 0, 0, 0, 22, 255),
+(4, 76, 1, 1, 1, 88, 1, 1, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 0, 1, 3, 0, 0, 0, 22, 255),
+(5, 76, 1, 1, 1, 88, 1, 1, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 0, 1, 3, 0, 0, 0, 22, 255),
+(10, 76, 1, 1, 1, 88, 1, 1, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 0, 1, 3, 0, 0, 0, 22, 1),
+(20, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 100, 0, 1, 0, 0, 0, 0, 0, 0, 0, 1, 1, 0, 0, 0, 22, 1),
+(44, 76, 1, 1, 1, 88, 1, 1, 1, 1, 57, 1, 0, 0, 100, 0, 2, 2, 1, 6, 1, 5, 1, 0, 1, 3, 0, 0, 1, 22, 1),
+(71, 76, 1, 1, 1, 88, 1, 1, 1, 1, 58, 1, 0, 0, 100, 0, 2, 1, 1, 6, 1, 5, 1, 0, 1, 3, 0, 0, 0, 22, 1),
+(10001, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 100, 0, 1, 0, 0, 0, 0, 0, 0, 0, 1, 1, 0, 0, 0, 22, 1);
 INSERT INTO DYN_conference_championnat (id, id_competition, nom, has_playoffs, nombre_equipes_playoffs) VALUES
 (1, 44, 'Eastern Conference', 1, 4),
 (2, 44, 'Western Conference', 1, 4),
@@ -197,16 +210,16 @@ INSERT INTO DYN_equipe (id_equipe, nom_equipe, nom_court_equipe, abrev_nom, abre
 (202, 'Elan Bearnais Pau', 'Pau', 'EBP', 'ebp', 0, 1, 2, 0, 0, 0, 0, 0, 0, 2800000, 1540000, 10.0, 11.0, 'President of Pau', 208, 202, 4000, -2927616, -1, 203, 204, 10.0, 10.0, 0, 1),
 (203, 'JDA Dijon', 'Dijon', 'JDA', 'jda', 0, 1, 2, 0, 0, 0, 0, 0, 0, 2700000, 1485000, 9.0, 10.0, 'President of Dijon', 209, 203, 3900, -8418163, -1, 202, 201, 10.0, 10.0, 0, 1),
 (204, 'Nantes Basket', 'Nantes', 'NAN', 'nan', 0, 1, 2, 0, 0, 0, 0, 0, 0, 2600000, 1430000, 8.0, 9.0, 'President of Nantes', 210, 204, 3800, -16777216, -1, 203, 202, 10.0, 10.0, 0, 1),
-(401, 'Paris Basketball Espoirs', 'Paris Esp.', 'PARE', 'pare', 0, 1, 4, 0, 1, 0, 101, 1, 21, 300000, 120000, 6.0, 7.0, 'President of Paris Esp.', 201, 101, 1000, -14730605, -1, 404, 406, 10.0, 10.0, 0, 1),
-(402, 'AS Monaco Basket Espoirs', 'Monaco Esp.', 'MONE', 'mone', 0, 1, 4, 0, 1, 0, 102, 1, 21, 300000, 120000, 6.0, 7.0, 'President of Monaco Esp.', 203, 102, 1000, -4179669, -1, 404, 401, 10.0, 10.0, 0, 1),
-(403, 'LDLC ASVEL Espoirs', 'ASVEL Esp.', 'ASVE', 'asve', 0, 1, 4, 0, 1, 0, 103, 1, 21, 300000, 120000, 6.0, 7.0, 'President of ASVEL Esp.', 202, 103, 1000, -14176672, -1, 405, 401, 10.0, 10.0, 0, 1),
-(404, 'SIG Strasbourg Espoirs', 'Strasbourg Esp.', 'SIGE', 'sige', 0, 1, 4, 0, 1, 0, 104, 1, 21, 300000, 120000, 6.0, 7.0, 'President of Strasbourg Esp.', 204, 104, 1000, -812014, -1, 406, 402, 10.0, 10.0, 0, 1),
-(405, 'Limoges CSP Espoirs', 'Limoges Esp.', 'CSPE', 'cspe', 0, 1, 4, 0, 1, 0, 105, 1, 21, 300000, 120000, 6.0, 7.0, 'President of Limoges Esp.', 205, 105, 1000, -7453523, -1, 406, 404, 10.0, 10.0, 0, 1),
-(406, 'Le Mans Sarthe Basket Espoirs', 'Le Mans Esp.', 'MSBE', 'msbe', 0, 1, 4, 0, 1, 0, 106, 1, 21, 300000, 120000, 6.0, 7.0, 'President of Le Mans Esp.', 206, 106, 1000, -13877680, -1, 401, 402, 10.0, 10.0, 0, 1),
-(501, 'SLUC Nancy Espoirs', 'Nancy Esp.', 'SLUE', 'slue', 0, 1, 5, 0, 1, 0, 201, 1, 21, 200000, 80000, 4.0, 5.0, 'President of Nancy Esp.', 207, 201, 800, -15294331, -1, 503, 502, 10.0, 10.0, 0, 1),
-(502, 'Elan Bearnais Pau Espoirs', 'Pau Esp.', 'EBPE', 'ebpe', 0, 1, 5, 0, 1, 0, 202, 1, 21, 200000, 80000, 4.0, 5.0, 'President of Pau Esp.', 208, 202, 800, -2927616, -1, 501, 504, 10.0, 10.0, 0, 1),
-(503, 'JDA Dijon Espoirs', 'Dijon Esp.', 'JDAE', 'jdae', 0, 1, 5, 0, 1, 0, 203, 1, 21, 200000, 80000, 4.0, 5.0, 'President of Dijon Esp.', 209, 203, 800, -8418163, -1, 501, 502, 10.0, 10.0, 0, 1),
-(504, 'Nantes Basket Espoirs', 'Nantes Esp.', 'NANE', 'nane', 0, 1, 5, 0, 1, 0, 204, 1, 21, 200000, 80000, 4.0, 5.0, 'President of Nantes Esp.', 210, 204, 800, -16777216, -1, 502, 501, 10.0, 10.0, 0, 1),
+(401, 'Paris Basketball Espoirs', 'Paris Esp.', 'PARE', 'pare', 0, 1, 4, 0, 1, 2, 101, 1, 21, 300000, 120000, 6.0, 7.0, 'President of Paris Esp.', 201, 101, 1000, -14730605, -1, 404, 406, 10.0, 10.0, 0, 1),
+(402, 'AS Monaco Basket Espoirs', 'Monaco Esp.', 'MONE', 'mone', 0, 1, 4, 0, 1, 2, 102, 1, 21, 300000, 120000, 6.0, 7.0, 'President of Monaco Esp.', 203, 102, 1000, -4179669, -1, 404, 401, 10.0, 10.0, 0, 1),
+(403, 'LDLC ASVEL Espoirs', 'ASVEL Esp.', 'ASVE', 'asve', 0, 1, 4, 0, 1, 2, 103, 1, 21, 300000, 120000, 6.0, 7.0, 'President of ASVEL Esp.', 202, 103, 1000, -14176672, -1, 405, 401, 10.0, 10.0, 0, 1),
+(404, 'SIG Strasbourg Espoirs', 'Strasbourg Esp.', 'SIGE', 'sige', 0, 1, 4, 0, 1, 2, 104, 1, 21, 300000, 120000, 6.0, 7.0, 'President of Strasbourg Esp.', 204, 104, 1000, -812014, -1, 406, 402, 10.0, 10.0, 0, 1),
+(405, 'Limoges CSP Espoirs', 'Limoges Esp.', 'CSPE', 'cspe', 0, 1, 4, 0, 1, 2, 105, 1, 21, 300000, 120000, 6.0, 7.0, 'President of Limoges Esp.', 205, 105, 1000, -7453523, -1, 406, 404, 10.0, 10.0, 0, 1),
+(406, 'Le Mans Sarthe Basket Espoirs', 'Le Mans Esp.', 'MSBE', 'msbe', 0, 1, 4, 0, 1, 2, 106, 1, 21, 300000, 120000, 6.0, 7.0, 'President of Le Mans Esp.', 206, 106, 1000, -13877680, -1, 401, 402, 10.0, 10.0, 0, 1),
+(501, 'SLUC Nancy Espoirs', 'Nancy Esp.', 'SLUE', 'slue', 0, 1, 5, 0, 1, 2, 201, 1, 21, 200000, 80000, 4.0, 5.0, 'President of Nancy Esp.', 207, 201, 800, -15294331, -1, 503, 502, 10.0, 10.0, 0, 1),
+(502, 'Elan Bearnais Pau Espoirs', 'Pau Esp.', 'EBPE', 'ebpe', 0, 1, 5, 0, 1, 2, 202, 1, 21, 200000, 80000, 4.0, 5.0, 'President of Pau Esp.', 208, 202, 800, -2927616, -1, 501, 504, 10.0, 10.0, 0, 1),
+(503, 'JDA Dijon Espoirs', 'Dijon Esp.', 'JDAE', 'jdae', 0, 1, 5, 0, 1, 2, 203, 1, 21, 200000, 80000, 4.0, 5.0, 'President of Dijon Esp.', 209, 203, 800, -8418163, -1, 501, 502, 10.0, 10.0, 0, 1),
+(504, 'Nantes Basket Espoirs', 'Nantes Esp.', 'NANE', 'nane', 0, 1, 5, 0, 1, 2, 204, 1, 21, 200000, 80000, 4.0, 5.0, 'President of Nantes Esp.', 210, 204, 800, -16777216, -1, 502, 501, 10.0, 10.0, 0, 1),
 (1001, 'Real Madrid', 'Real Madrid', 'RMB', 'rmb', 0, 3, 10, 0, 0, 0, 0, 0, 0, 22600000, 12430000, 17.0, 18.0, 'President of Real Madrid', 301, 1001, 12100, -14730605, -1, 1003, 1002, 10.0, 10.0, 0, 1),
 (1002, 'FC Barcelona', 'Barcelona', 'FCB', 'fcb', 0, 3, 10, 0, 0, 0, 0, 0, 0, 22600000, 12430000, 17.0, 18.0, 'President of Barcelona', 302, 1002, 12100, -4179669, -1, 1004, 1006, 10.0, 10.0, 0, 1),
 (1003, 'Valencia Basket', 'Valencia', 'VBC', 'vbc', 0, 3, 10, 0, 0, 0, 0, 0, 0, 20200000, 11110000, 14.0, 15.0, 'President of Valencia', 303, 1003, 11200, -14176672, -1, 1002, 1001, 10.0, 10.0, 0, 1),
@@ -4565,13 +4578,13 @@ INSERT INTO STA_nba_rookie_scale (position, annee_contrat, salaire) VALUES
 (4, 3, 4400000),
 (4, 4, 4600000);
 INSERT INTO STA_periode_recrutement_theorique (id, id_competition, type_date_debut_negociations, date_debut_negociations, type_date_debut_signature, date_debut_signature, type_date_fin, date_fin, limites_contrats, types_contrats_sans_limites, limite_nb_joueurs, renouvellement, limite_nb_joueurs_etrangers, trades, type_periode) VALUES
-(1, 1, 0, '10/06', 0, '01/07', 0, '28/02', '', '', 255, 1, 255, 0, 0),
-(2, 2, 0, '10/06', 0, '01/07', 0, '28/02', '', '', 255, 1, 255, 0, 0),
-(3, 4, 0, '10/06', 0, '01/07', 0, '28/02', '', '', 255, 1, 255, 0, 0),
-(4, 5, 0, '10/06', 0, '01/07', 0, '28/02', '', '', 255, 1, 255, 0, 0),
-(5, 10, 0, '10/06', 0, '01/07', 0, '28/02', '', '', 255, 1, 255, 0, 0),
-(6, 44, 0, '10/06', 0, '01/07', 0, '06/02', '', '', 255, 1, 255, 1, 0),
-(7, 71, 0, '10/06', 0, '01/07', 0, '28/02', '', '', 255, 1, 255, 0, 0);
+(1, 1, 0, '01;07', 0, '01;07', 0, '28;02', '', '', 255, 1, 255, 0, 0),
+(2, 2, 0, '01;07', 0, '01;07', 0, '28;02', '', '', 255, 1, 255, 0, 0),
+(3, 4, 0, '01;07', 0, '01;07', 0, '28;02', '', '', 255, 1, 255, 0, 0),
+(4, 5, 0, '01;07', 0, '01;07', 0, '28;02', '', '', 255, 1, 255, 0, 0),
+(5, 10, 0, '01;07', 0, '01;07', 0, '28;02', '', '', 255, 1, 255, 0, 0),
+(6, 44, 0, '01;07', 0, '01;07', 0, '06;02', '', '', 255, 1, 255, 1, 0),
+(7, 71, 0, '01;07', 0, '01;07', 0, '28;02', '', '', 255, 1, 255, 0, 0);
 INSERT INTO STA_blessure (id, nom, gravite, jour_mini, jour_max, increase_injury_risk_value) VALUES
 (1, 'Ankle sprain', 1, 3, 10, 0.1),
 (2, 'Hamstring strain', 1, 7, 21, 0.1),

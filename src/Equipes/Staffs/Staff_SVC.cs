@@ -33,16 +33,19 @@ namespace LibSVC.Equipes.Staffs
 
         #region Effets
 
-        /// <summary>Recovery bonus of the physios, 0 (none) to 0.5 (a full staff of the best ones).</summary>
+        /// <summary>
+        /// Recovery coefficient of the physios, 1 (none) to 1.5 (a full staff of the best ones): training fatigue
+        /// is multiplied by 2 minus it.
+        /// </summary>
         public static float GetImpactPhysiosOnRecovery(List<Person> physios)
         {
-            return (float)(0.5 * NiveauDuStaff(physios, Person.ATTRIBUT_PREPARATION_PHYSIQUE));
+            return (float)(1 + 0.5 * NiveauDuStaff(physios, Person.ATTRIBUT_PREPARATION_PHYSIQUE));
         }
 
-        /// <summary>Shape bonus of the physical trainers, 0 to 0.5.</summary>
+        /// <summary>Shape coefficient of the physical trainers, 1 (none) to 1.5: training's shape gain is multiplied by it.</summary>
         public static float GetImpactPhysicalTrainersOnShape(List<Person> entraineurs)
         {
-            return (float)(0.5 * NiveauDuStaff(entraineurs, Person.ATTRIBUT_PREPARATION_PHYSIQUE));
+            return (float)(1 + 0.5 * NiveauDuStaff(entraineurs, Person.ATTRIBUT_PREPARATION_PHYSIQUE));
         }
 
         /// <summary>Factor applied to a long injury's length: 1 without physio, down to 0.7 with the best ones.</summary>

@@ -7,7 +7,9 @@ using LibMETIER.Competitions;
 using LibMETIER.Competitions.Clubs;
 using LibMETIER.Geographie;
 using LibMETIER.Humains;
+using LibMETIER.Humains.Affinites;
 using LibMETIER.Joueurs;
+using LibMETIER.Joueurs.Morals;
 
 namespace LibDAO.Joueurs
 {
@@ -106,15 +108,31 @@ namespace LibDAO.Joueurs
             return RequetesDAO.Lire("SELECT * FROM DYN_joueur WHERE " + where, r => Lire(r, date), parametres);
         }
 
-        /// <summary>Every player, with his age at the given date.</summary>
+        /// <summary>Every player, with his age at the given date, his languages, affinities and morale factors.</summary>
         public static List<Joueur> RechercherTousLesJoueurs(DateTime date)
         {
-            return Joueurs(date, "1=1 ORDER BY joueur_id");
+            return AvecLeursListes(Joueurs(date, "1=1 ORDER BY joueur_id"));
         }
 
         public static Joueur RechercherJoueurComplet(int id_joueur, DateTime date)
         {
-            return Joueurs(date, "joueur_id=@id", "@id", id_joueur).FirstOrDefault();
+            return AvecLeursListes(Joueurs(date, "joueur_id=@id", "@id", id_joueur)).FirstOrDefault();
+        }
+
+        // Languages (DYN_langue_joueur), affinities felt by the player (DYN_affinite) and morale factors (DYN_facteur_moral).
+        private static List<Joueur> AvecLeursListes(List<Joueur> joueurs)
+        {
+            var parId = joueurs.ToDictionary(u => u.EtatCivil.IdJoueur);
+            foreach (LangueDeLHumain langue in Geographie.Langues_DAO.RechercherToutesLesLanguesParleesParLesJoueurs())
+                if (parId.TryGetValue(langue.IdHumain, out Joueur joueur))
+                    joueur.EtatCivil.LanguesParlees.Add(langue);
+            foreach (Affinite affinite in Humains.Affinites_DAO.RechercherToutesLesAffinites())
+                if (affinite.TypePersonneQuiAime == Affinite.TYPE_PERSONNE_JOUEUR && parId.TryGetValue(affinite.IdPersonneQuiAime, out Joueur joueur))
+                    joueur.EtatDuJoueur.ListeDAffinites.Add(affinite);
+            foreach (FacteurMoral facteur in Moral_DAO.RechercherTousLesFacteurs())
+                if (parId.TryGetValue(facteur.IdJoueur, out Joueur joueur))
+                    joueur.EtatDuJoueur.ListeFacteursMoral.Add(facteur);
+            return joueurs;
         }
 
         /// <summary>Active professional players of the given sex without a club.</summary>

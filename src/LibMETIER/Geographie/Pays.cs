@@ -21,13 +21,13 @@ namespace LibMETIER.Geographie
         public bool EstCeUneNationalite { get; set; }
         public float CoefficientSalaryWanted { get; set; }
         public double CoefficientCoutLoyer { get; set; }
-        /// <summary>Countries that make up this one (e.g. a union of nations); empty for a plain country.</summary>
+        /// <summary>Countries that make up this one (e.g. a union of nations); a plain country is made of itself.</summary>
         public List<int> PaysQuiComposent { get; set; } = new List<int>();
         public List<LangueDuPays> LanguesParlees { get; set; } = new List<LangueDuPays>();
         public List<RegionDuPays> Regions { get; set; } = new List<RegionDuPays>();
         public List<FrontierePays> Frontieres { get; set; } = new List<FrontierePays>();
 
-        public bool EstCeUnPaysCompose => PaysQuiComposent.Count > 0;
+        public bool EstCeUnPaysCompose => PaysQuiComposent.Any(u => u != Id);
 
         public Pays()
         {
@@ -50,6 +50,8 @@ namespace LibMETIER.Geographie
             // pays_composes holds the ids of the member countries separated by ';' (empty for a plain country).
             string composes = Convert.ToString(reader["pays_composes"]);
             PaysQuiComposent = composes.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(s => Convert.ToInt32(s)).ToList();
+            if (PaysQuiComposent.Count == 0)
+                PaysQuiComposent.Add(Id);
 
             if (chargerRegions && connev != null)
             {

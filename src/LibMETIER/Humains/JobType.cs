@@ -6,9 +6,10 @@ namespace LibMETIER.Humains
     public enum JobType : byte
     {
         Null = 0,
-        Unknown = 1,
-        Principal = 2,
-        Coach = 3,
+        // The head coach: stored as job_type 0 (world rows, new career); the code names it in all four ways.
+        Coach = 0,
+        Principal = 0,
+        Unknown = 0,
         AssistantCoach = 4,
         OffenseCoach = 5,
         DefenseCoach = 6,

@@ -380,8 +380,8 @@ namespace LibSVC.Competitions.Phases.PhasesClassements
                                 if (k == 1)
                                 {
                                     // The fixed team's home and away status flips with each round
-                                    // so it does not play at home every week.
-                                    if (jour % 2 == 0)
+                                    // so it does not play at home every week, and with each leg.
+                                    if ((jour + raw_journee_nb - 1) % 2 == 0)
                                     {
                                         bigTeamId = idSmallTeam1;
                                         smallTeamId = idBigTeam1;

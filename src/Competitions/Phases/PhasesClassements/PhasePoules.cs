@@ -164,6 +164,12 @@ namespace LibSVC.Competitions.Phases.PhasesClassements
                                 if (!derniereDate.HasValue || match.DateDuMatch > derniereDate.Value)
                                     derniereDate = match.DateDuMatch;
                                 Calendrier_SVC.PersisterUnMatch(match);
+                                // National teams are gathered for their matches, as in the international playoffs.
+                                if (Equipes_SVC.RechercherEquipeParId(domicile) is LibMETIER.Equipes.Nationales.EquipeNationale)
+                                {
+                                    EquipesNationales_SVC.AjouterUnMatchAUneEquipeNationale(domicile, match, this);
+                                    EquipesNationales_SVC.AjouterUnMatchAUneEquipeNationale(exterieur, match, this);
+                                }
                             }
                         }
                         dateJournee = RechercherLaProchaineDate(dateJournee, journee, annee, 0, _ecartMatchs);

@@ -5,11 +5,11 @@ namespace LibMETIER.Competitions.Regles
     {
         /// <summary>Contract in force (same code as ApprobationContrat.accepté).</summary>
         ValidateContract = 0,
-        /// <summary>Contract closed: ended, replaced or released by the club.</summary>
-        ClubTerminateContract_GivePlayerFreedom = 1,
+        /// <summary>Signed contract that starts at a later date (validated on that day; a loan's return contract).</summary>
+        ContractInProgress = 1,
         /// <summary>Offer sent, the player is still thinking about it.</summary>
         EnvoyerEnvoyerContrat_EnReflexion = 2,
-        /// <summary>Signed contract that starts at a later date (validated on that day).</summary>
-        ContractInProgress = 4
+        /// <summary>Contract closed: ended, replaced or released by the club (a loaned player's old contract).</summary>
+        ClubTerminateContract_GivePlayerFreedom = 4
     }
 }

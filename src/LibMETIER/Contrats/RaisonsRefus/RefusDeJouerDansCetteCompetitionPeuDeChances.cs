@@ -3,6 +3,7 @@ namespace LibMETIER.Contrats.RaisonsRefus
     /// <summary>
     /// The player is unlikely to agree to play in this competition.
     /// </summary>
+    [System.Serializable]
     public class RefusDeJouerDansCetteCompetitionPeuDeChances : RaisonRefus
     {
         public int IdCompetition { get; set; }

@@ -1,0 +1,139 @@
+using System;
+using System.Linq;
+using LibMEMOIRE.Equipes;
+using LibMEMOIRE.Partie;
+using LibMETIER.Competitions.Regles;
+using LibMETIER.Contrats;
+using LibMETIER.Equipes.Clubs;
+using LibMETIER.Evenements;
+using LibMETIER.Joueurs;
+using LibMETIER.Persons;
+using LibSVC.Contrats;
+using LibSVC.Equipes;
+using LibSVC.Equipes.Clubs;
+using LibSVC.Evenements;
+using LibSVC.Joueurs;
+using LibSVC.Messageries;
+using LibSVC.Persons;
+using Xunit;
+
+namespace LibSVC.Tests
+{
+    /// <summary>Contracts: offers and the player's decision (J23), releases (J24), coaching jobs (J27).</summary>
+    [Collection("Carriere")]
+    public class ContratsTests
+    {
+        /// <summary>A player of the given club with no offer nor later contract, made a free agent (his contract closed today).</summary>
+        private static Joueur Liberer(int idClub)
+        {
+            EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(idClub);
+            Joueur joueur = Joueurs_SVC.RechercherJoueurParId(club.ListeJoueurs.OrderBy(i => i).First(i =>
+                Contrats_SVC.rechercherContratSigneJoueur(i) == null && Contrats_SVC.rechercherContratsPendingsJoueur(i).Count == 0));
+            Contrats_SVC.LibererJoueur(joueur);
+            return joueur;
+        }
+
+        private static ContratJoueurSimple Offre(Joueur joueur, int idClub, int salaire)
+        {
+            DateTime aujourdhui = Partie_Memoire.DateActuelle;
+            return new ContratJoueurSimple(joueur.Id, idClub, 0, aujourdhui, new DateTime(aujourdhui.Year + 2, 6, 30), salaire, false, true,
+                (byte)StatutJoueur.Titulaire, 0, 0, (byte)QueryAccepte.EnvoyerEnvoyerContrat_EnReflexion, aujourdhui, 0, 0, 0, 0, false, false, 0f, 0);
+        }
+
+        [Fact]
+        public void J23_UneOffreGenereuseEstSigneeLeJourDeLaDecision()
+        {
+            Carriere.Demarree();
+            Joueur joueur = Liberer(102);
+            Contrats_SVC.EnvoyerUnContratAuJoueur(Offre(joueur, Carriere.IdClub, 200000), 0);
+
+            Assert.NotNull(Contrats_SVC.rechercherContratsPendingsJoueurEquipe(joueur.Id, Carriere.IdClub));
+            IEvenement decision = Evenement.rechercherEvenementsParArgIdEtFonction("choisir_contrat", joueur.Id).Single();
+            Assert.InRange((decision.Date.Date - Partie_Memoire.DateActuelle.Date).TotalDays, 4, 6);
+
+            Evenements_SVC.GererJourSuivant(null, decision);
+            Assert.Equal(Carriere.IdClub, joueur.EtatCivil.IdEquipe);
+            Assert.Contains(joueur.Id, EquipesClubs_SVC.RechercherEquipeParId(Carriere.IdClub).ListeJoueurs);
+            ContratJoueur signe = Contrats_SVC.RechercherContratJoueurEnCours(joueur.Id);
+            Assert.Equal(Carriere.IdClub, signe.Id_equipe);
+            Assert.Equal(200000, signe.Salaire);
+            Assert.Empty(Contrats_SVC.rechercherContratsPendingsJoueur(joueur.Id));
+        }
+
+        [Fact]
+        public void J23_UneOffreRetireeNeLaissePlusNiOffreNiDecision()
+        {
+            Carriere.Demarree();
+            Joueur joueur = Liberer(103);
+            Contrats_SVC.EnvoyerUnContratAuJoueur(Offre(joueur, Carriere.IdClub, 50000), 0);
+            Contrats_SVC.AnnulerUneOffreDeContratAUnJoueur(joueur.Id, Carriere.IdClub);
+
+            Assert.Null(Contrats_SVC.rechercherContratsPendingsJoueurEquipe(joueur.Id, Carriere.IdClub));
+            Assert.Empty(Evenement.rechercherEvenementsParArgIdEtFonction("choisir_contrat", joueur.Id));
+        }
+
+        [Fact]
+        public void J24_LeJoueurLicencieEstLibreEtLIndemniteEstPayee()
+        {
+            Carriere.Demarree();
+            EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(Carriere.IdClub);
+            int idj = club.ListeJoueurs.Min();
+            ContratJoueur contrat = Contrats_SVC.RechercherContratJoueurEnCours(idj);
+            int prix = VirerJoueur.PrixLicencier(idj, Carriere.IdClub);
+            int moisRestants = (int)Math.Floor((contrat.DateFinContrat - Partie_Memoire.DateActuelle).Days / 31.0);
+            Assert.Equal((int)(0.6 * moisRestants * contrat.Salaire), prix);
+
+            VirerJoueur.LicencierJoueur(idj, Carriere.IdClub, prix);
+            Joueur joueur = Joueurs_SVC.RechercherJoueurParId(idj);
+            Assert.Equal(0, joueur.EtatCivil.IdEquipe);
+            Assert.DoesNotContain(idj, club.ListeJoueurs);
+            Assert.Contains(idj, EquipesClubs_Memoire.ListeEquipe[0].ListeJoueurs);
+            Assert.Null(Contrats_SVC.RechercherContratJoueurEnCours(idj));
+            ContratJoueur ferme = Contrats_SVC.RechercherContratJoueurParId(contrat.Id);
+            Assert.Equal((byte)QueryAccepte.ClubTerminateContract_GivePlayerFreedom, ferme.Accepte);
+            Assert.Equal(Partie_Memoire.DateActuelle.Date, ferme.DateFinContrat.Date);
+            Assert.Contains(Banque_SVC.RechercherToutesLesTransactionsDUneEquipe(Carriere.IdClub), b => b.Type == 11 && b.Prix == -prix);
+        }
+
+        [Fact]
+        public void J24_LeCoachLicencieDevientAgentLibre()
+        {
+            Carriere.Demarree();
+            EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(104);
+            Person coach = Persons_SVC.GetPersonById(club.CoachId);
+            int idContrat = coach.ContratClub.Id;
+
+            Contrats_SVC.LicencierCoach(coach, 104);
+            Assert.Equal(0, club.CoachId);
+            Assert.Equal(0, coach.EquipeId);
+            Assert.Null(coach.ContratClub);
+            Assert.Equal((byte)QueryAccepte.ClubTerminateContract_GivePlayerFreedom, Contrats_SVC.RechercherContratPersonParId(idContrat).Accepte);
+            Assert.Contains(coach, LibMEMOIRE.Persons.Persons_Memoire.GetCoachesFreeAgents());
+        }
+
+        [Fact]
+        public void J27_LeCoachDemissionnePostuleEtReprendUnClub()
+        {
+            Carriere.Demarree();
+            Person moi = Persons_SVC.GetPersonById(Partie_Memoire.Coach_id);
+            EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(Carriere.IdClub);
+            Persons_SVC.demissionCoach(moi, Carriere.IdClub);
+            Assert.Equal(0, Partie_Memoire.Equipe_id);
+            Assert.Equal(0, club.CoachId);
+
+            // The club offers a coach within its means: value inside the window it pays.
+            double salaire = Math.Max(club.MasseSalariale / 144.0, (club.MasseSalariale - 12L * Budgets_SVC.RechercherSalaireParEquipe(club.IdEquipe, false, false)) / 12.0);
+            moi.Valeur = salaire * 0.8;
+            Evenements_SVC.AjouterEvenement(0, Partie_Memoire.DateActuelle, new EnvoyerPostulation(), moi.IdPerson, Carriere.IdClub, 0);
+            Evenements_SVC.GererJourSuivant(null, Evenement.rechercherEvenementsParArgIdEtFonction("envoyer_postulation", moi.IdPerson).Single());
+            Assert.Empty(Evenement.rechercherEvenementsParArgIdEtFonction("envoyer_postulation", moi.IdPerson));
+
+            ContratPerson offre = Contrats_SVC.rechercherContratsPendingsPersonneEquipe(moi.IdPerson, Carriere.IdClub);
+            Assert.Contains(Messagerie_SVC.RechercherEmailsBloquantsSansInteractionParType(10001), m => m.InfoComplet == offre.Id.ToString());
+            Contrats_SVC.AccepterContratCoachLibre(moi, club, offre);
+            Assert.Equal(Carriere.IdClub, Partie_Memoire.Equipe_id);
+            Assert.Equal(moi.IdPerson, club.CoachId);
+            Assert.Equal(offre.Id, Contrats_SVC.RechercherContratPersonEnCours(moi.IdPerson, 0).Id);
+        }
+    }
+}
