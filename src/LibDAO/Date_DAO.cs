@@ -23,6 +23,7 @@ namespace LibDAO
                 Connexion_Bdd.resetCurrentSQLiteConnection();
         }
 
+        /// <summary>The stored date at 01:00, the time that Date_SVC keeps in memory for the game date.</summary>
         public DateTime RecupererLaDate()
         {
             DatabaseInfos infos = Connexion_Bdd.getCurrentSQLiteConnection();
@@ -32,7 +33,7 @@ namespace LibDAO
                 using (SQLiteDataReader reader = cmd.ExecuteReader())
                 {
                     reader.Read();
-                    return new DateTime(Convert.ToInt32(reader["date_annee"]), Convert.ToInt32(reader["date_mois"]), Convert.ToInt32(reader["date_jour"]));
+                    return new DateTime(Convert.ToInt32(reader["date_annee"]), Convert.ToInt32(reader["date_mois"]), Convert.ToInt32(reader["date_jour"]), 1, 0, 0);
                 }
             }
             finally

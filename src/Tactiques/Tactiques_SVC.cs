@@ -426,7 +426,7 @@ namespace LibSVC.Tactiques
 				{
 					result = CreerCompositionNationale((EquipeNationale)equipe, tuple.Item1, competition, game, persister, out formation);
 				}
-				if (result.Count > 4)
+				if (result.Count((CompositionEquipe u) => u.Poste != 7) > 4)
 				{
 					CreerLesRoles(result);
 					double[] array = CalculerMoyenneComposition(result);

@@ -20,6 +20,7 @@ namespace LibSVC.Tests
     {
         public const int IdClub = 101;
         public const string NomCarriere = "carriere";
+        private const string NomDepart = "carriere_depart";
         private static bool _demarree;
 
         // Days simulated report to the online standings: their addresses point at the stand-in from the start.
@@ -44,8 +45,9 @@ namespace LibSVC.Tests
         }
 
         /// <summary>
-        /// The career of the run, selected again from its save: started once (new save, creation, loading, choice of
-        /// the club, which simulates the first day and saves).
+        /// The career of the run as it stood once started (new save, creation, loading, choice of the club, which
+        /// simulates the first day and saves): started once, then, at every later call, its save put back as it was
+        /// then and loaded again, so that every test begins from the same game.
         /// </summary>
         public static void Demarree()
         {
@@ -58,13 +60,31 @@ namespace LibSVC.Tests
                 NouvellePartie_SVC.DeterminerLesCompetitionsJouables(IdClub, competitions, competitions);
                 NouvellePartie_SVC.ValiderLeChoixDeLEquipe(null, "Coach", "Test", 1, 1, 1980, 0, IdClub, 0, 1,
                     competitions.Select(c => Tuple.Create(c.Id, c.CetteCompetitionPeutElleEtreJouable ? Convert.ToByte(Type_simulation.simulé) : c.TypeDeSimulation)).ToList(), 0, 0, 0, 0);
+                Connexion_Bdd.CreerUneSauvegarde(Sauvegarde(NomCarriere), Sauvegarde(NomCarriere + "_stats"), NomDepart);
                 _demarree = true;
             }
             else
             {
+                Connexion_Bdd.CreerUneSauvegarde(Sauvegarde(NomDepart), Sauvegarde(NomDepart + "_stats"), NomCarriere);
                 Partie_Memoire.info_db = NomCarriere;
                 Connexion_Bdd.MettreString(NomCarriere);
+                Charger_SVC.InitialiserLaPartie(false);
             }
+        }
+
+        private static string Sauvegarde(string nom)
+        {
+            return Path.Combine(Connexion_Bdd.FOLDER_SAVES, nom + ".pbmsave");
+        }
+
+        /// <summary>
+        /// Simulates the run's career day by day until the given date and saves it, so that its save and memory agree.
+        /// </summary>
+        public static void Simuler(DateTime jusquAu)
+        {
+            while (Partie_Memoire.DateActuelle.Date < jusquAu.Date)
+                Partie_SVC.SimulerUnJourWorker(null, null);
+            Connexion_Bdd.SauvegarderPartie();
         }
     }
 }

@@ -13,14 +13,14 @@ namespace LibSVC.Tests
         public void LaDateAvanceEnMemoireEtDansLaSauvegarde()
         {
             string nom = Carriere.Nouvelle("date");
-            Assert.Equal(new DateTime(2024, 7, 1), Date_SVC.RecupererLaDate());
+            Assert.Equal(new DateTime(2024, 7, 1, 1, 0, 0), Date_SVC.RecupererLaDate());
 
             var transaction = Connexion_Bdd.CommencerTransaction();
             Date_SVC.MiseAJourDeLaDate(new DateTime(2024, 7, 2));
             Connexion_Bdd.CommiterTransaction(transaction);
 
             Assert.Equal(new DateTime(2024, 7, 2, 1, 0, 0), Partie_Memoire.DateActuelle);
-            Assert.Equal(new DateTime(2024, 7, 2), Date_SVC.RecupererLaDate());
+            Assert.Equal(new DateTime(2024, 7, 2, 1, 0, 0), Date_SVC.RecupererLaDate());
 
             // Not in the save until it is saved.
             Assert.Equal(1, JourSauvegarde(nom));

@@ -333,6 +333,15 @@ namespace LibSVC.Competitions.Phases.PhasesClassements
             return tours;
         }
 
+        /// <summary>The teams of the groups that a later phase did not rank follow, in the order of the groups' standings.</summary>
+        public override List<int> RetournerLeClassementFinalDeLaPhase(List<int> classement)
+        {
+            var suivantes = Classements_SVC.RechercherTousLesClassementsDeLaPhase(this, true).Select(c => c.IdEquipe)
+                .Where(e => !classement.Contains(e)).Distinct().ToList();
+            classement.AddRange(suivantes);
+            return classement;
+        }
+
         /// <summary>Moves the date to the week number and weekday set for the matchday, when the phase sets one.</summary>
         private DateTime AjusterAuJourDeMatch(DateTime date, int journee)
         {

@@ -1,0 +1,81 @@
+using System;
+using System.Linq;
+using LibMEMOIRE.Partie;
+using LibMETIER.Competitions;
+using LibMETIER.Objectifs;
+using LibMETIER.Persons;
+using LibSVC.Classements;
+using LibSVC.Competitions;
+using LibSVC.Equipes;
+using LibSVC.Evenements;
+using LibSVC.Objectifs;
+using LibSVC.Persons;
+using Xunit;
+
+namespace LibSVC.Tests
+{
+    /// <summary>Board objectives and satisfaction: choose, grade, monthly board and sacking (J34).</summary>
+    [Collection("Carriere")]
+    public class ObjectifsTests
+    {
+        [Fact]
+        public void J34_LObjectifDuClubEstNoteEnFinDeCompetition()
+        {
+            Carriere.Demarree();
+            // Set on the season's first day (teams that already have theirs keep them).
+            Evenements_SVC.DefinirObjectifs(false);
+            Competition proA = Competitions_SVC.RechercherCompetitionParId(1);
+            Objectif objectif = Objectifs_SVC.RechercheTousLesObjectifsByEquipe(Carriere.IdClub).Single(o => o.IdCompetition == 1);
+            Assert.NotEqual("", Objectifs_SVC.RechercherLeNomDeLObjectif(objectif.Objectif_coach, objectif));
+            Assert.NotEmpty(Objectifs_SVC.RechercherTousLesObjectifsPossiblePourUneCompetition(proA));
+
+            // The club wins the league; the first four went on to the play-offs (phase 1).
+            short annee = Classements_SVC.GetLatestYearFromCompetitionOrYearStart(proA);
+            int[] equipes = { Carriere.IdClub, 102, 103, 104, 105, 106 };
+            for (short i = 0; i < equipes.Length; i++)
+                Classements_SVC.AjouterClassementEquipeFinal(1, equipes[i], annee, (short)(i + 1), (byte)(i < 4 ? 1 : 0));
+            foreach (int idEquipe in new[] { 102, 103 })
+            {
+                Objectif top4 = Objectifs_SVC.RechercherObjectifEnFonctionDesparametres(idEquipe, 1);
+                top4.Objectif_coach = top4.Objectif_dirigeant = 6;
+                Objectifs_SVC.UpdateUnObjectif(top4);
+            }
+            Person coach = Persons_SVC.RechercherCoachParEquipe(Carriere.IdClub);
+            float reputation = coach.HomeReputation;
+            double supporters = Satisfaction_SVC.GetSatisfactionSupporterByIdEquipe(Carriere.IdClub);
+
+            Objectifs_SVC.SatisfactionObjectifFinChamp(proA);
+
+            // Winning meets the goal "win the league": a good note, more reputation and happier fans.
+            Assert.True(Objectifs_SVC.RechercherObjectifEnFonctionDesparametres(Carriere.IdClub, 1).Note_satisfaction > 10);
+            Assert.True(coach.HomeReputation > reputation);
+            Assert.True(JoueursTests.Lire("SELECT home_reputation FROM DYN_person WHERE id_person=" + coach.IdPerson) > (long)reputation);
+            Assert.True(Satisfaction_SVC.GetSatisfactionSupporterByIdEquipe(Carriere.IdClub) > supporters);
+            // With the same "top 4" goal, second place grades better than third.
+            Assert.True(Objectifs_SVC.RechercherObjectifEnFonctionDesparametres(102, 1).Note_satisfaction > Objectifs_SVC.RechercherObjectifEnFonctionDesparametres(103, 1).Note_satisfaction);
+        }
+
+        [Theory]
+        [InlineData(104, 1, true)]
+        [InlineData(105, 10, false)]
+        public void J34_UnBureauFurieuxLicencieLeCoachSaufEnDebutDeSaison(int idEquipe, int mois, bool licencie)
+        {
+            Carriere.Demarree();
+            DateTime date = Partie_Memoire.DateActuelle;
+            Person coach = Persons_SVC.RechercherCoachParEquipe(idEquipe);
+            Satisfaction satisfaction = Satisfaction_SVC.RechercherSatisfactionDUneEquipe(idEquipe);
+            satisfaction.Satisfaction_dirigeant = 10;
+            Partie_Memoire.DateActuelle = new DateTime(mois < 7 ? 2025 : 2024, mois, 15);
+            try
+            {
+                Satisfaction_SVC.evenementLicencierCoachsMensuel(satisfaction, 2);
+            }
+            finally
+            {
+                Partie_Memoire.DateActuelle = date;
+            }
+            Assert.Equal(licencie, EquipesClubs_SVC.RechercherEquipeParId(idEquipe).CoachId == 0);
+            Assert.Equal(licencie, coach.EquipeId == 0);
+        }
+    }
+}
