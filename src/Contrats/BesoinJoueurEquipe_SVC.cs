@@ -166,9 +166,10 @@ namespace LibSVC.Contrats
 
         /// <summary>
         /// Turns the team's analysis request into needs. NBA-type teams follow the league's rules; the others look for
-        /// the players missing to reach a 12-man squad (or the period's squad limit), two per position at least, within the
-        /// period's signing limit: a starter where the position is weak, a bench player otherwise. A club flagged for
-        /// the free-agent market also looks for a star when its wage budget allows.
+        /// the players missing to reach a 12-man squad (or the period's squad limit), within the period's signing limit and
+        /// their wage room, at the least covered positions first: a starter where the position is weak, a bench player
+        /// otherwise or when only a bench wage fits. A club flagged for the free-agent market also looks for a star when
+        /// its wage budget allows.
         /// </summary>
         public static void AnalyseBesoinEnJoueur(EquipeClub equipe, PeriodeRecrutement periode, bool grosFreeAgentsDisponibles)
         {

@@ -327,9 +327,10 @@ namespace LibSVC.Evenements
 
         /// <summary>
         /// End of the season (DATE_FIN_SAISON): board and supporters' season review and budgets, retirements,
-        /// schooling years, promotions and relegations (youth teams follow their club), then the season's data is
-        /// cleared and archived, the new school year's young players are created and the next season is queued
-        /// ("calendrier" on 1 July, as a new game does for its first season).
+        /// schooling years, youth players at the age limit (up a category, pro or released), promotions and relegations
+        /// (youth teams follow their club), then the season's data is cleared and archived, the new school year's young
+        /// players are created and the next season is queued ("calendrier" on 1 July, as a new game does for its first
+        /// season).
         /// </summary>
         public static void routineThread27Juin()
         {
@@ -338,6 +339,7 @@ namespace LibSVC.Evenements
             Etape("MettreDesJoueursALaRetraiteInternationale", LibSVC.Humains.Retraite_SVC.MettreDesJoueursALaRetraiteInternationale);
             Etape("MettreVieuxCoachsALaRetraite", LibSVC.Humains.Retraite_SVC.MettreVieuxCoachsALaRetraite);
             Etape("IncrementerLesCursusEnFinDeSaison", Competitions_SVC.IncrementerLesCursusEnFinDeSaison);
+            Etape("FairePasserLesEspoirsPros", Espoirs_SVC.FairePasserLesEspoirsPros);
             Etape("MonteesDescentes", LibSVC.Competitions.Regles.MonteesDescentes_SVC.EffectuerLesMonteesDescentesPourToutesLesCompetitionsClubs);
             Etape("AffecterLesEquipesEspoirsDansLeurChampionnat", AffecterLesEquipesEspoirsDansLeurChampionnat);
             Etape("ViderLaTableObjectifEtMAJSatisfaction", Objectifs_SVC.ViderLaTableObjectifEtMAJSatisfaction);

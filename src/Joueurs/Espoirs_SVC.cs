@@ -137,7 +137,7 @@ namespace LibSVC.Joueurs
                             EquipeClub equipe = competitionsAvecEquipesClub[k].Liste[j];
                             EquipeClub equipeSup = LibSVC.Equipes.EquipesClubs_SVC.RechercherLEquipeDeCategorieDAgeAuDessus(equipe);
 
-                            for (int i = 0; i < equipe.ListeJoueurs.Count; i++)
+                            for (int i = equipe.ListeJoueurs.Count - 1; i >= 0; i--)
                             {
                                 Joueur joueur = Joueurs_SVC.RechercherJoueurParId(equipe.ListeJoueurs[i]);
                                 if ((joueur.EtatCivil.AnneeNaissance + ageMaxEspoirs) <= annee)

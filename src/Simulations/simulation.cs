@@ -242,7 +242,7 @@ namespace LibSVC.Simulations {
 
 				// Only matches dated up to yesterday are caught up; today's matches are left to
 				// the normal daily run.
-				DateTime maVeilleDate = Partie_Memoire.DateActuelle.Date.AddSeconds(-1);
+				DateTime maVeilleDate = Partie_Memoire.DateActuelle.AddDays(-1);
 				// A match counts as still to play while it has no row in DYN_resultat, so each
 				// missed match is simulated once even if this runs again.
 				using (SQLiteCommand cmd = new SQLiteCommand("SELECT * FROM DYN_calendrier WHERE date<=@date AND DYN_calendrier.match_id NOT IN (SELECT id_match FROM DYN_resultat)", dbInfos.Item1)) {

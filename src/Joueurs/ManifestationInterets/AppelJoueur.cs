@@ -139,7 +139,7 @@ namespace LibSVC.Joueurs.ManifestationInterets
 
                 // Keeps only affinities above 80 with someone on the recruiting roster. If there
                 // are several, the strongest is kept.
-                Affinite joueur_aime5 = joueurConsulte.EtatDuJoueur.ListeDAffinites.Where( u => { return u.ValeurAffinite > 80 && equipe.ListeJoueurs.Contains( u.IdPersonneQuiAime ); } ).OrderByDescending( u => { return u.ValeurAffinite; } ).FirstOrDefault();
+                Affinite joueur_aime5 = joueurConsulte.EtatDuJoueur.ListeDAffinites.Where( u => { return u.ValeurAffinite > 80 && equipe.ListeJoueurs.Contains( u.IdPersonneAimee ); } ).OrderByDescending( u => { return u.ValeurAffinite; } ).FirstOrDefault();
 
                 if( joueur_aime5 == null )
                 {

@@ -119,10 +119,14 @@ namespace LibDAO.Joueurs
             return AvecLeursListes(Joueurs(date, "joueur_id=@id", "@id", id_joueur)).FirstOrDefault();
         }
 
-        // Languages (DYN_langue_joueur), affinities felt by the player (DYN_affinite) and morale factors (DYN_facteur_moral).
+        // Languages (DYN_langue_joueur), affinities felt by the player (DYN_affinite), morale factors (DYN_facteur_moral)
+        // and schooling years (DYN_cursus_joueur).
         private static List<Joueur> AvecLeursListes(List<Joueur> joueurs)
         {
             var parId = joueurs.ToDictionary(u => u.EtatCivil.IdJoueur);
+            foreach (JoueurCursus cursus in Cursus_DAO.RechercherTousLesCursus())
+                if (parId.TryGetValue(cursus.IdJoueur, out Joueur joueur))
+                    joueur.EtatCivil.ListeCursus.Add(cursus);
             foreach (LangueDeLHumain langue in Geographie.Langues_DAO.RechercherToutesLesLanguesParleesParLesJoueurs())
                 if (parId.TryGetValue(langue.IdHumain, out Joueur joueur))
                     joueur.EtatCivil.LanguesParlees.Add(langue);

@@ -13,7 +13,7 @@ namespace LibMETIER.Equipes
     {
         public int IdEquipe { get; set; }
         public int IdJoueur { get; set; }
-        /// <summary>Planned playing time: minutes when stored, milliseconds once set for a match.</summary>
+        /// <summary>Planned playing time in milliseconds (the line-up's minutes total five times the match length).</summary>
         public int TempsJeu { get; set; }
         public Tactiques_CONSTANTES.OffenseFormation Tactique { get; set; }
         public byte Poste { get; set; }

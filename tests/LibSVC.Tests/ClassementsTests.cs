@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using LibMEMOIRE.Partie;
+using LibMETIER.Calendrier;
+using LibMETIER.Classements;
+using LibMETIER.Competitions.Phases;
+using LibMETIER.Matchs;
+using LibSVC.Calendriers;
+using LibSVC.Classements;
+using LibSVC.Competitions;
+using LibSVC.Simulations;
+using Xunit;
+
+namespace LibSVC.Tests
+{
+    /// <summary>Standings: updated after the matches of a day and shown, ties broken (J12).</summary>
+    [Collection("Carriere")]
+    public class ClassementsTests
+    {
+        private const int ProA = 1;
+
+        [Fact]
+        public void J12_ApresTroisJourneesChaqueClubAUneLigneEtLesEgalitesSeDepartagent()
+        {
+            CalendrierTests.CarriereAvecCalendrier();
+            try
+            {
+                PhaseCompetition phase = Competitions_SVC.RechercherCompetitionParId(ProA).Regles.ListePhases[0];
+                Dictionary<int, int> avant = Classements_SVC.RechercherLeClassementDeLaCompetition(ProA, phase.Id).ToDictionary(c => c.IdEquipe, c => c.Victoires + c.Defaites);
+                // The next three matchdays not played yet (the run's career may have gone on).
+                var journees = Calendrier_SVC.RechercherMatchParChampionnat(ProA).Where(m => m.IdPhase == phase.Id && Calendrier_SVC.RechercherResultatCompletMatch(m.IdMatch) == null)
+                    .Select(m => (int)m.Journee).Distinct().OrderBy(j => j).Take(3).ToList();
+                foreach (int journee in journees)
+                {
+                    // Each matchday as the day loop plays it: one batch, then the standings of the day.
+                    List<CalendrierMatch> matchs = Calendrier_SVC.RechercherMatchParChampionnat(ProA, journee, phase.Id);
+                    Assert.Equal(3, matchs.Count);
+                    Partie_Memoire.DateActuelle = matchs.Max(m => m.DateDuMatch).Date.AddDays(1);
+                    simulation.routineThreadMatch(matchs.Select(m => new ParametresThreadSimulations(m)).ToList());
+                }
+
+                List<Classement> table = Classements_SVC.RechercherLeClassementDeLaCompetition(ProA, phase.Id);
+                // One row a club (the table once showed a club twice), each with its three games.
+                Assert.Equal(new[] { 101, 102, 103, 104, 105, 106 }, table.Select(c => c.IdEquipe).OrderBy(e => e));
+                Assert.All(table, c => Assert.Equal(avant[c.IdEquipe] + 3, c.Victoires + c.Defaites));
+                Assert.Equal(table.Sum(c => (int)c.Victoires), table.Sum(c => (int)c.Defaites));
+                Assert.Equal(Enumerable.Range(1, 6).Select(p => (short)p), table.Select(c => c.Position));
+                Assert.Equal(table.Select(c => c.Points).OrderByDescending(v => v), table.Select(c => c.Points));
+
+                // Two clubs level on points that met once: the winner of their game is ahead.
+                List<CalendrierMatch> joues = Calendrier_SVC.RechercherMatchParChampionnat(ProA).Where(m => Calendrier_SVC.RechercherResultatCompletMatch(m.IdMatch) != null).ToList();
+                foreach (var niveau in table.GroupBy(c => c.Points).Where(g => g.Count() == 2))
+                {
+                    int premier = niveau.First().IdEquipe, second = niveau.Last().IdEquipe;
+                    List<CalendrierMatch> duels = joues.Where(m => new[] { m.EquipeHome, m.EquipeAway }.OrderBy(e => e).SequenceEqual(new[] { premier, second }.OrderBy(e => e))).ToList();
+                    int gagnesParPremier = duels.Count(m => Vainqueur(m) == premier), gagnesParSecond = duels.Count - gagnesParPremier;
+                    Assert.True(gagnesParPremier >= gagnesParSecond, premier + " ahead of " + second + " with " + gagnesParPremier + " of " + duels.Count + " games won");
+                }
+
+                // The overall table of a competition not over yet is the provisional one, in the same order.
+                List<Classement> provisoire = Classements_SVC.RechercherLeClassementDeLaCompetition(ProA, 255);
+                Assert.Equal(table.Select(c => c.IdEquipe), provisoire.Select(c => c.IdEquipe));
+                Assert.Equal(table[0].IdEquipe, Classements_SVC.RechercherEquipeIdClassementDepuisPosition(phase, 1, 0, Classements_SVC.GetLatestYearFromCompetitionOrYearStart(ProA), 0, 0));
+            }
+            finally
+            {
+                CalendrierTests.Recharger();
+            }
+        }
+
+        private static int Vainqueur(CalendrierMatch m)
+        {
+            int[] score = Calendrier_SVC.RechercherResultatMatch(m.IdMatch);
+            return score[0] > score[1] ? m.EquipeHome : m.EquipeAway;
+        }
+    }
+}
