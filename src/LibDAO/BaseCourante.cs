@@ -17,16 +17,7 @@ namespace LibDAO
                 using (SQLiteConnection connexion = Connexion_Bdd.Provisoire("BM_database"))
                     return action(connexion);
             }
-            DatabaseInfos infos = Connexion_Bdd.getCurrentSQLiteConnection();
-            try
-            {
-                return action(infos.Item1);
-            }
-            finally
-            {
-                if (infos.Item2)
-                    Connexion_Bdd.resetCurrentSQLiteConnection();
-            }
+            return Requete.Executer(action);
         }
     }
 }

@@ -4,16 +4,25 @@ using System.Data.SQLite;
 using System.Linq;
 using LibBDD;
 using LibMEMOIRE.Joueurs;
+using LibMEMOIRE.Partie;
+using LibMETIER.Championnat;
 using LibMETIER.Classements;
 using LibMETIER.Competitions;
 using LibMETIER.Competitions.Clubs;
+using LibMETIER.Competitions.NBA;
+using LibMETIER.Contrats;
 using LibSVC.Competitions;
 using LibSVC.Competitions.Clubs;
+using LibSVC.Contrats;
+using LibSVC.Equipes;
+using LibSVC.Evenements;
+using LibSVC.Joueurs;
+using LibSVC.Messageries;
 using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>NBA and NCAA: the draft and the drafted players' contracts, NCAA RPI (J21); reference levels (J22).</summary>
+    /// <summary>NBA and NCAA: the draft and the drafted players' contracts, trades and their rumours, NCAA RPI (J21); reference levels (J22).</summary>
     [Collection("Carriere")]
     public class NbaNcaaTests
     {
@@ -60,6 +69,97 @@ namespace LibSVC.Tests
             Assert.Same(niveau, CompetitionNiveauMoyen_SVC.NiveauxMoyenCompetition[proA.Id].Item1);
             CompetitionNiveauMoyenPro pro = CompetitionNiveauMoyen_SVC.RechercherCompetitionProNiveauMoyen(proA.Reputation, 0);
             Assert.True(pro.Min_star >= pro.Min_bon && pro.Min_bon >= pro.Min_remplacant);
+        }
+
+        [Fact]
+        public void J21_UnTradeAccepteEchangeLesJoueursAvecLeursContratsEtLeChoixDeDraft()
+        {
+            Carriere.Demarree();
+            int annee = Drafts_SVC.RechercherLaDateDeLaProchaineDraft(Competitions_SVC.RechercherCompetitionParId(44)).Year;
+            DraftPick choix = Drafts_SVC.rechercherDraftPickFromIdt(4401, annee, annee).First(p => p.tour == 1);
+            // New York gives its best player and its first-round pick for a Boston player of a close salary.
+            Trade_NBA trade = Trade(4401, 4402, new[] { 317 }, new[] { 332 });
+            trade.AjouterDraft(choix.id, 4401, 4402);
+            Assert.True(ContratNBA_SVC.isTradeValide(trade));
+            ContratNBA_SVC.PersisterUnTrade(trade);
+
+            // The rumour is league news of the NBA naming players or teams of the trade.
+            Messagerie_SVC.EnvoyerRumeurDeTrade(trade);
+            InformationChampionnat rumeur = InformationsChampionnat_SVC.RechercherLesInformationsCompetition(44).Single(i => i.Type == 28 && i.Info1 == trade.Id);
+            Assert.Equal(new[] { 4401, 4402 }, new[] { rumeur.Info2, rumeur.Info3 });
+            Assert.Equal(6, rumeur.Info10.Split(';').Length);
+            Assert.Contains(new[] { "A. Jimenez", "J. Harris", "New York", "Boston" }, nom => rumeur.Sujet.Contains(nom));
+
+            // Four days later the event decides it: accepted, players and pick change hands, contracts follow.
+            DateTime jour = Partie_Memoire.DateActuelle.AddDays(4);
+            Evenements_SVC.AjouterEvenement(0, jour.Day, jour.Month, jour.Year, new ChoisirTrade(), trade.Id);
+            Evenements_SVC.GererJourSuivant(null, Evenement.rechercherEvenementsParArgIdEtFonction("choisir_trade", trade.Id).Single());
+            Assert.Equal(1, ContratNBA_SVC.rechercherTradeParId(trade.Id).Etat);
+            foreach (var (joueur, equipe) in new[] { (317, 4402), (332, 4401) })
+            {
+                Assert.Equal(equipe, Joueurs_SVC.RechercherJoueurParId(joueur).EtatCivil.IdEquipe);
+                Assert.Contains(joueur, EquipesClubs_SVC.RechercherEquipeParId(equipe).ListeJoueurs);
+                Assert.Equal(equipe, Contrats_SVC.RechercherContratJoueurEnCours(joueur).Id_equipe);
+                Assert.Equal(equipe, Sql("SELECT team_id FROM DYN_joueur WHERE joueur_id=" + joueur));
+            }
+            Assert.Equal(4402, Sql("SELECT idt FROM DYN_draft_pick WHERE id=" + choix.id));
+        }
+
+        [Theory]
+        [InlineData("accepte", true)]
+        [InlineData("club de l'utilisateur", false)]
+        [InlineData("joueur d'une autre equipe", false)]
+        [InlineData("salaires trop ecartes au-dessus du cap", false)]
+        [InlineData("choix d'une autre equipe", false)]
+        public void J21_UnTradeNEstValideQueSelonLesContratsLeCapEtLesChoixDeChacun(string cas, bool attendu)
+        {
+            Carriere.Demarree();
+            int annee = Drafts_SVC.RechercherLaDateDeLaProchaineDraft(Competitions_SVC.RechercherCompetitionParId(44)).Year;
+            Trade_NBA trade = cas == "club de l'utilisateur" ? Trade(4401, Carriere.IdClub, new[] { 317 }, new[] { 6 })
+                : cas == "joueur d'une autre equipe" ? Trade(4401, 4402, new[] { 317 }, new[] { 320 })
+                : cas == "salaires trop ecartes au-dessus du cap" ? Trade(4401, 4402, new[] { 317 }, new[] { 326 })
+                : Trade(4401, 4402, new[] { 317 }, new[] { 332 });
+            if (cas == "choix d'une autre equipe")
+                trade.AjouterDraft(Drafts_SVC.rechercherDraftPickFromIdt(4403, annee, annee)[0].id, 4401, 4402);
+            Assert.Equal(attendu, ContratNBA_SVC.isTradeValide(trade));
+        }
+
+        [Fact]
+        public void J21_UnTradeDesavantageuxEstRefuseEtPersonneNeBouge()
+        {
+            Carriere.Demarree();
+            // Boston would give its best player for a lesser one.
+            Trade_NBA trade = Trade(4401, 4402, new[] { 313 }, new[] { 325 });
+            ContratNBA_SVC.PersisterUnTrade(trade);
+            ContratNBA_SVC.ChoisirTrade(ContratNBA_SVC.rechercherTradeParId(trade.Id));
+            Assert.Equal(2, ContratNBA_SVC.rechercherTradeParId(trade.Id).Etat);
+            Assert.Equal(4402, Joueurs_SVC.RechercherJoueurParId(325).EtatCivil.IdEquipe);
+            Assert.Equal(4401, Contrats_SVC.RechercherContratJoueurEnCours(313).Id_equipe);
+        }
+
+        [Theory]
+        // New York pays 95M a year: over the 90M cap, under the tax line. Bird rights always pass.
+        [InlineData(ContratType.Normal, 1000000, false)]
+        [InlineData(ContratType.NBA_Mid_Level, 3000000, false)]
+        [InlineData(ContratType.NBA_Mid_Level_Preferentiel, 7000000, true)]
+        [InlineData(ContratType.NBA_Mid_Level_Preferentiel, 8000000, false)]
+        [InlineData(ContratType.NBA_Bi_Annual, 3000000, true)]
+        [InlineData(ContratType.NBA_Rehire_Round_1, 30000000, true)]
+        public void J21_UneEquipeAuDessusDuCapNeSigneQuAvecLesExceptionsQuiLuiRestent(ContratType exception, int salaireAnnuel, bool disponible)
+        {
+            Carriere.Demarree();
+            byte refus = ContratNBA_SVC.EstCeQueCetteExceptionEstToujoursDisponible((byte)exception, salaireAnnuel, EquipesClubs_SVC.RechercherEquipeParId(4401));
+            Assert.Equal(disponible ? 0 : (int)exception, refus);
+        }
+
+        private static Trade_NBA Trade(int idt1, int idt2, int[] donnes, int[] recus)
+        {
+            var trade = new Trade_NBA { Date = Partie_Memoire.DateActuelle, Idt1 = idt1, Idt2 = idt2, Etat = 3 };
+            foreach (int j in donnes)
+                trade.AjouterJoueur(j, idt1, idt2);
+            foreach (int j in recus)
+                trade.AjouterJoueur(j, idt2, idt1);
+            return trade;
         }
 
         private static int Sql(string sql)

@@ -20,9 +20,9 @@ namespace LibDAO.Contrats
         /// <summary>The need is met.</summary>
         private const byte PHASE_SATISFAIT = 4;
 
-        private static List<BesoinJoueurEquipe> Rechercher(string where, params object[] parametres)
+        private static List<BesoinJoueurEquipe> Rechercher(string where, object parametres = null)
         {
-            List<BesoinJoueurEquipe> besoins = RequetesDAO.Lire("SELECT * FROM DYN_besoin_joueur_equipe WHERE " + where, r => new BesoinJoueurEquipe
+            List<BesoinJoueurEquipe> besoins = Requete.Lire("SELECT * FROM DYN_besoin_joueur_equipe WHERE " + where, parametres, r => new BesoinJoueurEquipe
             {
                 Id = Convert.ToInt32(r["id"]),
                 Id_equipe = Convert.ToInt32(r["id_equipe"]),
@@ -33,10 +33,10 @@ namespace LibDAO.Contrats
                 PrixMax = Convert.ToInt32(r["prix_max"]),
                 Status = Convert.ToByte(r["status"]),
                 Poste = Convert.ToByte(r["poste"])
-            }, parametres);
+            });
             Dictionary<int, BesoinJoueurEquipe> parId = besoins.ToDictionary(u => u.Id);
-            foreach (var lien in RequetesDAO.Lire("SELECT id_besoin, id_joueur FROM DYN_besoin_joueur_equipe_joueur",
-                r => new { IdBesoin = Convert.ToInt32(r["id_besoin"]), IdJoueur = Convert.ToInt32(r["id_joueur"]) }))
+            foreach (var lien in Requete.Lire("SELECT id_besoin, id_joueur FROM DYN_besoin_joueur_equipe_joueur",
+                null, r => new { IdBesoin = Convert.ToInt32(r["id_besoin"]), IdJoueur = Convert.ToInt32(r["id_joueur"]) }))
             {
                 if (parId.TryGetValue(lien.IdBesoin, out BesoinJoueurEquipe besoin))
                     besoin.Joueurs.Add(lien.IdJoueur);
@@ -47,80 +47,80 @@ namespace LibDAO.Contrats
         /// <summary>Every need still being worked on (neither a pending analysis request nor met).</summary>
         public static List<BesoinJoueurEquipe> RechercherAllBesoinEquipeEnRecherche()
         {
-            return Rechercher("phase NOT IN (@analyse, @satisfait)", "@analyse", PHASE_ANALYSE_DEMANDEE, "@satisfait", PHASE_SATISFAIT);
+            return Rechercher("phase NOT IN (@analyse, @satisfait)", new { analyse = PHASE_ANALYSE_DEMANDEE, satisfait = PHASE_SATISFAIT });
         }
 
         /// <summary>Teams with a pending request for a squad analysis.</summary>
         public static List<int> RechercherToutesLesEquipesEnBesoinDAnalyse()
         {
-            return RequetesDAO.Lire("SELECT DISTINCT id_equipe FROM DYN_besoin_joueur_equipe WHERE phase=@analyse", r => Convert.ToInt32(r["id_equipe"]),
-                "@analyse", PHASE_ANALYSE_DEMANDEE);
+            return Requete.Lire("SELECT DISTINCT id_equipe FROM DYN_besoin_joueur_equipe WHERE phase=@analyse", new { analyse = PHASE_ANALYSE_DEMANDEE },
+                r => Convert.ToInt32(r["id_equipe"]));
         }
 
         /// <summary>Teams with a need at the searching phase.</summary>
         public static List<int> RechercherToutesLesEquipesEnRechercheDeJoueurs()
         {
-            return RequetesDAO.Lire("SELECT DISTINCT id_equipe FROM DYN_besoin_joueur_equipe WHERE phase=@recherche", r => Convert.ToInt32(r["id_equipe"]),
-                "@recherche", PHASE_RECHERCHE);
+            return Requete.Lire("SELECT DISTINCT id_equipe FROM DYN_besoin_joueur_equipe WHERE phase=@recherche", new { recherche = PHASE_RECHERCHE },
+                r => Convert.ToInt32(r["id_equipe"]));
         }
 
         public static bool EstCeQueLeBesoinExisteToujours(int id_besoin)
         {
-            return RequetesDAO.Entier("SELECT COUNT(*) FROM DYN_besoin_joueur_equipe WHERE id=@id AND phase<>@satisfait", "@id", id_besoin, "@satisfait", PHASE_SATISFAIT) > 0;
+            return Requete.Entier("SELECT COUNT(*) FROM DYN_besoin_joueur_equipe WHERE id=@id AND phase<>@satisfait", new { id = id_besoin, satisfait = PHASE_SATISFAIT }) > 0;
         }
 
         /// <summary>The team's open need for which the player was approached, 0 if none.</summary>
         public static int RechercherLIdDuBesoin(int id_equipe, int id_joueur)
         {
-            return RequetesDAO.Entier("SELECT b.id FROM DYN_besoin_joueur_equipe b JOIN DYN_besoin_joueur_equipe_joueur j ON j.id_besoin=b.id " +
+            return Requete.Entier("SELECT b.id FROM DYN_besoin_joueur_equipe b JOIN DYN_besoin_joueur_equipe_joueur j ON j.id_besoin=b.id " +
                 "WHERE b.id_equipe=@id_equipe AND j.id_joueur=@id_joueur AND b.phase<>@satisfait ORDER BY b.id DESC LIMIT 1",
-                "@id_equipe", id_equipe, "@id_joueur", id_joueur, "@satisfait", PHASE_SATISFAIT);
+                new { id_equipe, id_joueur, satisfait = PHASE_SATISFAIT });
         }
 
         /// <summary>Inserts the need (giving it its id) or updates it, with the list of approached players.</summary>
         public static void PersistBesoinJoueurEquipe(BesoinJoueurEquipe b)
         {
-            RequetesDAO.EnTransaction(cnx =>
+            Requete.EnTransaction(cnx =>
             {
-                object[] parametres = { "@id", b.Id, "@id_equipe", b.Id_equipe, "@type", b.Type, "@phase", b.Phase, "@nationalite", b.Nationalite,
-                    "@prix_souhaite", b.PrixSouhaite, "@prix_max", b.PrixMax, "@status", b.Status, "@poste", b.Poste };
-                if (b.Id <= 0 || RequetesDAO.Ecrire(cnx, "UPDATE DYN_besoin_joueur_equipe SET id_equipe=@id_equipe, type=@type, phase=@phase, nationalite=@nationalite, " +
-                    "prix_souhaite=@prix_souhaite, prix_max=@prix_max, status=@status, poste=@poste WHERE id=@id", parametres) == 0)
+                var parametres = new { id = b.Id, id_equipe = b.Id_equipe, type = b.Type, phase = b.Phase, nationalite = b.Nationalite,
+                    prix_souhaite = b.PrixSouhaite, prix_max = b.PrixMax, status = b.Status, poste = b.Poste };
+                if (b.Id <= 0 || Requete.Modifier("UPDATE DYN_besoin_joueur_equipe SET id_equipe=@id_equipe, type=@type, phase=@phase, nationalite=@nationalite, " +
+                    "prix_souhaite=@prix_souhaite, prix_max=@prix_max, status=@status, poste=@poste WHERE id=@id", parametres, cnx) == 0)
                 {
-                    b.Id = RequetesDAO.Inserer(cnx, "INSERT INTO DYN_besoin_joueur_equipe (id_equipe, type, phase, nationalite, prix_souhaite, prix_max, status, poste) " +
-                        "VALUES (@id_equipe, @type, @phase, @nationalite, @prix_souhaite, @prix_max, @status, @poste)", parametres);
+                    b.Id = Requete.Inserer("INSERT INTO DYN_besoin_joueur_equipe (id_equipe, type, phase, nationalite, prix_souhaite, prix_max, status, poste) " +
+                        "VALUES (@id_equipe, @type, @phase, @nationalite, @prix_souhaite, @prix_max, @status, @poste)", parametres, cnx);
                 }
-                RequetesDAO.Ecrire(cnx, "DELETE FROM DYN_besoin_joueur_equipe_joueur WHERE id_besoin=@id", "@id", b.Id);
+                Requete.Modifier("DELETE FROM DYN_besoin_joueur_equipe_joueur WHERE id_besoin=@id", new { id = b.Id }, cnx);
                 foreach (int id_joueur in b.Joueurs.Distinct())
-                    RequetesDAO.Ecrire(cnx, "INSERT INTO DYN_besoin_joueur_equipe_joueur (id_besoin, id_joueur) VALUES (@id, @id_joueur)", "@id", b.Id, "@id_joueur", id_joueur);
+                    Requete.Modifier("INSERT INTO DYN_besoin_joueur_equipe_joueur (id_besoin, id_joueur) VALUES (@id, @id_joueur)", new { id = b.Id, id_joueur }, cnx);
             });
         }
 
         /// <summary>Outcome of the trade started for a need: met when it went through, otherwise the team searches again.</summary>
         public static void UpdateBesoinEquipeTrade(Trade_NBA trade, bool reussi)
         {
-            RequetesDAO.Ecrire("UPDATE DYN_besoin_joueur_equipe SET phase=@phase WHERE id=@id", "@phase", reussi ? PHASE_SATISFAIT : PHASE_RECHERCHE, "@id", trade.IdBesoin);
+            Requete.Modifier("UPDATE DYN_besoin_joueur_equipe SET phase=@phase WHERE id=@id", new { phase = reussi ? PHASE_SATISFAIT : PHASE_RECHERCHE, id = trade.IdBesoin });
         }
     
         /// <summary>Open needs of one team (searching, offer or trade sent, interest shown).</summary>
         public static List<BesoinJoueurEquipe> RechercherLesBesoinsEnRechercheDeLEquipe(int id_equipe)
         {
-            return Rechercher("id_equipe=@id_equipe AND phase NOT IN (@analyse, @satisfait)", "@id_equipe", id_equipe, "@analyse", PHASE_ANALYSE_DEMANDEE, "@satisfait", PHASE_SATISFAIT);
+            return Rechercher("id_equipe=@id_equipe AND phase NOT IN (@analyse, @satisfait)", new { id_equipe, analyse = PHASE_ANALYSE_DEMANDEE, satisfait = PHASE_SATISFAIT });
         }
 
         /// <summary>Drops the team's pending analysis requests once the analysis is done.</summary>
         public static void SupprimerLesDemandesDAnalyse(int id_equipe)
         {
-            RequetesDAO.Ecrire("DELETE FROM DYN_besoin_joueur_equipe WHERE id_equipe=@id_equipe AND phase=@analyse", "@id_equipe", id_equipe, "@analyse", PHASE_ANALYSE_DEMANDEE);
+            Requete.Modifier("DELETE FROM DYN_besoin_joueur_equipe WHERE id_equipe=@id_equipe AND phase=@analyse", new { id_equipe, analyse = PHASE_ANALYSE_DEMANDEE });
         }
 
         /// <summary>Drops every need and approached player (end of season).</summary>
         public static void ViderTable()
         {
-            RequetesDAO.EnTransaction(cnx =>
+            Requete.EnTransaction(cnx =>
             {
-                RequetesDAO.Ecrire(cnx, "DELETE FROM DYN_besoin_joueur_equipe_joueur");
-                RequetesDAO.Ecrire(cnx, "DELETE FROM DYN_besoin_joueur_equipe");
+                Requete.Modifier("DELETE FROM DYN_besoin_joueur_equipe_joueur", null, cnx);
+                Requete.Modifier("DELETE FROM DYN_besoin_joueur_equipe", null, cnx);
             });
         }
     }

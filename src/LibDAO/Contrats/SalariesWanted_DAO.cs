@@ -11,7 +11,7 @@ namespace LibDAO.Contrats
     {
         public static List<STA_salary_wanted> GetAll()
         {
-            return RequetesDAO.Lire("SELECT average, gender, salary_year_euros FROM STA_salary_wanted ORDER BY gender, average", r => new STA_salary_wanted
+            return Requete.Lire("SELECT average, gender, salary_year_euros FROM STA_salary_wanted ORDER BY gender, average", null, r => new STA_salary_wanted
             {
                 Average = Convert.ToDouble(r["average"]),
                 Gender = Convert.ToByte(r["gender"]),

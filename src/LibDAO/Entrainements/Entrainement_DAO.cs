@@ -25,7 +25,7 @@ namespace LibDAO.Entrainements
         /// <summary>Stores the team's plan and its individual plans, replacing the previous ones.</summary>
         public static void InsererEntrainement(Entrainement entrainement)
         {
-            RequetesDAO.EnTransaction(connexion =>
+            Requete.EnTransaction(connexion =>
             {
                 Requete.Modifier("INSERT OR REPLACE INTO DYN_entrainement (id_equipe, intensite, heures_equipe, heures_individuel, heures_veille_match, " +
                     "heures_lendemain_match, entrainement_vacances) VALUES (@equipe, @intensite, @equipe_h, @individuel_h, @veille, @lendemain, @vacances)", new
@@ -56,7 +56,7 @@ namespace LibDAO.Entrainements
 
         public static void SupprimerEntrainement(int id_equipe)
         {
-            RequetesDAO.EnTransaction(connexion =>
+            Requete.EnTransaction(connexion =>
             {
                 Requete.Modifier("DELETE FROM DYN_entrainement_individuel WHERE id_equipe=@equipe", new { equipe = id_equipe }, connexion);
                 Requete.Modifier("DELETE FROM DYN_entrainement WHERE id_equipe=@equipe", new { equipe = id_equipe }, connexion);

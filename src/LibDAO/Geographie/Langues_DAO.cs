@@ -13,7 +13,7 @@ namespace LibDAO.Geographie
     {
         public static List<LangueDeLHumain> RechercherToutesLesLanguesParleesParLesJoueurs()
         {
-            return RequetesDAO.Lire("SELECT id, id_joueur, id_langue, apprentissage FROM DYN_langue_joueur", r =>
+            return Requete.Lire("SELECT id, id_joueur, id_langue, apprentissage FROM DYN_langue_joueur", null, r =>
                 (LangueDeLHumain)new LangueDuJoueur(Convert.ToInt32(r["id_joueur"]), Convert.ToInt32(r["id_langue"]), Convert.ToInt32(r["apprentissage"]))
                 {
                     Id = Convert.ToInt32(r["id"])
@@ -24,7 +24,7 @@ namespace LibDAO.Geographie
         internal static Dictionary<int, List<LangueDeLHumain>> RechercherToutesLesLanguesParleesParLesPersonnes()
         {
             var parPersonne = new Dictionary<int, List<LangueDeLHumain>>();
-            foreach (LangueDeLHumain langue in RequetesDAO.Lire("SELECT id, id_person, id_langue, apprentissage FROM DYN_langue_person", r =>
+            foreach (LangueDeLHumain langue in Requete.Lire("SELECT id, id_person, id_langue, apprentissage FROM DYN_langue_person", null, r =>
                 new LangueDuCoach(Convert.ToInt32(r["id_person"]), Convert.ToInt32(r["id_langue"]), Convert.ToInt32(r["apprentissage"])) { Id = Convert.ToInt32(r["id"]) }))
             {
                 if (!parPersonne.TryGetValue(langue.IdHumain, out List<LangueDeLHumain> liste))
@@ -38,8 +38,8 @@ namespace LibDAO.Geographie
         public static void AjouterLangue(LangueDeLHumain langue)
         {
             langue.Id = langue is LangueDuCoach
-                ? RequetesDAO.Inserer("INSERT INTO DYN_langue_person (id_person, id_langue, apprentissage) VALUES (@id_humain, @id_langue, @apprentissage)", Parametres(langue))
-                : RequetesDAO.Inserer("INSERT INTO DYN_langue_joueur (id_joueur, id_langue, apprentissage) VALUES (@id_humain, @id_langue, @apprentissage)", Parametres(langue));
+                ? Requete.Inserer("INSERT INTO DYN_langue_person (id_person, id_langue, apprentissage) VALUES (@id_humain, @id_langue, @apprentissage)", Parametres(langue))
+                : Requete.Inserer("INSERT INTO DYN_langue_joueur (id_joueur, id_langue, apprentissage) VALUES (@id_humain, @id_langue, @apprentissage)", Parametres(langue));
         }
 
         /// <summary>Stores the learning level; a language not stored yet (id 0) is inserted.</summary>
@@ -51,12 +51,12 @@ namespace LibDAO.Geographie
                 return;
             }
             string table = langue is LangueDuCoach ? "DYN_langue_person" : "DYN_langue_joueur";
-            RequetesDAO.Ecrire("UPDATE " + table + " SET apprentissage=@apprentissage WHERE id=@id", "@apprentissage", langue.Apprentissage, "@id", langue.Id);
+            Requete.Modifier("UPDATE " + table + " SET apprentissage=@apprentissage WHERE id=@id", new { apprentissage = langue.Apprentissage, id = langue.Id });
         }
 
-        private static object[] Parametres(LangueDeLHumain langue)
+        private static object Parametres(LangueDeLHumain langue)
         {
-            return new object[] { "@id_humain", langue.IdHumain, "@id_langue", langue.IdLangue, "@apprentissage", langue.Apprentissage };
+            return new { id_humain = langue.IdHumain, id_langue = langue.IdLangue, apprentissage = langue.Apprentissage };
         }
     }
 }

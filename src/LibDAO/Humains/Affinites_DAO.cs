@@ -22,27 +22,27 @@ namespace LibDAO.Humains
 
         public static List<Affinite> RechercherToutesLesAffinites()
         {
-            return RequetesDAO.Lire("SELECT * FROM DYN_affinite", Lire);
+            return Requete.Lire("SELECT * FROM DYN_affinite", null, Lire);
         }
 
         /// <summary>Affinities of anyone (player or coach) towards the given player.</summary>
         public static List<Affinite> RechercherToutesLesPersonnesQuiAimentCeJoueur(int id_joueur)
         {
-            return RequetesDAO.Lire("SELECT * FROM DYN_affinite WHERE type_personne_aimee=@type AND id_personne_aimee=@id", Lire,
-                "@type", Affinite.TYPE_PERSONNE_JOUEUR, "@id", id_joueur);
+            return Requete.Lire("SELECT * FROM DYN_affinite WHERE type_personne_aimee=@type AND id_personne_aimee=@id",
+                new { type = Affinite.TYPE_PERSONNE_JOUEUR, id = id_joueur }, Lire);
         }
 
         /// <summary>Inserts the affinity and gives it its new id.</summary>
         public static void AjouterUneAffinite(Affinite affinite)
         {
-            affinite.Id = RequetesDAO.Inserer("INSERT INTO DYN_affinite (type_affinite, valeur_affinite, type_personne_qui_aime, id_personne_qui_aime, type_personne_aimee, id_personne_aimee) " +
+            affinite.Id = Requete.Inserer("INSERT INTO DYN_affinite (type_affinite, valeur_affinite, type_personne_qui_aime, id_personne_qui_aime, type_personne_aimee, id_personne_aimee) " +
                 "VALUES (@type_affinite, @valeur, @type_qui_aime, @id_qui_aime, @type_aimee, @id_aimee)", Parametres(affinite));
         }
 
         /// <summary>Updates the stored affinity between the same two people (inserted if missing).</summary>
         public static void PersisterUneAffinite(Affinite affinite)
         {
-            int lignes = RequetesDAO.Ecrire("UPDATE DYN_affinite SET type_affinite=@type_affinite, valeur_affinite=@valeur " +
+            int lignes = Requete.Modifier("UPDATE DYN_affinite SET type_affinite=@type_affinite, valeur_affinite=@valeur " +
                 "WHERE type_personne_qui_aime=@type_qui_aime AND id_personne_qui_aime=@id_qui_aime AND type_personne_aimee=@type_aimee AND id_personne_aimee=@id_aimee",
                 Parametres(affinite));
             if (lignes == 0)
@@ -51,14 +51,14 @@ namespace LibDAO.Humains
 
         public static void SupprimerUneAffinite(Affinite affinite)
         {
-            RequetesDAO.Ecrire("DELETE FROM DYN_affinite WHERE type_personne_qui_aime=@type_qui_aime AND id_personne_qui_aime=@id_qui_aime " +
+            Requete.Modifier("DELETE FROM DYN_affinite WHERE type_personne_qui_aime=@type_qui_aime AND id_personne_qui_aime=@id_qui_aime " +
                 "AND type_personne_aimee=@type_aimee AND id_personne_aimee=@id_aimee", Parametres(affinite));
         }
 
-        private static object[] Parametres(Affinite a)
+        private static object Parametres(Affinite a)
         {
-            return new object[] { "@type_affinite", a.TypeAffinite, "@valeur", a.ValeurAffinite, "@type_qui_aime", a.TypePersonneQuiAime,
-                "@id_qui_aime", a.IdPersonneQuiAime, "@type_aimee", a.TypePersonneAimee, "@id_aimee", a.IdPersonneAimee };
+            return new { type_affinite = a.TypeAffinite, valeur = a.ValeurAffinite, type_qui_aime = a.TypePersonneQuiAime,
+                id_qui_aime = a.IdPersonneQuiAime, type_aimee = a.TypePersonneAimee, id_aimee = a.IdPersonneAimee };
         }
     }
 }

@@ -11,8 +11,8 @@ namespace LibDAO.Humains
     {
         public static List<Coiffure> RechercherToutesLesCoiffures()
         {
-            return RequetesDAO.Lire("SELECT type_coiffure, sexe FROM STA_coiffure ORDER BY sexe, type_coiffure",
-                r => new Coiffure(Convert.ToByte(r["type_coiffure"]), Convert.ToByte(r["sexe"])));
+            return Requete.Lire("SELECT type_coiffure, sexe FROM STA_coiffure ORDER BY sexe, type_coiffure",
+                null, r => new Coiffure(Convert.ToByte(r["type_coiffure"]), Convert.ToByte(r["sexe"])));
         }
     }
 }

@@ -11,8 +11,8 @@ namespace LibDAO.Humains
         public static RepartitionCouleurPeau RechercherToutesLesCouleursDePeauPossiblesPourLaNationalite(int id_pays)
         {
             var repartition = new RepartitionCouleurPeau(id_pays);
-            foreach (var ligne in RequetesDAO.Lire("SELECT couleur_peau, poids FROM STA_couleur_peau_pays WHERE id_pays=@id_pays ORDER BY couleur_peau",
-                r => new { Couleur = Convert.ToByte(r["couleur_peau"]), Poids = Convert.ToInt32(r["poids"]) }, "@id_pays", id_pays))
+            foreach (var ligne in Requete.Lire("SELECT couleur_peau, poids FROM STA_couleur_peau_pays WHERE id_pays=@id_pays ORDER BY couleur_peau",
+                new { id_pays }, r => new { Couleur = Convert.ToByte(r["couleur_peau"]), Poids = Convert.ToInt32(r["poids"]) }))
             {
                 repartition.Repartition[ligne.Couleur] = ligne.Poids;
             }

@@ -16,28 +16,28 @@ namespace LibDAO.Humains
 
         public static List<Retraite> RechercherTousLesDesirsDeRetraites()
         {
-            return RequetesDAO.Lire("SELECT id_joueur, choix_retraite FROM DYN_retraite", Lire);
+            return Requete.Lire("SELECT id_joueur, choix_retraite FROM DYN_retraite", null, Lire);
         }
 
         public static Retraite RechercherLeDesirDeRetraiteDUnJoueur(int id_joueur)
         {
-            return RequetesDAO.LireUn("SELECT id_joueur, choix_retraite FROM DYN_retraite WHERE id_joueur=@id_joueur", Lire, "@id_joueur", id_joueur);
+            return Requete.Premier("SELECT id_joueur, choix_retraite FROM DYN_retraite WHERE id_joueur=@id_joueur", new { id_joueur }, Lire);
         }
 
         /// <summary>Stores the wishes, replacing a former wish of the same player.</summary>
         public static void InsererDesDesirsDeRetraite(List<Retraite> retraites)
         {
-            RequetesDAO.EnTransaction(cnx =>
+            Requete.EnTransaction(cnx =>
             {
                 foreach (Retraite retraite in retraites)
-                    RequetesDAO.Ecrire(cnx, "INSERT OR REPLACE INTO DYN_retraite (id_joueur, choix_retraite) VALUES (@id_joueur, @choix)",
-                        "@id_joueur", retraite.IdJoueur, "@choix", retraite.ChoixRetraite);
+                    Requete.Modifier("INSERT OR REPLACE INTO DYN_retraite (id_joueur, choix_retraite) VALUES (@id_joueur, @choix)",
+                        new { id_joueur = retraite.IdJoueur, choix = retraite.ChoixRetraite }, cnx);
             });
         }
 
         public static void SupprimerTousLesDesirsDeRetraites()
         {
-            RequetesDAO.Ecrire("DELETE FROM DYN_retraite");
+            Requete.Modifier("DELETE FROM DYN_retraite", null);
         }
     }
 }

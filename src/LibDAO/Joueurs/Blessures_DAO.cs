@@ -14,7 +14,7 @@ namespace LibDAO.Joueurs
     {
         public static List<Blessure> RechercherToutesLesBlessures()
         {
-            return RequetesDAO.Lire("SELECT * FROM STA_blessure ORDER BY id", r => new Blessure
+            return Requete.Lire("SELECT * FROM STA_blessure ORDER BY id", null, r => new Blessure
             {
                 Id = Convert.ToInt32(r["id"]),
                 NomBlessure = Convert.ToString(r["nom"]),
@@ -28,7 +28,7 @@ namespace LibDAO.Joueurs
         // The kind of injury (BlessureObjet) is filled by the caller from the reference list.
         private static BlessureHistorique LireHistorique(SQLiteDataReader r)
         {
-            return new BlessureHistorique(Convert.ToInt32(r["id_joueur"]), RequetesDAO.Date(r["date_debut"]), Convert.ToInt16(r["duree"]), null)
+            return new BlessureHistorique(Convert.ToInt32(r["id_joueur"]), Requete.Date(r["date_debut"]), Convert.ToInt16(r["duree"]), null)
             {
                 Id = Convert.ToInt32(r["id"]),
                 IdBlessure = Convert.ToInt32(r["id_blessure"])
@@ -37,28 +37,28 @@ namespace LibDAO.Joueurs
 
         public static BlessureHistorique RechercherDerniereBlessureDuJoueur(int id_joueur)
         {
-            return RequetesDAO.LireUn("SELECT * FROM DYN_blessure_historique WHERE id_joueur=@id_joueur ORDER BY date_debut DESC, id DESC LIMIT 1",
-                LireHistorique, "@id_joueur", id_joueur);
+            return Requete.Premier("SELECT * FROM DYN_blessure_historique WHERE id_joueur=@id_joueur ORDER BY date_debut DESC, id DESC LIMIT 1",
+                new { id_joueur }, LireHistorique);
         }
 
         /// <summary>The player's injuries, latest first.</summary>
         public static List<BlessureHistorique> RechercherToutesLesBlessuresDuJoueur(int id_joueur)
         {
-            return RequetesDAO.Lire("SELECT * FROM DYN_blessure_historique WHERE id_joueur=@id_joueur ORDER BY date_debut DESC, id DESC",
-                LireHistorique, "@id_joueur", id_joueur);
+            return Requete.Lire("SELECT * FROM DYN_blessure_historique WHERE id_joueur=@id_joueur ORDER BY date_debut DESC, id DESC",
+                new { id_joueur }, LireHistorique);
         }
 
         /// <summary>Inserts the injury in the history and gives it its id.</summary>
         public static void AjouterBlessureHistorique(BlessureHistorique blessure)
         {
-            blessure.Id = RequetesDAO.Inserer("INSERT INTO DYN_blessure_historique (id_joueur, id_blessure, date_debut, duree) VALUES (@id_joueur, @id_blessure, @debut, @duree)",
-                "@id_joueur", blessure.IdJoueur, "@id_blessure", blessure.IdBlessure, "@debut", blessure.DateDebutBlessure, "@duree", blessure.DureeBlessure);
+            blessure.Id = Requete.Inserer("INSERT INTO DYN_blessure_historique (id_joueur, id_blessure, date_debut, duree) VALUES (@id_joueur, @id_blessure, @debut, @duree)",
+                new { id_joueur = blessure.IdJoueur, id_blessure = blessure.IdBlessure, debut = blessure.DateDebutBlessure, duree = blessure.DureeBlessure });
         }
 
         /// <summary>Stores the player's injury state (0 healthy, else the seriousness).</summary>
         public static void UpdateBlessureJoueur(int id_joueur, byte blessure)
         {
-            RequetesDAO.Ecrire("UPDATE DYN_joueur SET blesse=@blesse WHERE joueur_id=@id_joueur", "@blesse", blessure, "@id_joueur", id_joueur);
+            Requete.Modifier("UPDATE DYN_joueur SET blesse=@blesse WHERE joueur_id=@id_joueur", new { blesse = blessure, id_joueur });
         }
     }
 }

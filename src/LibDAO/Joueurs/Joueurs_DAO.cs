@@ -103,9 +103,9 @@ namespace LibDAO.Joueurs
             return (byte)Math.Max(0, Math.Min(255, age));
         }
 
-        private static List<Joueur> Joueurs(DateTime date, string where, params object[] parametres)
+        private static List<Joueur> Joueurs(DateTime date, string where, object parametres = null)
         {
-            return RequetesDAO.Lire("SELECT * FROM DYN_joueur WHERE " + where, r => Lire(r, date), parametres);
+            return Requete.Lire("SELECT * FROM DYN_joueur WHERE " + where, parametres, r => Lire(r, date));
         }
 
         /// <summary>Every player, with his age at the given date, his languages, affinities and morale factors.</summary>
@@ -116,7 +116,7 @@ namespace LibDAO.Joueurs
 
         public static Joueur RechercherJoueurComplet(int id_joueur, DateTime date)
         {
-            return AvecLeursListes(Joueurs(date, "joueur_id=@id", "@id", id_joueur)).FirstOrDefault();
+            return AvecLeursListes(Joueurs(date, "joueur_id=@id", new { id = id_joueur })).FirstOrDefault();
         }
 
         // Languages (DYN_langue_joueur), affinities felt by the player (DYN_affinite), morale factors (DYN_facteur_moral)
@@ -142,14 +142,14 @@ namespace LibDAO.Joueurs
         /// <summary>Active professional players of the given sex without a club.</summary>
         public static List<Joueur> RechercherTousLesJoueursProsLibres(byte sexe, DateTime date)
         {
-            return Joueurs(date, "team_id=0 AND retraite=0 AND statut=@pro AND sexe=@sexe", "@pro", (byte)JoueurStatut.PRO, "@sexe", sexe);
+            return Joueurs(date, "team_id=0 AND retraite=0 AND statut=@pro AND sexe=@sexe", new { pro = (byte)JoueurStatut.PRO, sexe });
         }
 
         /// <summary>Ids of the best active players of the given sex, by average.</summary>
         public static List<int> RechercherLesMeilleursJoueurs(int nombre, byte sexe)
         {
-            return RequetesDAO.Lire("SELECT joueur_id FROM DYN_joueur WHERE retraite=0 AND sexe=@sexe ORDER BY moyenne DESC LIMIT @nombre",
-                r => Convert.ToInt32(r["joueur_id"]), "@sexe", sexe, "@nombre", nombre);
+            return Requete.Lire("SELECT joueur_id FROM DYN_joueur WHERE retraite=0 AND sexe=@sexe ORDER BY moyenne DESC LIMIT @nombre",
+                new { sexe, nombre }, r => Convert.ToInt32(r["joueur_id"]));
         }
 
         /// <summary>
@@ -159,7 +159,7 @@ namespace LibDAO.Joueurs
         public static List<TupleAverageAttribute> RechercherLaMoyenneDesJoueurs(List<byte> postes, int id_competition, ref double moyenne_taille, ref int nombre_joueurs)
         {
             List<Joueur> joueurs = Joueurs(DateTime.MinValue, "retraite=0 AND team_id IN (SELECT id_equipe FROM DYN_equipe WHERE championnat_id=@competition)",
-                "@competition", id_competition).Where(u => postes.Contains(u.Aptitudes.GetAptitudePrincipale())).ToList();
+                new { competition = id_competition }).Where(u => postes.Contains(u.Aptitudes.GetAptitudePrincipale())).ToList();
             nombre_joueurs = joueurs.Count;
             moyenne_taille = joueurs.Count == 0 ? 0 : joueurs.Average(u => (double)u.EtatCivil.Taille);
             var moyennes = new List<TupleAverageAttribute>();
@@ -171,14 +171,14 @@ namespace LibDAO.Joueurs
         /// <summary>Lowest rating (average x 5 x (0.03 potential + 0.7)) among the active players of that sex, nationality and status.</summary>
         public static double RechercherLaCoteMinimale(byte sexe, int nationalite, byte statut)
         {
-            return RequetesDAO.Reel("SELECT MIN(" + COTE + ") FROM DYN_joueur WHERE retraite=0 AND sexe=@sexe AND nationalite=@nationalite AND statut=@statut",
-                "@sexe", sexe, "@nationalite", nationalite, "@statut", statut);
+            return Requete.Reel("SELECT MIN(" + COTE + ") FROM DYN_joueur WHERE retraite=0 AND sexe=@sexe AND nationalite=@nationalite AND statut=@statut",
+                new { sexe, nationalite, statut });
         }
 
         public static double RechercherLaCoteMaximale(byte sexe, int nationalite, byte statut)
         {
-            return RequetesDAO.Reel("SELECT MAX(" + COTE + ") FROM DYN_joueur WHERE retraite=0 AND sexe=@sexe AND nationalite=@nationalite AND statut=@statut",
-                "@sexe", sexe, "@nationalite", nationalite, "@statut", statut);
+            return Requete.Reel("SELECT MAX(" + COTE + ") FROM DYN_joueur WHERE retraite=0 AND sexe=@sexe AND nationalite=@nationalite AND statut=@statut",
+                new { sexe, nationalite, statut });
         }
 
         private const string COTE = "moyenne*5*(0.03*attribut_potentiel+0.7)";
@@ -186,29 +186,29 @@ namespace LibDAO.Joueurs
         /// <summary>Free active professionals of that sex whose average lies in the range.</summary>
         public static int RechercherLeNombreDeJoueursLibres(byte sexe, double moyenne_min, double moyenne_max)
         {
-            return RequetesDAO.Entier("SELECT COUNT(*) FROM DYN_joueur WHERE team_id=0 AND retraite=0 AND statut=@pro AND sexe=@sexe AND moyenne BETWEEN @min AND @max",
-                "@pro", (byte)JoueurStatut.PRO, "@sexe", sexe, "@min", moyenne_min, "@max", moyenne_max);
+            return Requete.Entier("SELECT COUNT(*) FROM DYN_joueur WHERE team_id=0 AND retraite=0 AND statut=@pro AND sexe=@sexe AND moyenne BETWEEN @min AND @max",
+                new { pro = (byte)JoueurStatut.PRO, sexe, min = moyenne_min, max = moyenne_max });
         }
 
         /// <summary>Active players of that sex from the country (by first or, when asked, second nationality).</summary>
         public static int RechercherLeNombreDeJoueursParPays(Pays pays, bool nationalite_bis, byte sexe)
         {
-            return RequetesDAO.Entier("SELECT COUNT(*) FROM DYN_joueur WHERE retraite=0 AND sexe=@sexe AND " + (nationalite_bis ? "nationalite_bis" : "nationalite") + "=@pays",
-                "@sexe", sexe, "@pays", pays.Id);
+            return Requete.Entier("SELECT COUNT(*) FROM DYN_joueur WHERE retraite=0 AND sexe=@sexe AND " + (nationalite_bis ? "nationalite_bis" : "nationalite") + "=@pays",
+                new { sexe, pays = pays.Id });
         }
 
         /// <summary>Free active professionals of that sex and country.</summary>
         public static int CompterLeNombreDAgentLibresParPays(Pays pays, byte sexe)
         {
-            return RequetesDAO.Entier("SELECT COUNT(*) FROM DYN_joueur WHERE team_id=0 AND retraite=0 AND statut=@pro AND sexe=@sexe AND nationalite=@pays",
-                "@pro", (byte)JoueurStatut.PRO, "@sexe", sexe, "@pays", pays.Id);
+            return Requete.Entier("SELECT COUNT(*) FROM DYN_joueur WHERE team_id=0 AND retraite=0 AND statut=@pro AND sexe=@sexe AND nationalite=@pays",
+                new { pro = (byte)JoueurStatut.PRO, sexe, pays = pays.Id });
         }
 
         /// <summary>Matches the player played for the team (in the statistics database).</summary>
         public static int RechercherCountStatJoueurMoyenne(int id_joueur, int id_equipe)
         {
-            return RequetesDAO.Entier("SELECT COUNT(*) FROM DYN_statistiques_joueur WHERE id_joueur=@id_joueur AND id_equipe=@id_equipe AND temps_de_jeu>0",
-                "@id_joueur", id_joueur, "@id_equipe", id_equipe);
+            return Requete.Entier("SELECT COUNT(*) FROM DYN_statistiques_joueur WHERE id_joueur=@id_joueur AND id_equipe=@id_equipe AND temps_de_jeu>0",
+                new { id_joueur, id_equipe });
         }
 
         /// <summary>Inserts the player; a player without id gets the next free one.</summary>
@@ -216,7 +216,7 @@ namespace LibDAO.Joueurs
         {
             JoueurEtatCivil e = joueur.EtatCivil;
             if (e.IdJoueur <= 0)
-                e.IdJoueur = RequetesDAO.Entier("SELECT IFNULL(MAX(joueur_id), 0) + 1 FROM DYN_joueur");
+                e.IdJoueur = Requete.Entier("SELECT IFNULL(MAX(joueur_id), 0) + 1 FROM DYN_joueur", null);
             joueur.Attributs.IdJoueur = e.IdJoueur;
             joueur.EtatDuJoueur.IdJoueur = e.IdJoueur;
             var valeurs = new Dictionary<string, object>
@@ -240,107 +240,106 @@ namespace LibDAO.Joueurs
             };
             for (byte type = 1; type <= JoueurAttributs.NOMBRE_ATTRIBUTS; type++)
                 valeurs[ColonnesAttributs[type]] = joueur.Attributs.GetAttribut(type);
-            RequetesDAO.Ecrire("INSERT INTO DYN_joueur (" + string.Join(", ", valeurs.Keys) + ") VALUES (@" + string.Join(", @", valeurs.Keys) + ")",
-                valeurs.SelectMany(u => new[] { "@" + u.Key, u.Value }).ToArray());
+            Requete.Modifier("INSERT INTO DYN_joueur (" + string.Join(", ", valeurs.Keys) + ") VALUES (@" + string.Join(", @", valeurs.Keys) + ")",
+                valeurs);
             joueur.Attributs.IsModified = false;
         }
 
         /// <summary>Writes every attribute of the player (the background save of modified attributes).</summary>
         public void UpdateTousLesAttributsDuJoueur(JoueurAttributs attributs)
         {
-            var parametres = new List<object> { "@id", attributs.IdJoueur };
+            Dictionary<string, object> parametres = Requete.Parametres(new { id = attributs.IdJoueur });
             var affectations = new List<string>();
             for (byte type = 1; type <= JoueurAttributs.NOMBRE_ATTRIBUTS; type++)
             {
                 affectations.Add(ColonnesAttributs[type] + "=@" + ColonnesAttributs[type]);
-                parametres.Add("@" + ColonnesAttributs[type]);
-                parametres.Add(attributs.GetAttribut(type));
+                parametres[ColonnesAttributs[type]] = attributs.GetAttribut(type);
             }
-            RequetesDAO.Ecrire("UPDATE DYN_joueur SET " + string.Join(", ", affectations) + " WHERE joueur_id=@id", parametres.ToArray());
+            Requete.Modifier("UPDATE DYN_joueur SET " + string.Join(", ", affectations) + " WHERE joueur_id=@id", parametres);
         }
 
         public static void ModifierAttributsJoueurApresGrosseBlessure(Joueur joueur, double frequence_blessure, double endurance, double vitesse, double explosivite, double acceleration)
         {
-            RequetesDAO.Ecrire("UPDATE DYN_joueur SET attribut_frequence_blessure=@frequence, attribut_endurance=@endurance, attribut_vitesse=@vitesse, " +
-                "attribut_explosivite=@explosivite, attribut_acc=@acc WHERE joueur_id=@id", "@frequence", frequence_blessure, "@endurance", endurance,
-                "@vitesse", vitesse, "@explosivite", explosivite, "@acc", acceleration, "@id", joueur.EtatCivil.IdJoueur);
+            Requete.Modifier("UPDATE DYN_joueur SET attribut_frequence_blessure=@frequence, attribut_endurance=@endurance, attribut_vitesse=@vitesse, " +
+                "attribut_explosivite=@explosivite, attribut_acc=@acc WHERE joueur_id=@id", new { frequence = frequence_blessure, endurance,
+                vitesse, explosivite, acc = acceleration, id = joueur.EtatCivil.IdJoueur });
         }
 
         public static void ModifierFrequenceBlessureAvecAge(Joueur joueur, double frequence_blessure)
         {
-            RequetesDAO.Ecrire("UPDATE DYN_joueur SET attribut_frequence_blessure=@frequence WHERE joueur_id=@id", "@frequence", frequence_blessure, "@id", joueur.EtatCivil.IdJoueur);
+            Requete.Modifier("UPDATE DYN_joueur SET attribut_frequence_blessure=@frequence WHERE joueur_id=@id", new { frequence = frequence_blessure, id = joueur.EtatCivil.IdJoueur });
         }
 
         public static void ModifierFatigueDuJoueur(int id_joueur, float fatigue)
         {
-            RequetesDAO.Ecrire("UPDATE DYN_joueur SET fatigue=@fatigue WHERE joueur_id=@id", "@fatigue", fatigue, "@id", id_joueur);
+            Requete.Modifier("UPDATE DYN_joueur SET fatigue=@fatigue WHERE joueur_id=@id", new { fatigue, id = id_joueur });
         }
 
         public static void ModifierFormeEtFatigueDuJoueur(int id_joueur, float forme, float fatigue)
         {
-            RequetesDAO.Ecrire("UPDATE DYN_joueur SET forme=@forme, fatigue=@fatigue WHERE joueur_id=@id", "@forme", forme, "@fatigue", fatigue, "@id", id_joueur);
+            Requete.Modifier("UPDATE DYN_joueur SET forme=@forme, fatigue=@fatigue WHERE joueur_id=@id", new { forme, fatigue, id = id_joueur });
         }
 
         public static void UpdateMoyenneJoueur(int id_joueur, double moyenne, int valeur)
         {
-            RequetesDAO.Ecrire("UPDATE DYN_joueur SET moyenne=@moyenne, joueur_valeur=@valeur WHERE joueur_id=@id", "@moyenne", moyenne, "@valeur", valeur, "@id", id_joueur);
+            Requete.Modifier("UPDATE DYN_joueur SET moyenne=@moyenne, joueur_valeur=@valeur WHERE joueur_id=@id", new { moyenne, valeur, id = id_joueur });
         }
 
         public static void UpdateMoyenneJoueurEtAge(Joueur joueur)
         {
-            RequetesDAO.Ecrire("UPDATE DYN_joueur SET moyenne=@moyenne, joueur_valeur=@valeur, age=@age WHERE joueur_id=@id", "@moyenne", joueur.EtatCivil.Moyenne,
-                "@valeur", Convert.ToInt64(joueur.Aptitudes.Valeur), "@age", joueur.EtatCivil.Age, "@id", joueur.EtatCivil.IdJoueur);
+            Requete.Modifier("UPDATE DYN_joueur SET moyenne=@moyenne, joueur_valeur=@valeur, age=@age WHERE joueur_id=@id", new { moyenne = joueur.EtatCivil.Moyenne,
+                valeur = Convert.ToInt64(joueur.Aptitudes.Valeur), age = joueur.EtatCivil.Age, id = joueur.EtatCivil.IdJoueur });
         }
 
         /// <summary>Ages of every player worked out again from the birth dates at the given date.</summary>
         public static void MettreAJourLAgeDesJoueurs(DateTime date)
         {
-            RequetesDAO.Ecrire("UPDATE DYN_joueur SET age=@annee-annee_naissance-(CASE WHEN mois_naissance>@mois OR (mois_naissance=@mois AND jour_naissance>@jour) THEN 1 ELSE 0 END) " +
-                "WHERE annee_naissance>0", "@annee", date.Year, "@mois", date.Month, "@jour", date.Day);
+            Requete.Modifier("UPDATE DYN_joueur SET age=@annee-annee_naissance-(CASE WHEN mois_naissance>@mois OR (mois_naissance=@mois AND jour_naissance>@jour) THEN 1 ELSE 0 END) " +
+                "WHERE annee_naissance>0", new { annee = date.Year, mois = date.Month, jour = date.Day });
         }
 
         public static void UpdateStatutJoueur(int id_joueur, byte statut)
         {
-            RequetesDAO.Ecrire("UPDATE DYN_joueur SET statut=@statut WHERE joueur_id=@id", "@statut", statut, "@id", id_joueur);
+            Requete.Modifier("UPDATE DYN_joueur SET statut=@statut WHERE joueur_id=@id", new { statut, id = id_joueur });
         }
 
         public static void UpdateTeamId(int id_joueur, int id_equipe)
         {
-            RequetesDAO.Ecrire("UPDATE DYN_joueur SET team_id=@equipe WHERE joueur_id=@id", "@equipe", id_equipe, "@id", id_joueur);
+            Requete.Modifier("UPDATE DYN_joueur SET team_id=@equipe WHERE joueur_id=@id", new { equipe = id_equipe, id = id_joueur });
         }
 
         public static void UpdateDisponibilite(Joueur joueur)
         {
-            RequetesDAO.Ecrire("UPDATE DYN_joueur SET disponibilite_transfert=@dispo WHERE joueur_id=@id", "@dispo", joueur.EtatCivil.DisponibiliteTransfert, "@id", joueur.EtatCivil.IdJoueur);
+            Requete.Modifier("UPDATE DYN_joueur SET disponibilite_transfert=@dispo WHERE joueur_id=@id", new { dispo = joueur.EtatCivil.DisponibiliteTransfert, id = joueur.EtatCivil.IdJoueur });
         }
 
         public static void UpdateNumeroMaillot(Joueur joueur)
         {
-            RequetesDAO.Ecrire("UPDATE DYN_joueur SET numero_club=@numero WHERE joueur_id=@id", "@numero", joueur.EtatCivil.NumeroActuelEnClub, "@id", joueur.EtatCivil.IdJoueur);
+            Requete.Modifier("UPDATE DYN_joueur SET numero_club=@numero WHERE joueur_id=@id", new { numero = joueur.EtatCivil.NumeroActuelEnClub, id = joueur.EtatCivil.IdJoueur });
         }
 
         public static void ChoisirUneSelection(int id_joueur, int id_pays)
         {
-            RequetesDAO.Ecrire("UPDATE DYN_joueur SET id_pays_selection=@pays WHERE joueur_id=@id", "@pays", id_pays, "@id", id_joueur);
+            Requete.Modifier("UPDATE DYN_joueur SET id_pays_selection=@pays WHERE joueur_id=@id", new { pays = id_pays, id = id_joueur });
         }
 
         /// <summary>The player retires and leaves his club; from international football too when asked.</summary>
         public static void MettreLeJoueurALaRetraite(int id_joueur, bool retraite_internationale)
         {
-            RequetesDAO.Ecrire("UPDATE DYN_joueur SET retraite=@retraite, team_id=0, numero_club=255" + (retraite_internationale ? ", retraite_internationale=1" : "") +
-                " WHERE joueur_id=@id", "@retraite", (byte)HumanBeing.Status.retraite, "@id", id_joueur);
+            Requete.Modifier("UPDATE DYN_joueur SET retraite=@retraite, team_id=0, numero_club=255" + (retraite_internationale ? ", retraite_internationale=1" : "") +
+                " WHERE joueur_id=@id", new { retraite = (byte)HumanBeing.Status.retraite, id = id_joueur });
         }
 
         public static void MettreLeJoueurALaRetraiteInternationale(Joueur joueur)
         {
-            RequetesDAO.Ecrire("UPDATE DYN_joueur SET retraite_internationale=@retraite WHERE joueur_id=@id", "@retraite", joueur.EtatCivil.RetraiteInternationale,
-                "@id", joueur.EtatCivil.IdJoueur);
+            Requete.Modifier("UPDATE DYN_joueur SET retraite_internationale=@retraite WHERE joueur_id=@id", new { retraite = joueur.EtatCivil.RetraiteInternationale,
+                id = joueur.EtatCivil.IdJoueur });
         }
 
         /// <summary>Drops what only matters for an active player: offers, interests, morale, display of notes, follow-up.</summary>
         public static void SupprimerInformationsSurLesJoueursRetraites(int id_joueur)
         {
-            RequetesDAO.EnTransaction(cnx =>
+            Requete.EnTransaction(cnx =>
             {
                 foreach (string sql in new[]
                 {
@@ -349,7 +348,7 @@ namespace LibDAO.Joueurs
                     "DELETE FROM DYN_retraite WHERE id_joueur=@id", "DELETE FROM DYN_transfert WHERE id_joueur=@id AND ancien=0",
                     "DELETE FROM DYN_pret WHERE id_joueur=@id AND accepte=0"
                 })
-                    RequetesDAO.Ecrire(cnx, sql, "@id", id_joueur);
+                    Requete.Modifier(sql, new { id = id_joueur }, cnx);
             });
         }
 
@@ -357,7 +356,7 @@ namespace LibDAO.Joueurs
         public static void SupprimerUnJoueur(int id_joueur)
         {
             SupprimerInformationsSurLesJoueursRetraites(id_joueur);
-            RequetesDAO.EnTransaction(cnx =>
+            Requete.EnTransaction(cnx =>
             {
                 foreach (string sql in new[]
                 {
@@ -367,39 +366,39 @@ namespace LibDAO.Joueurs
                     "DELETE FROM DYN_rapport_scouting WHERE id_joueur=@id", "DELETE FROM DYN_affinite WHERE (type_personne_qui_aime=1 AND id_personne_qui_aime=@id) " +
                     "OR (type_personne_aimee=1 AND id_personne_aimee=@id)", "DELETE FROM DYN_joueur WHERE joueur_id=@id"
                 })
-                    RequetesDAO.Ecrire(cnx, sql, "@id", id_joueur);
+                    Requete.Modifier(sql, new { id = id_joueur }, cnx);
             });
         }
 
         /// <summary>Players stored without a height get one drawn around the usual height of their sex.</summary>
         public static void FixPlayersWithoutHeight()
         {
-            RequetesDAO.Ecrire("UPDATE DYN_joueur SET taille=(CASE WHEN sexe=0 THEN 180 + ABS(RANDOM()) % 35 ELSE 165 + ABS(RANDOM()) % 30 END) WHERE taille IS NULL OR taille<=0");
+            Requete.Modifier("UPDATE DYN_joueur SET taille=(CASE WHEN sexe=0 THEN 180 + ABS(RANDOM()) % 35 ELSE 165 + ABS(RANDOM()) % 30 END) WHERE taille IS NULL OR taille<=0", null);
         }
 
         /// <summary>Players stored without any position aptitude get the position their height suits.</summary>
         public static void FixPlayersWithoutPosition()
         {
-            RequetesDAO.Ecrire("UPDATE DYN_joueur SET " +
+            Requete.Modifier("UPDATE DYN_joueur SET " +
                 "aptitude_meneur=(CASE WHEN taille<188 THEN 100 ELSE 0 END), aptitude_arriere=(CASE WHEN taille>=188 AND taille<196 THEN 100 ELSE 0 END), " +
                 "aptitude_ailier=(CASE WHEN taille>=196 AND taille<203 THEN 100 ELSE 0 END), aptitude_interieur=(CASE WHEN taille>=203 AND taille<208 THEN 100 ELSE 0 END), " +
                 "aptitude_pivot=(CASE WHEN taille>=208 THEN 100 ELSE 0 END) " +
-                "WHERE IFNULL(aptitude_meneur,0)+IFNULL(aptitude_arriere,0)+IFNULL(aptitude_ailier,0)+IFNULL(aptitude_interieur,0)+IFNULL(aptitude_pivot,0)=0");
+                "WHERE IFNULL(aptitude_meneur,0)+IFNULL(aptitude_arriere,0)+IFNULL(aptitude_ailier,0)+IFNULL(aptitude_interieur,0)+IFNULL(aptitude_pivot,0)=0", null);
         }
 
         // Display of notes: categories 0 attack, 1 defence, 2 physical, 3 mental; one row per slot.
         private static readonly string SELECT_NOTES = "SELECT id_joueur, id_equipe, categorie, indice, visible, min, max FROM DYN_affichage_notes ";
 
-        private static Dictionary<int, AfficherNotes> LireNotes(string where, params object[] parametres)
+        private static Dictionary<int, AfficherNotes> LireNotes(string where, object parametres = null)
         {
-            var lignes = RequetesDAO.Lire(SELECT_NOTES + where + " ORDER BY id_joueur, categorie, indice", r => new
+            var lignes = Requete.Lire(SELECT_NOTES + where + " ORDER BY id_joueur, categorie, indice", parametres, r => new
             {
                 IdJoueur = Convert.ToInt32(r["id_joueur"]),
                 IdEquipe = Convert.ToInt32(r["id_equipe"]),
                 Categorie = Convert.ToInt32(r["categorie"]),
                 Indice = Convert.ToInt32(r["indice"]),
-                Etat = new StateAttributePlayer(RequetesDAO.Booleen(r["visible"]), Convert.ToInt16(r["min"]), Convert.ToInt16(r["max"]))
-            }, parametres);
+                Etat = new StateAttributePlayer(Requete.Booleen(r["visible"]), Convert.ToInt16(r["min"]), Convert.ToInt16(r["max"]))
+            });
             var notes = new Dictionary<int, AfficherNotes>();
             foreach (var parJoueur in lignes.GroupBy(u => u.IdJoueur))
             {
@@ -419,7 +418,7 @@ namespace LibDAO.Joueurs
         /// <summary>What the user sees of the player's attributes (with the given team, 0: whatever the team), null if never stored.</summary>
         public static AfficherNotes RechercherAffichagesNotes(int id_joueur, int id_equipe)
         {
-            return LireNotes("WHERE id_joueur=@id_joueur AND (@id_equipe=0 OR id_equipe=@id_equipe)", "@id_joueur", id_joueur, "@id_equipe", id_equipe)
+            return LireNotes("WHERE id_joueur=@id_joueur AND (@id_equipe=0 OR id_equipe=@id_equipe)", new { id_joueur, id_equipe })
                 .Values.FirstOrDefault();
         }
 
@@ -433,20 +432,20 @@ namespace LibDAO.Joueurs
         {
             string insertion = remplacer ? "INSERT OR REPLACE" : "INSERT OR IGNORE";
             StateAttributePlayer[][] groupes = { affichage.getAttaque(), affichage.getDefense(), affichage.getPhysique(), affichage.getMental() };
-            RequetesDAO.EnTransaction(cnx =>
+            Requete.EnTransaction(cnx =>
             {
                 for (int categorie = 0; categorie < groupes.Length; categorie++)
                 {
                     for (int indice = 0; indice < groupes[categorie].Length; indice++)
                     {
                         StateAttributePlayer etat = groupes[categorie][indice];
-                        RequetesDAO.Ecrire(cnx, insertion + " INTO DYN_affichage_notes (id_joueur, id_equipe, categorie, indice, visible, min, max) " +
-                            "VALUES (@id_joueur, @id_equipe, @categorie, @indice, @visible, @min, @max)", "@id_joueur", affichage.IdJoueur, "@id_equipe", affichage.IdEquipe,
-                            "@categorie", categorie, "@indice", indice, "@visible", etat.IsVisible, "@min", etat.Min, "@max", etat.Max);
+                        Requete.Modifier(insertion + " INTO DYN_affichage_notes (id_joueur, id_equipe, categorie, indice, visible, min, max) " +
+                            "VALUES (@id_joueur, @id_equipe, @categorie, @indice, @visible, @min, @max)", new { id_joueur = affichage.IdJoueur, id_equipe = affichage.IdEquipe,
+                            categorie, indice, visible = etat.IsVisible, min = etat.Min, max = etat.Max }, cnx);
                     }
                 }
                 if (remplacer)
-                    RequetesDAO.Ecrire(cnx, "UPDATE DYN_affichage_notes SET id_equipe=@id_equipe WHERE id_joueur=@id_joueur", "@id_equipe", affichage.IdEquipe, "@id_joueur", affichage.IdJoueur);
+                    Requete.Modifier("UPDATE DYN_affichage_notes SET id_equipe=@id_equipe WHERE id_joueur=@id_joueur", new { id_equipe = affichage.IdEquipe, id_joueur = affichage.IdJoueur }, cnx);
             });
         }
 
@@ -474,10 +473,10 @@ namespace LibDAO.Joueurs
 
         private static List<string> Noms(string table, string colonne, int id_pays, byte sexe)
         {
-            List<string> noms = RequetesDAO.Lire("SELECT " + colonne + " FROM " + table + " WHERE id_pays=@pays AND sexe=@sexe ORDER BY RANDOM()",
-                r => Convert.ToString(r[colonne]), "@pays", id_pays, "@sexe", sexe);
+            List<string> noms = Requete.Lire("SELECT " + colonne + " FROM " + table + " WHERE id_pays=@pays AND sexe=@sexe ORDER BY RANDOM()",
+                new { pays = id_pays, sexe }, r => Convert.ToString(r[colonne]));
             if (noms.Count == 0)
-                noms = RequetesDAO.Lire("SELECT " + colonne + " FROM " + table + " WHERE sexe=@sexe ORDER BY RANDOM() LIMIT 500", r => Convert.ToString(r[colonne]), "@sexe", sexe);
+                noms = Requete.Lire("SELECT " + colonne + " FROM " + table + " WHERE sexe=@sexe ORDER BY RANDOM() LIMIT 500", new { sexe }, r => Convert.ToString(r[colonne]));
             return noms;
         }
     }

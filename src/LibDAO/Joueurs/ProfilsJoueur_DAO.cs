@@ -13,15 +13,15 @@ namespace LibDAO.Joueurs
     {
         public static List<ProfilJoueur> RechercherTousLesProfilsDeJoueur()
         {
-            List<ProfilJoueur> profils = RequetesDAO.Lire("SELECT id, nom, poste FROM STA_profil_joueur ORDER BY id", r => new ProfilJoueur
+            List<ProfilJoueur> profils = Requete.Lire("SELECT id, nom, poste FROM STA_profil_joueur ORDER BY id", null, r => new ProfilJoueur
             {
                 Id = Convert.ToInt32(r["id"]),
                 Nom = Convert.ToString(r["nom"]),
                 Poste = Convert.ToByte(r["poste"])
             });
             Dictionary<int, ProfilJoueur> parId = profils.ToDictionary(u => u.Id);
-            foreach (var attribut in RequetesDAO.Lire("SELECT id_profil, type_attribut FROM STA_profil_joueur_attribut ORDER BY id_profil, rowid",
-                r => new { IdProfil = Convert.ToInt32(r["id_profil"]), Type = Convert.ToByte(r["type_attribut"]) }))
+            foreach (var attribut in Requete.Lire("SELECT id_profil, type_attribut FROM STA_profil_joueur_attribut ORDER BY id_profil, rowid",
+                null, r => new { IdProfil = Convert.ToInt32(r["id_profil"]), Type = Convert.ToByte(r["type_attribut"]) }))
             {
                 if (parId.TryGetValue(attribut.IdProfil, out ProfilJoueur profil))
                     profil.AttributsPrincipaux.Add(attribut.Type);

@@ -13,23 +13,23 @@ namespace LibDAO.Joueurs
         /// <summary>The player's progression records, oldest first.</summary>
         public static List<ProgressionJoueur> RechercherLaProgressionDUnJoueur(int id_joueur)
         {
-            return RequetesDAO.Lire("SELECT * FROM DYN_progression_joueur WHERE id_joueur=@id_joueur ORDER BY date, id", r =>
+            return Requete.Lire("SELECT * FROM DYN_progression_joueur WHERE id_joueur=@id_joueur ORDER BY date, id", new { id_joueur }, r =>
                 new ProgressionJoueur(Convert.ToInt32(r["id_joueur"]), Convert.ToByte(r["type_caracteristique"]), Convert.ToSingle(r["valeur"]),
-                    Convert.ToByte(r["type_valeur"]), Convert.ToByte(r["type_evolution"]), RequetesDAO.Date(r["date"]))
+                    Convert.ToByte(r["type_valeur"]), Convert.ToByte(r["type_evolution"]), Requete.Date(r["date"]))
                 {
                     Id = Convert.ToInt32(r["id"])
-                }, "@id_joueur", id_joueur);
+                });
         }
 
         /// <summary>Inserts the record (giving it its id) or updates the stored one.</summary>
         public static void Persister(ProgressionJoueur p)
         {
-            object[] parametres = { "@id", p.Id, "@id_joueur", p.IdJoueur, "@type", p.TypeCaracteristique, "@valeur", p.Valeur, "@type_valeur", p.TypeValeur,
-                "@evolution", p.TypeEvolution, "@date", p.Date };
-            if (p.Id > 0 && RequetesDAO.Ecrire("UPDATE DYN_progression_joueur SET id_joueur=@id_joueur, type_caracteristique=@type, valeur=@valeur, " +
+            var parametres = new { id = p.Id, id_joueur = p.IdJoueur, type = p.TypeCaracteristique, valeur = p.Valeur, type_valeur = p.TypeValeur,
+                evolution = p.TypeEvolution, date = p.Date };
+            if (p.Id > 0 && Requete.Modifier("UPDATE DYN_progression_joueur SET id_joueur=@id_joueur, type_caracteristique=@type, valeur=@valeur, " +
                 "type_valeur=@type_valeur, type_evolution=@evolution, date=@date WHERE id=@id", parametres) > 0)
                 return;
-            p.Id = RequetesDAO.Inserer("INSERT INTO DYN_progression_joueur (id_joueur, type_caracteristique, valeur, type_valeur, type_evolution, date) " +
+            p.Id = Requete.Inserer("INSERT INTO DYN_progression_joueur (id_joueur, type_caracteristique, valeur, type_valeur, type_evolution, date) " +
                 "VALUES (@id_joueur, @type, @valeur, @type_valeur, @evolution, @date)", parametres);
         }
     }

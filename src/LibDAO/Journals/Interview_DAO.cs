@@ -17,7 +17,7 @@ namespace LibDAO.Journals
         {
             try
             {
-                RequetesDAO.EnTransaction(connexion =>
+                Requete.EnTransaction(connexion =>
                 {
                     var parametres = new
                     {

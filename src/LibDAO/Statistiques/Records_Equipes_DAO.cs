@@ -65,7 +65,7 @@ namespace LibDAO.Statistiques
         {
             if (records == null)
                 return;
-            RequetesDAO.EnTransaction(connexion =>
+            Requete.EnTransaction(connexion =>
             {
                 foreach (StatistiquesRecordJoueur record in records.Where(l => l != null).SelectMany(l => l))
                 {

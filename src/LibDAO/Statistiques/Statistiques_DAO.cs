@@ -81,7 +81,7 @@ namespace LibDAO.Statistiques
                 fp = stats.FautesProvoquees,
                 evaluation = stats.Evaluation
             };
-            RequetesDAO.EnTransaction(connexion =>
+            Requete.EnTransaction(connexion =>
             {
                 Requete.Modifier("INSERT " + conflit + " INTO DYN_statistiques_joueur (id_joueur, id_equipe, id_match, id_competition, id_phase, type_competition, " +
                     "cinq_majeur, temps_de_jeu, points, tirs_tentes, tirs_reussis, trois_pts_tentes, trois_pts_reussis, lf_tentes, lf_reussis, rebonds_off, " +
@@ -177,7 +177,7 @@ namespace LibDAO.Statistiques
 
         public static void SupprimerToutesLesStatistiques()
         {
-            RequetesDAO.EnTransaction(connexion =>
+            Requete.EnTransaction(connexion =>
             {
                 Requete.Modifier("DELETE FROM DYN_statistiques_joueur", null, connexion);
                 Requete.Modifier("DELETE FROM DYN_stat", null, connexion);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using LibMETIER.Contrats;
@@ -38,8 +39,15 @@ namespace LibMETIER.Equipes
         public int Ennemie2 { get; set; }
         public bool IsEquipeActive { get; set; } = true;
         public bool EstEnVacances { get; set; }
-        public float OffensiveCohesion { get; set; }
-        public float DefensiveCohesion { get; set; }
+        /// <summary>Cohesion in attack and in defence: percentages kept within 0-100, where the exponential gains and losses stay finite.</summary>
+        public float OffensiveCohesion { get => _cohesionOffensive; set => _cohesionOffensive = Pourcentage(value); }
+        public float DefensiveCohesion { get => _cohesionDefensive; set => _cohesionDefensive = Pourcentage(value); }
+        private float _cohesionOffensive, _cohesionDefensive;
+
+        private static float Pourcentage(float valeur)
+        {
+            return float.IsNaN(valeur) ? 0f : Math.Max(0f, Math.Min(100f, valeur));
+        }
         public int CoachId { get; set; }
         /// <summary>Id of the conference the team plays in (0: none).</summary>
         public int Conference { get; set; }

@@ -81,7 +81,7 @@ namespace LibDAO.Competitions.Clubs
         /// <summary>Replaces the players declared for a draft.</summary>
         public static void EnregistrerLesInscritsALaDraft(int id_competition, int annee, System.Collections.Generic.List<int> joueurs)
         {
-            RequetesDAO.EnTransaction(cnx =>
+            Requete.EnTransaction(cnx =>
             {
                 Requete.Modifier("DELETE FROM DYN_draft_inscrit WHERE id_competition=@id_competition AND annee=@annee", new { id_competition, annee }, cnx);
                 foreach (int id_joueur in joueurs)

@@ -108,10 +108,13 @@ namespace LibDAO.Equipes.Clubs
                 new { equipe = id_equipe, mois, annee }, LireMois);
         }
 
-        /// <summary>Youth budget splits of the competition, by increasing renown.</summary>
+        /// <summary>
+        /// Youth budget splits of the competition, by decreasing renown: Budgets_SVC takes the first one at or under the
+        /// team's renown, i.e. the highest tier it reaches.
+        /// </summary>
         public static List<RepartitionBudgetJeunes> RechercherLesRepartitionBudgetJeuneParCompetition(int id_competition)
         {
-            return Requete.Lire("SELECT * FROM STA_repartition_budget_jeunes WHERE id_competition=@competition ORDER BY reputation",
+            return Requete.Lire("SELECT * FROM STA_repartition_budget_jeunes WHERE id_competition=@competition ORDER BY reputation DESC",
                 new { competition = id_competition }, r => new RepartitionBudgetJeunes
                 {
                     Reputation = Convert.ToInt32(r["reputation"]),

@@ -1,0 +1,222 @@
+using System;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using LibBDD;
+using LibCONSTANTES.Competitions.Clubs;
+using LibMEMOIRE.IHM;
+using LibMEMOIRE.Joueurs;
+using LibMEMOIRE.Options;
+using LibMEMOIRE.Partie;
+using LibMETIER.Calendrier;
+using LibMETIER.Dates;
+using LibMETIER.Partie;
+using LibSVC.Equipes;
+using LibSVC.Partie;
+using LibSVC.Simulations;
+using LibTRANSVERSE.Helper;
+using Xunit;
+
+namespace LibSVC.Tests
+{
+    /// <summary>The career's jobs: new career (J1), load (J2), one day (J3), save (J4), season turn-over (J5).</summary>
+    [Collection("Carriere")]
+    public class CarriereTests
+    {
+        [Fact]
+        public void J1_LaNouvelleCarriereEngageLeCoachEtPrepareLeMonde()
+        {
+            Assert.Contains(NouvellePartie_SVC.RechercherToutesLesBasesLocales(), b => b[1] == "BM_database");
+            Carriere.Demarree();
+
+            Assert.Equal(Carriere.IdClub, Partie_Memoire.Equipe_id);
+            string coach = "SELECT id_person FROM DYN_person WHERE attribut_controle_user=1 AND equipe_id=" + Carriere.IdClub;
+            Assert.Equal(Partie_Memoire.Coach_id, Sauvegarde(coach));
+            Assert.Equal(1, Sauvegarde("SELECT COUNT(*) FROM DYN_contrat_person WHERE accepte=" + (int)ApprobationContrat.accepté
+                + " AND id_equipe=" + Carriere.IdClub + " AND id_person=(" + coach + ")"));
+            // The first day was simulated and saved: the season's schedules are queued.
+            Assert.Equal(new DateTime(2024, 7, 2), Partie_Memoire.DateActuelle.Date);
+            Assert.Equal(702, Sauvegarde("SELECT date_mois*100+date_jour FROM DYN_date"));
+            Assert.True(Sauvegarde("SELECT COUNT(*) FROM DYN_evenement WHERE fonction='calendrier_competition'") > 0);
+
+            // Set up before the world is in memory: the picks of the 4 coming drafts of the 8 NBA teams, 2 rounds.
+            Assert.Equal(64, Sauvegarde("SELECT COUNT(*) FROM DYN_draft_pick WHERE id_competition=44 AND annee BETWEEN 2025 AND 2028"));
+            // Then the young players of the school year (free until the youth teams recruit), and a host for each
+            // edition of the national teams' cup.
+            Assert.True(Sauvegarde("SELECT COUNT(*) FROM DYN_joueur WHERE team_id=0") > Reference("SELECT COUNT(*) FROM DYN_joueur WHERE team_id=0"));
+            Assert.Equal(7, Sauvegarde("SELECT COUNT(*) FROM DYN_lieu_competition WHERE id_competition=10001 AND annee BETWEEN 2024 AND 2030 AND id_pays IN (1, 2, 3)"));
+            Assert.Equal(Carriere.NomCarriere, Options_Memoire.Params.LastCareerLoaded);
+        }
+
+        [Fact]
+        public void J2_LeChargementRemplitLaMemoireEtRattrapeLesMatchsEnRetard()
+        {
+            Carriere.Demarree();
+            Partie_SVC.SimulerUnJourWorker(null, null); // the season's schedules are made
+            Connexion_Bdd.SauvegarderPartie();
+            using (SQLiteConnection cnx = Connexion_Bdd.ProvisoireDocument(Carriere.NomCarriere))
+            using (var cmd = new SQLiteCommand("UPDATE DYN_date SET date_jour=29, date_mois=9, date_annee=2024", cnx))
+                cmd.ExecuteNonQuery();
+
+            ListePartie infos = Charger_SVC.RechercherLesInformationsDeLaPartie(Carriere.NomCarriere);
+            Assert.Equal(new object[] { "Test Coach", Carriere.IdClub, new DateTime(2024, 9, 29) }, new object[] { infos.NomCoach, infos.IdEquipe, infos.DateActuelle.Date });
+            Assert.Null(Charger_SVC.RechercherLesInformationsDeLaPartie("absente"));
+            Assert.False(File.Exists(Path.Combine(Connexion_Bdd.FOLDER_SAVES, "absente.pbmsave")));
+
+            Options_Memoire.Params.LastCareerLoaded = string.Empty;
+            Partie_Memoire.info_db = Carriere.NomCarriere;
+            Connexion_Bdd.MettreString(Carriere.NomCarriere);
+            Charger_SVC.InitialiserLaPartie(false);
+
+            Assert.True(Charger_SVC.IsLoadingDone);
+            Assert.Equal(new DateTime(2024, 9, 29), Partie_Memoire.DateActuelle.Date);
+            Assert.Equal(Carriere.IdClub, Partie_Memoire.Equipe_id);
+            Assert.Equal(Valeur("SELECT COUNT(*) FROM DYN_joueur"), Joueurs_Memoire.ListeJoueurs.Count(j => j != null));
+            Assert.Contains((int)Valeur("SELECT joueur_id FROM DYN_joueur WHERE team_id=" + Carriere.IdClub + " LIMIT 1"), EquipesClubs_SVC.RechercherEquipeParId(Carriere.IdClub).ListeJoueurs);
+            // Every match up to the day before was played on loading, the user's too.
+            int veille = DateMetier.RechercherNombreSecondesDansLaDate(new DateTime(2024, 9, 29));
+            Assert.True(Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE date<" + veille) > 0);
+            Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE date<" + veille + " AND match_id NOT IN (SELECT id_match FROM DYN_resultat)"));
+            Assert.Equal(Carriere.NomCarriere, Options_Memoire.Params.LastCareerLoaded);
+        }
+
+        [Fact]
+        public void J3_UnJourSimuleLanceLesEvenementsAvanceLaDateEtJoueLesMatchs()
+        {
+            Carriere.Demarree();
+            DateTime jour = Partie_Memoire.DateActuelle.Date;
+            Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE competition_id=1"));
+            Partie_SVC.SimulerUnJourWorker(null, null);
+            Assert.Equal(jour.AddDays(1), Partie_Memoire.DateActuelle.Date);
+            Assert.Equal(jour.AddDays(1), Date_SVC.RecupererLaDate().Date);
+            // The day's events made the league's schedule: 6 teams, each pair meeting 6 times.
+            Assert.Equal(90, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE competition_id=1"));
+
+            DateTime premierMatch = DateMetier.RechercherDateDepuisSecondes((int)Valeur("SELECT MIN(date) FROM DYN_calendrier")).Date;
+            while (Partie_Memoire.DateActuelle.Date <= premierMatch)
+                Partie_SVC.SimulerUnJourWorker(null, null);
+            string duJour = "SELECT COUNT(*) FROM DYN_calendrier WHERE date BETWEEN " + DateMetier.RechercherNombreSecondesDansLaDate(premierMatch)
+                + " AND " + DateMetier.RechercherNombreSecondesDansLaDate(premierMatch.AddDays(1)) + "-1";
+            Assert.True(Valeur(duJour) > 0);
+            Assert.Equal(Valeur(duJour), Valeur(duJour + " AND match_id IN (SELECT id_match FROM DYN_resultat WHERE home_score<>away_score)"));
+        }
+
+        [Fact]
+        public void J4_LaSauvegardeEcritLaPartieEtSesParametresEtLAutoSauvegardeSuitLaFrequence()
+        {
+            Carriere.Demarree();
+            Partie_Memoire.FrequenceAutoSave = 1;
+            Partie_Memoire.IgnorerOffresClubs = true;
+            ParametresPartie_SVC.MettreAJourTousLesParametres();
+            Assert.Equal(0, Sauvegarde("SELECT avoid_club_offers FROM DYN_param_partie"));
+            Connexion_Bdd.SauvegarderPartie();
+            Assert.Equal(new long[] { 1, 1, 1 }, new[] { Sauvegarde("SELECT COUNT(*) FROM DYN_param_partie"),
+                Sauvegarde("SELECT frequence_auto_save FROM DYN_param_partie"), Sauvegarde("SELECT avoid_club_offers FROM DYN_param_partie") });
+
+            // Every 15 days (setting 1) the day starts with a save of the game as it stands.
+            DateTime jour = Partie_Memoire.DateActuelle.Date;
+            Partie_Memoire.DaysSinceLastAutoSave = 14;
+            Partie_SVC.SimulerUnJourWorker(null, null);
+            Assert.Equal(jour.Day, Sauvegarde("SELECT date_jour FROM DYN_date"));
+            Partie_SVC.SimulerUnJourWorker(null, null);
+            Assert.Equal(jour.AddDays(1).Day, Sauvegarde("SELECT date_jour FROM DYN_date"));
+            Assert.Equal(1, Partie_Memoire.DaysSinceLastAutoSave);
+
+            // The settings come back with the game.
+            Partie_Memoire.FrequenceAutoSave = 0;
+            Partie_Memoire.IgnorerOffresClubs = false;
+            Connexion_Bdd.MettreString(Carriere.NomCarriere);
+            Charger_SVC.InitialiserLaPartie(false);
+            Assert.Equal(1, Partie_Memoire.FrequenceAutoSave);
+            Assert.True(Partie_Memoire.IgnorerOffresClubs);
+        }
+
+        [Fact]
+        public void J5_LaSaisonSeTermineEtLaSuivanteCommenceEnJuillet()
+        {
+            Carriere.Demarree();
+            long debutLog = TailleDuLog();
+            string emis = "SELECT COUNT(*) FROM DYN_contrat WHERE emission_annee=2025 AND emission_mois=6 AND emission_jour=";
+            long offresAuxEspoirs = 0, renouvellements = 0;
+            while (Partie_Memoire.DateActuelle.Date <= new DateTime(2025, 7, 2))
+            {
+                Partie_SVC.SimulerUnJourWorker(null, null);
+                if (Partie_Memoire.DateActuelle.Date == new DateTime(2025, 6, 11))
+                    offresAuxEspoirs = Valeur(emis + "10");
+                else if (Partie_Memoire.DateActuelle.Date == new DateTime(2025, 6, 27))
+                    renouvellements = Valeur(emis + "26");
+                // The front end has the user's match played.
+                foreach (var controle in IHM_Memoire.ControlesAAfficher.Where(c => c.Item1 == "JouerUnMatch"))
+                    simulation.SimulerMatch((CalendrierMatch)controle.Item2);
+                IHM_Memoire.ControlesAAfficher.Clear();
+            }
+
+            // 10 June: the clubs offer contracts to their young players; 26 June: the other clubs renew theirs.
+            Assert.True(offresAuxEspoirs > 0 && renouvellements > 0, offresAuxEspoirs + " offers, " + renouvellements + " renewals");
+
+            // The season was played to its end, then archived and cleaned on 27 June.
+            int finSaison = DateMetier.RechercherNombreSecondesDansLaDate(new DateTime(2025, 6, 27));
+            Assert.True(Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE date<" + finSaison) > 500);
+            Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE date<" + finSaison + " AND (archive=0 OR match_id NOT IN (SELECT id_match FROM DYN_resultat))"));
+            Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_banque WHERE annee*10000+mois*100+jour<20250627"));
+            // One club went up from Pro B, one down; the youth teams followed their clubs.
+            Assert.Equal(new long[] { 6, 1, 4 }, new[] { Valeur("SELECT COUNT(*) FROM DYN_equipe WHERE championnat_id=1"),
+                Valeur("SELECT COUNT(*) FROM DYN_equipe WHERE championnat_id=1 AND id_equipe BETWEEN 201 AND 204"), Valeur("SELECT COUNT(*) FROM DYN_equipe WHERE championnat_id=2") });
+            Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_equipe e JOIN DYN_equipe p ON p.id_equipe=e.equipe_associee WHERE e.championnat_id=4 AND p.championnat_id<>1"));
+            // The new season started on 1 July and made its schedules on the 2nd.
+            Assert.Equal(90, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE competition_id=1 AND date>" + finSaison));
+            Assert.Equal(new string[0], ExceptionsDuLog(debutLog).Where(l => new[] { "2025-06-10", "2025-06-26", "2025-06-27", "2025-07-01", "2025-07-02" }.Any(l.Contains)));
+        }
+
+        /// <summary>A number read in the working copy of the selected game.</summary>
+        internal static long Valeur(string sql)
+        {
+            DatabaseInfos infos = Connexion_Bdd.getCurrentSQLiteConnection();
+            try
+            {
+                return Lire(infos.Item1, sql);
+            }
+            finally
+            {
+                if (infos.Item2)
+                    Connexion_Bdd.resetCurrentSQLiteConnection();
+            }
+        }
+
+        /// <summary>A number read in the career's save file.</summary>
+        private static long Sauvegarde(string sql)
+        {
+            using (SQLiteConnection cnx = Connexion_Bdd.ProvisoireDocument(Carriere.NomCarriere))
+                return Lire(cnx, sql);
+        }
+
+        private static long Reference(string sql)
+        {
+            using (SQLiteConnection cnx = Connexion_Bdd.Provisoire("BM_database"))
+                return Lire(cnx, sql);
+        }
+
+        private static long Lire(SQLiteConnection cnx, string sql)
+        {
+            using (var cmd = new SQLiteCommand(sql, cnx))
+                return Convert.ToInt64(cmd.ExecuteScalar());
+        }
+
+        private static string CheminDuLog => Path.Combine(Utils.RechercherLePathDeLApplication(), "monitoring.log");
+
+        private static long TailleDuLog()
+        {
+            return File.Exists(CheminDuLog) ? new FileInfo(CheminDuLog).Length : 0;
+        }
+
+        /// <summary>The first line of each exception logged since the log had the given size.</summary>
+        private static string[] ExceptionsDuLog(long depuis)
+        {
+            using (var flux = new FileStream(CheminDuLog, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                flux.Seek(depuis, SeekOrigin.Begin);
+                return new StreamReader(flux).ReadToEnd().Split('\n').Where(l => l.Contains(" EXCEPTION ")).Select(l => l.Trim()).ToArray();
+            }
+        }
+    }
+}
