@@ -125,6 +125,11 @@ namespace LibSVC.Contrats
             try
             {
                 ContratJoueurSimple contratJoueurSimple = (ContratJoueurSimple)Contrats_SVC.RechercherContratJoueurEnCours(idj);
+                // Must run before LibererJoueur and UpdateTeamId, while EtatCivil.IdEquipe still
+                // holds the old team.
+                EtatJoueurs_SVC.GererLaSatisfactionDuJoueurQuiQuitteSonEquipe(_joueur, EquipesClubs_SVC.RechercherEquipeParId(_joueur.EtatCivil.IdEquipe));
+                // Before the loan's contracts are written, so that it closes the contract he leaves.
+                Contrats_SVC.LibererJoueur(idj);
 
                 Contrats_SVC.PersistContratJoueur(new ContratJoueurSimple(idj, ps.IdtReception, 0, ps.Date, contratJoueurSimple.DateFinContrat, contratJoueurSimple.Salaire, contratJoueurSimple.Voiture, contratJoueurSimple.Logement, contratJoueurSimple.Statut, contratJoueurSimple.Responsabilite, contratJoueurSimple.Promesse, (byte)1, Partie_Memoire.DateActuelle, contratJoueurSimple.Prime, contratJoueurSimple.Victoire_championnat, contratJoueurSimple.Victoire_coupe, contratJoueurSimple.Clause_liberatoire, contratJoueurSimple.Liberation_non_qualification_europe, contratJoueurSimple.Liberation_relegation, contratJoueurSimple.Augmentation_annuelle, contratJoueurSimple.TypeContrat));
 
@@ -136,12 +141,8 @@ namespace LibSVC.Contrats
                 // Contract for the sending team from today until the loan date, with type forced
                 // to 1 and the flag set to 0.
                 Contrats_SVC.PersistContratJoueur(new ContratJoueurSimple(idj, ps.IdtEmission, 0, Partie_Memoire.DateActuelle, ps.Date, contratJoueurSimple.Salaire, contratJoueurSimple.Voiture, contratJoueurSimple.Logement, contratJoueurSimple.Statut, contratJoueurSimple.Responsabilite, contratJoueurSimple.Promesse, (byte)0, Partie_Memoire.DateActuelle, contratJoueurSimple.Prime, contratJoueurSimple.Victoire_championnat, contratJoueurSimple.Victoire_coupe, contratJoueurSimple.Clause_liberatoire, contratJoueurSimple.Liberation_non_qualification_europe, contratJoueurSimple.Liberation_relegation, contratJoueurSimple.Augmentation_annuelle, (byte)1));
-                // Must run before LibererJoueur and UpdateTeamId, while EtatCivil.IdEquipe still
-                // holds the old team.
-                EtatJoueurs_SVC.GererLaSatisfactionDuJoueurQuiQuitteSonEquipe(_joueur, EquipesClubs_SVC.RechercherEquipeParId(_joueur.EtatCivil.IdEquipe));
 
                 EquipeClub _equipe = EquipesClubs_SVC.RechercherEquipeParId(idt);
-                Contrats_SVC.LibererJoueur(idj);
                 EquipesClubs_SVC.AssignerUnNumeroAuJoueur(_equipe, _joueur);
                 Joueurs_SVC.AjouterJoueurDansEquipe(ps.IdtEmission, _joueur);
                 Joueurs_SVC.UpdateTeamId(_joueur, idt);

@@ -64,6 +64,7 @@ namespace LibSVC.Tests
             Assert.Contains(joueur.Id, EquipesClubs_SVC.RechercherEquipeParId(Carriere.IdClub).ListeJoueurs);
             Assert.True(Pret_SVC.IsJoueurPrete(Carriere.IdClub, joueur.Id));
             Assert.Equal(106, Pret_SVC.GetEquipeQuiPrete(joueur.Id));
+            Assert.Equal(Carriere.IdClub, Contrats_SVC.RechercherContratJoueurEnCours(joueur.Id).Id_equipe);
 
             // On the return date the contract signed for later starts: the loan ends and he is back.
             while (Partie_Memoire.DateActuelle <= retour)
