@@ -1425,6 +1425,13 @@ namespace LibSVC.Contrats
                 bool club = (id_equipe_qui_le_vire > 0 && mc.EquipeId > 0 && id_equipe_qui_le_vire == mc.EquipeId) || (id_equipe_qui_le_vire == 0);
                 bool international = (id_equipe_qui_le_vire > 0 && mc.EquipeNationaleId > 0 && id_equipe_qui_le_vire == mc.EquipeNationaleId) || (id_equipe_qui_le_vire == 0);
 
+                List<int> lstIdEquipesConcernees = id_equipe_qui_le_vire > 0 ? new List<int>() { id_equipe_qui_le_vire } : new List<int>();
+
+                if (id_equipe_qui_le_vire == 0 && mc.EquipeId > 0)
+                    lstIdEquipesConcernees.Add(mc.EquipeId);
+                if (id_equipe_qui_le_vire == 0 && mc.EquipeNationaleId > 0)
+                    lstIdEquipesConcernees.Add(mc.EquipeNationaleId);
+
                 if (club)
                 {
                     mc.EquipeId = 0;
@@ -1433,13 +1440,6 @@ namespace LibSVC.Contrats
                 {
                     mc.EquipeNationaleId = 0;
                 }
-
-                List<int> lstIdEquipesConcernees = id_equipe_qui_le_vire > 0 ? new List<int>() { id_equipe_qui_le_vire } : new List<int>();
-
-                if (id_equipe_qui_le_vire == 0 && mc.EquipeId > 0)
-                    lstIdEquipesConcernees.Add(mc.EquipeId);
-                if (id_equipe_qui_le_vire == 0 && mc.EquipeNationaleId > 0)
-                    lstIdEquipesConcernees.Add(mc.EquipeNationaleId);
 
 
                 // The staff member is removed with their job. A departing coach also clears that

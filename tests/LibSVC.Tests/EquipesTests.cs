@@ -85,6 +85,8 @@ namespace LibSVC.Tests
                 Assert.Equal("Nouveau arena", Convert.ToString(Valeur("SELECT nom_salle FROM DYN_salle WHERE id_salle=" + equipe.IdSalle)));
                 Assert.Equal(0, Sql("SELECT COUNT(*) FROM DYN_joueur WHERE team_id=105"));
                 Assert.Empty(equipe.ListeJoueurs);
+                Assert.Equal(0, equipe.CoachId);
+                Assert.Empty(equipe.StaffMembers);
                 Assert.True(File.Exists(Path.Combine(Partie_Memoire.PATH_FOLDER_MODDING, "team_logos", "105.png")));
                 Assert.Equal("Nouveau Club Youth", Convert.ToString(Valeur("SELECT nom_equipe FROM DYN_equipe WHERE id_equipe=405")));
             }
