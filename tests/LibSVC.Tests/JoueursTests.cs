@@ -7,6 +7,7 @@ using LibMEMOIRE.Joueurs;
 using LibMEMOIRE.Options;
 using LibMEMOIRE.Partie;
 using LibMETIER.Competitions.Clubs;
+using LibMETIER.Humains.Affinites;
 using LibMETIER.Joueurs;
 using LibSVC.Competitions.Clubs;
 using LibSVC.Entrainements;
@@ -134,6 +135,19 @@ namespace LibSVC.Tests
             Assert.Equal((long)Math.Round(joueur.EtatDuJoueur.Fatigue), Lire("SELECT ROUND(fatigue) FROM DYN_joueur WHERE joueur_id=6"));
             Assert.True(joueur.EtatCivil.LanguesParlees.First(l => l.IdLangue == 1).Apprentissage > francais);
             Assert.True(Lire("SELECT apprentissage FROM DYN_langue_joueur WHERE id_joueur=6 AND id_langue=1") > francais);
+        }
+
+        [Fact]
+        public void J30_UnJoueurSupprimeSortDesAmitiesDesAutres()
+        {
+            Carriere.Demarree();
+            Joueur ami = Joueurs_SVC.RechercherJoueurParId(6);
+            Affinites_SVC.PersisterAffinite(new AffiniteJoueurJoueur(Affinite.TYPE_AFFINITE_ANCIENS_COEQUIPIERS, 50, 6, 133), ami);
+
+            // The monthly routine then has no friend left to look up.
+            Joueurs_SVC.SupprimerUnJoueur(Joueurs_SVC.RechercherJoueurParId(133));
+            Assert.DoesNotContain(ami.EtatDuJoueur.ListeDAffinites, a => a.IdPersonneAimee == 133);
+            Assert.Equal(0L, Lire("SELECT COUNT(*) FROM DYN_affinite WHERE id_personne_aimee=133"));
         }
 
         [Fact]

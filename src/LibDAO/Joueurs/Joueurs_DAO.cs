@@ -352,7 +352,10 @@ namespace LibDAO.Joueurs
             });
         }
 
-        /// <summary>Removes the player and every row that refers to him.</summary>
+        /// <summary>
+        /// Removes the player and every row that refers to him, except the affinities others hold toward him: the service
+        /// reads those afterwards to clear the others' lists (Affinites_SVC.SupprimerToutesLesAffinitesLieesAuJoueur).
+        /// </summary>
         public static void SupprimerUnJoueur(int id_joueur)
         {
             SupprimerInformationsSurLesJoueursRetraites(id_joueur);
@@ -363,8 +366,8 @@ namespace LibDAO.Joueurs
                     "DELETE FROM DYN_contrat WHERE id_joueur=@id", "DELETE FROM DYN_transfert WHERE id_joueur=@id", "DELETE FROM DYN_pret WHERE id_joueur=@id",
                     "DELETE FROM DYN_langue_joueur WHERE id_joueur=@id", "DELETE FROM DYN_cursus_joueur WHERE id_joueur=@id",
                     "DELETE FROM DYN_blessure_historique WHERE id_joueur=@id", "DELETE FROM DYN_progression_joueur WHERE id_joueur=@id",
-                    "DELETE FROM DYN_rapport_scouting WHERE id_joueur=@id", "DELETE FROM DYN_affinite WHERE (type_personne_qui_aime=1 AND id_personne_qui_aime=@id) " +
-                    "OR (type_personne_aimee=1 AND id_personne_aimee=@id)", "DELETE FROM DYN_joueur WHERE joueur_id=@id"
+                    "DELETE FROM DYN_rapport_scouting WHERE id_joueur=@id", "DELETE FROM DYN_affinite WHERE type_personne_qui_aime=1 AND id_personne_qui_aime=@id",
+                    "DELETE FROM DYN_joueur WHERE joueur_id=@id"
                 })
                     Requete.Modifier(sql, new { id = id_joueur }, cnx);
             });
