@@ -308,15 +308,15 @@ namespace LibSVC.Scouting
                 //AJOUT EVENEMENT DE RAPPORT ET DE FIN DE MISSION EN FIN DE PROCESSUS, 1 FOIS PAR MOIS
 
                 
-                Evenements_SVC.AjouterEvenement(0, dateFin, new LibSVC.Evenements.FinDePeriodeDeScout(), scout.IdPerson, scoutRapport.Id, 0, 0, 0, 0, 0, 0, 0, null);
                 // One report event per month is scheduled from month 1 to duree. The last one
-                // falls on the same day as the end-of-mission event; for example, duree 3 gives
-                // reports at +1, +2 and +3 months.
+                // falls on the same day as the end-of-mission event, added after them so that it
+                // runs after that report; for example, duree 3 gives reports at +1, +2 and +3 months.
                 for(int i = 1;i<=duree;i++)
                 {
                     DateTime dateEventRapportPays = new DateTime(dateDebut.Year, dateDebut.Month, dateDebut.Day).AddMonths(i);
                     Evenements_SVC.AjouterEvenement(0, dateEventRapportPays, new LibSVC.Evenements.NouveauRapportObservationPays(), scout.IdPerson, scoutRapport.Id, 0, 0, 0, 0, 0, 0, 0, null);
                 }
+                Evenements_SVC.AjouterEvenement(0, dateFin, new LibSVC.Evenements.FinDePeriodeDeScout(), scout.IdPerson, scoutRapport.Id, 0, 0, 0, 0, 0, 0, 0, null);
 
 
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using LibMEMOIRE.Partie;
 using LibMETIER.Evenements;
@@ -7,13 +8,16 @@ using LibMETIER.Scouting;
 using LibSVC.Equipes;
 using LibSVC.Equipes.Staffs;
 using LibSVC.Evenements;
+using LibSVC.Geographie;
 using LibSVC.Joueurs;
+using LibSVC.Messageries;
+using LibSVC.Partie;
 using LibSVC.Scouting;
 using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>Scouting (J28): a scout observes a player and his report arrives with the event.</summary>
+    /// <summary>Scouting (J28): a scout observes a player or a country, and his reports arrive with the events.</summary>
     [Collection("Carriere")]
     public class ScoutingTests
     {
@@ -34,6 +38,22 @@ namespace LibSVC.Tests
             Assert.NotNull(fait);
             Assert.NotNull(joueur.RapportSurLeJoueur);
             Assert.NotEmpty(LibSVC.Messageries.Messagerie_SVC.RechercherLesMessagesParTypeEtInfo2(6, joueur.Id));
+        }
+
+        [Fact]
+        public void J28_UneMissionDUnMoisDansUnPaysDonneSonRapportLeJourOuElleFinit()
+        {
+            Carriere.Demarree();
+            Person scout = Staff_SVC.GetBestScout(Carriere.IdClub);
+            Scouting_SVC.EnvoyerUnScoutDansUnPays(scout, Pays_SVC.RechercherPaysParId(3), 1, 0, 0, 0, false, false, false, false, false, false, false, 0, 255);
+            IEvenement fin = Evenement.rechercherEvenementsParArgIdEtFonction("fin_periode_scout", scout.IdPerson).Single();
+
+            // On the mission's last day its monthly report comes, then it ends.
+            Partie_Memoire.DateActuelle = fin.Date;
+            Partie_SVC.SimulerUnJourWorker(null, null);
+            Assert.NotEmpty(Messagerie_SVC.RechercherLesMessagesParTypeEtInfo2(131, scout.IdPerson));
+            Assert.NotEmpty(Scouting_SVC.RechercherTousLesRapportsLiesADesPaysPourUnScout(scout.IdPerson, new List<int> { 3 }));
+            Assert.NotEmpty(Messagerie_SVC.RechercherLesMessagesParTypeEtInfo2(133, scout.IdPerson));
         }
     }
 }
