@@ -36,6 +36,8 @@ namespace LibSVC.Tests
             Evenements_SVC.GererJourSuivant(null, rapport);
             RapportScouting fait = Scouting_SVC.RechercherLeRapportDunJoueur(joueur.Id);
             Assert.NotNull(fait);
+            Assert.NotEmpty(fait.Items);
+            Assert.Equal(joueur.RapportSurLeJoueur.Items.Select(i => i.GetType()), fait.Items.Select(i => i.GetType()));
             Assert.NotNull(joueur.RapportSurLeJoueur);
             Assert.NotEmpty(LibSVC.Messageries.Messagerie_SVC.RechercherLesMessagesParTypeEtInfo2(6, joueur.Id));
         }

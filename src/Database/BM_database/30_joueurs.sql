@@ -271,6 +271,16 @@ CREATE TABLE DYN_rapport_scouting (
     mental_travail INTEGER NOT NULL DEFAULT 0
 );
 
+-- The remarks of a report (ItemScouting): type_item is the remark's class, id_associe its league, city, person or
+-- competition (0 if none).
+CREATE TABLE DYN_item_scouting (
+    id INTEGER PRIMARY KEY,
+    id_rapport INTEGER NOT NULL,
+    type_item TEXT NOT NULL,
+    note INTEGER NOT NULL DEFAULT 0,
+    id_associe INTEGER NOT NULL DEFAULT 0
+);
+
 CREATE TABLE DYN_observation_joueur (
     id INTEGER PRIMARY KEY,
     id_joueur INTEGER NOT NULL,

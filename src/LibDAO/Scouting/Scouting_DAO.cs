@@ -7,13 +7,14 @@ using LibMETIER.Geographie;
 using LibMETIER.Joueurs;
 using LibMETIER.Persons;
 using LibMETIER.Scouting;
+using LibMETIER.Scouting.Items;
 
 namespace LibDAO.Scouting
 {
     /// <summary>
-    /// Scouting: reports on players (table DYN_rapport_scouting), observations of a player under way (table
-    /// DYN_observation_joueur: id, id_joueur, id_scout, date_debut, date_fin) and scouting missions in a country
-    /// (table DYN_scouting_pays).
+    /// Scouting: reports on players (table DYN_rapport_scouting, their remarks in DYN_item_scouting), observations of a
+    /// player under way (table DYN_observation_joueur: id, id_joueur, id_scout, date_debut, date_fin) and scouting
+    /// missions in a country (table DYN_scouting_pays).
     /// </summary>
     public static class Scouting_DAO
     {
@@ -43,6 +44,27 @@ namespace LibDAO.Scouting
                 MentalDiplomatie = Convert.ToByte(r["mental_diplomatie"]),
                 MentalTravail = Convert.ToByte(r["mental_travail"])
             };
+        }
+
+        /// <summary>
+        /// The remark of the class named in the row, given its league, city, person or competition when its class takes one.
+        /// </summary>
+        private static ItemScouting LireItem(SQLiteDataReader r)
+        {
+            Type type = typeof(ItemScouting).Assembly.GetType(typeof(ItemScouting).Namespace + "." + Convert.ToString(r["type_item"]));
+            var valeurs = new object[] { Convert.ToInt32(r["id_rapport"]), Convert.ToByte(r["note"]), Convert.ToInt32(r["id_associe"]) };
+            return (ItemScouting)Activator.CreateInstance(type, valeurs.Take(type.GetConstructors()[0].GetParameters().Length).ToArray());
+        }
+
+        /// <summary>The reports that the condition (with its ORDER BY and LIMIT) selects, with their remarks.</summary>
+        private static List<RapportScouting> Rapports(string where, object parametres)
+        {
+            List<RapportScouting> rapports = Requete.Lire("SELECT * FROM DYN_rapport_scouting WHERE " + where, parametres, LireRapport);
+            Dictionary<int, RapportScouting> parId = rapports.ToDictionary(u => u.Id);
+            foreach (ItemScouting item in Requete.Lire("SELECT * FROM DYN_item_scouting WHERE id_rapport IN (SELECT id FROM DYN_rapport_scouting WHERE " +
+                where + ") ORDER BY id", parametres, LireItem))
+                parId[item.IdRapport].Items.Add(item);
+            return rapports;
         }
 
         private static ScoutingJoueur LireObservation(SQLiteDataReader r)
@@ -84,22 +106,21 @@ namespace LibDAO.Scouting
         /// <summary>Latest report on the player, null if none.</summary>
         public static RapportScouting RechercherLeRapportDunJoueur(int id_joueur)
         {
-            return Requete.Premier("SELECT * FROM DYN_rapport_scouting WHERE id_joueur=@id_joueur ORDER BY date_rapport DESC, id DESC LIMIT 1",
-                new { id_joueur }, LireRapport);
+            return Rapports("id_joueur=@id_joueur ORDER BY date_rapport DESC, id DESC LIMIT 1", new { id_joueur }).FirstOrDefault();
         }
 
         /// <summary>Latest report on the player made while he played for the given team, null if none.</summary>
         public static RapportScouting RechercherLeRapportDunJoueur(int id_joueur, int id_equipe)
         {
-            return Requete.Premier("SELECT * FROM DYN_rapport_scouting WHERE id_joueur=@id_joueur AND id_equipe=@id_equipe ORDER BY date_rapport DESC, id DESC LIMIT 1",
-                new { id_joueur, id_equipe }, LireRapport);
+            return Rapports("id_joueur=@id_joueur AND id_equipe=@id_equipe ORDER BY date_rapport DESC, id DESC LIMIT 1",
+                new { id_joueur, id_equipe }).FirstOrDefault();
         }
 
         /// <summary>Latest report on each player, by player id.</summary>
         public static Dictionary<int, RapportScouting> RechercherTousLesRapportsParJoueur()
         {
             var rapports = new Dictionary<int, RapportScouting>();
-            foreach (RapportScouting rapport in Requete.Lire("SELECT * FROM DYN_rapport_scouting ORDER BY date_rapport, id", null, LireRapport))
+            foreach (RapportScouting rapport in Rapports("1 ORDER BY date_rapport, id", null))
                 rapports[rapport.IdJoueur] = rapport;
             return rapports;
         }
@@ -112,11 +133,10 @@ namespace LibDAO.Scouting
         /// <summary>Reports the scout made during his missions in the given countries.</summary>
         public static List<RapportScouting> RechercherTousLesRapportsLiesADesPaysPourUnScout(int id_scout, List<int> pays)
         {
-            return Requete.Lire("SELECT * FROM DYN_rapport_scouting WHERE id_scout=@id_scout AND id_pays IN (@pays) ORDER BY date_rapport DESC",
-                new { id_scout, pays }, LireRapport);
+            return Rapports("id_scout=@id_scout AND id_pays IN (@pays) ORDER BY date_rapport DESC", new { id_scout, pays });
         }
 
-        /// <summary>Inserts the report (giving it its id) or updates the stored one.</summary>
+        /// <summary>Inserts the report (giving it its id) or updates the stored one; its remarks replace the stored ones.</summary>
         public static void PersisterUnRapportDObservation(RapportScouting rapport)
         {
             Requete.EnTransaction(cnx => Persister(cnx, rapport));
@@ -138,17 +158,20 @@ namespace LibDAO.Scouting
                 argent = r.InteretArgent, renomee = r.InteretRenomee, besoin_social = r.MentalBesoinSocial, comprehension = r.MentalComprehension,
                 confiance = r.MentalConfiance, sociabilite = r.MentalSociabilite, patience = r.MentalPatience, diplomatie = r.MentalDiplomatie,
                 travail = r.MentalTravail };
-            if (r.Id > 0 && Requete.Modifier("UPDATE DYN_rapport_scouting SET id_joueur=@id_joueur, id_scout=@id_scout, id_equipe=@id_equipe, id_pays=@id_pays, " +
+            if (r.Id == 0 || Requete.Modifier("UPDATE DYN_rapport_scouting SET id_joueur=@id_joueur, id_scout=@id_scout, id_equipe=@id_equipe, id_pays=@id_pays, " +
                 "date_rapport=@date, nb=@nb, is_rapport_automatique=@auto, niveau_joueur=@niveau, potentiel=@potentiel, frequence_blessure=@frequence, " +
                 "interet_ville=@ville, interet_argent=@argent, interet_renomee=@renomee, mental_besoin_social=@besoin_social, mental_comprehension=@comprehension, " +
                 "mental_confiance=@confiance, mental_sociabilite=@sociabilite, mental_patience=@patience, mental_diplomatie=@diplomatie, mental_travail=@travail " +
-                "WHERE id=@id", p, cnx) > 0)
-                return;
-            r.Id = Requete.Inserer("INSERT INTO DYN_rapport_scouting (id_joueur, id_scout, id_equipe, id_pays, date_rapport, nb, is_rapport_automatique, " +
-                "niveau_joueur, potentiel, frequence_blessure, interet_ville, interet_argent, interet_renomee, mental_besoin_social, mental_comprehension, " +
-                "mental_confiance, mental_sociabilite, mental_patience, mental_diplomatie, mental_travail) VALUES (@id_joueur, @id_scout, @id_equipe, @id_pays, " +
-                "@date, @nb, @auto, @niveau, @potentiel, @frequence, @ville, @argent, @renomee, @besoin_social, @comprehension, @confiance, @sociabilite, " +
-                "@patience, @diplomatie, @travail)", p, cnx);
+                "WHERE id=@id", p, cnx) == 0)
+                r.Id = Requete.Inserer("INSERT INTO DYN_rapport_scouting (id_joueur, id_scout, id_equipe, id_pays, date_rapport, nb, is_rapport_automatique, " +
+                    "niveau_joueur, potentiel, frequence_blessure, interet_ville, interet_argent, interet_renomee, mental_besoin_social, mental_comprehension, " +
+                    "mental_confiance, mental_sociabilite, mental_patience, mental_diplomatie, mental_travail) VALUES (@id_joueur, @id_scout, @id_equipe, @id_pays, " +
+                    "@date, @nb, @auto, @niveau, @potentiel, @frequence, @ville, @argent, @renomee, @besoin_social, @comprehension, @confiance, @sociabilite, " +
+                    "@patience, @diplomatie, @travail)", p, cnx);
+            Requete.Modifier("DELETE FROM DYN_item_scouting WHERE id_rapport=@id", new { id = r.Id }, cnx);
+            foreach (ItemScouting item in r.Items)
+                Requete.Modifier("INSERT INTO DYN_item_scouting (id_rapport, type_item, note, id_associe) VALUES (@id_rapport, @type_item, @note, @id_associe)",
+                    new { id_rapport = r.Id, type_item = item.GetType().Name, note = item.Note, id_associe = item.IdAssocie }, cnx);
         }
 
         /// <summary>Drops the reports on the player made while he played for the given team (0: every report).</summary>
