@@ -619,7 +619,7 @@ namespace LibSVC.Contrats
         /// coefficient. A foreign player asks the base, reduced by 10% only when his sole
         /// nationality is 2 and the team's country is not 2. For example, 100000 becomes 90000.
         /// </summary>
-        public static int GetSalaryWantedPlayer(LibMETIER.Contrats.Recruitment.STA_salary_wanted salary, Joueur joueur, EquipeClub team)
+        public static int GetSalaryWantedPlayer(LibMETIER.Contrats.Recruitment.STA_salary_wanted salary, Joueur joueur, Equipe team)
         {
             if (joueur.EtatCivil.Nationalite == team.PaysId || (joueur.EtatCivil.Nationalite_bis > 0 && joueur.EtatCivil.Nationalite_bis == team.PaysId))
             {
@@ -637,7 +637,7 @@ namespace LibSVC.Contrats
             }
         }
 
-        public static int GetSalaryWantedPlayer(Joueur joueur, EquipeClub team)
+        public static int GetSalaryWantedPlayer(Joueur joueur, Equipe team)
         {
             return GetSalaryWantedPlayer(SalariesWanted_Memoire.Get(joueur.EtatCivil.Moyenne, joueur.EtatCivil.Sexe), joueur, team);
         }

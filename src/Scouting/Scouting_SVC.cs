@@ -441,12 +441,12 @@ namespace LibSVC.Scouting
                 // 255 is a sentinel meaning that no scout has been found yet. It lets the club
                 // branch below run when the national-team branch found nobody or did not apply.
                 byte reputationScout = 255;
-                EquipeClub monEquipe = null;
+                Equipe monEquipe = null;
                 Person meilleurScout = null;
 
                 if (estCeUnRapportAutomatique && notre_equipe_est_une_selection && Partie_Memoire.EquipeNationaleId > 0)
                 {
-                    monEquipe = EquipesClubs_SVC.RechercherEquipeParId(Partie_Memoire.EquipeNationaleId);
+                    monEquipe = EquipesNationales_SVC.RechercherEquipeNationaleParId(Partie_Memoire.EquipeNationaleId);
 
                     //CHECK SI ON AVAIT UN SCOUT, SI PAS DE SCOUT -> ON REGARDE SI ON A UN AS
                     meilleurScout = Staff_SVC.GetBestScout(Partie_Memoire.EquipeNationaleId);
@@ -537,7 +537,7 @@ namespace LibSVC.Scouting
             }
         }
 
-        private static void CreerUnRapport(RapportScouting rapport,EquipeClub equipe,Joueur joueur,Person scout,int nb_rapports_faits,bool deactivate_errors,bool libererToutesLesNotes)
+        private static void CreerUnRapport(RapportScouting rapport,Equipe equipe,Joueur joueur,Person scout,int nb_rapports_faits,bool deactivate_errors,bool libererToutesLesNotes)
         {
             try
             {
@@ -616,7 +616,7 @@ namespace LibSVC.Scouting
         }
 
 
-        private static void AvancerLeRapportDUnScout(RapportScouting rapport,EquipeClub equipe, Joueur joueur,Person scout,int nbRapportsFaitsSurCeJoueur, int typeDonnee,bool deactivate_errors)
+        private static void AvancerLeRapportDUnScout(RapportScouting rapport,Equipe equipe, Joueur joueur,Person scout,int nbRapportsFaitsSurCeJoueur, int typeDonnee,bool deactivate_errors)
         {
             try
             {
@@ -802,7 +802,7 @@ namespace LibSVC.Scouting
                         break;
                     case 3:
                         //INTERET VILLE, POUR UN JOUEUR,SEULEMENT POUR LA NBA
-                        if(equipe != null && equipe.TypeRecrutement == 2)
+                        if((equipe as EquipeClub)?.TypeRecrutement == 2)
                         {
                             byte noteVille = joueur.Mental.InteretPourVille;
 
@@ -812,7 +812,7 @@ namespace LibSVC.Scouting
                         break;
                     case 4:
                         //INTERET ARGENT, POUR UN JOUEUR,SEULEMENT POUR LA NBA
-                        if (equipe != null && equipe.TypeRecrutement == 2)
+                        if ((equipe as EquipeClub)?.TypeRecrutement == 2)
                         {
                             byte correctInteretArgent = joueur.Mental.InteretPourArgent;
 
@@ -822,7 +822,7 @@ namespace LibSVC.Scouting
                         break;
                     case 5:
                         //INTERET RENOMMEE, POUR UN JOUEUR,SEULEMENT POUR LA NBA
-                        if (equipe != null && equipe.TypeRecrutement == 2)
+                        if ((equipe as EquipeClub)?.TypeRecrutement == 2)
                         {
                             byte noteRenomee = joueur.Mental.InteretPourRenommeeEquipe;
 
