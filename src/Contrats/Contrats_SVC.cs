@@ -619,7 +619,7 @@ namespace LibSVC.Contrats
         /// coefficient. A foreign player asks the base, reduced by 10% only when his sole
         /// nationality is 2 and the team's country is not 2. For example, 100000 becomes 90000.
         /// </summary>
-        public static int GetSalaryWantedPlayer(LibMETIER.Contrats.Recruitment.STA_salary_wanted salary, Joueur joueur, EquipeClub team)
+        public static int GetSalaryWantedPlayer(LibMETIER.Contrats.Recruitment.STA_salary_wanted salary, Joueur joueur, Equipe team)
         {
             if (joueur.EtatCivil.Nationalite == team.PaysId || (joueur.EtatCivil.Nationalite_bis > 0 && joueur.EtatCivil.Nationalite_bis == team.PaysId))
             {
@@ -637,7 +637,7 @@ namespace LibSVC.Contrats
             }
         }
 
-        public static int GetSalaryWantedPlayer(Joueur joueur, EquipeClub team)
+        public static int GetSalaryWantedPlayer(Joueur joueur, Equipe team)
         {
             return GetSalaryWantedPlayer(SalariesWanted_Memoire.Get(joueur.EtatCivil.Moyenne, joueur.EtatCivil.Sexe), joueur, team);
         }
@@ -1425,6 +1425,13 @@ namespace LibSVC.Contrats
                 bool club = (id_equipe_qui_le_vire > 0 && mc.EquipeId > 0 && id_equipe_qui_le_vire == mc.EquipeId) || (id_equipe_qui_le_vire == 0);
                 bool international = (id_equipe_qui_le_vire > 0 && mc.EquipeNationaleId > 0 && id_equipe_qui_le_vire == mc.EquipeNationaleId) || (id_equipe_qui_le_vire == 0);
 
+                List<int> lstIdEquipesConcernees = id_equipe_qui_le_vire > 0 ? new List<int>() { id_equipe_qui_le_vire } : new List<int>();
+
+                if (id_equipe_qui_le_vire == 0 && mc.EquipeId > 0)
+                    lstIdEquipesConcernees.Add(mc.EquipeId);
+                if (id_equipe_qui_le_vire == 0 && mc.EquipeNationaleId > 0)
+                    lstIdEquipesConcernees.Add(mc.EquipeNationaleId);
+
                 if (club)
                 {
                     mc.EquipeId = 0;
@@ -1433,13 +1440,6 @@ namespace LibSVC.Contrats
                 {
                     mc.EquipeNationaleId = 0;
                 }
-
-                List<int> lstIdEquipesConcernees = id_equipe_qui_le_vire > 0 ? new List<int>() { id_equipe_qui_le_vire } : new List<int>();
-
-                if (id_equipe_qui_le_vire == 0 && mc.EquipeId > 0)
-                    lstIdEquipesConcernees.Add(mc.EquipeId);
-                if (id_equipe_qui_le_vire == 0 && mc.EquipeNationaleId > 0)
-                    lstIdEquipesConcernees.Add(mc.EquipeNationaleId);
 
 
                 // The staff member is removed with their job. A departing coach also clears that
