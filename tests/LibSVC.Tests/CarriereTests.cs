@@ -165,6 +165,8 @@ namespace LibSVC.Tests
             Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_equipe e JOIN DYN_equipe p ON p.id_equipe=e.equipe_associee WHERE e.championnat_id=4 AND p.championnat_id<>1"));
             // The new season started on 1 July and made its schedules on the 2nd.
             Assert.Equal(90, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE competition_id=1 AND date>" + finSaison));
+            // The national teams' cup is played every year: the edition scheduled on the 2nd is 2025's.
+            Assert.Equal(3, Valeur("SELECT COUNT(*) FROM DYN_classement_poules WHERE id_competition=10001 AND annee=2025"));
             Assert.Equal(new string[0], ExceptionsDuLog(debutLog).Where(l => new[] { "2025-06-10", "2025-06-26", "2025-06-27", "2025-07-01", "2025-07-02" }.Any(l.Contains)));
         }
 

@@ -490,13 +490,13 @@ namespace LibSVC.Competitions.Phases
         /// </summary>
         public static short GetYearFromPreviousPhase(Competition competition, PhaseCompetition newPhase)
         {
-            // Only the first phase of an international competition played less than once a year,
-            // with Frequence above 1, looks up when the next edition is due. For example, a
-            // competition with Frequence 4 gets the year of its next edition rather than the
-            // current one.
+            // Only the first phase of an international competition played every Frequence years
+            // looks up when the next edition is due. For example, a competition with Frequence 4
+            // gets the year of its next edition, one with Frequence 1 the current year, rather
+            // than the year of its last edition.
             if (newPhase.Ordre == 0 && competition is LibMETIER.Competitions.Nationales.CompetitionInternationale)
             {
-                if (((LibMETIER.Competitions.Nationales.CompetitionInternationale)competition).Frequence > 1)
+                if (((LibMETIER.Competitions.Nationales.CompetitionInternationale)competition).Frequence > 0)
                 {                    
                     short latestYear = CompetitionsNationales_SVC.RechercherLAnneeQuandSeJoueLaProchaineCompetition((LibMETIER.Competitions.Nationales.CompetitionInternationale)competition);
 
