@@ -257,6 +257,7 @@ namespace LibSVC.Simulations {
 						drCalendrier.Close();
 					}
 				}
+				Classements_SVC.MettreAJourTousLesClassements(0);
 
 				// The connection is reset only when it was opened here.
 				if (dbInfos.Item2) {

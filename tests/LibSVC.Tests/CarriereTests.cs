@@ -11,6 +11,7 @@ using LibMEMOIRE.Partie;
 using LibMETIER.Calendrier;
 using LibMETIER.Dates;
 using LibMETIER.Partie;
+using LibSVC.Classements;
 using LibSVC.Equipes;
 using LibSVC.Partie;
 using LibSVC.Simulations;
@@ -77,6 +78,9 @@ namespace LibSVC.Tests
             int veille = DateMetier.RechercherNombreSecondesDansLaDate(new DateTime(2024, 9, 29));
             Assert.True(Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE date<" + veille) > 0);
             Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE date<" + veille + " AND match_id NOT IN (SELECT id_match FROM DYN_resultat)"));
+            // The league's table ranks the matches caught up.
+            var table = Classements_SVC.RechercherLeClassementDeLaCompetition(1, 1).OrderBy(c => c.Position).Select(c => (int)c.Victoires).ToList();
+            Assert.Equal(table.OrderByDescending(v => v), table);
             Assert.Equal(Carriere.NomCarriere, Options_Memoire.Params.LastCareerLoaded);
         }
 
