@@ -68,13 +68,13 @@ namespace LibBDD
             lock (_verrou)
             {
                 FermerLaConnexion();
-                _nomPartie = nomPartie;
                 string sauvegarde = CheminSauvegarde(nomPartie);
                 Directory.CreateDirectory(Path.GetDirectoryName(CheminCopieDeTravail(sauvegarde)));
                 File.Copy(sauvegarde, CheminCopieDeTravail(sauvegarde), true);
                 string stats = CheminSauvegardeStats(nomPartie);
                 if (File.Exists(stats))
                     File.Copy(stats, CheminCopieDeTravail(stats), true);
+                _nomPartie = nomPartie;
             }
         }
 

@@ -429,10 +429,10 @@ namespace LibSVC.Partie
             try
             {
                 Monitoring.DebuterMesureTemps();
-                Partie_Memoire.info_db = nom_partie;
                 // The session database name has to be set before the connection is obtained,
                 // because the connection is opened on that file.
-                Connexion_Bdd.MettreString(Partie_Memoire.info_db);
+                Connexion_Bdd.MettreString(nom_partie);
+                Partie_Memoire.info_db = nom_partie;
                 try
                 {
                     DatabaseInfos database = Connexion_Bdd.getCurrentSQLiteConnection();

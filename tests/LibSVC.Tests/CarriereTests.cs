@@ -63,6 +63,10 @@ namespace LibSVC.Tests
             Assert.Equal(new object[] { "Test Coach", Carriere.IdClub, new DateTime(2024, 9, 29) }, new object[] { infos.NomCoach, infos.IdEquipe, infos.DateActuelle.Date });
             Assert.Null(Charger_SVC.RechercherLesInformationsDeLaPartie("absente"));
             Assert.False(File.Exists(Path.Combine(Connexion_Bdd.FOLDER_SAVES, "absente.pbmsave")));
+            // Selecting a save that does not exist fails and leaves the career selected.
+            Assert.Equal(3, NouvellePartie_SVC.ValiderLaCreationDeLaPartie(0, "absente", 0, false, null, 0, 100));
+            Assert.Equal(Carriere.NomCarriere, Partie_Memoire.info_db);
+            Assert.Equal(Partie_Memoire.DateActuelle.Date, Date_SVC.RecupererLaDate().Date);
 
             Options_Memoire.Params.LastCareerLoaded = string.Empty;
             Partie_Memoire.info_db = Carriere.NomCarriere;
