@@ -41,7 +41,7 @@ namespace LibSVC.Modding
                     var item = ChargerItemFromPath(searchResult[i]);
                     var DatabasePathLocal = Path.Combine(searchResult[i], "Database.pbmsave");
                     var StatsPathLocal = Path.Combine(searchResult[i], "Stats.pbmsave");
-                    if (inclure_default_mod || item.m_szTitle != "Default")
+                    if (item.m_szTitle != "Default")
                     {
                         if ((!inclure_uniquement_mods_avec_db || (File.Exists(DatabasePathLocal) && File.Exists(StatsPathLocal))))
                         {

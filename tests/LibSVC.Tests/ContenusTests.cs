@@ -92,6 +92,10 @@ namespace LibSVC.Tests
                 new XmlSerializer(typeof(ItemWorkshop)).Serialize(ecrivain, new ItemWorkshop(ItemWorkshop.EVisibility.TypeVisibilite.eVisibilityPublic, "My league", "Three new clubs", mien, "", new string[0]));
             Assert.Contains(Modding_SVC.RechercherTousLesModsLocaux(), m => m.m_szTitle == "My league" && m.m_szContentFolder == mien);
             Assert.DoesNotContain(Modding_SVC.RechercherTousLesModsLocaux(false, true), m => m.m_szTitle == "My league"); // no databases
+            // The default mod is listed once when asked for, and only then.
+            string titreParDefaut = Localisation.GetStringFromResources("MODDING_DEFAULT_MOD");
+            Assert.Single(Modding_SVC.RechercherTousLesModsLocaux(true), m => m.m_szTitle == titreParDefaut);
+            Assert.DoesNotContain(Modding_SVC.RechercherTousLesModsLocaux(), m => m.m_szTitle == titreParDefaut);
 
             ItemWorkshop parDefaut = Modding_SVC.RechercherLeModParDefaut();
             Assert.Equal(Localisation.GetStringFromResources("MODDING_DEFAULT_MOD"), parDefaut.m_szTitle);
