@@ -340,6 +340,7 @@ namespace LibSVC.Evenements
             Etape("MettreVieuxCoachsALaRetraite", LibSVC.Humains.Retraite_SVC.MettreVieuxCoachsALaRetraite);
             Etape("IncrementerLesCursusEnFinDeSaison", Competitions_SVC.IncrementerLesCursusEnFinDeSaison);
             Etape("FairePasserLesEspoirsPros", Espoirs_SVC.FairePasserLesEspoirsPros);
+            Etape("SupprimerTousLesEspoirsTropVieux", Joueurs_SVC.SupprimerTousLesEspoirsTropVieux);
             Etape("MonteesDescentes", LibSVC.Competitions.Regles.MonteesDescentes_SVC.EffectuerLesMonteesDescentesPourToutesLesCompetitionsClubs);
             Etape("AffecterLesEquipesEspoirsDansLeurChampionnat", AffecterLesEquipesEspoirsDansLeurChampionnat);
             Etape("ViderLaTableObjectifEtMAJSatisfaction", Objectifs_SVC.ViderLaTableObjectifEtMAJSatisfaction);
