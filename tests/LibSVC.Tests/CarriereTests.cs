@@ -11,6 +11,7 @@ using LibMEMOIRE.Partie;
 using LibMETIER.Calendrier;
 using LibMETIER.Dates;
 using LibMETIER.Partie;
+using LibSVC.Classements;
 using LibSVC.Equipes;
 using LibSVC.Partie;
 using LibSVC.Simulations;
@@ -62,6 +63,10 @@ namespace LibSVC.Tests
             Assert.Equal(new object[] { "Test Coach", Carriere.IdClub, new DateTime(2024, 9, 29) }, new object[] { infos.NomCoach, infos.IdEquipe, infos.DateActuelle.Date });
             Assert.Null(Charger_SVC.RechercherLesInformationsDeLaPartie("absente"));
             Assert.False(File.Exists(Path.Combine(Connexion_Bdd.FOLDER_SAVES, "absente.pbmsave")));
+            // Selecting a save that does not exist fails and leaves the career selected.
+            Assert.Equal(3, NouvellePartie_SVC.ValiderLaCreationDeLaPartie(0, "absente", 0, false, null, 0, 100));
+            Assert.Equal(Carriere.NomCarriere, Partie_Memoire.info_db);
+            Assert.Equal(Partie_Memoire.DateActuelle.Date, Date_SVC.RecupererLaDate().Date);
 
             Options_Memoire.Params.LastCareerLoaded = string.Empty;
             Partie_Memoire.info_db = Carriere.NomCarriere;
@@ -77,6 +82,9 @@ namespace LibSVC.Tests
             int veille = DateMetier.RechercherNombreSecondesDansLaDate(new DateTime(2024, 9, 29));
             Assert.True(Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE date<" + veille) > 0);
             Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE date<" + veille + " AND match_id NOT IN (SELECT id_match FROM DYN_resultat)"));
+            // The league's table ranks the matches caught up.
+            var table = Classements_SVC.RechercherLeClassementDeLaCompetition(1, 1).OrderBy(c => c.Position).Select(c => (int)c.Victoires).ToList();
+            Assert.Equal(table.OrderByDescending(v => v), table);
             Assert.Equal(Carriere.NomCarriere, Options_Memoire.Params.LastCareerLoaded);
         }
 
@@ -165,6 +173,8 @@ namespace LibSVC.Tests
             Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_equipe e JOIN DYN_equipe p ON p.id_equipe=e.equipe_associee WHERE e.championnat_id=4 AND p.championnat_id<>1"));
             // The new season started on 1 July and made its schedules on the 2nd.
             Assert.Equal(90, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE competition_id=1 AND date>" + finSaison));
+            // The national teams' cup is played every year: the edition scheduled on the 2nd is 2025's.
+            Assert.Equal(3, Valeur("SELECT COUNT(*) FROM DYN_classement_poules WHERE id_competition=10001 AND annee=2025"));
             Assert.Equal(new string[0], ExceptionsDuLog(debutLog).Where(l => new[] { "2025-06-10", "2025-06-26", "2025-06-27", "2025-07-01", "2025-07-02" }.Any(l.Contains)));
         }
 
