@@ -6,6 +6,7 @@ using LibMETIER.Competitions.Regles;
 using LibMETIER.Contrats;
 using LibMETIER.Equipes.Clubs;
 using LibMETIER.Evenements;
+using LibMETIER.Humains;
 using LibMETIER.Joueurs;
 using LibMETIER.Persons;
 using LibSVC.Contrats;
@@ -70,6 +71,26 @@ namespace LibSVC.Tests
 
             Assert.Null(Contrats_SVC.rechercherContratsPendingsJoueurEquipe(joueur.Id, Carriere.IdClub));
             Assert.Empty(Evenement.rechercherEvenementsParArgIdEtFonction("choisir_contrat", joueur.Id));
+        }
+
+        [Fact]
+        public void J23_UnMembreDuStaffAccepteLeSalaireQueLeMondePaieEtRefuseBienMoins()
+        {
+            Carriere.Demarree();
+            // The club pays its physiotherapist the world's going wage; two free persons are offered that job.
+            int salaire = Persons_SVC.GetPersonById(4).ContratClub.Salaire;
+            Person accepte = Persons_SVC.GetPersonById(187), refuse = Persons_SVC.GetPersonById(188);
+            DateTime aujourdhui = Partie_Memoire.DateActuelle;
+            foreach (var offre in new[] { Tuple.Create(accepte, salaire), Tuple.Create(refuse, salaire / 3) })
+            {
+                Contrats_SVC.EnvoyerUnContratALaPersonne(new ContratPerson(offre.Item1.IdPerson, Carriere.IdClub, aujourdhui, new DateTime(aujourdhui.Year + 2, 6, 30),
+                    offre.Item2, (byte)QueryAccepte.EnvoyerEnvoyerContrat_EnReflexion, aujourdhui, 0, 0, 0, JobType.Physiotherapist, 0));
+                Evenements_SVC.GererJourSuivant(null, Evenement.rechercherEvenementsParArgIdEtFonction("choisir_contrat_coach", offre.Item1.IdPerson).Single());
+            }
+
+            Assert.Equal(Carriere.IdClub, accepte.EquipeId);
+            Assert.Equal(salaire, accepte.ContratClub.Salaire);
+            Assert.Equal(0, refuse.EquipeId);
         }
 
         [Fact]

@@ -1,8 +1,12 @@
+using System.Collections.Generic;
 using System.Linq;
 using LibMEMOIRE.Partie;
 using LibMEMOIRE.Persons;
+using LibMETIER.Equipes.Clubs;
 using LibMETIER.Persons;
 using LibSVC.Equipes;
+using LibSVC.Equipes.Clubs;
+using LibSVC.Equipes.Staffs;
 using LibSVC.Persons;
 using Xunit;
 
@@ -51,6 +55,21 @@ namespace LibSVC.Tests
             Persons_SVC.FaireProgresserTousLesEntraineurs();
             Assert.Equal(experience + 1, autre.AttributExperience, 3);
             Assert.Equal(experience + 1, JoueursTests.Lire("SELECT CAST(attribut_experience * 1000 AS INTEGER) FROM DYN_person WHERE id_person=5") / 1000.0, 2);
+        }
+
+        [Fact]
+        public void J33_UnStaffEmbaucheGardeLeBudgetDuClubDansCeluiDeSaLigue()
+        {
+            Carriere.Demarree();
+            EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(103);
+            Staff_SVC.LibererTousLesMembresDuStaff(club);
+            Staff_SVC.CreerLeStaffDUneEquipe(club);
+            Assert.Equal(4, club.GetStaffMembers().Count);
+
+            // At the month's banking the club spends as much as the other clubs of its league.
+            Banque_SVC.FaireBanque();
+            List<int> autres = new[] { 102, 104, 105, 106 }.Select(Budgets_SVC.GetBudgetActuelByIdEquipe).ToList();
+            Assert.InRange(Budgets_SVC.GetBudgetActuelByIdEquipe(103), autres.Min(), autres.Max());
         }
     }
 }

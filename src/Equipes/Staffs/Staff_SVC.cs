@@ -86,10 +86,10 @@ namespace LibSVC.Equipes.Staffs
 
         #region Salaires et libellés
 
-        /// <summary>Monthly salary a person asks for the job: grows with value and home reputation, assistants ask more.</summary>
+        /// <summary>Monthly salary a person asks for the job: his value (the monthly wage he is worth), assistants ask more.</summary>
         public static int GetWantedSalary(Person person, JobType job)
         {
-            double baseSalaire = 800 + 60 * Math.Max(0, person.Valeur) + 20 * Math.Max(0, person.HomeReputation);
+            double baseSalaire = Math.Max(0, person.Valeur);
             if (job == JobType.AssistantCoach || job == JobType.OffenseCoach || job == JobType.DefenseCoach)
                 baseSalaire *= 1.3;
             return (int)Math.Round(baseSalaire / 10) * 10;
