@@ -72,6 +72,22 @@ namespace LibSVC.Tests
         }
 
         [Fact]
+        public void J22_LaTrancheDeRenommee100SuitLesSalairesNbaEtLesOffresLaSuivent()
+        {
+            Carriere.Demarree();
+            // The top band averages the contracts of the NBA clubs of renown 100: each tier is paid, the better more.
+            CompetitionNiveauMoyenPro niveau = CompetitionNiveauMoyen_SVC.RechercherCompetitionProNiveauMoyen(100, 0);
+            Assert.Equal(100, niveau.Reputation);
+            Assert.True(niveau.SalaireAnnuelBon > niveau.SalaireAnnuelRemplacant && niveau.SalaireAnnuelRemplacant > niveau.SalaireAnnuelMauvais
+                && niveau.SalaireAnnuelMauvais > ContratNBA_SVC.RechercherSalaireMinimum(10), niveau.SalaireAnnuelBon + "/" + niveau.SalaireAnnuelRemplacant + "/" + niveau.SalaireAnnuelMauvais);
+
+            // Another club offers a player of the lowest tier that tier's salary, not the league minimum.
+            int[] offre = ContratNBA_SVC.RechercherLaMeilleureOffreRaisonablePossiblePourCeJoueur(Joueurs_SVC.RechercherJoueurParId(367),
+                EquipesClubs_SVC.RechercherEquipeParId(4406), niveau, null, Contrats_SVC.RechercherContratJoueurEnCours(367));
+            Assert.Equal(niveau.SalaireAnnuelMauvais, offre[1]);
+        }
+
+        [Fact]
         public void J21_UnTradeAccepteEchangeLesJoueursAvecLeursContratsEtLeChoixDeDraft()
         {
             Carriere.Demarree();

@@ -245,15 +245,16 @@ namespace LibDAO.Contrats
         }
 
         /// <summary>
-        /// Average monthly salary of contracts in force of players of the given sex and level range, with one of the given
-        /// squad roles, in teams whose reputation lies in [reputation_min, reputation_max]; 0 if none.
+        /// Average monthly salary of contracts in force of players of the given sex and level range, leaving out the given
+        /// contract types (youth, medical joker and the NBA kinds that are not the band's), in teams whose reputation lies
+        /// in [reputation_min, reputation_max]; 0 if none.
         /// </summary>
-        public static int RechercherSalaireMensuelMoyenSelonReputation(int reputation_min, int reputation_max, byte sexe, double moyenne_min, double moyenne_max, List<byte> statuts)
+        public static int RechercherSalaireMensuelMoyenSelonReputation(int reputation_min, int reputation_max, byte sexe, double moyenne_min, double moyenne_max, List<byte> typesExclus)
         {
-            var parametres = new { rep_min = reputation_min, rep_max = reputation_max, sexe, moy_min = moyenne_min, moy_max = moyenne_max, statut = statuts };
+            var parametres = new { rep_min = reputation_min, rep_max = reputation_max, sexe, moy_min = moyenne_min, moy_max = moyenne_max, types = typesExclus };
             return (int)Math.Round(Requete.Reel("SELECT AVG(c.salaire) FROM DYN_contrat c JOIN DYN_joueur j ON j.joueur_id=c.id_joueur " +
                 "JOIN DYN_equipe e ON e.id_equipe=c.id_equipe WHERE c.accepte=@en_vigueur AND j.sexe=@sexe AND j.moyenne BETWEEN @moy_min AND @moy_max " +
-                "AND e.renomee BETWEEN @rep_min AND @rep_max AND c.statut IN (@statut)", P(parametres)));
+                "AND e.renomee BETWEEN @rep_min AND @rep_max AND c.type_contrat NOT IN (@types)", P(parametres)));
         }
 
         /// <summary>Players whose contract in force ends before the given date, with that end date.</summary>
