@@ -121,7 +121,8 @@ namespace LibSVC.Evenements
 
         /// <summary>
         /// Queues, for the next day, the schedule creation of every active competition that starts the season; the
-        /// competitions generated at the end of another phase (ScheduleToGenerateAtTheEnd) are queued by that phase.
+        /// competitions generated at the end of another phase (ScheduleToGenerateAtTheEnd) are queued by that phase; then
+        /// the season's draft.
         /// </summary>
         public static void creer_calendrier()
         {
@@ -144,11 +145,27 @@ namespace LibSVC.Evenements
                         continue;
                     AjouterEvenement(0, date, new CreerCalendrierCompetition(), competition.Id);
                 }
+                foreach (var nba in competitions.Where(c => c.Id == 44))
+                    AjouterLesEvenementsDeLaDraft(nba);
             }
             catch (Exception e)
             {
                 Monitoring.Exception(e, nomClasse + " > " + MethodInfoHelper.GetCurrentMethod("creer_calendrier"), Partie_Memoire.DateActuelle);
             }
+        }
+
+        /// <summary>
+        /// Queues the season's draft of the NBA (competition 44), from the date of the coming draft: the messages on the
+        /// user's likely draftees at mid-season (six months before), the players' registration (two months before), the
+        /// lottery once the season is over (one month before) and the draft on its day.
+        /// </summary>
+        private static void AjouterLesEvenementsDeLaDraft(Competition nba)
+        {
+            DateTime draft = Drafts_SVC.RechercherLaDateDeLaProchaineDraft(nba);
+            AjouterEvenement(0, draft.AddMonths(-6), new EnvoyerDesMessagesSurLesJoueursProbablesALaDraftMilieuDeSaison(), nba.Id);
+            AjouterEvenement(0, draft.AddMonths(-2), new GenererJoueursInscritsALaDraft(), nba.Id);
+            AjouterEvenement(0, draft.AddMonths(-1), new GenererTirageAuSortDraft(), nba.Id);
+            AjouterEvenement(0, draft, new SimulerLaDraft(), nba.Id);
         }
 
         /// <summary>

@@ -138,6 +138,7 @@ namespace LibSVC.Tests
             long debutLog = TailleDuLog();
             string emis = "SELECT COUNT(*) FROM DYN_contrat WHERE emission_annee=2025 AND emission_mois=6 AND emission_jour=";
             long offresAuxEspoirs = 0, renouvellements = 0;
+            DateTime? draftAffichee = null;
             while (Partie_Memoire.DateActuelle.Date <= new DateTime(2025, 7, 2))
             {
                 Partie_SVC.SimulerUnJourWorker(null, null);
@@ -145,6 +146,8 @@ namespace LibSVC.Tests
                     offresAuxEspoirs = Valeur(emis + "10");
                 else if (Partie_Memoire.DateActuelle.Date == new DateTime(2025, 6, 27))
                     renouvellements = Valeur(emis + "26");
+                if (IHM_Memoire.ControlesAAfficher.Any(c => c.Item1 == "AfficherLaDraft"))
+                    draftAffichee = Partie_Memoire.DateActuelle.Date.AddDays(-1);
                 // The front end has the user's match played.
                 foreach (var controle in IHM_Memoire.ControlesAAfficher.Where(c => c.Item1 == "JouerUnMatch"))
                     simulation.SimulerMatch((CalendrierMatch)controle.Item2);
@@ -165,6 +168,13 @@ namespace LibSVC.Tests
             Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_equipe e JOIN DYN_equipe p ON p.id_equipe=e.equipe_associee WHERE e.championnat_id=4 AND p.championnat_id<>1"));
             // The new season started on 1 July and made its schedules on the 2nd.
             Assert.Equal(90, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE competition_id=1 AND date>" + finSaison));
+            // The NBA draft on the last Thursday of June, simulated (the user holds no NBA team) and shown: declared
+            // players, the lottery's positions, 16 players drafted with their contracts; then the picks of the 4 next drafts.
+            string picks = "SELECT COUNT(*) FROM DYN_draft_pick p WHERE id_competition=44 AND annee=2025 AND position BETWEEN 1 AND 8 AND joueur_choisi>0";
+            Assert.Equal(new DateTime(2025, 6, 26), draftAffichee);
+            Assert.True(Valeur("SELECT COUNT(*) FROM DYN_draft_inscrit WHERE id_competition=44 AND annee=2025") >= 16);
+            Assert.Equal(new long[] { 16, 16, 64 }, new[] { Valeur(picks + " AND EXISTS (SELECT 1 FROM DYN_contrat c WHERE c.id_joueur=p.joueur_choisi AND c.id_equipe=p.idt AND c.statut=6)"),
+                Valeur(picks.Replace("COUNT(*)", "COUNT(DISTINCT joueur_choisi)")), Valeur("SELECT COUNT(*) FROM DYN_draft_pick WHERE id_competition=44 AND annee BETWEEN 2026 AND 2029") });
             Assert.Equal(new string[0], ExceptionsDuLog(debutLog).Where(l => new[] { "2025-06-10", "2025-06-26", "2025-06-27", "2025-07-01", "2025-07-02" }.Any(l.Contains)));
         }
 

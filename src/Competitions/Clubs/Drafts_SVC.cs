@@ -42,7 +42,8 @@ namespace LibSVC.Competitions.Clubs
         }
 
         /// <summary>
-        /// Creates the missing picks (two rounds) of every team of the league for the next drafts. Works from the save
+        /// Creates the missing picks (two rounds) of every team of the league for the next drafts, a draft counting as held
+        /// from its day on (the draft then creates the picks of a new future draft). Works from the save
         /// alone (date and teams), as it also runs while a new game is set up, before the world is in memory.
         /// </summary>
         public static void GenererTousLesPicks(int id_competition)
@@ -51,7 +52,7 @@ namespace LibSVC.Competitions.Clubs
             {
                 DateTime date = Date_SVC.RecupererLaDate();
                 int premiereAnnee = date.Month >= 7 ? date.Year + 1 : date.Year;
-                if (DernierJeudiDeJuin(premiereAnnee) < date.Date)
+                if (DernierJeudiDeJuin(premiereAnnee) <= date.Date)
                     premiereAnnee++;
                 foreach (int idEquipe in EquipeClub_DAO.RechercherEquipeIdParChampionnat(id_competition))
                     for (int annee = premiereAnnee; annee < premiereAnnee + NB_DRAFTS_A_VENIR; annee++)
