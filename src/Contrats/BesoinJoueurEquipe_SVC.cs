@@ -567,6 +567,28 @@ namespace LibSVC.Contrats
             }
         }
 
+        /// <summary>
+        /// Clubs without a coach (except the managed one) offer the job to a free coach, for what they pay a coach who
+        /// applies: a 144th of their payroll budget, or the monthly room left under it when larger, at least 1000.
+        /// </summary>
+        public static void RechercherLesCoachsDesClubs()
+        {
+            foreach (EquipeClub equipe in EquipesClubs_SVC.RechercherEquipeSansCoachs())
+            {
+                try
+                {
+                    if (equipe.IdEquipe == Partie_Memoire.Equipe_id)
+                        continue;
+                    double salaire = Math.Max(equipe.MasseSalariale / 144.0, (equipe.MasseSalariale - 12L * LibSVC.Equipes.Clubs.Budgets_SVC.RechercherSalaireParEquipe(equipe.IdEquipe, false, false)) / 12.0);
+                    GestionContrats.recruterCoach(equipe, Math.Max(1000d, salaire));
+                }
+                catch (Exception ex)
+                {
+                    Monitoring.Exception(ex, nomClasse + " > " + MethodInfoHelper.GetCurrentMethod("RechercherLesCoachsDesClubs"), Partie_Memoire.DateActuelle);
+                }
+            }
+        }
+
         #endregion
     }
 }

@@ -361,6 +361,7 @@ namespace LibSVC.Partie
             try
             {
                 LibSVC.Contrats.GestionContrats.MAJBesoinEquipe();
+                LibSVC.Contrats.BesoinJoueurEquipe_SVC.RechercherLesCoachsDesClubs();
             }
             catch (Exception ex)
             {

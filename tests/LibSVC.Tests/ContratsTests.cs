@@ -14,6 +14,7 @@ using LibSVC.Equipes.Clubs;
 using LibSVC.Evenements;
 using LibSVC.Joueurs;
 using LibSVC.Messageries;
+using LibSVC.Partie;
 using LibSVC.Persons;
 using Xunit;
 
@@ -134,6 +135,33 @@ namespace LibSVC.Tests
             Assert.Equal(Carriere.IdClub, Partie_Memoire.Equipe_id);
             Assert.Equal(moi.IdPerson, club.CoachId);
             Assert.Equal(offre.Id, Contrats_SVC.RechercherContratPersonEnCours(moi.IdPerson, 0).Id);
+        }
+
+        [Fact]
+        public void J27_LeClubSansCoachEnEngageUnEtLeCoachSansPosteRecoitUneOffre()
+        {
+            Carriere.Demarree();
+            // Club 104 sacks its coach; a free coach is worth what the club pays one (as it answers an application).
+            EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(104);
+            Contrats_SVC.LicencierCoach(Persons_SVC.GetPersonById(club.CoachId), 104);
+            Persons_SVC.GetPersonById(189).Valeur = SalaireDuCoach(club);
+            for (int i = 0; i < 14 && club.CoachId == 0; i++)
+                Partie_SVC.SimulerUnJourWorker(null, null);
+            Assert.Equal(189, club.CoachId);
+
+            // The user resigns: his club, now without a coach, offers him the job by mail.
+            Person moi = Persons_SVC.GetPersonById(Partie_Memoire.Coach_id);
+            Persons_SVC.demissionCoach(moi, Carriere.IdClub);
+            moi.Valeur = SalaireDuCoach(EquipesClubs_SVC.RechercherEquipeParId(Carriere.IdClub));
+            for (int i = 0; i < 7 && Messagerie_SVC.RechercherEmailsBloquantsSansInteractionParType(10001).Count == 0; i++)
+                Partie_SVC.SimulerUnJourWorker(null, null);
+            ContratPerson offre = Contrats_SVC.rechercherContratsPendingsPersonneEquipe(moi.IdPerson, Carriere.IdClub);
+            Assert.Contains(Messagerie_SVC.RechercherEmailsBloquantsSansInteractionParType(10001), m => m.InfoComplet == offre.Id.ToString());
+        }
+
+        private static double SalaireDuCoach(EquipeClub club)
+        {
+            return Math.Max(club.MasseSalariale / 144.0, (club.MasseSalariale - 12L * Budgets_SVC.RechercherSalaireParEquipe(club.IdEquipe, false, false)) / 12.0);
         }
     }
 }
