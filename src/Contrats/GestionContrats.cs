@@ -412,6 +412,8 @@ namespace LibSVC.Contrats
                             Evenements_SVC.AjouterEvenement(0, date_limite, new LimiteEnvoiContratStaff(), person.IdPerson, contrats[j].Equipe.IdEquipe, 0, 0, 0, 0, 0, 0, 0, "");
                         }
                     }
+                    // Decided: a later offer to the coach queues its own decision.
+                    LibSVC.Evenements.Evenement.supprimerEvenementsParArgIdEtFonction("choisir_contrat_coach", idc);
                 }
             }
             catch (Exception ex)

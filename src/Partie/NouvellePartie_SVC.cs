@@ -235,6 +235,9 @@ namespace LibSVC.Partie
                     Persons_SVC.UpdateTeamIdNationalCoach(person, id_equipe_nationale_choisie, contrat_person);
                     person.SetContrat(contrat_person);
                 }
+                // AddPerson listed the new coach as a free agent: a coach who signed above is none.
+                if (person.EquipeId > 0 || person.EquipeNationaleId > 0)
+                    LibMEMOIRE.Persons.Persons_Memoire.RemoveFreeAgent(person);
 
                 if (worker != null)
                     worker.ReportProgress(50);
