@@ -27,6 +27,7 @@ namespace LibSVC.Tests
             Competition proA = Competitions_SVC.RechercherCompetitionParId(1);
             Objectif objectif = Objectifs_SVC.RechercheTousLesObjectifsByEquipe(Carriere.IdClub).Single(o => o.IdCompetition == 1);
             Assert.NotEqual("", Objectifs_SVC.RechercherLeNomDeLObjectif(objectif.Objectif_coach, objectif));
+            Assert.DoesNotContain("#", Objectifs_SVC.RechercherLeNomDeLObjectif(objectif.Objectif_coach, objectif));
             Assert.NotEmpty(Objectifs_SVC.RechercherTousLesObjectifsPossiblePourUneCompetition(proA));
 
             // The club wins the league; the first four went on to the play-offs (phase 1).
