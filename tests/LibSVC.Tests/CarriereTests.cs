@@ -165,6 +165,8 @@ namespace LibSVC.Tests
             Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_equipe e JOIN DYN_equipe p ON p.id_equipe=e.equipe_associee WHERE e.championnat_id=4 AND p.championnat_id<>1"));
             // The new season started on 1 July and made its schedules on the 2nd.
             Assert.Equal(90, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE competition_id=1 AND date>" + finSaison));
+            // Supporters' and board's satisfaction stayed on their 0-100 scale.
+            Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_satisfaction WHERE satisfaction_supporter NOT BETWEEN 0 AND 100 OR satisfaction_dirigeant NOT BETWEEN 0 AND 100"));
             Assert.Equal(new string[0], ExceptionsDuLog(debutLog).Where(l => new[] { "2025-06-10", "2025-06-26", "2025-06-27", "2025-07-01", "2025-07-02" }.Any(l.Contains)));
         }
 

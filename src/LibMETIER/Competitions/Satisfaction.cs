@@ -1,3 +1,5 @@
+using System;
+
 namespace LibMETIER.Competitions
 {
     /// <summary>Supporters' and board's satisfaction of a team, with its national and world renown.</summary>
@@ -13,8 +15,10 @@ namespace LibMETIER.Competitions
         }
 
         public int Id_equipe { get; set; }
-        public float Satisfaction_supporter { get; set; }
-        public float Satisfaction_dirigeant { get; set; }
+        /// <summary>Supporters' and board's satisfaction: kept within 0-100, the scale Satisfaction_SVC reads them on.</summary>
+        public float Satisfaction_supporter { get => _satisfactionSupporter; set => _satisfactionSupporter = Math.Max(0f, Math.Min(100f, value)); }
+        public float Satisfaction_dirigeant { get => _satisfactionDirigeant; set => _satisfactionDirigeant = Math.Max(0f, Math.Min(100f, value)); }
+        private float _satisfactionSupporter, _satisfactionDirigeant;
         /// <summary>Renown in the team's own league / country.</summary>
         public float Renommee_champ { get; set; }
         public float Renommee_mondiale { get; set; }
