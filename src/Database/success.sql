@@ -1,9 +1,9 @@
 -- The achievements list read by Achievements_DAO from the player's local copy of success.db: cle is the key sent to
 -- Steam and the online standings, type_achievement and type_icone TypeDeSuccess values (Achievement: 0 generic,
 -- 1 league, 2 cup, 3 number of titles, 4 international). The rows are the keys the code awards: the generic ones,
--- the international ones and CHAMPIONNAT_VICTOIRES_<n> (n titles in a row, Trophee_SVC) / SAISON_<n>. The
--- per-competition keys VICTOIRE_CHAMP_<id>, SECOND_CHAMP_<id> and VICTOIRE_COUPE_<id> depend on the competition ids
--- of the reference world and are added with it.
+-- the per-competition ones of the reference world's club competitions (VICTOIRE_CHAMP_<id> / SECOND_CHAMP_<id>,
+-- Trophee_SVC, and VICTOIRE_COUPE_<country id> of its national cup), the international ones and
+-- CHAMPIONNAT_VICTOIRES_<n> (n titles in a row, Trophee_SVC) / SAISON_<n>.
 CREATE TABLE achievement (
     cle TEXT PRIMARY KEY,
     type_achievement INTEGER NOT NULL DEFAULT 0,
@@ -37,6 +37,21 @@ INSERT INTO achievement (cle, type_achievement, type_icone) VALUES
     ('LICENCIE', 0, 0),
     ('HOSPICE', 0, 0),
     ('TANT_PIS', 0, 0),
+    ('VICTOIRE_CHAMP_1', 1, 1),
+    ('SECOND_CHAMP_1', 1, 1),
+    ('VICTOIRE_CHAMP_2', 1, 1),
+    ('SECOND_CHAMP_2', 1, 1),
+    ('VICTOIRE_CHAMP_3', 1, 1),
+    ('SECOND_CHAMP_3', 1, 1),
+    ('VICTOIRE_CHAMP_10', 1, 1),
+    ('SECOND_CHAMP_10', 1, 1),
+    ('VICTOIRE_CHAMP_20', 1, 1),
+    ('SECOND_CHAMP_20', 1, 1),
+    ('VICTOIRE_CHAMP_44', 1, 1),
+    ('SECOND_CHAMP_44', 1, 1),
+    ('VICTOIRE_CHAMP_71', 1, 1),
+    ('SECOND_CHAMP_71', 1, 1),
+    ('VICTOIRE_COUPE_1', 2, 2),
     ('MVP_COMPETITION_INTERNATIONALE', 4, 4),
     ('MVP_JEUNE_COMPETITION_INTERNATIONALE', 4, 4),
     ('M5_COMPETITION_INTERNATIONALE', 4, 4),

@@ -58,6 +58,7 @@ namespace LibSVC.Tests
                 Steam_SVC.Call_Add_Achievement = cle => { cles.Add(cle); return true; };
                 Achievements_SVC.AjouterAchievmentNouveauTrophe(2, 1, 1, 0);
                 Assert.Equal(new[] { "VICTOIRE_CHAMP_2", "VICTOIRE_CHAMPIONNAT" }, cles);
+                Assert.Equal("Champion of Ligue Pro B", Achievements_SVC.GetNomDeLAchievement("VICTOIRE_CHAMP_2"));
             }
             finally
             {
