@@ -185,6 +185,8 @@ namespace LibSVC.Tests
             Assert.True(Valeur("SELECT COUNT(*) FROM DYN_draft_inscrit WHERE id_competition=44 AND annee=2025") >= 16);
             Assert.Equal(new long[] { 16, 16, 64 }, new[] { Valeur(picks + " AND EXISTS (SELECT 1 FROM DYN_contrat c WHERE c.id_joueur=p.joueur_choisi AND c.id_equipe=p.idt AND c.statut=6)"),
                 Valeur(picks.Replace("COUNT(*)", "COUNT(DISTINCT joueur_choisi)")), Valeur("SELECT COUNT(*) FROM DYN_draft_pick WHERE id_competition=44 AND annee BETWEEN 2026 AND 2029") });
+            // Supporters' and board's satisfaction stayed on their 0-100 scale.
+            Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_satisfaction WHERE satisfaction_supporter NOT BETWEEN 0 AND 100 OR satisfaction_dirigeant NOT BETWEEN 0 AND 100"));
             Assert.Equal(new string[0], ExceptionsDuLog(debutLog).Where(l => new[] { "2025-06-10", "2025-06-26", "2025-06-27", "2025-07-01", "2025-07-02" }.Any(l.Contains)));
         }
 
