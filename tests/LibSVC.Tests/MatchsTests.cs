@@ -143,6 +143,12 @@ namespace LibSVC.Tests
             }
             Assert.Equal(ColorExtensions.GetColorFromARGB32(mj.Equipes[0].ObjetEquipe.CouleurHome), mj.Equipes[0].CouleurMaillot);
             Assert.InRange(mj.Arbitres.Count, 2, 3);
+            // The computer's side plays at Average, each shot permission follows the player's shooting, the referees have names.
+            Assert.Equal(new object[] { Tactiques_CONSTANTES.OffensePace.Average, Tactiques_CONSTANTES.DistanceShots.Average, Tactiques_CONSTANTES.OffensiveRebounds.Average },
+                new object[] { mj.Equipes[1 - moi].DureePossession, mj.Equipes[1 - moi].DistanceTirs, mj.Equipes[1 - moi].OffensiveRebounds });
+            Assert.All(mj.Equipes.SelectMany(e => e.Joueurs), j => Assert.Equal(j.ObjetJoueur.Attributs.Attribut_3_points < 8 ? Tactiques_CONSTANTES.PlayerShotTactic.TakeNoPainIn3Pts
+                : j.ObjetJoueur.Attributs.GetMoyenneAttaque() >= 13 ? Tactiques_CONSTANTES.PlayerShotTactic.GetTheBall : Tactiques_CONSTANTES.PlayerShotTactic.SimpleShots, j.AutorisationTirs));
+            Assert.All(mj.Arbitres, a => Assert.True(a.Arbitre.Prenom.Length > 0 && a.Arbitre.Nom.Length > 0, "referee of sex " + a.Arbitre.Sexe));
             Assert.Equal(Competitions_SVC.RechercherCompetitionParId(ProA).Regles.NbQuartTemps, mj.Score.NombreDeQuartsTemps);
             Assert.NotNull(mj.Salle);
             Assert.Equal(0, mj.EquipeQuiJoueADomicile);

@@ -94,7 +94,7 @@ CREATE TABLE DYN_objectif (
 );
 
 -- Collective tactics of a team (Tactiques_DAO; Tactiques_CONSTANTES enum values) and each player's shot tactic
--- (PlayerShotTactic) in a team.
+-- (PlayerShotTactic; 0 while none is chosen) in a team.
 CREATE TABLE DYN_tactique_equipe (
     id_equipe INTEGER PRIMARY KEY,
     type_formation INTEGER NOT NULL DEFAULT 0,

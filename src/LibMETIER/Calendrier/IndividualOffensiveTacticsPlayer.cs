@@ -9,7 +9,7 @@ namespace LibMETIER.Calendrier
     {
         public int IdJoueur { get; set; }
         public int IdEquipe { get; set; }
-        /// <summary>Which shots the player is allowed to take.</summary>
+        /// <summary>Which shots the player is allowed to take; 0 while none is chosen, the match then goes by his shooting.</summary>
         public Tactiques_CONSTANTES.PlayerShotTactic ShotAuthorization { get; set; }
 
         public IndividualOffensiveTacticsPlayer(int idJoueur, int idEquipe)

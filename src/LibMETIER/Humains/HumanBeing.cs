@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using LibSVC.Joueurs;
 
 namespace LibMETIER.Humains
 {
@@ -50,11 +51,14 @@ namespace LibMETIER.Humains
         }
 
         /// <summary>
-        /// Random adult of the given sex (30 to 54 years old) with a random look; the hairstyle is taken from those of that sex.
+        /// Random adult of the given sex (30 to 54 years old), named from the world's names of that sex (of his nationality, or
+        /// of every country when it has none), with a random look; the hairstyle is taken from those of that sex.
         /// </summary>
         public void GenererPersonneAleatoire(Random random, byte sexe, List<Coiffure> coiffures)
         {
             Sexe = sexe;
+            Prenom = Joueurs_SVC.rechercherUnPrenomAuHasard(NationaliteId, sexe);
+            Nom = Joueurs_SVC.rechercherUnNomAuHasard(NationaliteId, sexe);
             Age = random.Next(30, 55);
             CouleurDePeau = CouleursDePeau[random.Next(0, CouleursDePeau.Length)];
             CouleurCheveux = (byte)random.Next(0, 7);

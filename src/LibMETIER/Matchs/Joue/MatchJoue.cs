@@ -73,7 +73,7 @@ namespace LibMETIER.Matchs.Joue
         }
 
         /// <summary>
-        /// Shot freedom of every player: his individual tactic, or else from his shooting (no threes under 8 from
+        /// Shot freedom of every player: his individual tactic when one is chosen, or else from his shooting (no threes under 8 from
         /// behind the arc, free rein for the best attackers, easy shots for the others).
         /// </summary>
         public void SetAutorisationsJoueurs()
@@ -82,7 +82,7 @@ namespace LibMETIER.Matchs.Joue
             {
                 foreach (JoueurMatchJoue joueur in equipe.Joueurs)
                 {
-                    if (joueur.TactiqueIndividuelle != null)
+                    if (joueur.TactiqueIndividuelle != null && joueur.TactiqueIndividuelle.ShotAuthorization != 0)
                         joueur.AutorisationTirs = joueur.TactiqueIndividuelle.ShotAuthorization;
                     else if (joueur.ObjetJoueur.Attributs.Attribut_3_points < 8)
                         joueur.AutorisationTirs = Tactiques_CONSTANTES.PlayerShotTactic.TakeNoPainIn3Pts;
