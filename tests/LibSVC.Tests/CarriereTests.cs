@@ -11,6 +11,8 @@ using LibMEMOIRE.Partie;
 using LibMETIER.Calendrier;
 using LibMETIER.Dates;
 using LibMETIER.Partie;
+using LibSVC.Competitions;
+using LibSVC.Competitions.Resumes;
 using LibSVC.Equipes;
 using LibSVC.Partie;
 using LibSVC.Simulations;
@@ -165,6 +167,17 @@ namespace LibSVC.Tests
             Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_equipe e JOIN DYN_equipe p ON p.id_equipe=e.equipe_associee WHERE e.championnat_id=4 AND p.championnat_id<>1"));
             // The new season started on 1 July and made its schedules on the 2nd.
             Assert.Equal(90, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE competition_id=1 AND date>" + finSaison));
+            // Each season has its own recruitment windows: one for the new season, one for the next.
+            Assert.Equal(new long[] { 1, 1 }, new[] { 2025, 2026 }.Select(a => Valeur("SELECT COUNT(*) FROM DYN_periode_recrutement WHERE id_competition=1 AND date_debut_negociations="
+                + DateMetier.RechercherNombreSecondesDansLaDate(new DateTime(a, 7, 1)))));
+            // The NBA's conference records count its games between teams of a conference; every round of the NBA's and the NCAA's
+            // regular seasons has a summary with sentences.
+            string nba = " FROM DYN_classement_conferences WHERE id_competition=44 AND annee=2024";
+            long dansLaConference = Valeur("SELECT COUNT(*) FROM DYN_resultat r JOIN DYN_calendrier k ON k.match_id=r.id_match JOIN DYN_classement_conferences h ON h.idt=k.equipe_home"
+                + " AND h.id_phase=k.id_phase AND h.annee=2024 JOIN DYN_classement_conferences a ON a.idt=k.equipe_away AND a.id_phase=k.id_phase AND a.annee=2024 WHERE k.competition_id=44 AND h.conference=a.conference");
+            Assert.Equal(new[] { dansLaConference, dansLaConference }, new[] { Valeur("SELECT SUM(victoires_conference)" + nba), Valeur("SELECT SUM(defaites_conference)" + nba) });
+            Assert.All(new[] { 44, 71 }.SelectMany(InformationsChampionnat_SVC.RechercherLesInformationsCompetition).Where(i => i.Type == 15 && (i.Info2 == 11 || i.Info2 == 14)),
+                i => Assert.NotEmpty(((RoundSummary)String_Utils.DeserializeObject(i.Info10)).ListSentences));
             Assert.Equal(new string[0], ExceptionsDuLog(debutLog).Where(l => new[] { "2025-06-10", "2025-06-26", "2025-06-27", "2025-07-01", "2025-07-02" }.Any(l.Contains)));
         }
 

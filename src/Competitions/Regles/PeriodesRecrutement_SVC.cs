@@ -507,10 +507,9 @@ namespace LibSVC.Competitions.Regles
         {
             try
             {
-                // The first block of dates is built from the current game date. If no exact window
-                // existed yet, the year is moved forward so the block built below is for the
-                // following season. Each call therefore leaves the competition with two seasons of
-                // windows.
+                // The first block of dates is built from the current game date, then the year is
+                // moved forward so the block built below is for the following season. Each call
+                // therefore leaves the competition with two seasons of windows.
                 DateTime date_saison = Partie_Memoire.DateActuelle;
                 List<PeriodeRecrutement> nouvellesPeriodesRecrutement = new List<PeriodeRecrutement>();
 
@@ -531,8 +530,6 @@ namespace LibSVC.Competitions.Regles
 
                         nouvellesPeriodesRecrutement.Add(prt);
                     }
-
-                    date_saison = date_saison.AddYears(1);
                 }
                 else
                 {
@@ -544,11 +541,10 @@ namespace LibSVC.Competitions.Regles
                         // dates and is not persisted again.
                         PeriodeRecrutementTheorique theorique = competition.Regles.ListePeriodesRecrutementTheoriques.Where(u => u.Id == competition.Regles.ListePeriodesRecrutement[i].IdPeriodeTheorique).FirstOrDefault();
 
-                        if (theorique != null)
+                        if (theorique != null && competition.Regles.ListePeriodesRecrutement[i].DateFin >= date_saison)
                         {
-                            // The dates are recomputed from the current date, not from the
-                            // window's own season. Every existing window of this competition is
-                            // moved onto the same upcoming occurrence.
+                            // The dates of a window not over yet are recomputed from the current
+                            // date; the windows of past seasons keep theirs.
                             competition.Regles.ListePeriodesRecrutement[i].DateDebutNegociations = GetDateFromRules(theorique.TypeDateDebutNegociations, theorique.DateDebutNegociations, competition, date_saison);
                             competition.Regles.ListePeriodesRecrutement[i].DateDebutSignature = GetDateFromRules(theorique.TypeDateDebutSignature, theorique.DateDebutSignature, competition, date_saison);
                             competition.Regles.ListePeriodesRecrutement[i].DateFin = GetDateFromRules(theorique.TypeDateFin, theorique.DateFin, competition, date_saison);
@@ -557,9 +553,10 @@ namespace LibSVC.Competitions.Regles
                         }
                     }
                 }
+                date_saison = date_saison.AddYears(1);
 
                 // This block always runs. It adds one new exact window per theoretical rule for
-                // date_saison, which is a year ahead if the current season was just created above.
+                // date_saison, the following season.
                 for (int i = 0; i < competition.Regles.ListePeriodesRecrutementTheoriques.Count; i++)
                 {
                     DateTime date_debut_negociations = GetDateFromRules(competition.Regles.ListePeriodesRecrutementTheoriques[i].TypeDateDebutNegociations, competition.Regles.ListePeriodesRecrutementTheoriques[i].DateDebutNegociations, competition, date_saison);

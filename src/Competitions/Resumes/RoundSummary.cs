@@ -334,8 +334,8 @@ namespace LibSVC.Competitions.Resumes
         #region Conference
         /// <summary>
         /// Conference version. The pipeline runs once per conference of the championship, and the
-        /// conference id is the sentence tag. This method does not compute the cap or reset
-        /// _nbSentences itself, so both keep whatever values the instance already holds.
+        /// conference id is the sentence tag. As in the group version, the cap is computed once and
+        /// _nbSentences is reset per conference.
         /// </summary>
         public string DetermineSentencesConference(Competition competition, PhaseCompetition phase, short year, int round)
         {
@@ -344,6 +344,7 @@ namespace LibSVC.Competitions.Resumes
                 _roundGames = Calendrier_SVC.RechercherMatchParChampionnat(competition.Id, round, phase.Id);
                 _results = Calendrier_SVC.RechercherResultatsDesMatchs(_roundGames);
                 nombre_matchs_a_jouer_dans_la_phase = Phases_SVC.RechercherLeNombreDeJourneesTotalesDansLaPhase(phase);
+                DetermineNumberOfSentencesToGenerate(phase.NombreEquipesParGroupe);
 
                 PhaseClassement phaseClassement = (PhaseClassement)phase;
 
@@ -351,6 +352,7 @@ namespace LibSVC.Competitions.Resumes
 
                 for (int i = 0; i < _conferences.Count; i++)
                 {
+                    _nbSentences = 0;
                     // Rankings come ordered by conference position, and Position in the copies is
                     // the position within the conference.
                     List<ClassementConference> _classements = Classements_SVC.RechercherLesClassementsConferencesOrderByPositionConfAsc(competition.Id, year, _conferences[i].Id, phase.Id);

@@ -115,10 +115,17 @@ namespace LibDAO.Classements
             c.Id = Requete.Inserer("INSERT INTO " + Final + " (id_competition, idt, annee, position, phase_elimination, victoires, defaites) VALUES (@idl, @idt, @annee, @position, @phase, @victoires, @defaites)", p);
         }
 
+        /// <summary>One more win or defeat; in a conference table, the conference record is counted again from the phase's results.</summary>
         private static void Resultat(string table, int id_equipe, Competition competition, int id_phase, short annee, bool victoire)
         {
             Requete.Modifier("UPDATE " + table + " SET " + (victoire ? "victoires=victoires+1" : "defaites=defaites+1") + ", points=points+@points" + Ligne,
                 new { points = victoire ? competition.Regles.NombrePointsVictoire : competition.Regles.NombrePointsDefaite, idl = competition.Id, idt = id_equipe, id_phase, annee });
+            if (table != Conferences)
+                return;
+            var ligne = new { idl = competition.Id, idt = id_equipe, id_phase, annee };
+            int[] bilan = Calendriers.Calendrier_DAO.RechercherResultatsMatchsConference(competition.Id, id_equipe, id_phase, Requete.Entier("SELECT conference FROM " + Conferences + Ligne, ligne));
+            Requete.Modifier("UPDATE " + Conferences + " SET victoires_conference=@victoires, defaites_conference=@defaites" + Ligne,
+                new { victoires = bilan[0], defaites = bilan[1], idl = competition.Id, idt = id_equipe, id_phase, annee });
         }
 
         public static void UpdateClassementVictoireClassique(int id_equipe, Competition competition, short annee, int id_phase) => Resultat(Classique, id_equipe, competition, id_phase, annee, true);

@@ -12,13 +12,13 @@ namespace LibDAO.Statistiques
     /// </summary>
     public class GererRecompenses_DAO
     {
-        /// <summary>One line per player and team: averages per match over the matches played, with the matches started and the furthest phase.</summary>
+        /// <summary>One line per player and team: averages per match over the matches played, with the matches started, the furthest phase and his first match (his match, in one round).</summary>
         public static List<StatistiquesMoyennes> InitialisationListStat(List<CalendrierMatch> matchs)
         {
             var retour = new List<StatistiquesMoyennes>();
             foreach (var groupe in InitialisationListStatAvecToutesLesStats(matchs).GroupBy(s => new { s.Id_joueur, s.Id_equipe }))
             {
-                var ligne = new StatistiquesMoyennes { Id_joueur = groupe.Key.Id_joueur, Id_equipe = groupe.Key.Id_equipe };
+                var ligne = new StatistiquesMoyennes { Id_joueur = groupe.Key.Id_joueur, Id_equipe = groupe.Key.Id_equipe, Match_id = groupe.First().Match_id };
                 foreach (StatistiquesMoyennes match in groupe)
                     ligne.AjouterStatistiques(match, true);
                 ligne.Diviser(ligne.Nb_match);
