@@ -89,6 +89,8 @@ namespace Exemple
                     var transaction = Connexion_Bdd.CommencerTransaction();
                     simulation.SimulerMatch((CalendrierMatch)controle.Item2);
                     Connexion_Bdd.CommiterTransaction(transaction);
+                    // Then the standings of the day, as after the simulated matches.
+                    Classements_SVC.MettreAJourTousLesClassements(0);
                 }
                 IHM_Memoire.ControlesAAfficher.Clear();
                 DateTime jour = Partie_Memoire.DateActuelle.AddDays(-1);
