@@ -5,12 +5,15 @@ using System.Linq;
 using LibBDD;
 using LibMEMOIRE.Joueurs;
 using LibMEMOIRE.Partie;
+using LibMETIER.Calendrier;
 using LibMETIER.Championnat;
 using LibMETIER.Classements;
 using LibMETIER.Competitions;
 using LibMETIER.Competitions.Clubs;
 using LibMETIER.Competitions.NBA;
 using LibMETIER.Contrats;
+using LibMETIER.Matchs;
+using LibSVC.Calendriers;
 using LibSVC.Competitions;
 using LibSVC.Competitions.Clubs;
 using LibSVC.Contrats;
@@ -18,6 +21,7 @@ using LibSVC.Equipes;
 using LibSVC.Evenements;
 using LibSVC.Joueurs;
 using LibSVC.Messageries;
+using LibSVC.Simulations;
 using Xunit;
 
 namespace LibSVC.Tests
@@ -49,14 +53,31 @@ namespace LibSVC.Tests
         [Fact]
         public void J21_LeRpiDUneEquipeNcaaPondereSesVictoiresEtCellesDeSesAdversaires()
         {
-            Carriere.Demarree();
-            Competition ncaa = Competitions_SVC.RechercherCompetitionParId(71);
-            short annee = LibSVC.Classements.Classements_SVC.GetLatestYearFromCompetitionOrYearStart(ncaa);
-            List<ClassementConference> classement = Ncaa_SVC.RechercherLesClassementsConferencesOrderByPositionConfAsc(71, annee, 0, ncaa.Regles.ListePhases[0].Id);
-            List<ClassementConferenceNCAA> rpi = Ncaa_SVC.CalculerLesRPI(classement);
-            Assert.Equal(classement.Count, rpi.Count);
-            // RPI = 0.25 WP + 0.5 OWP + 0.25 OOWP.
-            Assert.All(rpi, r => Assert.Equal(0.25 * r.WinningPercentage + 0.5 * r.OpponentsWinningPercentage + 0.25 * r.OpponentsOpponentsWinningPercentage, r.Rpi, 6));
+            CalendrierTests.CarriereAvecCalendrier();
+            try
+            {
+                Competition ncaa = Competitions_SVC.RechercherCompetitionParId(71);
+                int phase = ncaa.Regles.ListePhases[0].Id;
+                // The first two rounds played as the day loop plays them.
+                List<CalendrierMatch> matchs = Calendrier_SVC.RechercherMatchParChampionnat(71).Where(m => m.IdPhase == phase && m.Journee <= 2).ToList();
+                Partie_Memoire.DateActuelle = matchs.Max(m => m.DateDuMatch).Date.AddDays(1);
+                simulation.routineThreadMatch(matchs.Select(m => new ParametresThreadSimulations(m)).ToList());
+
+                // Called as the final phase calls it, on the whole NCAA (conference -1).
+                short annee = LibSVC.Classements.Classements_SVC.GetLatestYearFromCompetitionOrYearStart(ncaa);
+                List<ClassementConferenceNCAA> rpi = Ncaa_SVC.CalculerLesRPI(LibSVC.Classements.Classements_SVC.RechercherLesClassementsConferencesOrderByPositionConfAsc(71, annee, -1, phase));
+                Assert.Equal(8, rpi.Count);
+                // RPI = 0.25 WP + 0.5 OWP + 0.25 OOWP, each from the games played, on one team.
+                Func<int, List<int>> adversaires = e => matchs.Where(m => m.EquipeHome == e || m.EquipeAway == e).Select(m => m.EquipeHome == e ? m.EquipeAway : m.EquipeHome).ToList();
+                Func<int, double> wp = e => matchs.Count(m => Calendrier_SVC.RechercherResultatMatch(m.IdMatch) is int[] s && (s[0] > s[1] ? m.EquipeHome : m.EquipeAway) == e) / (double)adversaires(e).Count;
+                Func<int, double> owp = e => adversaires(e).Average(wp);
+                int equipe = rpi[0].IdEquipe;
+                Assert.Equal(0.25 * wp(equipe) + 0.5 * owp(equipe) + 0.25 * adversaires(equipe).Average(owp), rpi[0].Rpi, 6);
+            }
+            finally
+            {
+                CalendrierTests.Recharger();
+            }
         }
 
         [Fact]
