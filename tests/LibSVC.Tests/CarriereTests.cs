@@ -12,6 +12,8 @@ using LibMETIER.Calendrier;
 using LibMETIER.Dates;
 using LibMETIER.Partie;
 using LibSVC.Classements;
+using LibSVC.Competitions;
+using LibSVC.Competitions.Resumes;
 using LibSVC.Equipes;
 using LibSVC.Partie;
 using LibSVC.Simulations;
@@ -187,6 +189,17 @@ namespace LibSVC.Tests
                 Valeur(picks.Replace("COUNT(*)", "COUNT(DISTINCT joueur_choisi)")), Valeur("SELECT COUNT(*) FROM DYN_draft_pick WHERE id_competition=44 AND annee BETWEEN 2026 AND 2029") });
             // Supporters' and board's satisfaction stayed on their 0-100 scale.
             Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_satisfaction WHERE satisfaction_supporter NOT BETWEEN 0 AND 100 OR satisfaction_dirigeant NOT BETWEEN 0 AND 100"));
+            // Each season has its own recruitment windows: one for the new season, one for the next.
+            Assert.Equal(new long[] { 1, 1 }, new[] { 2025, 2026 }.Select(a => Valeur("SELECT COUNT(*) FROM DYN_periode_recrutement WHERE id_competition=1 AND date_debut_negociations="
+                + DateMetier.RechercherNombreSecondesDansLaDate(new DateTime(a, 7, 1)))));
+            // The NBA's conference records count its games between teams of a conference; every round of the NBA's and the NCAA's
+            // regular seasons has a summary with sentences.
+            string nba = " FROM DYN_classement_conferences WHERE id_competition=44 AND annee=2024";
+            long dansLaConference = Valeur("SELECT COUNT(*) FROM DYN_resultat r JOIN DYN_calendrier k ON k.match_id=r.id_match JOIN DYN_classement_conferences h ON h.idt=k.equipe_home"
+                + " AND h.id_phase=k.id_phase AND h.annee=2024 JOIN DYN_classement_conferences a ON a.idt=k.equipe_away AND a.id_phase=k.id_phase AND a.annee=2024 WHERE k.competition_id=44 AND h.conference=a.conference");
+            Assert.Equal(new[] { dansLaConference, dansLaConference }, new[] { Valeur("SELECT SUM(victoires_conference)" + nba), Valeur("SELECT SUM(defaites_conference)" + nba) });
+            Assert.All(new[] { 44, 71 }.SelectMany(InformationsChampionnat_SVC.RechercherLesInformationsCompetition).Where(i => i.Type == 15 && (i.Info2 == 11 || i.Info2 == 14)),
+                i => Assert.NotEmpty(((RoundSummary)String_Utils.DeserializeObject(i.Info10)).ListSentences));
             Assert.Equal(new string[0], ExceptionsDuLog(debutLog).Where(l => new[] { "2025-06-10", "2025-06-26", "2025-06-27", "2025-07-01", "2025-07-02" }.Any(l.Contains)));
         }
 
