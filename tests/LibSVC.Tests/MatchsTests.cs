@@ -83,11 +83,13 @@ namespace LibSVC.Tests
 
             simulation.SimulerMatch(cm);
 
-            // The match summary, and the season's first marks are records (league, team or personal, with their payload).
+            // The match summary, and the season's first marks are records (league, team or personal, with their payload):
+            // with no box score stored yet, a player of ours above 15 points sets one.
             Assert.NotNull(Calendrier_SVC.RechercherResultatCompletMatch(cm.IdMatch));
             List<MessageEmail> recus = Messagerie_SVC.RechercherTousLesEmails().Where(m => !avant.Contains(m.Id)).ToList();
             Assert.Contains(recus, m => m.TypeEmail == 74);
-            Assert.Contains(recus, m => m.TypeEmail >= 143 && m.TypeEmail <= 147 && !string.IsNullOrEmpty(m.InfoComplet));
+            if (Statistiques_SVC.RechercherLesStatistiquesDUnMatch(cm.IdMatch).Any(s => s.IdEquipe == Carriere.IdClub && s.Points > 15))
+                Assert.Contains(recus, m => m.TypeEmail >= 143 && m.TypeEmail <= 147 && !string.IsNullOrEmpty(m.InfoComplet));
             Assert.DoesNotContain(recus, m => m.Sujet.StartsWith("MESSAGE_"));
         }
 
