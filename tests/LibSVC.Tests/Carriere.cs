@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using LibBDD;
@@ -70,6 +71,15 @@ namespace LibSVC.Tests
                 Connexion_Bdd.MettreString(NomCarriere);
                 Charger_SVC.InitialiserLaPartie(false);
             }
+        }
+
+        /// <summary>A command on the connection, its values given as parameters (new { id = 3 } gives @id).</summary>
+        public static SQLiteCommand Commande(string sql, object parametres, SQLiteConnection connexion)
+        {
+            var commande = new SQLiteCommand(sql, connexion);
+            foreach (var propriete in parametres?.GetType().GetProperties() ?? new System.Reflection.PropertyInfo[0])
+                commande.Parameters.AddWithValue("@" + propriete.Name, propriete.GetValue(parametres));
+            return commande;
         }
 
         private static string Sauvegarde(string nom)

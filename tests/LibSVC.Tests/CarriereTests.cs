@@ -33,10 +33,10 @@ namespace LibSVC.Tests
             Carriere.Demarree();
 
             Assert.Equal(Carriere.IdClub, Partie_Memoire.Equipe_id);
-            string coach = "SELECT id_person FROM DYN_person WHERE attribut_controle_user=1 AND equipe_id=" + Carriere.IdClub;
-            Assert.Equal(Partie_Memoire.Coach_id, Sauvegarde(coach));
-            Assert.Equal(1, Sauvegarde("SELECT COUNT(*) FROM DYN_contrat_person WHERE accepte=" + (int)ApprobationContrat.accepté
-                + " AND id_equipe=" + Carriere.IdClub + " AND id_person=(" + coach + ")"));
+            var parametres = new { club = Carriere.IdClub, accepte = (int)ApprobationContrat.accepté };
+            string coach = "SELECT id_person FROM DYN_person WHERE attribut_controle_user=1 AND equipe_id=@club";
+            Assert.Equal(Partie_Memoire.Coach_id, Sauvegarde(coach, parametres));
+            Assert.Equal(1, Sauvegarde("SELECT COUNT(*) FROM DYN_contrat_person WHERE accepte=@accepte AND id_equipe=@club AND id_person=(" + coach + ")", parametres));
             // The first day was simulated and saved: the season's schedules are queued.
             Assert.Equal(new DateTime(2024, 7, 2), Partie_Memoire.DateActuelle.Date);
             Assert.Equal(702, Sauvegarde("SELECT date_mois*100+date_jour FROM DYN_date"));
@@ -79,11 +79,11 @@ namespace LibSVC.Tests
             Assert.Equal(new DateTime(2024, 9, 29), Partie_Memoire.DateActuelle.Date);
             Assert.Equal(Carriere.IdClub, Partie_Memoire.Equipe_id);
             Assert.Equal(Valeur("SELECT COUNT(*) FROM DYN_joueur"), Joueurs_Memoire.ListeJoueurs.Count(j => j != null));
-            Assert.Contains((int)Valeur("SELECT joueur_id FROM DYN_joueur WHERE team_id=" + Carriere.IdClub + " LIMIT 1"), EquipesClubs_SVC.RechercherEquipeParId(Carriere.IdClub).ListeJoueurs);
+            Assert.Contains((int)Valeur("SELECT joueur_id FROM DYN_joueur WHERE team_id=@club LIMIT 1", new { club = Carriere.IdClub }), EquipesClubs_SVC.RechercherEquipeParId(Carriere.IdClub).ListeJoueurs);
             // Every match up to the day before was played on loading, the user's too.
             int veille = DateMetier.RechercherNombreSecondesDansLaDate(new DateTime(2024, 9, 29));
-            Assert.True(Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE date<" + veille) > 0);
-            Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE date<" + veille + " AND match_id NOT IN (SELECT id_match FROM DYN_resultat)"));
+            Assert.True(Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE date<@veille", new { veille }) > 0);
+            Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE date<@veille AND match_id NOT IN (SELECT id_match FROM DYN_resultat)", new { veille }));
             // The league's table ranks the matches caught up.
             var table = Classements_SVC.RechercherLeClassementDeLaCompetition(1, 1).OrderBy(c => c.Position).Select(c => (int)c.Victoires).ToList();
             Assert.Equal(table.OrderByDescending(v => v), table);
@@ -105,10 +105,10 @@ namespace LibSVC.Tests
             DateTime premierMatch = DateMetier.RechercherDateDepuisSecondes((int)Valeur("SELECT MIN(date) FROM DYN_calendrier")).Date;
             while (Partie_Memoire.DateActuelle.Date <= premierMatch)
                 Partie_SVC.SimulerUnJourWorker(null, null);
-            string duJour = "SELECT COUNT(*) FROM DYN_calendrier WHERE date BETWEEN " + DateMetier.RechercherNombreSecondesDansLaDate(premierMatch)
-                + " AND " + DateMetier.RechercherNombreSecondesDansLaDate(premierMatch.AddDays(1)) + "-1";
-            Assert.True(Valeur(duJour) > 0);
-            Assert.Equal(Valeur(duJour), Valeur(duJour + " AND match_id IN (SELECT id_match FROM DYN_resultat WHERE home_score<>away_score)"));
+            string duJour = "SELECT COUNT(*) FROM DYN_calendrier WHERE date BETWEEN @debut AND @fin-1";
+            var duJourParametres = new { debut = DateMetier.RechercherNombreSecondesDansLaDate(premierMatch), fin = DateMetier.RechercherNombreSecondesDansLaDate(premierMatch.AddDays(1)) };
+            Assert.True(Valeur(duJour, duJourParametres) > 0);
+            Assert.Equal(Valeur(duJour, duJourParametres), Valeur(duJour + " AND match_id IN (SELECT id_match FROM DYN_resultat WHERE home_score<>away_score)", duJourParametres));
         }
 
         [Fact]
@@ -169,15 +169,15 @@ namespace LibSVC.Tests
 
             // The season was played to its end, then archived and cleaned on 27 June.
             int finSaison = DateMetier.RechercherNombreSecondesDansLaDate(new DateTime(2025, 6, 27));
-            Assert.True(Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE date<" + finSaison) > 500);
-            Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE date<" + finSaison + " AND (archive=0 OR match_id NOT IN (SELECT id_match FROM DYN_resultat))"));
+            Assert.True(Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE date<@finSaison", new { finSaison }) > 500);
+            Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE date<@finSaison AND (archive=0 OR match_id NOT IN (SELECT id_match FROM DYN_resultat))", new { finSaison }));
             Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_banque WHERE annee*10000+mois*100+jour<20250627"));
             // One club went up from Pro B, one down; the youth teams followed their clubs.
             Assert.Equal(new long[] { 6, 1, 4 }, new[] { Valeur("SELECT COUNT(*) FROM DYN_equipe WHERE championnat_id=1"),
                 Valeur("SELECT COUNT(*) FROM DYN_equipe WHERE championnat_id=1 AND id_equipe BETWEEN 201 AND 204"), Valeur("SELECT COUNT(*) FROM DYN_equipe WHERE championnat_id=2") });
             Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_equipe e JOIN DYN_equipe p ON p.id_equipe=e.equipe_associee WHERE e.championnat_id=4 AND p.championnat_id<>1"));
             // The new season started on 1 July and made its schedules on the 2nd.
-            Assert.Equal(90, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE competition_id=1 AND date>" + finSaison));
+            Assert.Equal(90, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE competition_id=1 AND date>@finSaison", new { finSaison }));
             // The national teams' cup is played every year: the edition scheduled on the 2nd is 2025's.
             Assert.Equal(3, Valeur("SELECT COUNT(*) FROM DYN_classement_poules WHERE id_competition=10001 AND annee=2025"));
             // The NBA draft on the last Thursday of June, simulated (the user holds no NBA team) and shown: declared
@@ -190,8 +190,8 @@ namespace LibSVC.Tests
             // Supporters' and board's satisfaction stayed on their 0-100 scale.
             Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_satisfaction WHERE satisfaction_supporter NOT BETWEEN 0 AND 100 OR satisfaction_dirigeant NOT BETWEEN 0 AND 100"));
             // Each season has its own recruitment windows: one for the new season, one for the next.
-            Assert.Equal(new long[] { 1, 1 }, new[] { 2025, 2026 }.Select(a => Valeur("SELECT COUNT(*) FROM DYN_periode_recrutement WHERE id_competition=1 AND date_debut_negociations="
-                + DateMetier.RechercherNombreSecondesDansLaDate(new DateTime(a, 7, 1)))));
+            Assert.Equal(new long[] { 1, 1 }, new[] { 2025, 2026 }.Select(a => Valeur("SELECT COUNT(*) FROM DYN_periode_recrutement WHERE id_competition=1 AND date_debut_negociations=@debut",
+                new { debut = DateMetier.RechercherNombreSecondesDansLaDate(new DateTime(a, 7, 1)) })));
             // The NBA's conference records count its games between teams of a conference; every round of the NBA's and the NCAA's
             // regular seasons has a summary with sentences.
             string nba = " FROM DYN_classement_conferences WHERE id_competition=44 AND annee=2024";
@@ -204,12 +204,12 @@ namespace LibSVC.Tests
         }
 
         /// <summary>A number read in the working copy of the selected game.</summary>
-        internal static long Valeur(string sql)
+        internal static long Valeur(string sql, object parametres = null)
         {
             DatabaseInfos infos = Connexion_Bdd.getCurrentSQLiteConnection();
             try
             {
-                return Lire(infos.Item1, sql);
+                return Lire(infos.Item1, sql, parametres);
             }
             finally
             {
@@ -219,21 +219,21 @@ namespace LibSVC.Tests
         }
 
         /// <summary>A number read in the career's save file.</summary>
-        private static long Sauvegarde(string sql)
+        private static long Sauvegarde(string sql, object parametres = null)
         {
             using (SQLiteConnection cnx = Connexion_Bdd.ProvisoireDocument(Carriere.NomCarriere))
-                return Lire(cnx, sql);
+                return Lire(cnx, sql, parametres);
         }
 
         private static long Reference(string sql)
         {
             using (SQLiteConnection cnx = Connexion_Bdd.Provisoire("BM_database"))
-                return Lire(cnx, sql);
+                return Lire(cnx, sql, null);
         }
 
-        private static long Lire(SQLiteConnection cnx, string sql)
+        private static long Lire(SQLiteConnection cnx, string sql, object parametres)
         {
-            using (var cmd = new SQLiteCommand(sql, cnx))
+            using (var cmd = Carriere.Commande(sql, parametres, cnx))
                 return Convert.ToInt64(cmd.ExecuteScalar());
         }
 

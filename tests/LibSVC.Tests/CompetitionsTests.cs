@@ -90,9 +90,9 @@ namespace LibSVC.Tests
             short annee = Classements_SVC.GetLatestYearFromCompetitionOrYearStart(1);
             int[] proA = { 102, 101, 103, 104, 105, 106 }, proB = { 201, 202, 203, 204 };
             for (int i = 0; i < proA.Length; i++)
-                Sql("INSERT INTO DYN_classement_final (id_competition, idt, annee, position, phase_elimination, victoires, defaites) VALUES (1, " + proA[i] + ", " + annee + ", " + (i + 1) + ", 0, 0, 0)");
+                Sql("INSERT INTO DYN_classement_final (id_competition, idt, annee, position, phase_elimination, victoires, defaites) VALUES (1, @idt, @annee, @position, 0, 0, 0)", new { idt = proA[i], annee, position = i + 1 });
             for (int i = 0; i < proB.Length; i++)
-                Sql("INSERT INTO DYN_classement_final (id_competition, idt, annee, position, phase_elimination, victoires, defaites) VALUES (2, " + proB[i] + ", " + annee + ", " + (i + 1) + ", 0, 0, 0)");
+                Sql("INSERT INTO DYN_classement_final (id_competition, idt, annee, position, phase_elimination, victoires, defaites) VALUES (2, @idt, @annee, @position, 0, 0, 0)", new { idt = proB[i], annee, position = i + 1 });
             // The world's rules read the regular season's table; edited here to read the final ranking.
             var regles = new[] { 1, 2 }.SelectMany(id => Competitions_SVC.RechercherCompetitionParId(id).Regles.ListeRelegationsPromotions).ToList();
             regles.ForEach(r => { r.OrdrePhase = 255; Rules_SVC.Update(r); });
@@ -156,10 +156,10 @@ namespace LibSVC.Tests
             Assert.Null(InformationsChampionnat_SVC.RechercherInformationCompetitionParId(info.Id));
         }
 
-        private static int Sql(string sql)
+        private static int Sql(string sql, object parametres = null)
         {
             DatabaseInfos bdd = Connexion_Bdd.getCurrentSQLiteConnection();
-            using (var commande = new SQLiteCommand(sql, bdd.Item1))
+            using (var commande = Carriere.Commande(sql, parametres, bdd.Item1))
                 return Convert.ToInt32(commande.ExecuteScalar() ?? 0);
         }
     }

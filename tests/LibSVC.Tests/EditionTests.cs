@@ -36,7 +36,7 @@ namespace LibSVC.Tests
             CompetitionsClubs_SVC.InsertCompetition(ligue);
             Assert.True(ligue.Id > 71);
             Assert.Equal(ligue.Id, ligue.Regles.IdCompetition);
-            Assert.Equal(new[] { 3, 23 }, new[] { Sql("SELECT division FROM DYN_championnat WHERE id=" + ligue.Id), Sql("SELECT age_max_espoirs FROM DYN_championnat WHERE id=" + ligue.Id) });
+            Assert.Equal(new[] { 3, 23 }, new[] { Sql("SELECT division FROM DYN_championnat WHERE id=@id", new { id = ligue.Id }), Sql("SELECT age_max_espoirs FROM DYN_championnat WHERE id=@id", new { id = ligue.Id }) });
             ligue.Regles.UsaMax = 2;
             CompetitionsClubs_SVC.PersistCompetition(ligue);
 
@@ -50,7 +50,7 @@ namespace LibSVC.Tests
             PhaseCompetition brouillon = Phases_SVC.GetCopyPhase(saison);
             Phases_SVC.InsertPhase(brouillon, ligue);
             Phases_SVC.DeletePhase(brouillon);
-            Assert.Equal(1, Sql("SELECT COUNT(*) FROM STA_competition_phase WHERE id_competition=" + ligue.Id));
+            Assert.Equal(1, Sql("SELECT COUNT(*) FROM STA_competition_phase WHERE id_competition=@id", new { id = ligue.Id }));
 
             // Its champion goes up to Pro B.
             var montee = new CompetitionRelegationPromotion { IdCompetition = ligue.Id, Type = (byte)TypeRelegationPromotion.Promotion, OrdrePhase = 0, Position = 2, IdCompetitionFuture = 2 };
@@ -76,7 +76,7 @@ namespace LibSVC.Tests
             Assert.Equal(12, matchs.Select(m => Tuple.Create(m.EquipeHome, m.EquipeAway)).Distinct().Count(p => p.Item1 != p.Item2 && p.Item1 / 100 == 2 && p.Item2 / 100 == 2));
 
             Rules_SVC.Delete(montee);
-            Assert.Equal(0, Sql("SELECT COUNT(*) FROM STA_competition_relegation_promotion WHERE id_competition=" + ligue.Id));
+            Assert.Equal(0, Sql("SELECT COUNT(*) FROM STA_competition_relegation_promotion WHERE id_competition=@id", new { id = ligue.Id }));
         }
 
         [Theory]
@@ -93,9 +93,9 @@ namespace LibSVC.Tests
             Assert.True(phase.NumeroDepartGroupes >= 1 || type == Calendrier_CONSTANTES.TypePhase.ROUND_ROBIN);
         }
 
-        private static int Sql(string sql)
+        private static int Sql(string sql, object parametres = null)
         {
-            using (var commande = new SQLiteCommand(sql, Connexion_Bdd.getCurrentSQLiteConnection().Item1))
+            using (var commande = Carriere.Commande(sql, parametres, Connexion_Bdd.getCurrentSQLiteConnection().Item1))
                 return Convert.ToInt32(commande.ExecuteScalar() ?? 0);
         }
     }

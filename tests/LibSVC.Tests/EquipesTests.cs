@@ -23,12 +23,12 @@ namespace LibSVC.Tests
     [Collection("Carriere")]
     public class EquipesTests
     {
-        internal static long Sql(string requete)
+        internal static long Sql(string requete, object parametres = null)
         {
             var infos = Connexion_Bdd.getCurrentSQLiteConnection();
             try
             {
-                using (var cmd = new SQLiteCommand(requete, infos.Item1))
+                using (var cmd = Carriere.Commande(requete, parametres, infos.Item1))
                     return Convert.ToInt64(cmd.ExecuteScalar() ?? 0L);
             }
             finally
@@ -63,7 +63,7 @@ namespace LibSVC.Tests
             Assert.Equal(7, joueurs[0].EtatCivil.NumeroActuelEnClub);
             Assert.All(joueurs, j => Assert.InRange(j.EtatCivil.NumeroActuelEnClub, 1, 99));
             Assert.Equal(joueurs.Count, joueurs.Select(j => j.EtatCivil.NumeroActuelEnClub).Distinct().Count());
-            Assert.Equal(joueurs[1].EtatCivil.NumeroActuelEnClub, Sql("SELECT numero_club FROM DYN_joueur WHERE joueur_id=" + joueurs[1].EtatCivil.IdJoueur));
+            Assert.Equal(joueurs[1].EtatCivil.NumeroActuelEnClub, Sql("SELECT numero_club FROM DYN_joueur WHERE joueur_id=@id", new { id = joueurs[1].EtatCivil.IdJoueur }));
         }
 
         [Fact]
@@ -82,7 +82,7 @@ namespace LibSVC.Tests
                 // The smallest budget of the league, 40 % of it for wages.
                 Assert.Equal(9600000, Sql("SELECT budget FROM DYN_equipe WHERE id_equipe=105"));
                 Assert.Equal(3840000, Sql("SELECT masse_salariale FROM DYN_equipe WHERE id_equipe=105"));
-                Assert.Equal("Nouveau arena", Convert.ToString(Valeur("SELECT nom_salle FROM DYN_salle WHERE id_salle=" + equipe.IdSalle)));
+                Assert.Equal("Nouveau arena", Convert.ToString(Valeur("SELECT nom_salle FROM DYN_salle WHERE id_salle=@id", new { id = equipe.IdSalle })));
                 Assert.Equal(0, Sql("SELECT COUNT(*) FROM DYN_joueur WHERE team_id=105"));
                 Assert.Empty(equipe.ListeJoueurs);
                 Assert.Equal(0, equipe.CoachId);
@@ -136,7 +136,7 @@ namespace LibSVC.Tests
             int affluence = Salle_SVC.simuAffluence(equipe.IdSalle, 103, 103, match.EquipeAway, 0, match.DateDuMatch, match,
                 LibCONSTANTES.Calendriers.Calendrier_CONSTANTES.ImportanceGame.PLAYOFFS, 100, LibSVC.Competitions.Competitions_SVC.RechercherCompetitionParId(1));
             Assert.InRange(affluence, capacite * 8 / 10, capacite);
-            Assert.Equal(affluence, Sql("SELECT affluence FROM DYN_affluence WHERE id_match=" + match.IdMatch));
+            Assert.Equal(affluence, Sql("SELECT affluence FROM DYN_affluence WHERE id_match=@id", new { id = match.IdMatch }));
         }
 
         [Theory]
@@ -155,12 +155,12 @@ namespace LibSVC.Tests
             Assert.Equal(Math.Round(a.OffensiveCohesion, 2), Math.Round(Convert.ToDouble(Valeur("SELECT cohesion_offensive FROM DYN_equipe WHERE id_equipe=104")), 2));
         }
 
-        internal static object Valeur(string requete)
+        internal static object Valeur(string requete, object parametres = null)
         {
             var infos = Connexion_Bdd.getCurrentSQLiteConnection();
             try
             {
-                using (var cmd = new SQLiteCommand(requete, infos.Item1))
+                using (var cmd = Carriere.Commande(requete, parametres, infos.Item1))
                     return cmd.ExecuteScalar();
             }
             finally

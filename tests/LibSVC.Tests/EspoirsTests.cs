@@ -38,7 +38,7 @@ namespace LibSVC.Tests
             {
                 Joueur joueur = Joueurs_SVC.RechercherJoueurParId(etudiant.Key);
                 Assert.Equal(etudiant.Value + 1, joueur.RechercherLeCursusDuJoueurDansLaCompetition(71, false).AnneesEffectuees);
-                Assert.Equal(etudiant.Value + 1, Lire("SELECT annees_effectuees FROM DYN_cursus_joueur WHERE id_competition=71 AND id_joueur=" + etudiant.Key).Single());
+                Assert.Equal(etudiant.Value + 1, Lire("SELECT annees_effectuees FROM DYN_cursus_joueur WHERE id_competition=71 AND id_joueur=@id", new { id = etudiant.Key }).Single());
                 // After his fourth year a student leaves his college, free.
                 bool senior = etudiant.Value + 1 >= 4;
                 Assert.Equal(senior, joueur.EtatCivil.IdEquipe == 0);
@@ -64,9 +64,9 @@ namespace LibSVC.Tests
             Assert.Empty(espoirs.ListeJoueurs.Intersect(pros.Concat(renvoyes)));
             // The good ones turn pro, free to sign; the others are gone.
             Assert.All(pros, id => Assert.Equal(new[] { 0, 0 }, new[] { (int)Joueurs_SVC.RechercherJoueurParId(id).Statut, Joueurs_SVC.RechercherJoueurParId(id).EtatCivil.IdEquipe }));
-            Assert.All(pros, id => Assert.Equal(new[] { 0, 0 }, Lire("SELECT statut, team_id FROM DYN_joueur WHERE joueur_id=" + id, 2)));
+            Assert.All(pros, id => Assert.Equal(new[] { 0, 0 }, Lire("SELECT statut, team_id FROM DYN_joueur WHERE joueur_id=@id", new { id }, 2)));
             Assert.All(renvoyes, id => Assert.Null(Joueurs_SVC.RechercherJoueurParId(id)));
-            Assert.All(renvoyes, id => Assert.Empty(Lire("SELECT joueur_id FROM DYN_joueur WHERE joueur_id=" + id)));
+            Assert.All(renvoyes, id => Assert.Empty(Lire("SELECT joueur_id FROM DYN_joueur WHERE joueur_id=@id", new { id })));
             // The user's club hears of each one.
             Assert.Equal(messages + partants.Count, Lire("SELECT COUNT(*) FROM DYN_messagerie WHERE type IN (5014, 5015)").Single());
         }
@@ -124,7 +124,7 @@ namespace LibSVC.Tests
             Assert.InRange(visite.Effet, 10, 14);
             Assert.Equal(visite.Effet, Interets_Equipes_SVC.RechercherLInteretDuJoueurPourUneEquipe(espoir, Carriere.IdClub).ValeurInteret);
             Assert.Equal(budget - (long)cout, club.Budget);
-            Assert.Equal(-(int)cout, Lire("SELECT prix FROM DYN_banque WHERE type=15 AND id_equipe=" + Carriere.IdClub).Single());
+            Assert.Equal(-(int)cout, Lire("SELECT prix FROM DYN_banque WHERE type=15 AND id_equipe=@club", new { club = Carriere.IdClub }).Single());
         }
 
         [Fact]
@@ -148,13 +148,13 @@ namespace LibSVC.Tests
             Interets_Equipes_SVC.ManifesterDeLInteretPourUnJoueurDeLaPartDeLIA(club, espoir, besoin);
             ContratJoueur offre = Contrats_SVC.rechercherContratsPendingsJoueurEquipe(133, 102);
             Assert.Equal(new DateTime(2025, 7, 1), offre.DateDebutContrat.Date);
-            Assert.Equal(new[] { 4, 1 }, Lire("SELECT nombre_approches, nombre_propositions FROM DYN_interet_joueur WHERE id_joueur=133 AND id_equipe=102", 2));
+            Assert.Equal(new[] { 4, 1 }, Lire("SELECT nombre_approches, nombre_propositions FROM DYN_interet_joueur WHERE id_joueur=133 AND id_equipe=102", colonnes: 2));
         }
 
-        private static List<int> Lire(string sql, int colonnes = 1)
+        private static List<int> Lire(string sql, object parametres = null, int colonnes = 1)
         {
             var valeurs = new List<int>();
-            using (var commande = new SQLiteCommand(sql, Connexion_Bdd.getCurrentSQLiteConnection().Item1))
+            using (var commande = Carriere.Commande(sql, parametres, Connexion_Bdd.getCurrentSQLiteConnection().Item1))
             using (SQLiteDataReader lecteur = commande.ExecuteReader())
                 while (lecteur.Read())
                     for (int i = 0; i < colonnes; i++)

@@ -21,13 +21,13 @@ namespace LibSVC.Tests
             Carriere.Demarree();
             DateTime jour = Partie_Memoire.DateActuelle.Date.AddDays(3);
             IEvenement evenement = Evenements_SVC.AjouterEvenement(0, jour, new RetourDeVacances(), 201, 0, 0, 0, 0, 0, 0, 0, 0, "note");
-            string ligne = "SELECT COUNT(*) FROM DYN_evenement WHERE id=" + evenement.Id + " AND fonction='retourDeVacances' AND arg_id=201 AND arg_id10='note' AND date_jour=";
-            Assert.Equal(1, CarriereTests.Valeur(ligne + jour.Day));
+            string ligne = "SELECT COUNT(*) FROM DYN_evenement WHERE id=@id AND fonction='retourDeVacances' AND arg_id=201 AND arg_id10='note' AND date_jour=@jour";
+            Assert.Equal(1, CarriereTests.Valeur(ligne, new { id = evenement.Id, jour = jour.Day }));
             Assert.Contains(evenement, Evenements_Memoire.ListeEvenements);
 
             evenement.Date = jour.AddDays(1);
             Evenements_SVC.UpdateDateEvenement(evenement);
-            Assert.Equal(1, CarriereTests.Valeur(ligne + jour.AddDays(1).Day));
+            Assert.Equal(1, CarriereTests.Valeur(ligne, new { id = evenement.Id, jour = jour.AddDays(1).Day }));
 
             DatabaseInfos infos = Connexion_Bdd.getCurrentSQLiteConnection();
             Evenement.ChargerEvenements(infos.Item1);
@@ -36,7 +36,7 @@ namespace LibSVC.Tests
             Assert.Equal(new object[] { jour.AddDays(1), 201, "note" }, new object[] { recharge.Date, recharge.Arg_id, recharge.Arg_id10 });
 
             Evenements_SVC.SupprimerEvenement(recharge);
-            Assert.Equal(0, CarriereTests.Valeur("SELECT COUNT(*) FROM DYN_evenement WHERE id=" + evenement.Id));
+            Assert.Equal(0, CarriereTests.Valeur("SELECT COUNT(*) FROM DYN_evenement WHERE id=@id", new { id = evenement.Id }));
             Assert.DoesNotContain(Evenements_Memoire.ListeEvenements, e => e.Id == evenement.Id);
         }
 

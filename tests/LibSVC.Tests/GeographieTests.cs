@@ -56,7 +56,7 @@ namespace LibSVC.Tests
             Langues_SVC.FaireProgresserLesLanguesDUnJoueur(joueur, 3, 80, 3);
             LangueDeLHumain espagnol = joueur.EtatCivil.LanguesParlees.Single(l => l.IdLangue == 3);
             Assert.Equal(9, espagnol.Apprentissage);
-            Assert.Equal(9L, EquipesTests.Sql("SELECT apprentissage FROM DYN_langue_joueur WHERE id_langue=3 AND id_joueur=" + joueur.EtatCivil.IdJoueur));
+            Assert.Equal(9L, EquipesTests.Sql("SELECT apprentissage FROM DYN_langue_joueur WHERE id_langue=3 AND id_joueur=@id", new { id = joueur.EtatCivil.IdJoueur }));
         }
 
         [Theory]

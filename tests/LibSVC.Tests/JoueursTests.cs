@@ -63,7 +63,7 @@ namespace LibSVC.Tests
             AfficherNotes_SVC.UpdateSelectionNationale(joueur);
 
             Assert.Equal(new[] { 8, 6, 6, 6 }, new[] { joueur.AffichageNotes.getCountAttaque(), joueur.AffichageNotes.getCountDefense(), joueur.AffichageNotes.getCountPhysique(), joueur.AffichageNotes.getCountMental() });
-            Assert.Equal(26L, Lire("SELECT COUNT(*) FROM DYN_affichage_notes WHERE visible=1 AND id_joueur=" + joueur.EtatCivil.IdJoueur));
+            Assert.Equal(26L, Lire("SELECT COUNT(*) FROM DYN_affichage_notes WHERE visible=1 AND id_joueur=@id", new { id = joueur.EtatCivil.IdJoueur }));
         }
 
         [Theory]
@@ -210,17 +210,17 @@ namespace LibSVC.Tests
 
             JoueurInteret interet = Interets_Equipes_SVC.RechercherLInteretDuJoueurPourUneEquipe(espoir, Carriere.IdClub);
             Assert.Equal(1, interet.NombreApprochesEquipe);
-            Assert.Equal(1L, Lire("SELECT COUNT(*) FROM DYN_interet_joueur WHERE id_joueur=133 AND id_equipe=" + Carriere.IdClub));
+            Assert.Equal(1L, Lire("SELECT COUNT(*) FROM DYN_interet_joueur WHERE id_joueur=133 AND id_equipe=@club", new { club = Carriere.IdClub }));
             Assert.Equal(2, Interets_Equipes_SVC.RechercherLeNombreDInteractionsRestantesAvecCeJoueur(133, Carriere.IdClub));
             Assert.Equal(budget - 10000, club.Budget);
         }
 
-        internal static long Lire(string sql)
+        internal static long Lire(string sql, object parametres = null)
         {
             DatabaseInfos cnx = Connexion_Bdd.getCurrentSQLiteConnection();
             try
             {
-                using (var cmd = new System.Data.SQLite.SQLiteCommand(sql, cnx.Item1))
+                using (var cmd = Carriere.Commande(sql, parametres, cnx.Item1))
                     return Convert.ToInt64(cmd.ExecuteScalar());
             }
             finally

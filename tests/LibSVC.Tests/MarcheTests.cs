@@ -46,9 +46,9 @@ namespace LibSVC.Tests
             Assert.False(Equipes_SVC.EstCeQuUneEquipeEstJouable(EquipesClubs_SVC.RechercherEquipeParId(ClubLiga)));
         }
 
-        private static void Sql(string sql)
+        private static void Sql(string sql, object parametres = null)
         {
-            using (var commande = new SQLiteCommand(sql, Connexion_Bdd.getCurrentSQLiteConnection().Item1))
+            using (var commande = Carriere.Commande(sql, parametres, Connexion_Bdd.getCurrentSQLiteConnection().Item1))
                 commande.ExecuteNonQuery();
         }
 
@@ -120,7 +120,7 @@ namespace LibSVC.Tests
         public void UnBesoinParPlaceManquanteJusquA12DansLaLimiteDeLaPeriode(int liberes, byte limite, int besoins)
         {
             Carriere.Demarree();
-            Sql("UPDATE DYN_budget SET budget_init=budget_init*4 WHERE id_equipe=" + ClubProB);
+            Sql("UPDATE DYN_budget SET budget_init=budget_init*4 WHERE id_equipe=@club", new { club = ClubProB });
             Liberer(ClubProB, liberes);
             List<BesoinJoueurEquipe> liste = Analyser(limite);
             Assert.Equal(besoins, liste.Count);
@@ -153,7 +153,7 @@ namespace LibSVC.Tests
             int marge = (int)(partDUnSalaireDeTitulaire * niveau.SalaireAnnuelBon);
             // 65% of the initial budget goes to wages: the budget that leaves that room over the payroll.
             int budget = (int)((Contrats_SVC.RechercherSommeSalaireParEquipe(ClubProB) * 12 + marge) / 0.65);
-            Sql("UPDATE DYN_budget SET budget_init=" + budget + " WHERE id_equipe=" + ClubProB);
+            Sql("UPDATE DYN_budget SET budget_init=@budget WHERE id_equipe=@club", new { budget, club = ClubProB });
 
             // Room for a starter's wage: a starter at that wage; for a bench player's only: a bench player; none: nothing.
             BesoinJoueurEquipe besoin = Analyser().SingleOrDefault();

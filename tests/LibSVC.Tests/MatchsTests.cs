@@ -62,7 +62,7 @@ namespace LibSVC.Tests
             Assert.Contains(feuilles, s => s.IdJoueur == resultat.HommeDuMatch);
 
             // The home arena's crowd, within its capacity.
-            int affluence = Convert.ToInt32(new SQLiteCommand("SELECT affluence FROM DYN_affluence WHERE id_match=" + cm.IdMatch, Connexion_Bdd.getCurrentSQLiteConnection().Item1).ExecuteScalar());
+            int affluence = Convert.ToInt32(Carriere.Commande("SELECT affluence FROM DYN_affluence WHERE id_match=@id", new { id = cm.IdMatch }, Connexion_Bdd.getCurrentSQLiteConnection().Item1).ExecuteScalar());
             Assert.InRange(affluence, 1, EquipesClubs_SVC.RechercherEquipeParId(cm.EquipeHome).Salle.getTribuneCapaciteTotale());
 
             // The winner has one more win in the table; the players who played are more tired.

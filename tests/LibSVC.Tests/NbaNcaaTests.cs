@@ -46,7 +46,7 @@ namespace LibSVC.Tests
 
             // Each drafted player has his contract with the team that picked him: rookie scale in the first round.
             DraftPick premier = picks.First();
-            Assert.Equal(premier.idt, Sql("SELECT id_equipe FROM DYN_contrat WHERE id_joueur=" + premier.joueur_choisi + " ORDER BY rowid DESC LIMIT 1"));
+            Assert.Equal(premier.idt, Sql("SELECT id_equipe FROM DYN_contrat WHERE id_joueur=@id ORDER BY rowid DESC LIMIT 1", new { id = premier.joueur_choisi }));
             Assert.Equal(premier.position, Drafts_SVC.PositionAuPremierTourDraft(premier.joueur_choisi, annee, 44));
         }
 
@@ -137,9 +137,9 @@ namespace LibSVC.Tests
                 Assert.Equal(equipe, Joueurs_SVC.RechercherJoueurParId(joueur).EtatCivil.IdEquipe);
                 Assert.Contains(joueur, EquipesClubs_SVC.RechercherEquipeParId(equipe).ListeJoueurs);
                 Assert.Equal(equipe, Contrats_SVC.RechercherContratJoueurEnCours(joueur).Id_equipe);
-                Assert.Equal(equipe, Sql("SELECT team_id FROM DYN_joueur WHERE joueur_id=" + joueur));
+                Assert.Equal(equipe, Sql("SELECT team_id FROM DYN_joueur WHERE joueur_id=@id", new { id = joueur }));
             }
-            Assert.Equal(4402, Sql("SELECT idt FROM DYN_draft_pick WHERE id=" + choix.id));
+            Assert.Equal(4402, Sql("SELECT idt FROM DYN_draft_pick WHERE id=@id", new { id = choix.id }));
         }
 
         [Theory]
@@ -199,9 +199,9 @@ namespace LibSVC.Tests
             return trade;
         }
 
-        private static int Sql(string sql)
+        private static int Sql(string sql, object parametres = null)
         {
-            using (var commande = new SQLiteCommand(sql, Connexion_Bdd.getCurrentSQLiteConnection().Item1))
+            using (var commande = Carriere.Commande(sql, parametres, Connexion_Bdd.getCurrentSQLiteConnection().Item1))
                 return Convert.ToInt32(commande.ExecuteScalar() ?? 0);
         }
     }

@@ -50,7 +50,7 @@ namespace LibSVC.Tests
             // Winning meets the goal "win the league": a good note, more reputation and happier fans.
             Assert.True(Objectifs_SVC.RechercherObjectifEnFonctionDesparametres(Carriere.IdClub, 1).Note_satisfaction > 10);
             Assert.True(coach.HomeReputation > reputation);
-            Assert.True(JoueursTests.Lire("SELECT home_reputation FROM DYN_person WHERE id_person=" + coach.IdPerson) > (long)reputation);
+            Assert.True(JoueursTests.Lire("SELECT home_reputation FROM DYN_person WHERE id_person=@id", new { id = coach.IdPerson }) > (long)reputation);
             Assert.True(Satisfaction_SVC.GetSatisfactionSupporterByIdEquipe(Carriere.IdClub) > supporters);
             // With the same "top 4" goal, second place grades better than third.
             Assert.True(Objectifs_SVC.RechercherObjectifEnFonctionDesparametres(102, 1).Note_satisfaction > Objectifs_SVC.RechercherObjectifEnFonctionDesparametres(103, 1).Note_satisfaction);

@@ -31,7 +31,7 @@ namespace LibSVC.Tests
             Persons_SVC.demissionCoach(coach, 102);
 
             Assert.Equal(reputation - 2, coach.HomeReputation, 3);
-            Assert.Equal(reputation - 2, JoueursTests.Lire("SELECT CAST(home_reputation * 1000 AS INTEGER) FROM DYN_person WHERE id_person=" + coach.IdPerson) / 1000.0, 2);
+            Assert.Equal(reputation - 2, JoueursTests.Lire("SELECT CAST(home_reputation * 1000 AS INTEGER) FROM DYN_person WHERE id_person=@id", new { id = coach.IdPerson }) / 1000.0, 2);
             Assert.Equal(0, coach.EquipeId);
             Assert.Equal(0, EquipesClubs_SVC.RechercherEquipeParId(102).CoachId);
             Assert.Contains(Persons_Memoire.GetCoachesFreeAgents(), p => p.IdPerson == coach.IdPerson);
@@ -48,7 +48,7 @@ namespace LibSVC.Tests
 
             Assert.Equal(0, coach.EquipeId);
             Assert.Equal(0, EquipesClubs_SVC.RechercherEquipeParId(103).CoachId);
-            Assert.Equal(0L, JoueursTests.Lire("SELECT equipe_id FROM DYN_person WHERE id_person=" + coach.IdPerson));
+            Assert.Equal(0L, JoueursTests.Lire("SELECT equipe_id FROM DYN_person WHERE id_person=@id", new { id = coach.IdPerson }));
 
             Person autre = Persons_SVC.GetPersonById(5);
             double experience = autre.AttributExperience;
