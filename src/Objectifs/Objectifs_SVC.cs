@@ -977,13 +977,11 @@ namespace LibSVC.Objectifs
             float note = 0;
             try
             {
-                // The switch below reads obj.Objectif_coach, not type_objectif. So the call made
-                // from the arrogance step with Objectif_dirigeant still rates the coach objective.
-                if (obj.Objectif_coach != 7 && classement.Position == 1)
+                if (type_objectif != 7 && classement.Position == 1)
                 {
                     return 20;
                 }
-                switch (obj.Objectif_coach)
+                switch (type_objectif)
                 {
                     case 0://null
                     case 1:// aucun objectif
@@ -1315,10 +1313,13 @@ namespace LibSVC.Objectifs
             try
             {
                 // posMax/posMin are the best and worst final positions among teams eliminated in
-                // the target phase. FirstOrDefault throws if none exist, and that ends in the
-                // caught 0 note.
-                short posMax = _classements.Where(u => u.PhaseElimination == obj.OrdrePhaseObjectifCoach).OrderBy(u => u.Position).FirstOrDefault().Position;
-                short posMin = _classements.Where(u => u.PhaseElimination == obj.OrdrePhaseObjectifCoach).OrderBy(u => u.Position).LastOrDefault().Position;
+                // the target phase. When the final ranking holds none there (a phase that adds no
+                // team to it, or the 255 order), the teams ranked past it are used; with none, 0
+                // leaves the objective missed.
+                var eliminees = _classements.Where(u => u.PhaseElimination == obj.OrdrePhaseObjectifCoach).ToList();
+                if (eliminees.Count == 0) eliminees = _classements.Where(u => u.PhaseElimination > obj.OrdrePhaseObjectifCoach).ToList();
+                short posMax = eliminees.OrderBy(u => u.Position).FirstOrDefault()?.Position ?? 0;
+                short posMin = eliminees.OrderBy(u => u.Position).LastOrDefault()?.Position ?? 0;
 
                 if (classement.Position <= posMin)// s'il elimine la coupe haute il a rempli son objectif
                 {
@@ -1694,7 +1695,8 @@ namespace LibSVC.Objectifs
                     //s'il echoue on recheche la note de l'objectif du dir
                     if (position_objectif_coach != 0)
                     {
-                        if (DeterminerLaNoteDeReussiteDeLObjectif(obj.Objectif_dirigeant, obj, competition, classement, _classements) >= 10)
+                        // The board's objective is rated at its own phase and competition.
+                        if (DeterminerLaNoteDeReussiteDeLObjectif(obj.Objectif_dirigeant, new Objectif(obj.Id_equipe, obj.IdCompetition, obj.OrdrePhaseObjectif, obj.Objectif_dirigeant, obj.Poid_competition, obj.Note_satisfaction, obj.IdCompetitionObjectif), competition, classement, _classements) >= 10)
                         {
                             position_objectif_coach -= 2;
                             score = position_objectif_coach;

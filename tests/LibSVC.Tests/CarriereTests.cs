@@ -239,13 +239,13 @@ namespace LibSVC.Tests
 
         private static string CheminDuLog => Path.Combine(Utils.RechercherLePathDeLApplication(), "monitoring.log");
 
-        private static long TailleDuLog()
+        internal static long TailleDuLog()
         {
             return File.Exists(CheminDuLog) ? new FileInfo(CheminDuLog).Length : 0;
         }
 
         /// <summary>The first line of each exception logged since the log had the given size.</summary>
-        private static string[] ExceptionsDuLog(long depuis)
+        internal static string[] ExceptionsDuLog(long depuis)
         {
             using (var flux = new FileStream(CheminDuLog, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {

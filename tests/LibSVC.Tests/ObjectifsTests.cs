@@ -41,6 +41,12 @@ namespace LibSVC.Tests
                 top4.Objectif_coach = top4.Objectif_dirigeant = 6;
                 Objectifs_SVC.UpdateUnObjectif(top4);
             }
+            // Fifth's coach aims to qualify at the board's phase (255), which no team of the final ranking reached.
+            Objectif qualification = Objectifs_SVC.RechercherObjectifEnFonctionDesparametres(105, 1);
+            qualification.Objectif_coach = 5;
+            qualification.OrdrePhaseObjectifCoach = byte.MaxValue;
+            Objectifs_SVC.UpdateUnObjectif(qualification);
+            long log = CarriereTests.TailleDuLog();
             Person coach = Persons_SVC.RechercherCoachParEquipe(Carriere.IdClub);
             float reputation = coach.HomeReputation;
             double supporters = Satisfaction_SVC.GetSatisfactionSupporterByIdEquipe(Carriere.IdClub);
@@ -52,6 +58,9 @@ namespace LibSVC.Tests
             Assert.True(coach.HomeReputation > reputation);
             Assert.True(JoueursTests.Lire("SELECT home_reputation FROM DYN_person WHERE id_person=@id", new { id = coach.IdPerson }) > (long)reputation);
             Assert.True(Satisfaction_SVC.GetSatisfactionSupporterByIdEquipe(Carriere.IdClub) > supporters);
+            // That objective is graded as missed, with no exception.
+            Assert.DoesNotContain(CarriereTests.ExceptionsDuLog(log), l => l.Contains("Objectifs_SVC"));
+            Assert.InRange(Objectifs_SVC.RechercherObjectifEnFonctionDesparametres(105, 1).Note_satisfaction, 1, 9);
             // With the same "top 4" goal, second place grades better than third.
             Assert.True(Objectifs_SVC.RechercherObjectifEnFonctionDesparametres(102, 1).Note_satisfaction > Objectifs_SVC.RechercherObjectifEnFonctionDesparametres(103, 1).Note_satisfaction);
         }
