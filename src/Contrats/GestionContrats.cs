@@ -348,6 +348,12 @@ namespace LibSVC.Contrats
                 LibMETIER.Persons.Person person = LibSVC.Persons.Persons_SVC.GetPersonById(idc);
                 string sexe = Design_SVC.RechercherStringSexe(person.Sexe);
                 int ancienne_equipe = person.EquipeId;
+                // An offer from a club that has since signed another coach is withdrawn unsigned: a club has one head coach.
+                foreach (ContratChoixCoachClub caduque in contrats.Where(u => u.Equipe.CoachId != 0 && u.Equipe.CoachId != idc).ToList())
+                {
+                    Contrats_SVC.supprimerContratPending(caduque.Contrat);
+                    contrats.Remove(caduque);
+                }
                 // The sort is stable, so the earliest offer wins a tie, as in the national choice.
                 ContratChoixCoachClub choisi = contrats.Where(u => u.Calcul > 0 && (u.Refus == 0 || u.InteretGlobal >= 50)).OrderByDescending(u => u.Calcul).FirstOrDefault();
 
@@ -363,6 +369,13 @@ namespace LibSVC.Contrats
                     {
                         Contrats_SVC.AccepterContratCoachNonLibre(idc, choisi);
                         type_email = 5039;
+                    }
+                    // The club has its coach: its offer to the user, if any, is withdrawn with its mail.
+                    ContratPerson offreAuCoach = Contrats_SVC.rechercherContratsPendingsPersonneEquipe(Partie_Memoire.Coach_id, choisi.Equipe.IdEquipe);
+                    if (type_email > 0 && offreAuCoach != null)
+                    {
+                        Contrats_SVC.supprimerContratPending(offreAuCoach);
+                        Messagerie_SVC.SupprimerEmailsParType(0x2711, offreAuCoach.Id.ToString());
                     }
 
                     if (type_email > 0 && choisi.Equipe.IdEquipe == Partie_Memoire.Equipe_id)

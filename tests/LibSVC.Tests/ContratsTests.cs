@@ -180,6 +180,56 @@ namespace LibSVC.Tests
             Assert.Contains(Messagerie_SVC.RechercherEmailsBloquantsSansInteractionParType(10001), m => m.InfoComplet == offre.Id.ToString());
         }
 
+        [Fact]
+        public void J27_LUtilisateurAccepteLOffreDuClubLeCoachLibreNySignePlus()
+        {
+            ContratPerson offre = OffresDuClubSansCoachALUtilisateurEtACoachLibre();
+            Person moi = Persons_SVC.GetPersonById(Partie_Memoire.Coach_id), autre = Persons_SVC.GetPersonById(189);
+            EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(Carriere.IdClub);
+            Contrats_SVC.AccepterContratCoachLibre(moi, club, offre);
+            Evenements_SVC.GererJourSuivant(null, Evenement.rechercherEvenementsParArgIdEtFonction("choisir_contrat_coach", 189).Single());
+
+            Assert.Equal(moi.IdPerson, club.CoachId);
+            Assert.Equal(0, autre.EquipeId);
+            Assert.Null(Contrats_SVC.rechercherContratsPendingsPersonneEquipe(189, Carriere.IdClub));
+            Assert.Single(Persons_SVC.GetAllPersons(), p => p.ContratClub != null && p.ContratClub.Id_equipe == Carriere.IdClub && p.ContratClub.Job == JobType.Coach);
+        }
+
+        [Fact]
+        public void J27_LeCoachLibreSigneLePremierLOffreALUtilisateurEstRetiree()
+        {
+            ContratPerson offre = OffresDuClubSansCoachALUtilisateurEtACoachLibre();
+            EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(Carriere.IdClub);
+            Evenements_SVC.GererJourSuivant(null, Evenement.rechercherEvenementsParArgIdEtFonction("choisir_contrat_coach", 189).Single());
+
+            Assert.Equal(189, club.CoachId);
+            Assert.Null(Contrats_SVC.RechercherContratPersonParId(offre.Id));
+            Assert.DoesNotContain(Messagerie_SVC.RechercherEmailsBloquantsSansInteractionParType(10001), m => m.InfoComplet == offre.Id.ToString());
+            Assert.Single(Persons_SVC.GetAllPersons(), p => p.ContratClub != null && p.ContratClub.Id_equipe == Carriere.IdClub && p.ContratClub.Job == JobType.Coach);
+        }
+
+        /// <summary>
+        /// The user resigns; his club, without a coach, offers the job to the free coach 189 (as its daily search does), then
+        /// answers the user's application with an offer by mail 10001: returns that offer.
+        /// </summary>
+        private static ContratPerson OffresDuClubSansCoachALUtilisateurEtACoachLibre()
+        {
+            Carriere.Demarree();
+            Person moi = Persons_SVC.GetPersonById(Partie_Memoire.Coach_id);
+            EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(Carriere.IdClub);
+            Persons_SVC.demissionCoach(moi, Carriere.IdClub);
+            Persons_SVC.GetPersonById(189).Valeur = SalaireDuCoach(club);
+            GestionContrats.EnvoyerContratCoach(SalaireDuCoach(club), 189, Carriere.IdClub);
+            moi.Valeur = SalaireDuCoach(club) * 0.8;
+            Evenements_SVC.AjouterEvenement(0, Partie_Memoire.DateActuelle, new EnvoyerPostulation(), moi.IdPerson, Carriere.IdClub, 0);
+            Evenements_SVC.GererJourSuivant(null, Evenement.rechercherEvenementsParArgIdEtFonction("envoyer_postulation", moi.IdPerson).Single());
+
+            ContratPerson offre = Contrats_SVC.rechercherContratsPendingsPersonneEquipe(moi.IdPerson, Carriere.IdClub);
+            Assert.NotNull(Contrats_SVC.rechercherContratsPendingsPersonneEquipe(189, Carriere.IdClub));
+            Assert.Contains(Messagerie_SVC.RechercherEmailsBloquantsSansInteractionParType(10001), m => m.InfoComplet == offre.Id.ToString());
+            return offre;
+        }
+
         private static double SalaireDuCoach(EquipeClub club)
         {
             return Math.Max(club.MasseSalariale / 144.0, (club.MasseSalariale - 12L * Budgets_SVC.RechercherSalaireParEquipe(club.IdEquipe, false, false)) / 12.0);
