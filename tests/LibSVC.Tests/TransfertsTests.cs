@@ -9,6 +9,7 @@ using LibSVC.Equipes;
 using LibSVC.Equipes.Clubs;
 using LibSVC.Evenements;
 using LibSVC.Joueurs;
+using LibSVC.Messageries;
 using LibSVC.Partie;
 using Xunit;
 
@@ -54,6 +55,7 @@ namespace LibSVC.Tests
         {
             Carriere.Demarree();
             Joueur joueur = JoueurDe(106);
+            ContratJoueur contrat = Contrats_SVC.RechercherContratJoueurEnCours(joueur.Id);
             DateTime retour = Partie_Memoire.DateActuelle.AddDays(2);
             var pret = new Pret { Id_Joueur = joueur.Id, IdtEmission = Carriere.IdClub, IdtReception = 106, Date = retour };
             Pret_SVC.InsertOrUpdate(pret);
@@ -66,12 +68,17 @@ namespace LibSVC.Tests
             Assert.Equal(106, Pret_SVC.GetEquipeQuiPrete(joueur.Id));
             Assert.Equal(Carriere.IdClub, Contrats_SVC.RechercherContratJoueurEnCours(joueur.Id).Id_equipe);
 
-            // On the return date the contract signed for later starts: the loan ends and he is back.
+            // On the return date the contract signed for later starts: the loan ends (mail 38, not the contract's end, 5009)
+            // and he is back under his own contract.
             while (Partie_Memoire.DateActuelle <= retour)
                 Partie_SVC.SimulerUnJourWorker(null, null);
             Assert.Equal(106, joueur.EtatCivil.IdEquipe);
             Assert.Contains(joueur.Id, EquipesClubs_SVC.RechercherEquipeParId(106).ListeJoueurs);
             Assert.Null(Pret_SVC.RechercherPretDuJoueur(joueur.Id));
+            Assert.Equal(106, Contrats_SVC.RechercherContratJoueurEnCours(joueur.Id).Id_equipe);
+            Assert.Equal(contrat.DateFinContrat, Contrats_SVC.RechercherContratJoueurEnCours(joueur.Id).DateFinContrat);
+            Assert.Contains(Messagerie_SVC.RechercherTousLesEmails(), m => m.TypeEmail == 38 && m.InfoComplet == joueur.Id.ToString());
+            Assert.DoesNotContain(Messagerie_SVC.RechercherTousLesEmails(), m => m.TypeEmail == 5009 && m.Info2 == joueur.Id);
         }
     }
 }

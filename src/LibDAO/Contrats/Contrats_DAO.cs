@@ -158,10 +158,10 @@ namespace LibDAO.Contrats
             return Joueurs("accepte=@en_vigueur AND augmentation_annuelle>0");
         }
 
-        /// <summary>Contracts in force that end on or before the given date.</summary>
+        /// <summary>Contracts in force that end on or before the given date, loan contracts left out (the loan's end closes them).</summary>
         public static List<ContratJoueur> RechercherContratsFinis(DateTime date)
         {
-            return Joueurs("accepte=@en_vigueur AND fin_annee>0 AND " + FIN + "<=@date", new { date });
+            return Joueurs("accepte=@en_vigueur AND fin_annee>0 AND " + FIN + "<=@date AND type_contrat<>@pret", new { date, pret = (byte)TypeContrat.Transfert });
         }
 
         /// <summary>Contracts in force of the team.</summary>
