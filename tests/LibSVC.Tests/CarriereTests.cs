@@ -180,13 +180,18 @@ namespace LibSVC.Tests
             Assert.Equal(90, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE competition_id=1 AND date>@finSaison", new { finSaison }));
             // The national teams' cup is played every year: the edition scheduled on the 2nd is 2025's.
             Assert.Equal(3, Valeur("SELECT COUNT(*) FROM DYN_classement_poules WHERE id_competition=10001 AND annee=2025"));
-            // The NBA draft on the last Thursday of June, simulated (the user holds no NBA team) and shown: declared
-            // players, the lottery's positions, 16 players drafted with their contracts; then the picks of the 4 next drafts.
+            // The NBA draft the day after the season's end, simulated (the user holds no NBA team) and shown: declared
+            // players, the lottery's positions, 16 players drafted with their paid contracts, still at their teams; then the
+            // picks of the 4 next drafts. The second round follows the regular season's records, worst first.
             string picks = "SELECT COUNT(*) FROM DYN_draft_pick p WHERE id_competition=44 AND annee=2025 AND position BETWEEN 1 AND 8 AND joueur_choisi>0";
-            Assert.Equal(new DateTime(2025, 6, 26), draftAffichee);
+            Assert.Equal(new DateTime(2025, 6, 28), draftAffichee);
             Assert.True(Valeur("SELECT COUNT(*) FROM DYN_draft_inscrit WHERE id_competition=44 AND annee=2025") >= 16);
-            Assert.Equal(new long[] { 16, 16, 64 }, new[] { Valeur(picks + " AND EXISTS (SELECT 1 FROM DYN_contrat c WHERE c.id_joueur=p.joueur_choisi AND c.id_equipe=p.idt AND c.statut=6)"),
-                Valeur(picks.Replace("COUNT(*)", "COUNT(DISTINCT joueur_choisi)")), Valeur("SELECT COUNT(*) FROM DYN_draft_pick WHERE id_competition=44 AND annee BETWEEN 2026 AND 2029") });
+            Assert.Equal(new long[] { 16, 16, 64, 0 }, new[] { Valeur(picks + " AND EXISTS (SELECT 1 FROM DYN_contrat c WHERE c.id_joueur=p.joueur_choisi AND c.id_equipe=p.idt AND c.statut=6 AND c.salaire>0)"
+                + " AND p.idt=(SELECT team_id FROM DYN_joueur WHERE joueur_id=p.joueur_choisi)"),
+                Valeur(picks.Replace("COUNT(*)", "COUNT(DISTINCT joueur_choisi)")), Valeur("SELECT COUNT(*) FROM DYN_draft_pick WHERE id_competition=44 AND annee BETWEEN 2026 AND 2029"),
+                Valeur("SELECT COUNT(*) FROM DYN_draft_pick p JOIN DYN_draft_pick q ON q.id_competition=44 AND q.annee=2025 AND q.tour=2 AND q.position>p.position"
+                    + " JOIN DYN_classement_conferences a ON a.idt=p.idt_origine AND a.id_phase=11 AND a.annee=2024 JOIN DYN_classement_conferences b ON b.idt=q.idt_origine AND b.id_phase=11 AND b.annee=2024"
+                    + " WHERE p.id_competition=44 AND p.annee=2025 AND p.tour=2 AND a.victoires>b.victoires") });
             // Supporters' and board's satisfaction stayed on their 0-100 scale.
             Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_satisfaction WHERE satisfaction_supporter NOT BETWEEN 0 AND 100 OR satisfaction_dirigeant NOT BETWEEN 0 AND 100"));
             // Each season has its own recruitment windows: one for the new season, one for the next.

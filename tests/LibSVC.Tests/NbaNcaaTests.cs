@@ -58,26 +58,44 @@ namespace LibSVC.Tests
             {
                 Competition ncaa = Competitions_SVC.RechercherCompetitionParId(71);
                 int phase = ncaa.Regles.ListePhases[0].Id;
-                // The first two rounds played as the day loop plays them.
-                List<CalendrierMatch> matchs = Calendrier_SVC.RechercherMatchParChampionnat(71).Where(m => m.IdPhase == phase && m.Journee <= 2).ToList();
-                Partie_Memoire.DateActuelle = matchs.Max(m => m.DateDuMatch).Date.AddDays(1);
-                simulation.routineThreadMatch(matchs.Select(m => new ParametresThreadSimulations(m)).ToList());
-
-                // Called as the final phase calls it, on the whole NCAA (conference -1).
-                short annee = LibSVC.Classements.Classements_SVC.GetLatestYearFromCompetitionOrYearStart(ncaa);
-                List<ClassementConferenceNCAA> rpi = Ncaa_SVC.CalculerLesRPI(LibSVC.Classements.Classements_SVC.RechercherLesClassementsConferencesOrderByPositionConfAsc(71, annee, -1, phase));
-                Assert.Equal(8, rpi.Count);
-                // RPI = 0.25 WP + 0.5 OWP + 0.25 OOWP, each from the games played, on one team.
+                Func<int, List<CalendrierMatch>> journee = n => Calendrier_SVC.RechercherMatchParChampionnat(71).Where(m => m.IdPhase == phase && m.Journee == n).ToList();
+                var matchs = new List<CalendrierMatch>();
+                // RPI = 0.25 WP + 0.5 OWP + 0.25 OOWP, each from the games played.
                 Func<int, List<int>> adversaires = e => matchs.Where(m => m.EquipeHome == e || m.EquipeAway == e).Select(m => m.EquipeHome == e ? m.EquipeAway : m.EquipeHome).ToList();
                 Func<int, double> wp = e => matchs.Count(m => Calendrier_SVC.RechercherResultatMatch(m.IdMatch) is int[] s && (s[0] > s[1] ? m.EquipeHome : m.EquipeAway) == e) / (double)adversaires(e).Count;
                 Func<int, double> owp = e => adversaires(e).Average(wp);
-                int equipe = rpi[0].IdEquipe;
-                Assert.Equal(0.25 * wp(equipe) + 0.5 * owp(equipe) + 0.25 * adversaires(equipe).Average(owp), rpi[0].Rpi, 6);
+                short annee = LibSVC.Classements.Classements_SVC.GetLatestYearFromCompetitionOrYearStart(ncaa);
+                List<ClassementConferenceNCAA> rpi;
+                double[][] parts;
+                int j = 0;
+                // Rounds are played as the day loop plays them until the three parts are independent over the teams,
+                // so that no other weights give every team's RPI.
+                do
+                {
+                    List<CalendrierMatch> tour = journee(++j);
+                    Partie_Memoire.DateActuelle = tour.Max(m => m.DateDuMatch).Date.AddDays(1);
+                    simulation.routineThreadMatch(tour.Select(m => new ParametresThreadSimulations(m)).ToList());
+                    matchs.AddRange(tour);
+                    // Called as the final phase calls it, on the whole NCAA (conference -1).
+                    rpi = Ncaa_SVC.CalculerLesRPI(LibSVC.Classements.Classements_SVC.RechercherLesClassementsConferencesOrderByPositionConfAsc(71, annee, -1, phase));
+                    parts = rpi.Select(l => new[] { wp(l.IdEquipe), owp(l.IdEquipe), adversaires(l.IdEquipe).Average(owp) }).ToArray();
+                }
+                while (Gram(parts) < 1e-6);
+                Assert.Equal(8, rpi.Count);
+                for (int i = 0; i < rpi.Count; i++)
+                    Assert.Equal(0.25 * parts[i][0] + 0.5 * parts[i][1] + 0.25 * parts[i][2], rpi[i].Rpi, 6);
             }
             finally
             {
                 CalendrierTests.Recharger();
             }
+        }
+
+        /// <summary>Determinant of the Gram matrix of the columns: 0 when they are linearly dependent.</summary>
+        private static double Gram(double[][] lignes)
+        {
+            Func<int, int, double> g = (i, j) => lignes.Sum(l => l[i] * l[j]);
+            return g(0, 0) * (g(1, 1) * g(2, 2) - g(1, 2) * g(2, 1)) - g(0, 1) * (g(1, 0) * g(2, 2) - g(1, 2) * g(2, 0)) + g(0, 2) * (g(1, 0) * g(2, 1) - g(1, 1) * g(2, 0));
         }
 
         [Fact]

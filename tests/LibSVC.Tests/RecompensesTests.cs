@@ -2,10 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LibMEMOIRE.Partie;
+using LibMETIER.Calendrier;
 using LibMETIER.Competitions;
 using LibMETIER.Recompenses;
+using LibSVC.Calendriers;
 using LibSVC.Competitions;
 using LibSVC.Partie;
+using LibSVC.Persons;
 using LibSVC.Recompenses;
 using Xunit;
 
@@ -62,6 +65,17 @@ namespace LibSVC.Tests
                 Competition competition = Competitions_SVC.RechercherCompetitionParId(4);
                 List<int> course = RecompensesJoueur_SVC.InitialiserCalculDesRecompenses(competition).RechercherLesJoueursEnCourse(competition, 0, 3);
                 Assert.Equal(3, course.Distinct().Count());
+
+                // The coach of the season (award 150), over the season's fixtures and the standings so far: saved under
+                // its type, named, and his renown grows.
+                List<CalendrierMatch> saison = Calendrier_SVC.RechercherMatchParChampionnat(4);
+                Dictionary<int, float> renommees = saison.SelectMany(m => new[] { m.EquipeHome, m.EquipeAway }).Distinct()
+                    .Select(Persons_SVC.RechercherCoachParEquipe).Where(c => c != null).ToDictionary(c => c.IdPerson, c => c.HomeReputation);
+                RecompensesCoachs_SVC.GenererRecompensesAnnee(competition, saison);
+                RecompenseIndividuelleCoach coach = RecompensesCoachs_SVC.RechercherToutesLesRecompenses(4, 3).Single();
+                Assert.Equal(150, coach.Type_recompense);
+                Assert.NotEmpty(Recompenses_SVC.RechercherLeNomDeLaRecompense(coach));
+                Assert.True(Persons_SVC.RechercherCoachParEquipe(coach.Id_equipe).HomeReputation > renommees[coach.Id_Coach]);
             }
             finally
             {

@@ -1,6 +1,7 @@
 ﻿using System;
 using System.Collections.Generic;
 using System.Linq;
+using LibCONSTANTES.Parties;
 using LibDAO.Competitions.Clubs;
 using LibDAO.Equipes.Clubs;
 using LibMEMOIRE.Joueurs;
@@ -52,7 +53,7 @@ namespace LibSVC.Competitions.Clubs
             {
                 DateTime date = Date_SVC.RecupererLaDate();
                 int premiereAnnee = date.Month >= 7 ? date.Year + 1 : date.Year;
-                if (DernierJeudiDeJuin(premiereAnnee) <= date.Date)
+                if (JourDeLaDraft(premiereAnnee) <= date.Date)
                     premiereAnnee++;
                 foreach (int idEquipe in EquipeClub_DAO.RechercherEquipeIdParChampionnat(id_competition))
                     for (int annee = premiereAnnee; annee < premiereAnnee + NB_DRAFTS_A_VENIR; annee++)
@@ -77,20 +78,20 @@ namespace LibSVC.Competitions.Clubs
             return NBA_DAO.RechercherPositionAuPremierTour(id_joueur, annee, id_competition);
         }
 
-        /// <summary>The draft is held on the last Thursday of June after the season; once past, the next year's.</summary>
+        /// <summary>
+        /// The draft is held the day after the season's end (DATE_FIN_SAISON), once the schooling years are over and the
+        /// players whose schooling ended are free; once past, the next year's.
+        /// </summary>
         public static DateTime RechercherLaDateDeLaProchaineDraft(Competition competition)
         {
             int annee = AnneeDeLaDraft(competition);
-            DateTime date = DernierJeudiDeJuin(annee);
-            return date < Partie_Memoire.DateActuelle.Date ? DernierJeudiDeJuin(annee + 1) : date;
+            DateTime date = JourDeLaDraft(annee);
+            return date < Partie_Memoire.DateActuelle.Date ? JourDeLaDraft(annee + 1) : date;
         }
 
-        private static DateTime DernierJeudiDeJuin(int annee)
+        private static DateTime JourDeLaDraft(int annee)
         {
-            DateTime date = new DateTime(annee, 6, 30);
-            while (date.DayOfWeek != DayOfWeek.Thursday)
-                date = date.AddDays(-1);
-            return date;
+            return new DateTime(annee, Partie_CONSTANTES.DATE_FIN_SAISON.Month, Partie_CONSTANTES.DATE_FIN_SAISON.Day).AddDays(1);
         }
 
         /// <summary>
@@ -145,15 +146,13 @@ namespace LibSVC.Competitions.Clubs
             return picks.OrderBy(u => u.tour).ThenBy(u => u.position).ToList();
         }
 
-        /// <summary>Teams of the league from the worst to the best of the season (final standings, else the current ones).</summary>
+        /// <summary>Teams of the league from the worst to the best record of the season (its first phase, the regular season).</summary>
         private static List<int> OrdreInverseDuClassement(Competition competition, short saison)
         {
-            List<ClassementFinal> classement = Classements_SVC.RechercherClassementFinalDepuisCompetition(competition.Id, saison);
-            if (classement.Count == 0)
-                classement = Classements_SVC.RechercherClassementFinalProvisoireDepuisCompetition(competition.Id, saison);
+            List<Classement> classement = Classements_SVC.RechercherTousLesClassementsDeLaPhase(competition.Regles.ListePhases[0], false, saison);
             List<int> equipes = EquipesClubs_SVC.RechercherEquipeParChampionnat(competition.Id).Select(u => u.IdEquipe).ToList();
-            // Only the league's teams draft (a provisional ranking may hold other ids).
-            List<int> ordre = classement.OrderByDescending(u => u.Position).Select(u => u.IdEquipe).Where(equipes.Contains).Distinct().ToList();
+            // Only the league's teams draft.
+            List<int> ordre = classement.OrderBy(u => (double)u.Victoires / Math.Max(1, u.Victoires + u.Defaites)).Select(u => u.IdEquipe).Where(equipes.Contains).Distinct().ToList();
             // Teams absent from the standings draft last, in random order.
             ordre.AddRange(equipes.Where(u => !ordre.Contains(u)).OrderBy(u => Partie_Memoire.random.Next()));
             return ordre;

@@ -180,16 +180,16 @@ INSERT INTO STA_phase_start_meeting_national_team (id_phase, journee, nb_days_be
 INSERT INTO STA_phase_end_meeting_national_team (id_phase, journee, nb_days_after, end_phase_all_teams) VALUES
 (18, 1, 1, 1);
 INSERT INTO STA_competition_informations_recompenses (id_competition, type_recompense_mvp_journee, type_repartition_mvp_journee, type5a_generer_journee, nombre5a_generer_journee, type_recompense_mvp_semaine, type_repartition_mvp_semaine, type5a_generer_semaine, nombre5a_generer_semaine, type_repartition_mvp_mois, type_recompense_jeune_mois, type_repartition_mvp_jeune_mois, type5a_generer_mois, nombre5a_generer_mois, type_recompense_mvp_phase, type_recompense_mvp_annee, type_repartition_mvp_annee, type_recompense_jeune_annee, type_repartition_mvp_jeune_annee, type_recompense_defenseur_annee, type_repartition_defenseur_annee, type_recompense6eme_homme_annee, type_repartition6eme_homme_annee, type_recompense_coach_annee, type5a_generer_annee, nombre5a_generer_annee, type5jeune_a_generer_annee, nombre5jeune_a_generer_annee, type_choix_jeune, age_max_jeune, ordre_phase_generer_recompenses_annuelles) VALUES
-(1, 76, 1, 1, 1, 88, 1, 1, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 0, 1, 3, 0, 0, 0, 22, 1),
-(2, 76, 1, 1, 1, 88, 1, 1, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 0, 1, 3, 0, 0, 0, 22, 255),
-(3, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 100, 0, 1, 0, 0, 0, 0, 0, 0, 0, 1, 1, 0, 0, 0, 22, 255),
-(4, 76, 1, 1, 1, 88, 1, 1, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 0, 1, 3, 0, 0, 0, 22, 255),
-(5, 76, 1, 1, 1, 88, 1, 1, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 0, 1, 3, 0, 0, 0, 22, 255),
-(10, 76, 1, 1, 1, 88, 1, 1, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 0, 1, 3, 0, 0, 0, 22, 1),
-(20, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 100, 0, 1, 0, 0, 0, 0, 0, 0, 0, 1, 1, 0, 0, 0, 22, 1),
-(44, 76, 1, 1, 1, 88, 1, 1, 1, 1, 57, 1, 0, 0, 100, 0, 2, 2, 1, 6, 1, 5, 1, 0, 1, 3, 0, 0, 1, 22, 1),
-(71, 76, 1, 1, 1, 88, 1, 1, 1, 1, 58, 1, 0, 0, 100, 0, 2, 1, 1, 6, 1, 5, 1, 0, 1, 3, 0, 0, 0, 22, 1),
-(10001, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 100, 0, 1, 0, 0, 0, 0, 0, 0, 0, 1, 1, 0, 0, 0, 22, 1);
+(1, 76, 1, 1, 1, 88, 1, 1, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 150, 1, 3, 0, 0, 0, 22, 1),
+(2, 76, 1, 1, 1, 88, 1, 1, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 150, 1, 3, 0, 0, 0, 22, 255),
+(3, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 100, 0, 1, 0, 0, 0, 0, 0, 0, 150, 1, 1, 0, 0, 0, 22, 255),
+(4, 76, 1, 1, 1, 88, 1, 1, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 150, 1, 3, 0, 0, 0, 22, 255),
+(5, 76, 1, 1, 1, 88, 1, 1, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 150, 1, 3, 0, 0, 0, 22, 255),
+(10, 76, 1, 1, 1, 88, 1, 1, 1, 1, 58, 1, 0, 0, 100, 0, 1, 1, 1, 6, 1, 5, 1, 150, 1, 3, 0, 0, 0, 22, 1),
+(20, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 100, 0, 1, 0, 0, 0, 0, 0, 0, 150, 1, 1, 0, 0, 0, 22, 1),
+(44, 76, 1, 1, 1, 88, 1, 1, 1, 1, 57, 1, 0, 0, 100, 0, 2, 2, 1, 6, 1, 5, 1, 150, 1, 3, 0, 0, 1, 22, 1),
+(71, 76, 1, 1, 1, 88, 1, 1, 1, 1, 58, 1, 0, 0, 100, 0, 2, 1, 1, 6, 1, 5, 1, 150, 1, 3, 0, 0, 0, 22, 1),
+(10001, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 100, 0, 1, 0, 0, 0, 0, 0, 0, 150, 1, 1, 0, 0, 0, 22, 1);
 INSERT INTO DYN_conference_championnat (id, id_competition, nom, has_playoffs, nombre_equipes_playoffs) VALUES
 (1, 44, 'Eastern Conference', 1, 4),
 (2, 44, 'Western Conference', 1, 4),
@@ -4605,7 +4605,23 @@ INSERT INTO STA_nba_rookie_scale (position, annee_contrat, salaire) VALUES
 (4, 1, 4000000),
 (4, 2, 4200000),
 (4, 3, 4400000),
-(4, 4, 4600000);
+(4, 4, 4600000),
+(5, 1, 3400000),
+(5, 2, 3570000),
+(5, 3, 3740000),
+(5, 4, 3910000),
+(6, 1, 2900000),
+(6, 2, 3045000),
+(6, 3, 3190000),
+(6, 4, 3335000),
+(7, 1, 2500000),
+(7, 2, 2625000),
+(7, 3, 2750000),
+(7, 4, 2875000),
+(8, 1, 2200000),
+(8, 2, 2310000),
+(8, 3, 2420000),
+(8, 4, 2530000);
 INSERT INTO STA_periode_recrutement_theorique (id, id_competition, type_date_debut_negociations, date_debut_negociations, type_date_debut_signature, date_debut_signature, type_date_fin, date_fin, limites_contrats, types_contrats_sans_limites, limite_nb_joueurs, renouvellement, limite_nb_joueurs_etrangers, trades, type_periode) VALUES
 (1, 1, 0, '01;07', 0, '01;07', 0, '28;02', '', '', 255, 1, 255, 0, 0),
 (2, 2, 0, '01;07', 0, '01;07', 0, '28;02', '', '', 255, 1, 255, 0, 0),
