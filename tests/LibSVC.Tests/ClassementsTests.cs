@@ -69,6 +69,42 @@ namespace LibSVC.Tests
             }
         }
 
+        [Fact]
+        public void J12_LeBilanDeConferenceNBANeCompteQueLesMatchsDeLaSaison()
+        {
+            CalendrierTests.CarriereAvecCalendrier();
+            try
+            {
+                const int Nba = 44;
+                PhaseCompetition phase = Competitions_SVC.RechercherCompetitionParId(Nba).Regles.ListePhases[0];
+                short annee = Classements_SVC.GetLatestYearFromCompetitionOrYearStart(Nba);
+                List<ClassementConference> lignes = Classements_SVC.RechercherLesClassementsConferencesOrderByPositionConfAsc(Nba, annee, -1, phase.Id);
+                List<CalendrierMatch> tour = Calendrier_SVC.RechercherMatchParChampionnat(Nba).Where(m => m.IdPhase == phase.Id && m.Journee == 1).ToList();
+                // Last season's game between two teams of a conference, played and archived as the season's end archives it.
+                int equipe = tour[0].EquipeHome;
+                short conference = lignes.Single(c => c.IdEquipe == equipe).Conference;
+                var ancien = new CalendrierMatch(Nba, equipe, lignes.First(c => c.Conference == conference && c.IdEquipe != equipe).IdEquipe, tour[0].IdSalle,
+                    tour[0].DateDuMatch.AddYears(-1), tour[0].Pays_id, 0, 0, tour[0].Type_competition, 1, 0, phase.Id);
+                Calendrier_SVC.PersisterUnMatch(ancien);
+                LibDAO.Matchs.Matchs_DAO.InsererResultat(new ResultatMatch(ancien.IdMatch, 100, 90, 0, 10, 0, new List<ScoreQT>()));
+                Calendrier_SVC.ArchiverMatch(ancien.IdMatch, false);
+
+                // The first round of this season as the day loop plays it: each team's conference record holds its games of it only.
+                Partie_Memoire.DateActuelle = tour.Max(m => m.DateDuMatch).Date.AddDays(1);
+                simulation.routineThreadMatch(tour.Select(m => new ParametresThreadSimulations(m)).ToList());
+                foreach (ClassementConference ligne in Classements_SVC.RechercherLesClassementsConferencesOrderByPositionConfAsc(Nba, annee, -1, phase.Id))
+                {
+                    int dansLaConference = tour.Count(m => (m.EquipeHome == ligne.IdEquipe || m.EquipeAway == ligne.IdEquipe)
+                        && lignes.Single(c => c.IdEquipe == m.EquipeHome).Conference == lignes.Single(c => c.IdEquipe == m.EquipeAway).Conference);
+                    Assert.True(dansLaConference == ligne.VictoiresConference + ligne.DefaitesConference, ligne.IdEquipe + ": " + ligne.VictoiresConference + "-" + ligne.DefaitesConference + " for " + dansLaConference + " games");
+                }
+            }
+            finally
+            {
+                CalendrierTests.Recharger();
+            }
+        }
+
         private static int Vainqueur(CalendrierMatch m)
         {
             int[] score = Calendrier_SVC.RechercherResultatMatch(m.IdMatch);

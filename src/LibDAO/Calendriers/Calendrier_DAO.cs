@@ -424,10 +424,10 @@ namespace LibDAO.Calendriers
             return new[] { bilan[0], bilan[2], bilan[1] };
         }
 
-        /// <summary>{wins, defeats, draws} against teams of the conference (DYN_conference_equipe, DYN_division_championnat).</summary>
+        /// <summary>{wins, defeats, draws} of the season (games not archived) against teams of the conference (DYN_conference_equipe, DYN_division_championnat).</summary>
         public static int[] RechercherResultatsMatchsConference(int id_competition, int id_equipe, int id_phase, int conference)
         {
-            return Bilan(id_equipe, Matchs("competition_id=@idl AND id_phase=@id_phase AND" + Equipe +
+            return Bilan(id_equipe, Matchs("competition_id=@idl AND id_phase=@id_phase AND archive=0 AND" + Equipe +
                 "AND (CASE WHEN equipe_home=@idt THEN equipe_away ELSE equipe_home END) IN (SELECT ce.id_equipe FROM DYN_conference_equipe ce JOIN DYN_division_championnat d ON d.id=ce.division WHERE ce.id_competition=@idl AND d.id_conference=@conf)",
                 new { idl = id_competition, id_phase, idt = id_equipe, conf = conference }));
         }

@@ -115,7 +115,7 @@ namespace LibDAO.Classements
             c.Id = Requete.Inserer("INSERT INTO " + Final + " (id_competition, idt, annee, position, phase_elimination, victoires, defaites) VALUES (@idl, @idt, @annee, @position, @phase, @victoires, @defaites)", p);
         }
 
-        /// <summary>One more win or defeat; in a conference table, the conference record is counted again from the phase's results.</summary>
+        /// <summary>One more win or defeat; in a conference table, the conference record is counted again from the phase's results of the season.</summary>
         private static void Resultat(string table, int id_equipe, Competition competition, int id_phase, short annee, bool victoire)
         {
             Requete.Modifier("UPDATE " + table + " SET " + (victoire ? "victoires=victoires+1" : "defaites=defaites+1") + ", points=points+@points" + Ligne,
