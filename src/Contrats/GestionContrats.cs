@@ -348,8 +348,8 @@ namespace LibSVC.Contrats
                 LibMETIER.Persons.Person person = LibSVC.Persons.Persons_SVC.GetPersonById(idc);
                 string sexe = Design_SVC.RechercherStringSexe(person.Sexe);
                 int ancienne_equipe = person.EquipeId;
-                // An offer from a club that has since signed another coach is withdrawn unsigned: a club has one head coach.
-                foreach (ContratChoixCoachClub caduque in contrats.Where(u => u.Equipe.CoachId != 0 && u.Equipe.CoachId != idc).ToList())
+                // A head-coach offer from a club that has since signed another coach is withdrawn unsigned: a club has one head coach.
+                foreach (ContratChoixCoachClub caduque in contrats.Where(u => u.Contrat.Job == LibMETIER.Humains.JobType.Coach && u.Equipe.CoachId != 0 && u.Equipe.CoachId != idc).ToList())
                 {
                     Contrats_SVC.supprimerContratPending(caduque.Contrat);
                     contrats.Remove(caduque);
@@ -370,9 +370,9 @@ namespace LibSVC.Contrats
                         Contrats_SVC.AccepterContratCoachNonLibre(idc, choisi);
                         type_email = 5039;
                     }
-                    // The club has its coach: its offer to the user, if any, is withdrawn with its mail.
+                    // The club has its head coach: its offer to the user, if any, is withdrawn with its mail.
                     ContratPerson offreAuCoach = Contrats_SVC.rechercherContratsPendingsPersonneEquipe(Partie_Memoire.Coach_id, choisi.Equipe.IdEquipe);
-                    if (type_email > 0 && offreAuCoach != null)
+                    if (type_email > 0 && choisi.Contrat.Job == LibMETIER.Humains.JobType.Coach && offreAuCoach != null)
                     {
                         Contrats_SVC.supprimerContratPending(offreAuCoach);
                         Messagerie_SVC.SupprimerEmailsParType(0x2711, offreAuCoach.Id.ToString());
