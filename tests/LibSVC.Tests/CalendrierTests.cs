@@ -5,9 +5,11 @@ using LibMEMOIRE.Options;
 using LibMEMOIRE.Partie;
 using LibMETIER.Calendrier;
 using LibMETIER.Competitions;
+using LibMETIER.Equipes.Clubs;
 using LibMETIER.Evenements;
 using LibSVC.Calendriers;
 using LibSVC.Competitions;
+using LibSVC.Equipes;
 using LibSVC.Evenements;
 using LibSVC.Messageries;
 using LibSVC.Partie;
@@ -81,6 +83,31 @@ namespace LibSVC.Tests
                 DateTime dernier = Calendrier_SVC.RechercherMatchParChampionnat(ProA).Max(m => m.DateDuMatch);
                 IEvenement fin = Assert.Single(Evenement.rechercherEvenementsParArgId12EtFonction("fin_phase", ProA, Competitions_SVC.RechercherCompetitionParId(ProA).Regles.ListePhases[0].Id));
                 Assert.True(fin.Date > dernier && fin.Date <= dernier.AddDays(4), "fin_phase " + fin.Date + " after " + dernier);
+            }
+            finally
+            {
+                Recharger();
+            }
+        }
+
+        [Fact]
+        public void J10_ApresLaDeriveDUneSaisonDeRenommeeChaqueEquipeNcaaGardeSesMatchs()
+        {
+            Carriere.Demarree();
+            try
+            {
+                // The programs' league renown moved as a season of results moved it in a run (-17.4 to +11.1), as the
+                // next season's schedule reads it: the draw still gives every team its 12 non-conference and 3
+                // conference games.
+                Competition ncaa = Competitions_SVC.RechercherCompetitionParId(71);
+                List<EquipeClub> equipes = EquipesClubs_SVC.RechercherEquipeParChampionnat(71).OrderBy(e => e.IdEquipe).ToList();
+                float[] derive = { 11.1f, 6f, 0.5f, -0.1f, -4.3f, -17.4f, -7.3f, -0.5f };
+                for (int i = 0; i < equipes.Count; i++)
+                    equipes[i].RenomeeNationale += derive[i];
+                ncaa.Regles.ListePhases[0].CreerCalendrierPhase(ncaa);
+                var matchs = Calendrier_SVC.RechercherMatchParChampionnat(71);
+                Assert.All(equipes, e => Assert.True(matchs.Count(m => m.EquipeHome == e.IdEquipe || m.EquipeAway == e.IdEquipe) == 12 + 3,
+                    "team " + e.IdEquipe + " (renown " + e.RenomeeNationale + "): " + matchs.Count(m => m.EquipeHome == e.IdEquipe || m.EquipeAway == e.IdEquipe) + " games"));
             }
             finally
             {

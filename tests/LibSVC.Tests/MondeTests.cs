@@ -53,7 +53,7 @@ namespace LibSVC.Tests
 
         [Fact]
         // A college has no split of its own: the highest default split its league renown reaches applies
-        // (Durham, 60: tier 50, 5000 a place and 40000 of staff).
+        // (Durham, 85: tier 75, 8000 a place and 60000 of staff).
         public void J36_LeBudgetDeFinDeSaisonDUnCollegeSuitLePalierDeSaRenommee()
         {
             Carriere.Demarree();
@@ -61,8 +61,8 @@ namespace LibSVC.Tests
             var budget = Budget_DAO.RechercheObjetBudgetByIdEquipe(7101);
             int nouveau = Budgets_SVC.EvolutionBudgetFinSaisonByEquipeJeunes(equipe, budget, null, Competitions_SVC.RechercherCompetitionParId(71),
                 Budgets_SVC.RechercherLesRepartitionBudgetJeuneParCompetition(71));
-            Assert.Equal(40000, budget.Masse_salariale);
-            Assert.True(nouveau >= 40000 && (nouveau - 40000) % 5000 == 0);
+            Assert.Equal(60000, budget.Masse_salariale);
+            Assert.True(nouveau >= 60000 && (nouveau - 60000) % 8000 == 0);
         }
     }
 }
