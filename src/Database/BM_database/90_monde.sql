@@ -237,14 +237,14 @@ INSERT INTO DYN_equipe (id_equipe, nom_equipe, nom_court_equipe, abrev_nom, abre
 (4406, 'San Francisco Bridges', 'San Francisco', 'SFB', 'sfb', 0, 2, 44, 2, 0, 1, 0, 0, 0, 110000000, 95000000, 95.0, 100.0, 'President of San Francisco', 107, 4406, 19000, -4179669, -1, 4403, 4407, 10.0, 10.0, 0, 1),
 (4407, 'Denver Peaks', 'Denver', 'DEN', 'den', 0, 2, 44, 2, 0, 1, 0, 0, 0, 110000000, 95000000, 90.0, 95.0, 'President of Denver', 108, 4407, 19000, -14176672, -1, 4404, 4406, 10.0, 10.0, 0, 1),
 (4408, 'Dallas Riders', 'Dallas', 'DAL', 'dal', 0, 2, 44, 2, 0, 1, 0, 0, 0, 110000000, 95000000, 90.0, 95.0, 'President of Dallas', 109, 4408, 19000, -812014, -1, 4406, 4402, 10.0, 10.0, 0, 1),
-(7101, 'Durham Devils', 'Durham', 'DUR', 'dur', 0, 2, 71, 3, 0, 2, 0, 0, 23, 6000000, 0, 50.0, 85.0, 'President of Durham', 110, 7101, 9000, -7453523, -1, 7106, 7104, 10.0, 10.0, 0, 1),
-(7102, 'Lexington Wildcats', 'Lexington', 'LEX', 'lex', 0, 2, 71, 3, 0, 2, 0, 0, 23, 6000000, 0, 50.0, 85.0, 'President of Lexington', 111, 7102, 9000, -13877680, -1, 7108, 7104, 10.0, 10.0, 0, 1),
-(7103, 'Storrs Huskies', 'Storrs', 'STO', 'sto', 0, 2, 71, 3, 0, 2, 0, 0, 23, 5800000, 0, 45.0, 85.0, 'President of Storrs', 112, 7103, 9000, -15294331, -1, 7106, 7108, 10.0, 10.0, 0, 1),
-(7104, 'Chapel Hill Heels', 'Chapel Hill', 'CHH', 'chh', 0, 2, 71, 3, 0, 2, 0, 0, 23, 6000000, 0, 50.0, 85.0, 'President of Chapel Hill', 113, 7104, 9000, -2927616, -1, 7106, 7108, 10.0, 10.0, 0, 1),
-(7105, 'Lawrence Hawks', 'Lawrence', 'LAW', 'law', 0, 2, 71, 4, 0, 2, 0, 0, 23, 5800000, 0, 45.0, 85.0, 'President of Lawrence', 114, 7105, 9000, -8418163, -1, 7106, 7102, 10.0, 10.0, 0, 1),
-(7106, 'Tucson Cats', 'Tucson', 'TUC', 'tuc', 0, 2, 71, 4, 0, 2, 0, 0, 23, 5800000, 0, 45.0, 85.0, 'President of Tucson', 115, 7106, 9000, -16777216, -1, 7104, 7105, 10.0, 10.0, 0, 1),
-(7107, 'Spokane Bulldogs', 'Spokane', 'SPO', 'spo', 0, 2, 71, 4, 0, 2, 0, 0, 23, 5600000, 0, 40.0, 85.0, 'President of Spokane', 116, 7107, 9000, -14730605, -1, 7108, 7102, 10.0, 10.0, 0, 1),
-(7108, 'Austin Longhorns', 'Austin', 'AUS', 'aus', 0, 2, 71, 4, 0, 2, 0, 0, 23, 5600000, 0, 40.0, 85.0, 'President of Austin', 117, 7108, 9000, -4179669, -1, 7106, 7102, 10.0, 10.0, 0, 1);
+(7101, 'Durham Devils', 'Durham', 'DUR', 'dur', 0, 2, 71, 3, 0, 2, 0, 0, 23, 6000000, 0, 50.0, 85.0, 'President of Durham', 110, 7101, 9000, -7453523, -1, 7102, 7103, 10.0, 10.0, 0, 1),
+(7102, 'Lexington Wildcats', 'Lexington', 'LEX', 'lex', 0, 2, 71, 3, 0, 2, 0, 0, 23, 6000000, 0, 50.0, 85.0, 'President of Lexington', 111, 7102, 9000, -13877680, -1, 7101, 7104, 10.0, 10.0, 0, 1),
+(7103, 'Storrs Huskies', 'Storrs', 'STO', 'sto', 0, 2, 71, 3, 0, 2, 0, 0, 23, 5800000, 0, 45.0, 85.0, 'President of Storrs', 112, 7103, 9000, -15294331, -1, 7104, 7101, 10.0, 10.0, 0, 1),
+(7104, 'Chapel Hill Heels', 'Chapel Hill', 'CHH', 'chh', 0, 2, 71, 3, 0, 2, 0, 0, 23, 6000000, 0, 50.0, 85.0, 'President of Chapel Hill', 113, 7104, 9000, -2927616, -1, 7103, 7102, 10.0, 10.0, 0, 1),
+(7105, 'Lawrence Hawks', 'Lawrence', 'LAW', 'law', 0, 2, 71, 4, 0, 2, 0, 0, 23, 5800000, 0, 45.0, 85.0, 'President of Lawrence', 114, 7105, 9000, -8418163, -1, 7106, 7107, 10.0, 10.0, 0, 1),
+(7106, 'Tucson Cats', 'Tucson', 'TUC', 'tuc', 0, 2, 71, 4, 0, 2, 0, 0, 23, 5800000, 0, 45.0, 85.0, 'President of Tucson', 115, 7106, 9000, -16777216, -1, 7105, 7108, 10.0, 10.0, 0, 1),
+(7107, 'Spokane Bulldogs', 'Spokane', 'SPO', 'spo', 0, 2, 71, 4, 0, 2, 0, 0, 23, 5600000, 0, 40.0, 85.0, 'President of Spokane', 116, 7107, 9000, -14730605, -1, 7108, 7105, 10.0, 10.0, 0, 1),
+(7108, 'Austin Longhorns', 'Austin', 'AUS', 'aus', 0, 2, 71, 4, 0, 2, 0, 0, 23, 5600000, 0, 40.0, 85.0, 'President of Austin', 117, 7108, 9000, -4179669, -1, 7107, 7106, 10.0, 10.0, 0, 1);
 INSERT INTO DYN_salle (id_salle, id_equipe, nom_salle, propriete_salle, affluence_salle, recettes_salle, id_ville, capacite) VALUES
 (101, 101, 'Paris Arena', '<salle><tribune nom="Nord" capacite="1600" prix="24" /><tribune nom="Sud" capacite="1600" prix="24" /><tribune nom="Est" capacite="2400" prix="36" /><tribune nom="Ouest" capacite="2400" prix="36" /></salle>', '<affluence />', '<recettes />', 201, 8000),
 (102, 102, 'Monaco Arena', '<salle><tribune nom="Nord" capacite="1640" prix="25" /><tribune nom="Sud" capacite="1640" prix="25" /><tribune nom="Est" capacite="2460" prix="37" /><tribune nom="Ouest" capacite="2460" prix="37" /></salle>', '<affluence />', '<recettes />', 203, 8200),
