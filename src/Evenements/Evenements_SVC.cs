@@ -139,6 +139,8 @@ namespace LibSVC.Evenements
                 DateTime date = Partie_Memoire.DateActuelle.AddDays(1);
                 foreach (var competition in competitions)
                 {
+                    // The season starts from the first phase (ViderLesAvancements emptied the last one's progress).
+                    Competitions_SVC.AjouterAvancementChampionnat(competition.Id, 0);
                     if (genereesEnFinDePhase.Contains(competition.Id))
                         continue;
                     if (Evenement.rechercherEvenementsParArgIdEtFonction("calendrier_competition", competition.Id).Any(e => e.Date >= Partie_Memoire.DateActuelle.Date))
