@@ -192,6 +192,11 @@ namespace LibSVC.Tests
                 Valeur("SELECT COUNT(*) FROM DYN_draft_pick p JOIN DYN_draft_pick q ON q.id_competition=44 AND q.annee=2025 AND q.tour=2 AND q.position>p.position"
                     + " JOIN DYN_classement_conferences a ON a.idt=p.idt_origine AND a.id_phase=11 AND a.annee=2024 JOIN DYN_classement_conferences b ON b.idt=q.idt_origine AND b.id_phase=11 AND b.annee=2024"
                     + " WHERE p.id_competition=44 AND p.annee=2025 AND p.tour=2 AND a.victoires>b.victoires") });
+            // Every competition starts the new season from its first phase, and the youth teams and colleges have their
+            // splits' budgets, the staff budget as wage bill.
+            Assert.Equal(Reference("SELECT COUNT(*) FROM DYN_avancement_championnat"), Valeur("SELECT COUNT(*) FROM DYN_avancement_championnat WHERE avancement=0"));
+            Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_equipe e JOIN DYN_budget b ON b.id_equipe=e.id_equipe WHERE e.type_recrutement=2"
+                + " AND (b.masse_salariale NOT IN (SELECT budget_staff FROM STA_repartition_budget_jeunes) OR e.masse_salariale<>b.masse_salariale)"));
             // Supporters' and board's satisfaction stayed on their 0-100 scale.
             Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_satisfaction WHERE satisfaction_supporter NOT BETWEEN 0 AND 100 OR satisfaction_dirigeant NOT BETWEEN 0 AND 100"));
             // Each season has its own recruitment windows: one for the new season, one for the next.

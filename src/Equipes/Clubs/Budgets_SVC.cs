@@ -238,7 +238,16 @@ namespace LibSVC.Equipes.Clubs
 
   public static void GererBudgetNextSaisonJeunes(EquipeClub equ, Budget budget, List<RepartitionBudgetJeunes> _repartitionsCompetition)
   {
-
+   try
+   {
+    // Budget_init and Masse_salariale come from the split (EvolutionBudgetFinSaisonByEquipeJeunes).
+    budget.Budget_actuel = budget.Budget_init;
+    MiseAJourDYNEquipeETDYNBudget(equ, budget);
+   }
+   catch (Exception e)
+   {
+    Monitoring.Exception(e, nomClasse + " > " + MethodInfoHelper.GetCurrentMethod(nameof(GererBudgetNextSaisonJeunes)), Partie_Memoire.DateActuelle);
+   }
   }
 
   public static void CreerLeBudgetAuDebutDeLaPartie(EquipeClub equipeClub)
