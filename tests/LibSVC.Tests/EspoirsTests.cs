@@ -58,6 +58,8 @@ namespace LibSVC.Tests
             Assert.NotEmpty(pros);
             Assert.NotEmpty(renvoyes);
             int messages = Lire("SELECT COUNT(*) FROM DYN_messagerie WHERE type IN (5014, 5015)").Single();
+            // One of those let go was the league's defender of the season.
+            Lire("INSERT INTO DYN_recompense_joueur (id_joueur, id_competition, type_recompense, annee) VALUES (@id, 4, 6, 2024)", new { id = renvoyes[0] });
 
             Espoirs_SVC.FairePasserLesEspoirsPros();
 
@@ -67,6 +69,8 @@ namespace LibSVC.Tests
             Assert.All(pros, id => Assert.Equal(new[] { 0, 0 }, Lire("SELECT statut, team_id FROM DYN_joueur WHERE joueur_id=@id", new { id }, 2)));
             Assert.All(renvoyes, id => Assert.Null(Joueurs_SVC.RechercherJoueurParId(id)));
             Assert.All(renvoyes, id => Assert.Empty(Lire("SELECT joueur_id FROM DYN_joueur WHERE joueur_id=@id", new { id })));
+            // His awards went with him: the league's list names each award it still holds.
+            Assert.All(Recompenses.Recompenses_SVC.RechercherToutesLesRecompensesDeLaCompetition(4, 2024), r => Assert.NotEmpty(Recompenses.Recompenses_SVC.RechercherLeNomDeLaRecompense(r)));
             // The user's club hears of each one.
             Assert.Equal(messages + partants.Count, Lire("SELECT COUNT(*) FROM DYN_messagerie WHERE type IN (5014, 5015)").Single());
         }

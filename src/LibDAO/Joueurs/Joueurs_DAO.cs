@@ -366,7 +366,8 @@ namespace LibDAO.Joueurs
                     "DELETE FROM DYN_contrat WHERE id_joueur=@id", "DELETE FROM DYN_transfert WHERE id_joueur=@id", "DELETE FROM DYN_pret WHERE id_joueur=@id",
                     "DELETE FROM DYN_langue_joueur WHERE id_joueur=@id", "DELETE FROM DYN_cursus_joueur WHERE id_joueur=@id",
                     "DELETE FROM DYN_blessure_historique WHERE id_joueur=@id", "DELETE FROM DYN_progression_joueur WHERE id_joueur=@id",
-                    "DELETE FROM DYN_rapport_scouting WHERE id_joueur=@id", "DELETE FROM DYN_affinite WHERE type_personne_qui_aime=1 AND id_personne_qui_aime=@id",
+                    "DELETE FROM DYN_rapport_scouting WHERE id_joueur=@id", "DELETE FROM DYN_recompense_joueur WHERE id_joueur=@id",
+                    "DELETE FROM DYN_affinite WHERE type_personne_qui_aime=1 AND id_personne_qui_aime=@id",
                     "DELETE FROM DYN_joueur WHERE joueur_id=@id"
                 })
                     Requete.Modifier(sql, new { id = id_joueur }, cnx);
