@@ -137,6 +137,8 @@ namespace LibSVC.Evenements
                     .SelectMany(p => p.ListSchedulesToGenerateAtTheEnd)
                     .Select(s => s.IdCompetitionToGenerate));
                 DateTime date = Partie_Memoire.DateActuelle.AddDays(1);
+                // Purged before the schedules run: a past return from holiday would keep the season's return from being queued.
+                AjouterEvenement(0, date, new LibSVC.Evenements.SupprimerEvenements());
                 foreach (var competition in competitions)
                 {
                     // The season starts from the first phase (ViderLesAvancements emptied the last one's progress).

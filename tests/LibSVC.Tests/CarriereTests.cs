@@ -178,6 +178,9 @@ namespace LibSVC.Tests
             Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_equipe e JOIN DYN_equipe p ON p.id_equipe=e.equipe_associee WHERE e.championnat_id=4 AND p.championnat_id<>1"));
             // The new season started on 1 July and made its schedules on the 2nd.
             Assert.Equal(90, Valeur("SELECT COUNT(*) FROM DYN_calendrier WHERE competition_id=1 AND date>@finSaison", new { finSaison }));
+            // Every club on holiday has its return queued before its first phase; no past return stands in its place.
+            Assert.Equal(0, Valeur("SELECT COUNT(*) FROM DYN_equipe WHERE en_vacances=1 AND championnat_id>0 AND id_equipe NOT IN"
+                + " (SELECT arg_id FROM DYN_evenement WHERE fonction='retourDeVacances' AND date_annee*10000+date_mois*100+date_jour>20250702)"));
             // The national teams' cup is played every year: the edition scheduled on the 2nd is 2025's.
             Assert.Equal(3, Valeur("SELECT COUNT(*) FROM DYN_classement_poules WHERE id_competition=10001 AND annee=2025"));
             // The NBA draft the day after the season's end, simulated (the user holds no NBA team) and shown: declared
