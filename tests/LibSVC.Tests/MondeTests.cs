@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using LibDAO.Equipes.Clubs;
 using LibMEMOIRE.Partie;
+using LibMETIER.Contrats.Recruitment;
 using LibMETIER.Equipes.Clubs;
 using LibMETIER.Joueurs;
 using LibSVC.Competitions;
@@ -8,6 +10,7 @@ using LibSVC.Contrats;
 using LibSVC.Contrats.ContratChoix;
 using LibSVC.Equipes;
 using LibSVC.Equipes.Clubs;
+using LibSVC.Equipes.Staffs;
 using LibSVC.Joueurs;
 using LibSVC.Joueurs.ManifestationInterets;
 using Xunit;
@@ -16,7 +19,7 @@ namespace LibSVC.Tests
 {
     /// <summary>
     /// The reference world on the code's scales: team renown 0-100 against the rules' thresholds, the recruitment
-    /// type of NBA and college teams, the youth budget tier reached by a team's renown.
+    /// type of NBA and college teams, the youth and college budgets against their staff's wages.
     /// </summary>
     [Collection("Carriere")]
     public class MondeTests
@@ -52,17 +55,21 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        // A college has no split of its own: the highest default split its league renown reaches applies
-        // (Durham, 85: tier 75, 8000 a place and 60000 of staff).
-        public void J36_LeBudgetDeFinDeSaisonDUnCollegeSuitLePalierDeSaRenommee()
+        // A youth team's or a college's next budget comes from its league's split (the NCAA has its own): it pays a
+        // season of its staff's wages.
+        public void J37_LeBudgetDeFinDeSaisonDesJeunesEtDesCollegesPaieUneSaisonDeLeurStaff()
         {
             Carriere.Demarree();
-            EquipeClub equipe = EquipesClubs_SVC.RechercherEquipeParId(7101);
-            var budget = Budget_DAO.RechercheObjetBudgetByIdEquipe(7101);
-            int nouveau = Budgets_SVC.EvolutionBudgetFinSaisonByEquipeJeunes(equipe, budget, null, Competitions_SVC.RechercherCompetitionParId(71),
-                Budgets_SVC.RechercherLesRepartitionBudgetJeuneParCompetition(71));
-            Assert.Equal(60000, budget.Masse_salariale);
-            Assert.True(nouveau >= 60000 && (nouveau - 60000) % 8000 == 0);
+            var equipes = EquipesClubs_SVC.RechercherToutesLesEquipes(100, true, true).Where(e => e.TypeRecrutement == Recruitment.Jeunes).ToList();
+            Assert.Equal(18, equipes.Count);
+            Assert.All(equipes, equipe =>
+            {
+                var budget = Budget_DAO.RechercheObjetBudgetByIdEquipe(equipe.IdEquipe);
+                int nouveau = Budgets_SVC.EvolutionBudgetFinSaisonByEquipeJeunes(equipe, budget, null, Competitions_SVC.RechercherCompetitionParId(equipe.ChampionnatId),
+                    Budgets_SVC.RechercherLesRepartitionBudgetJeuneParCompetition(equipe.ChampionnatId));
+                double staff = Staff_SVC.RechercherSalaireAnnuelDuStaff(equipe, true);
+                Assert.True(staff > 0 && budget.Masse_salariale >= staff && nouveau >= budget.Masse_salariale, equipe.IdEquipe + ": " + nouveau + " for a staff paid " + staff + " a season");
+            });
         }
     }
 }

@@ -4353,8 +4353,9 @@ INSERT INTO STA_repartition_budget_jeunes (id_competition, reputation, nombre_jo
 (0, 0, 8, 3000, 20000),
 (0, 50, 10, 5000, 40000),
 (0, 75, 12, 8000, 60000),
-(4, 0, 10, 6000, 50000),
-(5, 0, 8, 4000, 30000);
+(4, 0, 10, 6000, 120000),
+(5, 0, 8, 4000, 80000),
+(71, 0, 12, 8000, 2700000);
 INSERT INTO STA_competition_niveau_moyen_pro (reputation, sexe, nb_joueur, min_star, max_star, min_bon, max_bon, min_remplacant, max_remplacant, min_mauvais, max_mauvais, nb_stars_approx, nb_bons_approx, nb_remplacants_approx, nb_mauvais_approx, salaire_annuel_star, salaire_annuel_bon, salaire_annuel_remplacant, salaire_annuel_mauvais) VALUES
 (0, 0, 12, 7.0, 9.0, 5.5, 7.0, 4.0, 5.5, 2.0, 4.0, 2, 4, 4, 2, 172, 68, 34, 17),
 (5, 0, 12, 7.6, 9.6, 6.1, 7.6, 4.6, 6.1, 2.6, 4.6, 2, 4, 4, 2, 312, 124, 62, 31),
