@@ -159,13 +159,17 @@ namespace LibSVC.Contrats
         }
 
         /// <summary>
-        /// Called when the offer window for a player ends: purges pending offers and pending
-        /// contracts for that player and team, then notifies the team. connev is not used here.
+        /// Called when the offer window for a player ends: purges the bids for that player at his
+        /// team and the contracts the bidders sent him, then notifies the team. connev is not used here.
         /// </summary>
         public static void DateButoireTransfert(int id_joueur, int idt, SQLiteConnection connev)
         {
             try
             {
+                // The bidding clubs' pending contracts end with their bids, as when an offer is withdrawn.
+                foreach (Transfert offre in Transfert_DAO.RechercherToutesLesOffresDeTransfertRecuesParLEquipe(idt))
+                    if (offre.Id_Joueur == id_joueur)
+                        Contrats_SVC.AnnulerUneOffreDeContratAUnJoueur(id_joueur, offre.Idt_Emission);
                 // on supprime toutes les offres disponibles pour ce joueur dans la base
                 Transfert_DAO.DeleteTranfertByIdJIdtEnCours(id_joueur, idt);
                 // on supprime tous les contrats pendings associés au transfert (si tous les transferts sont fini et qu'il n'as pas choisit de contrat

@@ -27,12 +27,10 @@ namespace LibSVC.Tests
             return Joueurs_SVC.RechercherJoueurParId(EquipesClubs_SVC.RechercherEquipeParId(idClub).ListeJoueurs.Max());
         }
 
-        [Fact]
-        public void J25_LeClubVendeurAccepteLOffreEtLeJoueurSigneContreLIndemnite()
+        /// <summary>The user's bid for the player, accepted by his club, then a contract sent to him.</summary>
+        private static Transfert OffreAccepteeEtContratEnvoye(Joueur joueur, int idClub)
         {
-            Carriere.Demarree();
-            Joueur joueur = JoueurDe(105);
-            var offre = new Transfert { Id_Joueur = joueur.Id, Idt_Emission = Carriere.IdClub, Idt_Reception = 105, Montant = (int)joueur.Valeur + 1000 };
+            var offre = new Transfert { Id_Joueur = joueur.Id, Idt_Emission = Carriere.IdClub, Idt_Reception = idClub, Montant = (int)joueur.Valeur + 1000 };
             Transfert_SVC.UpdateObjetTransfert(offre);
             Evenements_SVC.GererJourSuivant(null, Evenements_SVC.AjouterEvenement(0, Partie_Memoire.DateActuelle, new ChoisirTransfert(), offre.Id, joueur.Id));
             Assert.Equal(1, Transfert_SVC.RechercheObjetTransfertById(offre.Id).Accepte);
@@ -41,6 +39,15 @@ namespace LibSVC.Tests
             DateTime jour = Partie_Memoire.DateActuelle;
             Contrats_SVC.EnvoyerUnContratAuJoueur(new ContratJoueurSimple(joueur.Id, Carriere.IdClub, 0, jour, jour.AddYears(3), 150000, false, true,
                 (byte)StatutJoueur.Titulaire, 0, 0, OffreSurTransfert, jour, 0, 0, 0, 0, false, false, 0f, 0), offre.Id);
+            return offre;
+        }
+
+        [Fact]
+        public void J25_LeClubVendeurAccepteLOffreEtLeJoueurSigneContreLIndemnite()
+        {
+            Carriere.Demarree();
+            Joueur joueur = JoueurDe(105);
+            Transfert offre = OffreAccepteeEtContratEnvoye(joueur, 105);
             Evenements_SVC.GererJourSuivant(null, Evenement.rechercherEvenementsParArgIdEtFonction("choisir_contrat", joueur.Id).Single());
 
             Assert.Equal(Carriere.IdClub, joueur.EtatCivil.IdEquipe);
@@ -48,6 +55,20 @@ namespace LibSVC.Tests
             Assert.Equal(Carriere.IdClub, Contrats_SVC.RechercherContratJoueurEnCours(joueur.Id).Id_equipe);
             Assert.Contains(Banque_SVC.RechercherToutesLesTransactionsDUneEquipe(Carriere.IdClub), b => b.Prix == -offre.Montant);
             Assert.Empty(Evenement.rechercherEvenementsParArgIdEtFonction("fin_envoi_offres_transfert", joueur.Id));
+        }
+
+        [Fact]
+        public void J25_LeContratDuJoueurAchetePrendFinAvecLaFenetreDesOffres()
+        {
+            Carriere.Demarree();
+            Joueur joueur = JoueurDe(104);
+            OffreAccepteeEtContratEnvoye(joueur, 104);
+
+            // The window closes before he decides: the bid and the contract end together, and he stays.
+            Evenements_SVC.GererJourSuivant(null, Evenement.rechercherEvenementsParArgIdEtFonction("fin_envoi_offres_transfert", joueur.Id).Single());
+            Assert.Null(Contrats_SVC.rechercherContratsPendingsJoueurEquipe(joueur.Id, Carriere.IdClub));
+            Assert.Empty(Evenement.rechercherEvenementsParArgIdEtFonction("choisir_contrat", joueur.Id));
+            Assert.Equal(104, joueur.EtatCivil.IdEquipe);
         }
 
         [Fact]
