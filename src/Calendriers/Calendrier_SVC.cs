@@ -633,14 +633,14 @@ namespace LibSVC.Calendriers
                     }
                 }
 
-                // End-of-phase and end-of-round events are put one day after the new date, so they
-                // always follow the moved match.
+                // End-of-phase and end-of-round events are put one day after the latest date among
+                // the moved match and its rescheduled series games, so they always follow them.
                 List<IEvenement> le1 = Evenements.Evenement.rechercherEvenementsParArgId12EtFonction("fin_phase", match.IdCompetition, match.IdPhase);
                 for (int evs = 0; evs < le1.Count; evs++)
                 {
-                    if (le1[evs].Date <= match.DateDuMatch)
+                    if (le1[evs].Date <= nouvelle_date_suivant_ce_match)
                     {
-                        le1[evs].Date = nouvelle_date.AddDays(1);
+                        le1[evs].Date = nouvelle_date_suivant_ce_match.AddDays(1);
                         Evenements_SVC.UpdateDateEvenement(le1[evs]);
                     }
                 }
@@ -648,9 +648,9 @@ namespace LibSVC.Calendriers
                 List<IEvenement> le2 = Evenements.Evenement.rechercherEvenementsParArgId123EtFonction("fin_tour_phase", match.IdCompetition, match.Journee, match.IdPhase);
                 for (int evs = 0; evs < le2.Count; evs++)
                 {
-                    if (le2[evs].Date <= match.DateDuMatch)
+                    if (le2[evs].Date <= nouvelle_date_suivant_ce_match)
                     {
-                        le2[evs].Date = nouvelle_date.AddDays(1);
+                        le2[evs].Date = nouvelle_date_suivant_ce_match.AddDays(1);
                         Evenements_SVC.UpdateDateEvenement(le2[evs]);
                     }
                 }
@@ -803,18 +803,18 @@ namespace LibSVC.Calendriers
                 switch (typeRepartition)
                 {
                     case 3:
-                        // Although it is named nb_equipes_par_groupe, this value is the starting
-                        // point for a group count. It is lowered until it divides the team count
+                        // The group count starts from the team count divided by
+                        // nb_equipes_par_groupe. It is lowered until it divides the team count
                         // exactly. Example: 18 teams with 4 gives 3, so taille_groupe is 6 and
                         // nbEquipesParPart is 3.
-                        int nbGroupes = nb_equipes_par_groupe;
+                        int nbGroupes = Math.Max(1, equipes.Count / nb_equipes_par_groupe);
 
                         while (nbGroupes > 0 && equipes.Count % nbGroupes != 0)
                             nbGroupes--;
 
-                        // The loop stops at 0 at the lowest, so this never fires. A zero count
-                        // makes the division below throw, which is caught and gives an empty
-                        // result.
+                        // The count starts at 1 at least and the loop stops at 1, so this never
+                        // fires. A zero nb_equipes_par_groupe makes the division above throw,
+                        // which is caught and gives an empty result.
                         if (nbGroupes < 0) nbGroupes = 1;
 
                         int taille_groupe = equipes.Count / nbGroupes;
