@@ -198,9 +198,16 @@ namespace LibSVC.Calendriers
                                     }
 
                                     // Every neighbour can move, so all are shifted away from cm,
-                                    // and cm keeps offset 0.
-                                    if (tousLesMatchsPeuventEtreDecales)
+                                    // and cm takes the offset being tested.
+                                    if (tousLesMatchsPeuventEtreDecales && matchA == null && matchB == null)
                                     {
+                                        if (delaiAAjouter < -_delaiMaxAvant)
+                                        {
+                                            delaiAAjouter = 0;
+                                        }
+                                        // cm takes the tested day first, so the neighbours moved below keep off it.
+                                        cm.DateDuMatch = cm.DateDuMatch.AddDays(delaiAAjouter);
+                                        delaiAAjouter = 0;
                                         if (matchC != null)
                                         {
                                             DecalerUnMatch(matchC, -1, cm);
@@ -218,7 +225,6 @@ namespace LibSVC.Calendriers
                                             DecalerUnMatch(matchF, 1, cm);
                                         }
                                         trouve = true;
-                                        delaiAAjouter = 0;
                                     }
                                     else
                                     {
@@ -235,8 +241,8 @@ namespace LibSVC.Calendriers
                                         {
                                             dateHier = cm.DateDuMatch.AddDays(delaiAAjouter - 1);
                                             dateDemain = cm.DateDuMatch.AddDays(delaiAAjouter + 1);
-                                            matchA = EstCeQueLEquipeJoueACetteDate(cm.EquipeHome, cm.DateDuMatch);
-                                            matchB = EstCeQueLEquipeJoueACetteDate(cm.EquipeAway, cm.DateDuMatch);
+                                            matchA = EstCeQueLEquipeJoueACetteDate(cm.EquipeHome, cm.DateDuMatch.AddDays(delaiAAjouter));
+                                            matchB = EstCeQueLEquipeJoueACetteDate(cm.EquipeAway, cm.DateDuMatch.AddDays(delaiAAjouter));
 
                                             matchC = EstCeQueLEquipeJoueACetteDate(cm.EquipeHome, dateHier);
                                             matchD = EstCeQueLEquipeJoueACetteDate(cm.EquipeHome, dateDemain);
@@ -332,21 +338,24 @@ namespace LibSVC.Calendriers
                                         // window.
                                         if (tousLesMatchsPeuventEtreDecales && toutesLesEquipesSontDisponibles)
                                         {
-                                            if (matchC != null)
+                                            if (prioriteMax < prioriteDuMatchAPlacer)
                                             {
-                                                DecalerUnMatch(matchC, -1, cm);
-                                            }
-                                            if (matchE != null)
-                                            {
-                                                DecalerUnMatch(matchE, -1, cm);
-                                            }
-                                            if (matchD != null)
-                                            {
-                                                DecalerUnMatch(matchD, 1, cm);
-                                            }
-                                            if (matchF != null)
-                                            {
-                                                DecalerUnMatch(matchF, 1, cm);
+                                                if (matchC != null)
+                                                {
+                                                    DecalerUnMatch(matchC, -1, cm);
+                                                }
+                                                if (matchE != null)
+                                                {
+                                                    DecalerUnMatch(matchE, -1, cm);
+                                                }
+                                                if (matchD != null)
+                                                {
+                                                    DecalerUnMatch(matchD, 1, cm);
+                                                }
+                                                if (matchF != null)
+                                                {
+                                                    DecalerUnMatch(matchF, 1, cm);
+                                                }
                                             }
 
                                             // cm must not take the date of an equal or higher

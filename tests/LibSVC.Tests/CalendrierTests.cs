@@ -176,6 +176,26 @@ namespace LibSVC.Tests
         }
 
         [Fact]
+        public void J11_UnMatchQuiTombeLeJourDUnAutreVaAilleursSansDeplacerSesVoisins()
+        {
+            Carriere.Demarree();
+            Competition proA = Competitions_SVC.RechercherCompetitionParId(ProA);
+            DateTime jour = Partie_Memoire.DateActuelle.Date.AddDays(20);
+            Func<int, int, DateTime, CalendrierMatch> match = (home, away, date) => new CalendrierMatch(ProA, home, away,
+                EquipesClubs_SVC.RechercherEquipeParId(home).IdSalle, date, proA.ChampionnatPays, 0, 0, proA.TypeCompetition, 1, 0, proA.Regles.ListePhases[0].Id, 0);
+            CalendrierMatch memeJour = match(Carriere.IdClub, 103, jour), lendemain = match(Carriere.IdClub, 104, jour.AddDays(1));
+            Calendrier_SVC.PersisterUnMatch(memeJour);
+            Calendrier_SVC.PersisterUnMatch(lendemain);
+
+            // The club already plays that day a match of the same rank: the new one takes another date, the others stay.
+            CalendrierMatch cm = match(Carriere.IdClub, 102, jour);
+            new DeterminerDateMatch(new List<int> { Carriere.IdClub, 102, 103, 104 }, -3, 10, false).DeterminerDateDuMatch(cm);
+            Assert.NotEqual(jour, cm.DateDuMatch.Date);
+            Assert.Equal(jour, Calendrier_SVC.RechercherMatchParId(memeJour.IdMatch).DateDuMatch.Date);
+            Assert.Equal(jour.AddDays(1), Calendrier_SVC.RechercherMatchParId(lendemain.IdMatch).DateDuMatch.Date);
+        }
+
+        [Fact]
         public void J11_LesCotesDeLaSemaineSuivanteFavorisentLEquipeLaPlusForte()
         {
             CarriereAvecCalendrier();
