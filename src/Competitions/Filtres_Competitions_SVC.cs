@@ -27,13 +27,13 @@ namespace LibSVC.Competitions
                     bool pasok = true;
                     for (int j = 0; j < nom.Length; j++)
                     {
-                        // Only the competition fields have accents removed, so a term typed with
-                        // accents may fail to match.
-                        if (!String_Utils.RemoveDiacritics(amj[i].NomCompetition.ToLower()).Contains(nom[j].ToLower()))
+                        // Accents are removed from both the competition fields and the search
+                        // term before comparing.
+                        if (!String_Utils.RemoveDiacritics(amj[i].NomCompetition.ToLower()).Contains(String_Utils.RemoveDiacritics(nom[j].ToLower())))
                         {
-                            if (!String_Utils.RemoveDiacritics(amj[i].AbrevChamp.ToLower()).Contains(nom[j].ToLower()))
+                            if (!String_Utils.RemoveDiacritics(amj[i].AbrevChamp.ToLower()).Contains(String_Utils.RemoveDiacritics(nom[j].ToLower())))
                             {
-                                if (!String_Utils.RemoveDiacritics(amj[i].NomOrganisateur.ToLower()).Contains(nom[j].ToLower()))
+                                if (!String_Utils.RemoveDiacritics(amj[i].NomOrganisateur.ToLower()).Contains(String_Utils.RemoveDiacritics(nom[j].ToLower())))
                                 {
                                     pasok = false;
                                 }
