@@ -135,7 +135,7 @@ namespace LibSVC.Competitions.Nationales
                 {
                     if (
                         CompetitionsNationales_Memoire.ListeCompetitionsInternationales[i] != null
-                        && (sexe == 10 || CompetitionsNationales_Memoire.ListeCompetitionsInternationales[i].Sexe == sexe))
+                        && (sexe == 100 || sexe == 10 || CompetitionsNationales_Memoire.ListeCompetitionsInternationales[i].Sexe == sexe))
                     {
                         liste.Add(CompetitionsNationales_Memoire.ListeCompetitionsInternationales[i]);
                     }
