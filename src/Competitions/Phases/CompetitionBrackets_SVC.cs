@@ -92,10 +92,11 @@ namespace LibSVC.Competitions.Phases
 
                 // --> dictionnaire match-up d'une groupe contre le reste des groupes
                 int n = 0;
-                // Groups are walked from NumeroDepartGroupes over the first half of the groups,
-                // rounded up. Each one is paired with a group from the other half. For example, 4
-                // groups starting at 1 give two iterations: group 1 against 4, then 2 against 3.
-                for (int groupe = phase_precedente.NumeroDepartGroupes; groupe < nombre_apres_division + phase_precedente.NumeroDepartGroupes; groupe++)
+                // Groups are numbered 1..NombreGroupes here (the reader adds NumeroDepartGroupes
+                // - 1); the first half, rounded up, is walked. Each one is paired with a group
+                // from the other half. For example, 4 groups give two iterations: group 1 against
+                // 4, then 2 against 3.
+                for (int groupe = 1; groupe <= nombre_apres_division; groupe++)
                 {
                     // Opposition inverse
                     int groupe_adversaire = (phase_precedente.NombreGroupes + 1) - groupe;
