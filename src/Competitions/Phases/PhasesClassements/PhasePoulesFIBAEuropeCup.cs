@@ -49,8 +49,7 @@ namespace LibSVC.Competitions.Phases.PhasesClassements
 
                 var debut_phase = RechercherDateDebutPhase(competition, annee);
 
-                // Groups are never null on either path as shown, so the calendar and the progress
-                // update always run unless an exception is thrown first.
+                // Groups are null when the bracket lookup failed; then nothing is scheduled.
                 if (groupes != null)
                 {
                     CreerLeCalendrierPhasePoules(competition, groupes, debut_phase, annee, true);
@@ -91,6 +90,7 @@ namespace LibSVC.Competitions.Phases.PhasesClassements
             catch (Exception ex)
             {
                 LibTRANSVERSE.Helper.Monitoring.Exception(ex, GetType() + " > " + MethodInfoHelper.GetCurrentMethod(), Partie_Memoire.DateActuelle);
+                groupes = null;
             }
             return groupes;
         }

@@ -109,6 +109,7 @@ namespace LibSVC.Competitions.Phases.PhasesClassements
             catch (Exception ex)
             {
                 LibTRANSVERSE.Helper.Monitoring.Exception(ex, GetType() + " > " + MethodInfoHelper.GetCurrentMethod(), Partie_Memoire.DateActuelle);
+                groupes = null;
             }
             return groupes;
         }
