@@ -278,6 +278,8 @@ namespace LibSVC.Competitions.Phases.PhasesClassements
                     for (int j = 1; j <= NombreEquipesQualifieesParGroupe; j++)
                     {
                         int j_1 = NombreEquipesQualifieesParGroupe + 1 - j;
+                        if (i == i_1 && j > j_1)
+                            break;
 
                         vainqueurs[index_vainqueurs] = new List<int>() {
                             LibDAO.Classements.Classements_DAO.RechercherEquipeIdEnFonctionDuClassementPoule(competition.Id, (byte)i, (byte)j, annee, Id),

@@ -178,6 +178,7 @@ namespace LibSVC.Competitions.Phases.PhasesClassements
                     else
                     {
                         idEquipeAQualifierParDefaut = null;
+                        break;
                     }
                 }
                 
@@ -281,6 +282,8 @@ namespace LibSVC.Competitions.Phases.PhasesClassements
                         // The best rank meets the lowest qualifying rank of the opposite group.
                         // With 2 qualified per group, A1 meets D2 and A2 meets D1.
                         int rangOppose = NombreEquipesQualifieesParGroupe + 1 - rang;
+                        if (groupe == groupeOppose && rang > rangOppose)
+                            break;
                         // Replaces the placeholder list. indexRencontre fills the slots in group
                         // order, then rank order.
                         listeDesRencontres[indexRencontre] = new List<int>()
