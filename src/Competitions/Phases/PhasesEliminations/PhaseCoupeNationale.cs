@@ -145,11 +145,11 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                             Calendrier_SVC.AjouterPlayoffsCorrespondance(id_competition, idMatch, (byte)i, (byte)m, tour, annee, id_conference, 0, this.Id);
                             // The check event is queued only after legs past the midpoint. With 3
                             // legs, that is legs 2 and 3 (2 > 1.5). With 2 legs, only leg 2. A
-                            // single-leg tie gets no check event in this round.
-                            if ((i > (double)nombre_match_paire / 2) && (nombre_match_paire > 1))
+                            // single-leg tie gets a check event the day after its only match.
+                            if (((i > (double)nombre_match_paire / 2) && (nombre_match_paire > 1)) || nombre_match_paire == 1)
                             {
                                 DateTime vdate_verification_playoffs = match.DateDuMatch.AddDays(1);
-                                Evenements_SVC.AjouterEvenement(0, vdate_verification_playoffs.Day, vdate_verification_playoffs.Month, vdate_verification_playoffs.Year, new VerifierPlayoff(), id_competition, m, tour, idMatch, id_conference, this.Id, 0, 0, 0);
+                                Evenements_SVC.AjouterEvenement(0, vdate_verification_playoffs.Day, vdate_verification_playoffs.Month, vdate_verification_playoffs.Year, new VerifierPlayoff(), id_competition, m, tour, idMatch, id_conference, this.Id, 0, 0, tir_en_x);
                             }
                             int ecart_matchs_temp = 1;
 
@@ -318,7 +318,7 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                                 int idMatch = match.IdMatch;
 
                                 Calendrier_SVC.AjouterPlayoffsCorrespondance(id_competition, idMatch, (byte)i2, (byte)j, tour, annee, id_conference, idgroupe, this.Id);
-                                // Unlike the first round, a single-leg tie here also gets a check
+                                // As in the first round, a single-leg tie here also gets a check
                                 // event the day after its only match.
                                 if ((i2 > (double)nombre_match_paire / 2 && nombre_match_paire > 1) || nombre_match_paire == 1)
                                 {
@@ -515,11 +515,10 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                                 }
 
                                 reader.Close();
-                                // The winner is decided by this round's number of ties, not by leg
-                                // count. An even number of ties uses aggregate goals; an odd
-                                // number uses legs won. Ties on either measure go to the second
-                                // club.
-                                if ((nombre_match_tour % 2) == 0)
+                                // The winner is decided by the leg count of this round. An even
+                                // number of legs uses aggregate goals; an odd number uses legs
+                                // won. Ties on either measure go to the second club.
+                                if (((nombre_match_tour == 1 ? _nombreMatchsFinale : _nombreMatchs) % 2) == 0)
                                 {
                                     if (nbresultgoalfor > nbresultgoalagainst)
                                     {
