@@ -307,7 +307,7 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                     // On choisit les resultats de la même conférence 
                     // On ne peut pas choisir le groupe, parce que c'est potentiellement différent selon le tour...
                     // Genre en Europa League.
-                    byte dernierTourMatchDeLequipe = listeMatchsDeLequipe.Where(u => u.Conference == _listeEquipe[0].Conference && u.Groupe == _listeEquipe[0].Groupe).OrderByDescending(u => u.Tour).Select(e => e.Tour).FirstOrDefault();
+                    byte dernierTourMatchDeLequipe = listeMatchsDeLequipe.Where(u => u.Conference == _listeEquipe[0].Conference).OrderByDescending(u => u.Tour).Select(e => e.Tour).FirstOrDefault();
                     if (premierTourMatchDeLequipe < dernierTourMatchDeLequipe)
                     {
                         description += Localisation.GetStringFromResources("COMPETITION_ELIMINEE") + " (" + (afficher_nom_phase ? cleLoca + ", " : "") + RechercherNomDuTourDePlayoff(premierTourMatchDeLequipe) + ")";
@@ -531,7 +531,7 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                                 leResultat.Close();
 
                                 // Le grand vainqueur...
-                                if (totalMatchsDunTour % 2 == 0)
+                                if (home_score_une_team == away_score_une_team)
                                 {
                                     if (score_home_final > score_away_final)
                                     {
