@@ -12,6 +12,7 @@ using LibSVC.Calendriers;
 using LibSVC.Classements;
 using LibSVC.Competitions;
 using LibSVC.Competitions.Phases;
+using LibSVC.Competitions.Phases.PhasesEliminations;
 using LibSVC.Equipes;
 using LibSVC.Partie;
 using LibSVC.Simulations;
@@ -83,6 +84,11 @@ namespace LibSVC.Tests
                     .OrderByDescending(e => finale.Count(m => Vainqueur(m) == e)).First();
                 Assert.Equal(champion, Classements_SVC.RechercherLeClassementDeLaCompetition(ProA, 255)[0].IdEquipe);
                 Assert.Equal(champion, Trophee_SVC.RechercherTropheeFromChampionnatAndAnnee(ProA, 1, annee).IdEquipe);
+
+                // The NBA Finals are played in the home team's arena.
+                int finalesNba = Competitions_SVC.RechercherCompetitionParId(44).Regles.ListePhases.OfType<PhaseFinaleNBA>().Single().Id;
+                Assert.All(Calendrier_SVC.RechercherMatchParChampionnat(44).Where(m => m.IdPhase == finalesNba),
+                    m => Assert.Equal(EquipesClubs_SVC.RechercherEquipeParId(m.EquipeHome).IdSalle, m.IdSalle));
             }
             finally
             {

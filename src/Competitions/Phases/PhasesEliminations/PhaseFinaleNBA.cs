@@ -81,7 +81,7 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                             id_equipe1 = h2_id_equipe1;
                             id_equipe2 = h2_id_equipe2;
                         }
-                        int id_salle_match = club_dom.IdSalle;
+                        int id_salle_match = id_equipe1 == id_equipe_home ? club_dom.IdSalle : club_ext.IdSalle;
                         DateTime date_connexion1 = date_connexion;
 
                         CalendrierMatch rencontre = new CalendrierMatch(_idCompetition, id_equipe1, id_equipe2, id_salle_match, date_connexion1, competition.ChampionnatPays, 0, 0, competition.TypeCompetition, (int)tour, 0, _id, 0);
