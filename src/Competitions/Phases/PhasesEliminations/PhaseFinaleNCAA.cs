@@ -336,11 +336,11 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                         Phases_SVC.EnvoyerUnEmailPourLaQualificationLEquipe(competition, this, id_equipe_home);
                         Phases_SVC.EnvoyerUnEmailPourLaQualificationLEquipe(competition, this, id_equipe_away);
                         
-                        // These positions are read from the first two brackets of the round, not
-                        // from the current pair, and they decide which team hosts odd-numbered
+                        // These positions are read from the current pair of brackets, and they
+                        // decide which team hosts odd-numbered
                         // games.
-                        short positionHome = listeCompetitionBrackets[0].PositionEquipePhasePrecedente;
-                        int positionAway = listeCompetitionBrackets[1].PositionEquipePhasePrecedente;
+                        short positionHome = couple_de_brackets[0].PositionEquipePhasePrecedente;
+                        int positionAway = couple_de_brackets[1].PositionEquipePhasePrecedente;
 
                         // vérification des places afin de savoir quelle équipe reçoit selon le numéro du match
                         int Id_place1 = 0;
@@ -806,9 +806,9 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                         int id_equipe_home = RechercherIdEquipeQualifieeFirstFour(couple_de_brackets[0], phase, annee, _equipes);
                         int id_equipe_away = RechercherIdEquipeQualifieeFirstFour(couple_de_brackets[1], phase, annee, _equipes);
 
-                        short positionHome = listeCompetitionBrackets[0].PositionEquipePhasePrecedente;
+                        short positionHome = couple_de_brackets[0].PositionEquipePhasePrecedente;
 
-                        int positionAway = listeCompetitionBrackets[1].PositionEquipePhasePrecedente;
+                        int positionAway = couple_de_brackets[1].PositionEquipePhasePrecedente;
 
                         int order_n_away = 0;
                         int order_n_home = 0;
