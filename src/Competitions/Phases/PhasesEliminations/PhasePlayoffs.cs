@@ -179,10 +179,10 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                                     ctrl++;
                                 }
                                 dr.Close();
-                                // With an even number of legs the tie is decided on aggregate
-                                // score, with an odd number on legs won; a level aggregate or an
-                                // equal leg count goes to the second team, equipes[1].
-                                if (nb_matchs % 2 == 0)
+                                // The tie goes to the team with more legs won; only when legs won
+                                // are level is it decided on aggregate score, and a level aggregate
+                                // goes to the second team, equipes[1].
+                                if (gagnant == gagnant2)
                                 {
                                     if (score_equipe1 > score_equipe2)
                                     {
@@ -493,11 +493,10 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                                     (byte)i, (byte)m, tour_actuel, latestYear, id_conference, brackets_groupe, _id);
 
                                 var next = match.DateDuMatch.AddDays(+1);
-                                // A check event is queued for the day after each leg. In this
-                                // first-round call jeu_de_finales is passed as 0 even when the
-                                // group is a final.
+                                // A check event is queued for the day after each leg, with
+                                // jeu_de_finales marking a final.
                                 Evenements_SVC.AjouterEvenement(0, next.Day, next.Month, next.Year, new VerifierPlayoff(), id_competition, m, tour_actuel, id_du_match,
-                                    id_conference, Id, brackets_groupe, 0, 0, "");
+                                    id_conference, Id, brackets_groupe, 0, jeu_de_finales, "");
                                 int decalage_jour = 1;
                                 // When no fixed match days are configured, legs are spaced by
                                 // _ecartMatchs; otherwise they are spaced by 1.

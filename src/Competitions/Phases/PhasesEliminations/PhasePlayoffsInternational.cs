@@ -665,10 +665,10 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                                 }
                                 reader.Close();
 
-                                // Series with an even number of games are decided on total score
-                                // and odd ones on wins. A tie goes to the second team of the pair
-                                // in both cases.
-                                if (nombreMatchs % 2 == 0)
+                                // Series are decided on wins, and on total score only when wins
+                                // are level. A tie goes to the second team of the pair in both
+                                // cases.
+                                if (victoires_home_team == victoires_away_team)
                                 {
                                     if (score_home_team > score_away_team)
                                     {
