@@ -544,8 +544,8 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                     var tour = Calendrier_CONSTANTES.RechercherTourSuivant(tour_termine);
 
                     // No further round is created when the next one is 200, the end marker, or
-                    // when it equals _tourMax.
-                    if (!(tour == 200 || tour == _tourMax))
+                    // when it is past _tourMax (0 means no cap).
+                    if (!(tour == 200 || (_tourMax != 0 && tour > _tourMax)))
                         CreerTourSuivant(competition, tour, tour_termine);
                 }
             }

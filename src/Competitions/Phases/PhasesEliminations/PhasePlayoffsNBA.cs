@@ -65,9 +65,9 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                     // On récupère le prochain tour
                     byte tour_suivant = Calendrier_CONSTANTES.RechercherTourSuivant(tour_termine);
 
-                    // No new round is built when the next round is 200 or equals _tourMax. Both
-                    // values are taken to mean the phase has no further round.
-                    if (tour_suivant != 200 && tour_suivant != _tourMax)
+                    // No new round is built when the next round is 200 or past _tourMax (0 means
+                    // no cap). Both mean the phase has no further round.
+                    if (tour_suivant != 200 && (_tourMax == 0 || tour_suivant <= _tourMax))
                     {
                         CreerTourSuivantNBA(competition, tour_suivant, tour_termine);
                     }
@@ -935,7 +935,7 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                 derniere_date_de_match = derniere_date_de_match.AddDays(1);
 
                 // Si on n'est pas en grande finale, on crée l'événement de fin de tour
-                if (tour != 80)
+                if (tour != 80 && (_tourMax == 0 || Calendrier_CONSTANTES.RechercherTourSuivant(tour) <= _tourMax))
                 {
                     Evenements_SVC.AjouterEvenement(
                          0,
