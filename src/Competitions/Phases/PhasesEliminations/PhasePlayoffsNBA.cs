@@ -737,9 +737,9 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                         }
 
 
-                        // Unlike the first query, this one does not filter on id_phase. Rows from
-                        // another phase with the same competition, round, year, conference and
-                        // index would be counted too.
+                        // Like the first query, this one filters on id_phase, so rows from another
+                        // phase with the same competition, round, year, conference and index are
+                        // not counted.
                         using (var command = new SQLiteCommand("SELECT" +
                                                                " DYN_calendrier.equipe_home," +
                                                                " DYN_calendrier.equipe_away," +
@@ -754,6 +754,7 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                                                                " AND DYN_playoff_correspondance.id_match IN (SELECT id_match FROM DYN_resultat) " +
                                                                 " AND DYN_resultat.id_match = DYN_playoff_correspondance.id_match " +
                                                                 " AND DYN_playoff_correspondance.id_competition=@id_competition" +
+                                                               " AND DYN_playoff_correspondance.id_phase=@id_phase" +
                                                                " AND DYN_playoff_correspondance.tour=@tour" +
                                                                " AND DYN_playoff_correspondance.annee = @annee" +
                                                                " AND DYN_playoff_correspondance.index_match = @index_match"
@@ -761,6 +762,7 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                         {
                             command.Parameters.AddWithValue("@conference", idt_conference);
                             command.Parameters.AddWithValue("@id_competition", competition.Id);
+                            command.Parameters.AddWithValue("@id_phase", Id);
                             command.Parameters.AddWithValue("@tour", ancien_tour);
                             command.Parameters.AddWithValue("@annee", annee);
                             command.Parameters.AddWithValue("@index_match", index_fin);
