@@ -89,6 +89,15 @@ namespace LibSVC.Tests
                 int finalesNba = Competitions_SVC.RechercherCompetitionParId(44).Regles.ListePhases.OfType<PhaseFinaleNBA>().Single().Id;
                 Assert.All(Calendrier_SVC.RechercherMatchParChampionnat(44).Where(m => m.IdPhase == finalesNba),
                     m => Assert.Equal(EquipesClubs_SVC.RechercherEquipeParId(m.EquipeHome).IdSalle, m.IdSalle));
+                // In the NCAA's conference tournaments the better conference record (wins over losses) plays at home.
+                List<PhaseCompetition> ncaa = Competitions_SVC.RechercherCompetitionParId(71).Regles.ListePhases;
+                int tournois = ncaa.OfType<PhasePlayoffsNCAA>().Single().Id;
+                Func<int, double> bilan = e =>
+                {
+                    int[] r = Calendrier_SVC.RechercherResultatsMatchsConference(71, e, ncaa[0].Id, Equipes_SVC.RechercherEquipeParId(e).Conference);
+                    return (double)r[0] / r[1];
+                };
+                Assert.All(Calendrier_SVC.RechercherMatchParChampionnat(71).Where(m => m.IdPhase == tournois), m => Assert.True(bilan(m.EquipeHome) >= bilan(m.EquipeAway)));
             }
             finally
             {

@@ -204,7 +204,7 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                         // A lower ratio means the weaker seed, so the stronger team is home in odd
                         // games and the weaker in even games; equal ratios send game 1 to the
                         // second bracket's team.
-                        if(classement_domicile < classement_exterieur)
+                        if(classement_domicile > classement_exterieur)
                         {
                             EquipeDomicile = IdEquipe1;
                             equipeExterieur = IdEquipe2;
@@ -348,7 +348,7 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                         double classement_exterieur = _classements.Where(u => u.Item1.IdEquipe == IdEquipe2).FirstOrDefault().Item2;
 
                         int EquipeDomicile = 0, equipeExterieur = 0, _tempEquipeDomicile = 0, _tempEquipeExterieur = 0;
-                        if (classement_domicile < classement_exterieur)
+                        if (classement_domicile > classement_exterieur)
                         {
                             EquipeDomicile = IdEquipe1;
                             equipeExterieur = IdEquipe2;
