@@ -109,11 +109,11 @@ namespace LibSVC.Competitions.Phases
                     Competition competition_journee = competitionAAttendre.IdCompetitionAAttendre <= 0 ? null : Competitions_SVC.RechercherCompetitionParId(competitionAAttendre.IdCompetitionAAttendre);
                     PhaseCompetition phase_attente = competition_journee == null ? null : competition_journee.Regles.RechercherPhaseDepuisIndex(competitionAAttendre.OrdrePhaseAAttendre);
 
-                    // Waits while the current matchday of the awaited phase is greater than
+                    // Waits while the current matchday of the awaited phase is less than
                     // JourneeAAttendre. The phase is looked up from OrdrePhaseAAttendre, so an id
                     // of zero or less leaves phase_attente null and the access throws, which the
                     // catch below logs before returning false.
-                    doitAttendre = (Calendrier_SVC.RechercherJourneeActuelleDUnChampionnat(competitionAAttendre.IdCompetitionAAttendre, Partie_Memoire.DateActuelle, phase_attente.Id) > competitionAAttendre.JourneeAAttendre);
+                    doitAttendre = (Calendrier_SVC.RechercherJourneeActuelleDUnChampionnat(competitionAAttendre.IdCompetitionAAttendre, Partie_Memoire.DateActuelle, phase_attente.Id) < competitionAAttendre.JourneeAAttendre);
                 }
 
                 // The non-short-circuit & still evaluates both sides, but the result equals &&.
