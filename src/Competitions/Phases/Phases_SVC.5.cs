@@ -119,7 +119,8 @@ namespace LibSVC.Competitions.Phases
                         if (_classements.Count(u => (!u.NotreEquipe && u.NotreEquipeEstAssureeDeFinirDevant)) >= (_classements.Count - position_equipe_min_qualifiable))
                         {
                             importanceGame = nombre_matchs_restants < 5 ? Calendrier_CONSTANTES.ImportanceGame.VERTICALE_CHAUDE : Calendrier_CONSTANTES.ImportanceGame.PEU_DE_SUSPENS_POUR_LA_VERTICALE_CHAUDE;
-                            id_competition = competition.Regles.RechercherPromotions().Where(u => u.OrdrePhase == phaseClassement.Ordre && u.Groupe == classement_de_notre_equipe.Groupe && u.RechercherPosition(_classements.Count, 0) == classement_de_notre_equipe.Position).FirstOrDefault().IdCompetitionFuture;
+                            id_competition = (liste_promotions.FirstOrDefault(u => u.RechercherPosition(_classements.Count, 0) == classement_de_notre_equipe.Position)
+                                ?? liste_promotions.First(u => u.RechercherPosition(_classements.Count, 0) == position_equipe_min_qualifiable)).IdCompetitionFuture;
                             id_match_find = 145;
                             find = true;
                         }
@@ -168,7 +169,7 @@ namespace LibSVC.Competitions.Phases
                         if (_classements.Count(u => (!u.NotreEquipe && u.NotreEquipeEstAssureeDeFinirDevantAvecUneVictoireDePlus))
                             == _classements.Count - classement_de_notre_equipe.Position)
                         {
-                            if (peut_monter && competition.Regles.EstCeQueCettePositionEstPromue(phaseClassement.Ordre, _classements.Count, classement_de_notre_equipe.Position, 0, 0))
+                            if (peut_monter && competition.Regles.EstCeQueCettePositionEstPromue(phaseClassement.Ordre, _classements.Count, classement_de_notre_equipe.Position, (int)classement_de_notre_equipe.Groupe, 0))
                             {
                                 importanceGame = Calendrier_CONSTANTES.ImportanceGame.VERTICALE_ASSUREE_POTENTIELLEMENT;
                                 id_competition = competition.Regles.RechercherPromotions().Where(u => u.OrdrePhase == phaseClassement.Ordre && u.Groupe == classement_de_notre_equipe.Groupe && u.RechercherPosition(_classements.Count, 0) == classement_de_notre_equipe.Position).FirstOrDefault().IdCompetitionFuture;
@@ -203,7 +204,8 @@ namespace LibSVC.Competitions.Phases
                             if (_classements.Count(u => (!u.NotreEquipe && u.NotreEquipeEstAssureeDeFinirDevantAvecUneVictoireDePlus)) >= (_classements.Count - position_equipe_min_qualifiable))
                             {
                                 importanceGame = Calendrier_CONSTANTES.ImportanceGame.VERTICALE_ASSUREE_POTENTIELLEMENT;
-                                id_competition = competition.Regles.RechercherPromotions().Where(u => u.OrdrePhase == phaseClassement.Ordre && u.Groupe == classement_de_notre_equipe.Groupe && u.RechercherPosition(_classements.Count, 0) == classement_de_notre_equipe.Position).FirstOrDefault().IdCompetitionFuture;
+                                id_competition = (liste_promotions.FirstOrDefault(u => u.RechercherPosition(_classements.Count, 0) == classement_de_notre_equipe.Position)
+                                    ?? liste_promotions.First(u => u.RechercherPosition(_classements.Count, 0) == position_equipe_min_qualifiable)).IdCompetitionFuture;
                                 id_match_find = 149;
                                 find = true;
                             }

@@ -137,11 +137,11 @@ namespace LibMETIER.Competitions
             => ListeRelegationsPromotions.Where(u => u.Type == (byte)TypeRelegationPromotion.Relegation).ToList();
 
         /// <summary>Whether a promotion rule of phase ordrePhase (and of the conference / group when given) targets the position.</summary>
-        public bool EstCeQueCettePositionEstPromue(byte ordrePhase, int nbEquipes, short position, int idConference = 0, int groupe = 0)
+        public bool EstCeQueCettePositionEstPromue(byte ordrePhase, int nbEquipes, short position, int groupe = 0, int idConference = 0)
             => EstCeQueCettePositionEstVisee(RechercherPromotions(), ordrePhase, nbEquipes, position, idConference, groupe);
 
         /// <summary>Whether a relegation rule of phase ordrePhase (and of the conference / group when given) targets the position.</summary>
-        public bool EstCeQueCettePositionEstReleguee(byte ordrePhase, int nbEquipes, short position, int idConference = 0, int groupe = 0)
+        public bool EstCeQueCettePositionEstReleguee(byte ordrePhase, int nbEquipes, short position, int groupe = 0, int idConference = 0)
             => EstCeQueCettePositionEstVisee(RechercherRelegations(), ordrePhase, nbEquipes, position, idConference, groupe);
 
         private static bool EstCeQueCettePositionEstVisee(List<CompetitionRelegationPromotion> regles, byte ordrePhase, int nbEquipes,
