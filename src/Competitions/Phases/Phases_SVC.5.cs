@@ -167,7 +167,7 @@ namespace LibSVC.Competitions.Phases
                         // Same settled test as the first branch, but assuming one more win than
                         // our minimum. It is reached only when no certainty was found above.
                         if (_classements.Count(u => (!u.NotreEquipe && u.NotreEquipeEstAssureeDeFinirDevantAvecUneVictoireDePlus))
-                            == _classements.Count - classement_de_notre_equipe.Position)
+                            == _classements.Count - classement_de_notre_equipe.Position && (_classements.Count - classement_de_notre_equipe.Position) != 0)
                         {
                             if (peut_monter && competition.Regles.EstCeQueCettePositionEstPromue(phaseClassement.Ordre, _classements.Count, classement_de_notre_equipe.Position, (int)classement_de_notre_equipe.Groupe, 0))
                             {

@@ -203,7 +203,7 @@ namespace LibSVC.Competitions.Phases
                     {
                         // This mirrors the test above, but assumes one more win: one win would
                         // clinch the current spot against every team below.
-                        if (_classements.Count(u => u.NotreEquipeEstAssureeDeFinirDevantAvecUneVictoireDePlus == true && !u.NotreEquipe) == (_classements.Count-classement_de_notre_equipe.PositionConference))
+                        if (_classements.Count(u => u.NotreEquipeEstAssureeDeFinirDevantAvecUneVictoireDePlus == true && !u.NotreEquipe) == (_classements.Count-classement_de_notre_equipe.PositionConference) && (_classements.Count-classement_de_notre_equipe.PositionConference) != 0)
                         {
                             // Unlike the test above, this promotion check passes 0 as the
                             // conference id.
@@ -261,7 +261,7 @@ namespace LibSVC.Competitions.Phases
                     if (!classementTermine && _notreEquipePeutDescendre && _EtapesRelegationsDuGroup.Count > 0)
                     {
                         //On regarde si on a besoin de tous les matchs
-                        if (_classements.Count(u => u.NotreEquipeEstAssureeDeFinirDevant == true && !u.NotreEquipe) >= (_classements.Count - _positionLaPlusBasseDansConferenceActuellePourEtreEnPromotion))
+                        if (_classements.Count(u => u.NotreEquipeEstAssureeDeFinirDevant == true && !u.NotreEquipe) >= (_classements.Count - _positionLaPlusBasseDansConferenceActuellePourEtreEnPromotion + 1))
                         {
                             //Si c'est le cas on détermine l'importance du match
                             importanceGame = (nombre_matchs_restants <6 ? Calendrier_CONSTANTES.ImportanceGame.Nothing_WeAreFinishing_BottomPlus5moinsWith1VictoryMore : Calendrier_CONSTANTES.ImportanceGame.Nothing_WeAreFinishing_BottomMoins5With1VictoryMore);
@@ -269,7 +269,7 @@ namespace LibSVC.Competitions.Phases
                             id_sous_type_match = 172;
                             classementTermine = true;
                         }
-                        else if (_classements.Count(u => u.NotreEquipeEstAssureeDeFinirDevantAvecUneVictoireDePlus == true && !u.NotreEquipe) >= (_classements.Count - _positionLaPlusBasseDansConferenceActuellePourEtreEnPromotion))
+                        else if (_classements.Count(u => u.NotreEquipeEstAssureeDeFinirDevantAvecUneVictoireDePlus == true && !u.NotreEquipe) >= (_classements.Count - _positionLaPlusBasseDansConferenceActuellePourEtreEnPromotion + 1))
                         {
                             //Si c'est le cas on détermine l'importance du match
                             importanceGame = (nombre_matchs_restants <6 ? Calendrier_CONSTANTES.ImportanceGame.Nothing_WeAreSafeFromRelegationPlus5moinsWith1VictoryMore : Calendrier_CONSTANTES.ImportanceGame.Nothing_WeAreSafeFromRelegationMoins5With1VictoryMore);
