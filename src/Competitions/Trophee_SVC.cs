@@ -67,7 +67,7 @@ namespace LibSVC.Competitions
                     // Counts back through consecutive earlier seasons finished first, stopping at
                     // the game's start year; if titles were also won in the two seasons before,
                     // k10 becomes 3.
-                    bool enSerie = true;
+                    bool enSerie = position == 1;
                     int yearsm = saison_debut;
                     int datead = Partie.NouvellePartie_SVC.RechercherDateDebutPartie();
                     int k10 = 1;
@@ -89,7 +89,7 @@ namespace LibSVC.Competitions
                     }
                     // Checks whether, in the same season, the coach also won a competition of type
                     // 50 with this team.
-                    if (RechercherLesTropheesDuCoachParAnnee(Partie_Memoire.Coach_id, saison_debut).Where(u => u.IdCompetition > 0 && u.IdEquipe == id_equipe && Competitions_SVC.RechercherCompetitionParId(u.IdCompetition).TypeCompetition == 50).FirstOrDefault() != null)
+                    if (position == 1 && RechercherLesTropheesDuCoachParAnnee(Partie_Memoire.Coach_id, saison_debut).Where(u => u.IdCompetition > 0 && u.IdEquipe == id_equipe && u.Position == 1 && Competitions_SVC.RechercherCompetitionParId(u.IdCompetition).TypeCompetition == 50).FirstOrDefault() != null)
                     {
                         Achievements.Achievements_SVC.AjouterAchievment("DOUBLE_COUPE_CHAMPIONNAT");
                     }
