@@ -128,9 +128,10 @@ namespace LibSVC.Contrats.ContratChoix
         {
             double renomee_calcul = 0;
 
-            // Dereferences coach without a null check, so a missing person throws here and the
-            // exception leaves the constructor.
-            if (equipe.Renomee + 5 >= coach.HomeReputation)
+            // A missing person scores no reputation points; the maximum still grows by 200.
+            if (coach == null)
+                renomee_calcul = 0;
+            else if (equipe.Renomee + 5 >= coach.HomeReputation)
             {
                 renomee_calcul = 200;
             }
