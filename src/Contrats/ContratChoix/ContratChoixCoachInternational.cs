@@ -173,7 +173,7 @@ namespace LibSVC.Contrats.ContratChoix
             int valeurSalaire = 0;
             // Head coach offers skip salary and score 0 here, adding nothing to the contract total
             // either.
-            if (Contrat.Job != JobType.Coach)
+            if (Contrat.Job != JobType.Coach && coach != null)
             {
                 int salaireSouhaite =Staff_SVC.GetWantedSalary(coach, Contrat.Job );
 
@@ -200,6 +200,8 @@ namespace LibSVC.Contrats.ContratChoix
         private  double RenomeeEquipe()
         {
             double valeurReputation = 0;
+            if (coach == null)
+                return valeurReputation;
 
             // A team within 5 points below the coach's reputation, or above it, earns the full
             // 200.
