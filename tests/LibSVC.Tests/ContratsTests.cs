@@ -10,6 +10,7 @@ using LibMETIER.Humains;
 using LibMETIER.Joueurs;
 using LibMETIER.Persons;
 using LibSVC.Contrats;
+using LibSVC.Contrats.ContratChoix;
 using LibSVC.Equipes;
 using LibSVC.Equipes.Clubs;
 using LibSVC.Evenements;
@@ -60,6 +61,21 @@ namespace LibSVC.Tests
             Assert.Equal(Carriere.IdClub, signe.Id_equipe);
             Assert.Equal(200000, signe.Salaire);
             Assert.Empty(Contrats_SVC.rechercherContratsPendingsJoueur(joueur.Id));
+        }
+
+        [Fact]
+        public void J23_UneOffreDontLeSalaireChangeVautLaMemeOffreFaiteAvecCeSalaire()
+        {
+            Carriere.Demarree();
+            ContratJoueurSimple offre = Offre(Liberer(102), Carriere.IdClub, 20000);
+            offre.Augmentation_annuelle = 10;
+            var choix = new ContratChoixJoueurSimple(offre);
+
+            offre.Salaire = 60000;
+            choix.ReCalculerPointsApresChangementSalaire();
+            var neuve = new ContratChoixJoueurSimple(offre);
+            Assert.Equal(neuve.InteretGlobalNonArrondi, choix.InteretGlobalNonArrondi, 6);
+            Assert.Equal(neuve.RaisonsDuRefus.Count, choix.RaisonsDuRefus.Count);
         }
 
         [Fact]

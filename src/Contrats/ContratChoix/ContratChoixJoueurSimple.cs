@@ -20,6 +20,9 @@ namespace LibSVC.Contrats.ContratChoix
         private CompetitionClub competitionEquipe;
         public new CompetitionNiveauMoyen niveauMoyenCompetitionDeLEquipe;
         protected CompetitionNiveauMoyen niveauMoyenEquipePourRecrutement;
+        private double _valeurAugmentation;
+        private double _totalAugmentation;
+        private RaisonRefusSalaireTropBas _refusSalaire;
 
 
         /// <summary>
@@ -110,7 +113,7 @@ namespace LibSVC.Contrats.ContratChoix
             calcul += temp;
 
             _interetPourLeContratTotal += 60;
-            _interetPourLeContratValeur += temp > 60 ? temp : 60;
+            _interetPourLeContratValeur += temp > 60 ? 60 : temp;
         }
 
         private void EvalClauses()
@@ -160,7 +163,7 @@ namespace LibSVC.Contrats.ContratChoix
 
             temp += evalPromesse();
 
-            evalStatut();
+            if (niveauMoyenEquipePourRecrutement != null) evalStatut();
 
 
 
@@ -202,6 +205,8 @@ namespace LibSVC.Contrats.ContratChoix
 
                 _interetPourLeContratTotal += 25;
                 _interetPourLeContratValeur += temp;
+                _valeurAugmentation = temp;
+                _totalAugmentation = 25;
             }
         }
 
@@ -475,7 +480,7 @@ namespace LibSVC.Contrats.ContratChoix
                             raisonRefus = 0;
                         else if (raisonRefus > 240) raisonRefus = 240;
 
-                        _raisonsRefus.Add(new RaisonRefusSalaireTropBas((Byte) raisonRefus));
+                        _raisonsRefus.Add(_refusSalaire = new RaisonRefusSalaireTropBas((Byte) raisonRefus));
                     }
                 }
                 else
@@ -503,7 +508,7 @@ namespace LibSVC.Contrats.ContratChoix
                             raisonRefus = 0;
                         else if (raisonRefus > 240) raisonRefus = 240;
 
-                        _raisonsRefus.Add(new RaisonRefusSalaireTropBas((Byte) raisonRefus));
+                        _raisonsRefus.Add(_refusSalaire = new RaisonRefusSalaireTropBas((Byte) raisonRefus));
                     }
                 }
             }
@@ -528,7 +533,7 @@ namespace LibSVC.Contrats.ContratChoix
                         raisonRefus = 0;
                     else if (raisonRefus > 240) raisonRefus = 240;
 
-                    _raisonsRefus.Add(new RaisonRefusSalaireTropBas((Byte) raisonRefus));
+                    _raisonsRefus.Add(_refusSalaire = new RaisonRefusSalaireTropBas((Byte) raisonRefus));
                 }
             }
 
@@ -538,10 +543,15 @@ namespace LibSVC.Contrats.ContratChoix
 
         public override void ReCalculerPointsApresChangementSalaire()
         {
-            // The previous salary contribution is removed before EvalSalaire adds a fresh one, so
-            // the totals do not count salary twice.
-            _interetPourLeContratTotal -= _totalSalaire;
-            _interetPourLeContratValeur -= _valeurSalaire;
+            // The previous salary and raise contributions, and the salary refusal, are removed
+            // before EvalSalaire adds fresh ones, so nothing is counted twice.
+            _interetPourLeContratTotal -= _totalSalaire + _totalAugmentation;
+            _interetPourLeContratValeur -= _valeurSalaire + _valeurAugmentation;
+            calcul -= _valeurSalaire + _valeurAugmentation;
+            _totalAugmentation = 0;
+            _valeurAugmentation = 0;
+            if (_refusSalaire != null) _raisonsRefus.Remove(_refusSalaire);
+            _refusSalaire = null;
             EvalSalaire();
         }
 
