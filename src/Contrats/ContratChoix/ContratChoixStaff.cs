@@ -15,8 +15,8 @@ namespace LibSVC.Contrats.ContratChoix
     public class ContratChoixStaff : ContratChoix
     {
         /// <summary>
-        /// May be null when no person matches Id_Person; Pays, Salaire and the 400 bonus check for
-        /// that, but RenomeeEquipe does not.
+        /// May be null when no person matches Id_Person; Pays, Salaire, RenomeeEquipe and the 400
+        /// bonus check for that.
         /// </summary>
         private Person _person;
         private ContratPerson contrat;
@@ -90,7 +90,9 @@ namespace LibSVC.Contrats.ContratChoix
             // A team within 5 points below the person's reputation, or anything higher, earns the
             // full 200. For example a reputation of 70 with a team at 66 gives 200, and a team at
             // 55 gives a gap of 15 and so 100.
-            if (equipe.Renomee + 5 >= _person.HomeReputation)
+            if (_person == null)
+                renomee_calcul = 0;
+            else if (equipe.Renomee + 5 >= _person.HomeReputation)
             {
                 renomee_calcul = 200;
             }
