@@ -528,6 +528,7 @@ namespace LibSVC.Contrats
 						New_contrat.Accepte = 2;
 						New_contrat.Statut = contratBlesse.Statut;
 						New_contrat.IdBesoinAssocie = bje.Id;
+						New_contrat.IdJoueurBlesse = joueur_blesse.EtatCivil.IdJoueur;
 						New_contrat.Responsabilite = contratBlesse.Responsabilite;
 
 						New_contrat.Voiture = false;						
@@ -543,6 +544,7 @@ namespace LibSVC.Contrats
 						New_contrat.DateDebutContrat = now;
 						New_contrat.DateEmissionContrat = now;
 
+						Contrats_SVC.PersistContratJoueur(New_contrat);
 						
 						contrat_envoyé = true;
 
@@ -619,7 +621,7 @@ namespace LibSVC.Contrats
 
 				// Example: 8 players and a payroll of 3200000 give tier 2, so extra = 10 − 8 + 2 =
 				// 4.
-				int extra = 10 - emetteur.ListeJoueurs.Count + augmentation_adapatee;
+				int extra = Math.Max(1, 10 - emetteur.ListeJoueurs.Count + augmentation_adapatee);
 
 				// The division is an integer division, so it is already truncated before the
 				// rounding.

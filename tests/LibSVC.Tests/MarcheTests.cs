@@ -82,6 +82,19 @@ namespace LibSVC.Tests
         }
 
         [Fact]
+        public void J26_UnClubDontUnJoueurEstLongtempsBlesseOffreSonSalaireAUnPigisteMedical()
+        {
+            Carriere.Demarree();
+            Joueur blesse = Joueurs_SVC.RechercherJoueurParId(EquipesClubs_SVC.RechercherEquipeParId(ClubProB).ListeJoueurs.Max());
+            BesoinJoueurEquipe_SVC.RechercherUnPigisteMedical(blesse, 100);
+
+            BesoinJoueurEquipe besoin = BesoinJoueurEquipe_DAO.RechercherLesBesoinsEnRechercheDeLEquipe(ClubProB).Single();
+            var offre = (ContratJoueurPigisteMedical)Contrats_SVC.rechercherContratsPendingsJoueurEquipe(besoin.Joueurs.Single(), ClubProB);
+            Assert.Equal(blesse.Id, offre.IdJoueurBlesse);
+            Assert.Single(Evenement.rechercherEvenementsParArgIdEtFonction("choisir_contrat", offre.Id_joueur));
+        }
+
+        [Fact]
         public void J26_LeRecrutementDesEquipesNonJouablesCompleteUneEquipeIncomplete()
         {
             Carriere.Demarree();
