@@ -136,7 +136,6 @@ namespace LibSVC.Contrats
                         MailsPourEquipeRefusee(joueur, lstContratChoixJoueur);
                         for (int i = 0; i < lstContratChoixJoueur.Count; i++)
                         {
-                            int idEquipeRefusee = 0;
                             // The transfer path applies only when the player already has a club
                             // and the call came from a transfer.
                             if (joueur.EtatCivil.IdEquipe > 0 && id_transfert > 0)
@@ -197,7 +196,7 @@ namespace LibSVC.Contrats
                                     }
                                     else
                                     {
-                                        EnvoyerOffreTransfert(Transfert_DAO.RechercheObjetTransfertById(idEquipeRefusee));
+                                        EnvoyerOffreTransfert(t);
                                     }
                                 }
                                 Transfert_SVC.UpdateObjetTransfert(t);
