@@ -52,13 +52,12 @@ namespace LibSVC.Design
             try
             {
                 // Sorting by height then width picks the largest fitting entry; if the screen is
-                // smaller than 960x720, FirstOrDefault yields an empty Size (0x0), not the input
-                // size.
+                // smaller than 960x720, the input size is kept.
                 result = (from i in (from u in Design_SVC._listeResolutions43
                                      where u.Height <= height && u.Width <= width
                                      select u).OrderByDescending((Size i) => i.Height).ThenByDescending((Size j) => j.Width)
-                          select i).FirstOrDefault();
-                // Runs even when no entry fits, so the centre size can become 0x0.
+                          select i).DefaultIfEmpty(result).First();
+                // When no entry fits, the centre size becomes the input size.
                 Design_SVC.tailleActuelleCentre = result;
             }
             catch (Exception e)
