@@ -302,10 +302,8 @@ namespace LibSVC.Equipes.Clubs
     var championship = GetCompetitionReferenceForTeam(equ);
     if (championship != null)
     {
-     // The minimum is read from the team's own championship, not from the reference competition
-     // found just above. A championship id of 0 then gives a null here and the whole creation
-     // falls into the catch.
-     var minBudget = CompetitionsClubs_SVC.RechercherCompetitionParId(equ.ChampionnatId).MinBudget;
+     // The minimum is read from the reference competition found just above.
+     var minBudget = championship.MinBudget;
      if (bud.Budget_init <= 0.9 * minBudget)
      {
       bud.Budget_init = Convert.ToInt32(Math.Round(0.9 * minBudget, 0));
