@@ -27,8 +27,8 @@ namespace LibSVC.Equipes
                 if (team.CoachId > 0)
                 {
                     // Each player with an affinity above 70 for the current coach (type 2) adds 1.
-                    // The lambda does not skip null players, unlike the teammate count below.
-                    var coachrelation = joueurs.Where(v => v.EtatDuJoueur.ListeDAffinites.Any(u => u.ValeurAffinite > 70 && u.IdPersonneAimee == team.CoachId && u.TypePersonneAimee == 2)).Count();
+                    // The lambda skips null players, like the teammate count below.
+                    var coachrelation = joueurs.Where(v => v != null && v.EtatDuJoueur.ListeDAffinites.Any(u => u.ValeurAffinite > 70 && u.IdPersonneAimee == team.CoachId && u.TypePersonneAimee == 2)).Count();
                     eval += coachrelation;
                 }
                 // Counts each player who strongly likes a teammate (type 1) still in this team,
