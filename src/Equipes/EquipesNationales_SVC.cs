@@ -511,6 +511,7 @@ namespace LibSVC.Equipes
                 }
 
                 if (!conserver_selection) SupprimerLaSelectionActuelle(equipe);
+                else return;
 
                 IEvenement nextEnd = getNextEndMeetingNationalTeam(equipe);
                 var joueurs_sortis = Joueurs_SVC.RechercherTousLesJoueursQuiPeuventJouerPourLePays(equipe.PaysId, equipe.Sexe)
@@ -1295,8 +1296,8 @@ namespace LibSVC.Equipes
         public static List<int> OrderByNationalTeamRankings(List<int> teams)
         {
             // Teams are ranked by the average Moyenne of their 40 best selectable players. A team
-            // with no selectable player makes Average throw, and the exception is not caught here.
-            return teams.Select(u => new Tuple<int, double>(u, RechercherTousLesJoueursSelectionnables(RechercherEquipeNationaleParId(u)).Average(v => v.Moyenne)))
+            // with no selectable player gets an average of 0.
+            return teams.Select(u => new Tuple<int, double>(u, RechercherTousLesJoueursSelectionnables(RechercherEquipeNationaleParId(u)).Select(v => (double)v.Moyenne).DefaultIfEmpty(0).Average()))
                 .OrderByDescending(u => u.Item2)
                 .Select(u => u.Item1)
                 .ToList();
