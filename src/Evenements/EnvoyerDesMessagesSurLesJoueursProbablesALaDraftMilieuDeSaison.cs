@@ -44,9 +44,9 @@ namespace LibSVC.Evenements
                 List<DraftPick> list = leDraftComplet.Where<DraftPick>((DraftPick u) => u.IdtOrigineJoueur == Partie_Memoire.Equipe_id).ToList<DraftPick>();
                 for (int i = 0; i < list.Count; i++)
                 {
-                    // Adds the number of picks in that pick's round to its position, e.g. position
-                    // 4 in a 30-pick round gives 34.
-                    int num = list[i].position + leDraftComplet.Count<DraftPick>((DraftPick u) => u.tour == list[i].tour);
+                    // Adds the number of picks in the earlier rounds to its position, e.g. position
+                    // 4 in the round after a 30-pick round gives 34.
+                    int num = list[i].position + leDraftComplet.Count<DraftPick>((DraftPick u) => u.tour < list[i].tour);
                     Joueur joueur = Joueurs_SVC.RechercherJoueurParId(list[i].joueur_choisi);
                     // The chance is truncated to an int before the thresholds below are tested.
                     int num1 = Convert.ToInt32(Drafts_SVC.RechercherLePourcentageDeChancesDeSInscrire(joueur, competition, num, dateTime));
