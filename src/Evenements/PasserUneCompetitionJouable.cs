@@ -39,9 +39,10 @@ namespace LibSVC.Evenements
                 // too and their own associated teams get added in turn.
                 for (int i = 0; i < equipes.Count; i++)
                 {
-                    // Only associated teams that are themselves playable are appended; nothing
-                    // here filters out duplicates.
+                    // Only associated teams that are themselves playable and not already in the
+                    // list are appended.
                     equipes.AddRange((from u in (from u in equipes[i].EquipesAssociees
+                                                 where !equipes.Any(e => e.IdEquipe == u.IdEquipe)
                                                  select Equipes_SVC.RechercherEquipeParId(u.IdEquipe)).ToList<Equipe>()
                                       where Equipes_SVC.EstCeQuUneEquipeEstJouable(u)
                                       select u).ToList<Equipe>());
