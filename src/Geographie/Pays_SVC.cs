@@ -376,9 +376,9 @@ namespace LibSVC.Geographie
         {
             try
             {
-                // Computed before the empty check; if PATH_FOLDER_MODDING is null, Path.Combine
-                // throws and the catch returns the transparent image.
-                string pathFlagMod = Path.Combine(Partie_Memoire.PATH_FOLDER_MODDING, "flags", abreviation + ".png");
+                // Computed only when a modding folder is set; otherwise left null and the bundled
+                // flag is used below.
+                string pathFlagMod = String.IsNullOrEmpty(Partie_Memoire.PATH_FOLDER_MODDING) ? null : Path.Combine(Partie_Memoire.PATH_FOLDER_MODDING, "flags", abreviation + ".png");
                 // The modded flag is used only when a modding folder is set and the file exists
                 // there; otherwise the bundled flag is used.
                 if (String.IsNullOrEmpty(Partie_Memoire.PATH_FOLDER_MODDING) || !File.Exists(pathFlagMod))
