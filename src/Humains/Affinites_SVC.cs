@@ -146,11 +146,11 @@ namespace LibSVC.Humains
                         loca = Localisation.GetStringFromResources("HUMAIN_RELATION_COUSINE");
                         break;
                     }
-                // A step-mother is labelled with the father key, not a female key like the other
+                // A step-mother is labelled with the mother key, a female key like the other
                 // "belle" cases.
                 case Affinite.TYPE_AFFINITE_FAMILLE_BELLE_MERE:
                     {
-                        loca = Localisation.GetStringFromResources("HUMAIN_RELATION_PERE");
+                        loca = Localisation.GetStringFromResources("HUMAIN_RELATION_MERE");
                         break;
                     }
                 case Affinite.TYPE_AFFINITE_FAMILLE_BELLE_TANTE:
