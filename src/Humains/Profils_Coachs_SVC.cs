@@ -38,7 +38,7 @@ namespace LibSVC.Humains
                 if (File.Exists(fichier))
                 {
 
-                    while (LibFILE.IsFileLocked(new FileInfo(fichier))) { Thread.Sleep(TimeSpan.FromSeconds(0.5)); };
+                    for (double i = 0; LibFILE.IsFileLocked(new FileInfo(fichier)) && i < 10; i += 0.5) { Thread.Sleep(TimeSpan.FromSeconds(0.5)); };
 
                     // A Person is checked before HumanBeing so the more specific type is cast
                     // first; any other content leaves the result null.
@@ -75,8 +75,8 @@ namespace LibSVC.Humains
                 /// On attend que le fichier ne soit plus utilisé.
                 for (double i = 0; LibFILE.IsFileLocked(new FileInfo(fichier)) && i < 10; i += 0.5)
                 {
-                    // Waits in half-second steps for at most about 10 seconds, unlike the
-                    // unbounded wait when reading, then writes anyway.
+                    // Waits in half-second steps for at most about 10 seconds, like the
+                    // wait when reading, then writes anyway.
                     Thread.Sleep(TimeSpan.FromSeconds(0.5));
                 };
 
