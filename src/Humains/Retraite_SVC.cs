@@ -430,14 +430,14 @@ namespace LibSVC.Humains
                             // contract and 1 for the national one.
                             ContratPerson contratCoachPrincipal = new ContratPerson(pFils.IdPerson, idEquipe, Partie_Memoire.DateActuelle, (Partie_Memoire.DateActuelle).AddYears(2), 2000, 0, Partie_Memoire.DateActuelle, 0, 0, 0, JobType.Unknown, 0);
                             Contrats_SVC.PersistContratPerson(contratCoachPrincipal);
-                            Persons_SVC.AddPersonInTeam(coach.EquipeId, pFils, contratCoachPrincipal);
+                            Persons_SVC.AddPersonInTeam(idEquipe, pFils, contratCoachPrincipal);
                         }
 
                         if (idEquipeNat > 0)
                         {
                             ContratPerson contratCoachNational = new ContratPerson(pFils.IdPerson, idEquipeNat, Partie_Memoire.DateActuelle, (Partie_Memoire.DateActuelle).AddYears(2), 2000, 0, Partie_Memoire.DateActuelle, 0, 0, 0, JobType.Unknown, 1);
                             Contrats_SVC.PersistContratPerson(contratCoachNational);
-                            Persons_SVC.AddPersonInTeam(coach.EquipeNationaleId, pFils, contratCoachNational);
+                            Persons_SVC.AddPersonInTeam(idEquipeNat, pFils, contratCoachNational);
                         }
 
                         string EndOfSentence = Design_SVC.RechercherStringSexe(((HumanBeing)coach).Sexe);
