@@ -50,10 +50,8 @@ namespace LibSVC.Images
                 List<RessourceGenerationImage> symboles = RessourcesGenerationImages_SVC.RechercherTouteLesRessourcesDunType(2);
                 List<EquipeClub> equipes = EquipeClub_DAO.RechercherToutesLesEquipes(null, false);
 
-                // All stored logo records are wiped before the loop, but only teams without a PNG
-                // on disk get a new one, so teams whose file already exists end up with no logo
-                // record.
-                Logos_Equipes_DAO.SupprimerTousLesLogosEquipes();
+                // Stored logo records are kept; the record of each team whose logo is regenerated
+                // is replaced when the new logo is stored.
                 foreach(EquipeClub equipe in equipes)
                 {
                     String cheminLogo = Path.Combine(path_folder, "images/modding/team_logos", equipe.IdEquipe.ToString() + ".png");
