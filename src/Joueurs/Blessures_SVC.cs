@@ -298,8 +298,8 @@ namespace LibSVC.Joueurs
                 }
                 else
                 {
-                    // A player with no injury history is set to state 1, not 0.
-                    UpdateBlessureJoueur(joueur, (byte)1);
+                    // A player with no injury history is set to state 0 (healthy).
+                    UpdateBlessureJoueur(joueur, (byte)0);
                 }
                 
             }
