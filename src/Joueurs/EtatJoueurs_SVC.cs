@@ -509,12 +509,12 @@ namespace LibSVC.Joueurs
                                             int nombreHeuresBissextiles = 0;
                                             if (matchVeille != null && entrainement.NombreHeuresLendemainMatch > 0)
                                             {
-                                                nombreHeuresBissextiles = entrainementTemp.NombreHeuresLendemainMatch;
+                                                nombreHeuresBissextiles = Math.Max(0, entrainement.NombreHeureTotal - entrainement.NombreHeuresLendemainMatch);
                                                 entrainementTemp.NombreHeureTotal = entrainement.NombreHeuresLendemainMatch;
                                             }
                                             else
                                             {
-                                                nombreHeuresBissextiles = entrainementTemp.NombreHeuresVeilleMatch;
+                                                nombreHeuresBissextiles = Math.Max(0, entrainement.NombreHeureTotal - entrainement.NombreHeuresVeilleMatch);
                                                 entrainementTemp.NombreHeureTotal = entrainement.NombreHeuresVeilleMatch;
                                             }
 
@@ -536,11 +536,10 @@ namespace LibSVC.Joueurs
                                             // by 0 for 0 to 2 hours and by 1 for 3 to 5 hours; 6
                                             // hours removes 2.
                                             tempVarForme = (forme - (2 * nombreHeuresBissextiles) / 6);
-                                            // Unlike the forme line, this replaces fatigue with a
-                                            // value scaled from the current fatigue rather than
-                                            // subtracting from it; with fatigue 40 and 3 hours it
-                                            // gives ((60 - 11) * 3) / 6 = 24.5.
-                                            tempVarFatigue = ((1.5f * fatigue - 11) * nombreHeuresBissextiles) / 6;
+                                            // Like the rest formula, this subtracts a recovery of
+                                            // 11 - 0.05 * fatigue per 6 hours; with fatigue 40 and
+                                            // 3 hours it gives 40 - (9 * 3) / 6 = 35.5.
+                                            tempVarFatigue = fatigue - ((-0.05f * fatigue + 11) * nombreHeuresBissextiles) / 6;
 
                                             forme = tempVarForme < 0 ? 0 : tempVarForme;
                                             fatigue = tempVarFatigue < 0 ? 0 : tempVarFatigue;
@@ -596,10 +595,9 @@ namespace LibSVC.Joueurs
 
         public static void ModifierFatigueJoueurApresRepos(Joueur joueur, int nombreHeures)
         {
-            // This sets fatigue to a value scaled from the old one rather than subtracting a
-            // recovery; fatigue 60 with 6 hours becomes 1.05 * 60 - 13 = 50, and with 3 hours
-            // becomes 25.
-            float fatigue = Convert.ToSingle((1.05f * joueur.EtatDuJoueur.Fatigue - 13) * nombreHeures / 6);
+            // This subtracts a recovery of 13 - 0.05 * fatigue per 6 hours; fatigue 60 with 6
+            // hours becomes 1.05 * 60 - 13 = 50, and with 3 hours becomes 55.
+            float fatigue = Convert.ToSingle(joueur.EtatDuJoueur.Fatigue - ((-0.05f * joueur.EtatDuJoueur.Fatigue + 13) * nombreHeures / 6));
             joueur.EtatDuJoueur.Fatigue = fatigue < 0 ? 0 : fatigue;
             LibDAO.Joueurs.Joueurs_DAO.ModifierFatigueDuJoueur(joueur.EtatCivil.IdJoueur, joueur.EtatDuJoueur.Fatigue);
         }
