@@ -294,8 +294,13 @@ namespace LibSVC.Joueurs
                     // map was built, the slot can hold a different player; a mismatch of ids
                     // triggers a full rebuild of the map.
                     int i = Convert.ToInt32(Joueurs_Memoire.CorrespondanceIdJoueurs[idj]);
-                    if (Joueurs_Memoire.ListeJoueurs[i].EtatCivil.IdJoueur != idj)
+                    if (i >= Joueurs_Memoire.ListeJoueurs.Count || Joueurs_Memoire.ListeJoueurs[i] == null || Joueurs_Memoire.ListeJoueurs[i].EtatCivil.IdJoueur != idj)
+                    {
                         CreateHastable();
+                        if (!Joueurs_Memoire.CorrespondanceIdJoueurs.ContainsKey(idj))
+                            return RechercherJoueurCompletFromDatabase(idj);
+                        i = Convert.ToInt32(Joueurs_Memoire.CorrespondanceIdJoueurs[idj]);
+                    }
                     return Joueurs_Memoire.ListeJoueurs[i];
                 }
                 else
@@ -804,14 +809,14 @@ namespace LibSVC.Joueurs
                                                             && per.EtatCivil.Retraite == 0)
                                                         {
                                                             if (Equipes.EquipesClubs_SVC.RechercherChampionnatIdFromEquipe(idt) != 44
-                                                                || (Equipes.EquipesClubs_SVC.RechercherChampionnatIdFromEquipe(idt) != 44
+                                                                || (Equipes.EquipesClubs_SVC.RechercherChampionnatIdFromEquipe(idt) == 44
                                                                     && (per.RechercherLeCursusDuJoueurDansLaCompetition(44, true).AnneesEffectuees > 1
                                                                         || per.Aptitudes.Moyenne > 10 || rand.Next(0, 4) == 1)))
                                                             {
                                                                 j = per.EtatCivil.IdJoueur;
                                                                 trouv = true;
+                                                                continue;
                                                             }
-                                                            continue;
                                                         }
                                                     }
                                                 }
@@ -827,6 +832,12 @@ namespace LibSVC.Joueurs
                                                 it = 0;
                                         }
                                     }
+                                }
+                                else
+                                {
+                                    it++;
+                                    if (it == list.Count)
+                                        it = 0;
                                 }
                             }
                             catch (Exception err)
@@ -1132,17 +1143,14 @@ namespace LibSVC.Joueurs
                                                     && per.EtatCivil.Retraite == 0)
                                                 {
                                                     if (Equipes.EquipesClubs_SVC.RechercherChampionnatIdFromEquipe(idt) != 44
-                                                        || (Equipes.EquipesClubs_SVC.RechercherChampionnatIdFromEquipe(idt) != 44
+                                                        || (Equipes.EquipesClubs_SVC.RechercherChampionnatIdFromEquipe(idt) == 44
                                                             && (per.RechercherLeCursusDuJoueurDansLaCompetition(44, true).AnneesEffectuees > 1
                                                                 || per.Aptitudes.Moyenne > 10 || rand.Next(0, 4) == 1)))
                                                     {
                                                         j = per.EtatCivil.IdJoueur;
                                                         trouv = true;
+                                                        continue;
                                                     }
-                                                    // The continue skips the step increment, so a player
-                                                    // rejected by the competition-44 test is drawn again
-                                                    // on the next attempt, with a wider value window.
-                                                    continue;
                                                 }
                                             }
                                         }
@@ -1451,7 +1459,7 @@ namespace LibSVC.Joueurs
                                     else
                                         af_coach = coach.ListeDAffinites[idx];
 
-                                    af_coach.FaireProgresserLAffinite(moralDuCoach, 10, 10);
+                                    af_coach.FaireProgresserLAffinite(moralDuCoach, 10, 1);
                                     Affinites_SVC.PersisterAffinite(af_coach, coach);
                                 }
                             }

@@ -135,6 +135,9 @@ namespace LibSVC.Tests
             Assert.Equal((long)Math.Round(joueur.EtatDuJoueur.Fatigue), Lire("SELECT ROUND(fatigue) FROM DYN_joueur WHERE joueur_id=6"));
             Assert.True(joueur.EtatCivil.LanguesParlees.First(l => l.IdLangue == 1).Apprentissage > francais);
             Assert.True(Lire("SELECT apprentissage FROM DYN_langue_joueur WHERE id_joueur=6 AND id_langue=1") > francais);
+            // The coach's bond with the player grows by one month's step (at most 5), as the player's does.
+            var coach = LibSVC.Persons.Persons_SVC.GetPersonById(EquipesClubs_SVC.RechercherEquipeParId(Carriere.IdClub).CoachId);
+            Assert.InRange(coach.ListeDAffinites.Single(a => a is AffiniteJoueurCoach && a.IdPersonneAimee == 6).ValeurAffinite, 1, 5);
         }
 
         [Fact]
