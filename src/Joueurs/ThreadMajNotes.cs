@@ -36,6 +36,8 @@ namespace LibSVC.Joueurs
                     // Blocks until the mutex is free. Any other holder therefore waits out a full
                     // pass, including the 100 ms sleep.
                     ThreadMajNotes._mutexMajNotes.WaitOne();
+                    try
+                    {
 
                     // The count is read once. Players added during the pass are picked up on the
                     // next pass.
@@ -58,7 +60,11 @@ namespace LibSVC.Joueurs
                     // Sleeps while still holding the mutex, so the pause also keeps waiters
                     // blocked.
                     Thread.Sleep( 100 );
-                    ThreadMajNotes._mutexMajNotes.ReleaseMutex();
+                    }
+                    finally
+                    {
+                        ThreadMajNotes._mutexMajNotes.ReleaseMutex();
+                    }
                 }
             } //try
             catch( Exception e )
