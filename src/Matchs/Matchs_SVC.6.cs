@@ -180,11 +180,9 @@ namespace LibSVC.Matchs
                             competition.Id, game.IdPhase, (byte)TypeStatistique.Points, JoueursTriesParPoints[0].Stats.Points, mon_equipe.IdEquipe,
                             game.EquipeHome == mon_equipe.IdEquipe ? -1 * game.EquipeAway : game.EquipeHome, game.DateDuMatch);
 
-                        // Indexes recordsJoueurs without ContainsKey, so this path requires an
-                        // entry for the top scorer. A missing key throws KeyNotFoundException,
-                        // which the outer catch logs, and the rebounds, assists and personal
-                        // sections are not reached.
-                        _recordDejaConnu = recordsJoueurs[JoueursTriesParPoints[0].ObjetJoueur.EtatCivil.IdJoueur].Where(u => u.RecordPoints != null).OrderByDescending(u => u.RecordPoints.Valeur).FirstOrDefault();
+                        // A top scorer with no recordsJoueurs entry has no earlier points record,
+                        // so null is used.
+                        _recordDejaConnu = recordsJoueurs.ContainsKey(JoueursTriesParPoints[0].ObjetJoueur.EtatCivil.IdJoueur) ? recordsJoueurs[JoueursTriesParPoints[0].ObjetJoueur.EtatCivil.IdJoueur].Where(u => u.RecordPoints != null).OrderByDescending(u => u.RecordPoints.Valeur).FirstOrDefault() : null;
 
                         // Payload order: the new mark first, then the player's best earlier points
                         // record (null when none), then every standing holder. The message reads
@@ -293,7 +291,7 @@ namespace LibSVC.Matchs
                                 competition.Id, game.IdPhase, (byte)TypeStatistique.Points, JoueursTriesParPoints[0].Stats.Points, mon_equipe.IdEquipe,
                                 game.EquipeHome == mon_equipe.IdEquipe ? -1 * game.EquipeAway : game.EquipeHome, game.DateDuMatch);
 
-                            _recordDejaConnu = recordsJoueurs[JoueursTriesParPoints[0].ObjetJoueur.EtatCivil.IdJoueur].Where(u => u.RecordPoints != null).OrderByDescending(u => u.RecordPoints.Valeur).FirstOrDefault();
+                            _recordDejaConnu = recordsJoueurs.ContainsKey(JoueursTriesParPoints[0].ObjetJoueur.EtatCivil.IdJoueur) ? recordsJoueurs[JoueursTriesParPoints[0].ObjetJoueur.EtatCivil.IdJoueur].Where(u => u.RecordPoints != null).OrderByDescending(u => u.RecordPoints.Valeur).FirstOrDefault() : null;
 
                             List<object> p = new List<object>()
                             {
@@ -393,7 +391,7 @@ namespace LibSVC.Matchs
                                 game.EquipeHome == mon_equipe.IdEquipe ? -1 * game.EquipeAway : game.EquipeHome, game.DateDuMatch);
 
                             //Permet de vérifier si le joueur avait déjà un record mais pas dans le même critère
-                            _recordDejaConnu = recordsJoueurs[JoueursTriesParPoints[0].ObjetJoueur.EtatCivil.IdJoueur].Where(u => u.RecordPoints != null).OrderByDescending(u => u.RecordPoints.Valeur).FirstOrDefault();
+                            _recordDejaConnu = recordsJoueurs.ContainsKey(JoueursTriesParPoints[0].ObjetJoueur.EtatCivil.IdJoueur) ? recordsJoueurs[JoueursTriesParPoints[0].ObjetJoueur.EtatCivil.IdJoueur].Where(u => u.RecordPoints != null).OrderByDescending(u => u.RecordPoints.Valeur).FirstOrDefault() : null;
 
                             List<object> p = new List<object>()
                             {
@@ -481,7 +479,7 @@ namespace LibSVC.Matchs
 
 
                                 //Permet de vérifier si le joueur avait déjà un record mais pas dans le même critère
-                                _recordDejaConnu = recordsJoueurs[JoueursTriesParPoints[0].ObjetJoueur.EtatCivil.IdJoueur].Where(u => u.RecordPoints != null).OrderByDescending(u => u.RecordPoints.Valeur).FirstOrDefault();
+                                _recordDejaConnu = recordsJoueurs.ContainsKey(JoueursTriesParPoints[0].ObjetJoueur.EtatCivil.IdJoueur) ? recordsJoueurs[JoueursTriesParPoints[0].ObjetJoueur.EtatCivil.IdJoueur].Where(u => u.RecordPoints != null).OrderByDescending(u => u.RecordPoints.Valeur).FirstOrDefault() : null;
 
                                 List<object> p = new List<object>()
                                 {
@@ -598,9 +596,9 @@ namespace LibSVC.Matchs
                             competition.Id, game.IdPhase, (byte)TypeStatistique.Rebonds, JoueursTriesParRebonds[0].Stats.Rebonds, mon_equipe.IdEquipe,
                             game.EquipeHome == mon_equipe.IdEquipe ? -1 * game.EquipeAway : game.EquipeHome, game.DateDuMatch);
 
-                        // Requires a recordsJoueurs entry for the top rebounder. A missing key
-                        // ends the method through the outer catch.
-                        _recordDejaConnu = recordsJoueurs[JoueursTriesParRebonds[0].ObjetJoueur.EtatCivil.IdJoueur].Where(u => u.RecordRebonds != null).OrderByDescending(u => u.RecordRebonds.Valeur).FirstOrDefault();
+                        // A top rebounder with no recordsJoueurs entry has no earlier rebound
+                        // record, so null is used.
+                        _recordDejaConnu = recordsJoueurs.ContainsKey(JoueursTriesParRebonds[0].ObjetJoueur.EtatCivil.IdJoueur) ? recordsJoueurs[JoueursTriesParRebonds[0].ObjetJoueur.EtatCivil.IdJoueur].Where(u => u.RecordRebonds != null).OrderByDescending(u => u.RecordRebonds.Valeur).FirstOrDefault() : null;
 
                         List<object> p = new List<object>()
                         {
@@ -694,7 +692,7 @@ namespace LibSVC.Matchs
                                 game.EquipeHome == mon_equipe.IdEquipe ? -1 * game.EquipeAway : game.EquipeHome, game.DateDuMatch);
 
                             //Permet de vérifier si le joueur avait déjà un record mais pas dans le même critère
-                            _recordDejaConnu = recordsJoueurs[JoueursTriesParRebonds[0].ObjetJoueur.EtatCivil.IdJoueur].Where(u => u.RecordRebonds != null).OrderByDescending(u => u.RecordRebonds.Valeur).FirstOrDefault();
+                            _recordDejaConnu = recordsJoueurs.ContainsKey(JoueursTriesParRebonds[0].ObjetJoueur.EtatCivil.IdJoueur) ? recordsJoueurs[JoueursTriesParRebonds[0].ObjetJoueur.EtatCivil.IdJoueur].Where(u => u.RecordRebonds != null).OrderByDescending(u => u.RecordRebonds.Valeur).FirstOrDefault() : null;
 
                             List<object> p = new List<object>()
                             {
@@ -807,9 +805,9 @@ namespace LibSVC.Matchs
                             competition.Id, game.IdPhase, (byte)TypeStatistique.PassesDecisives, JoueursTriesParPasses[0].Stats.PassesDecisives, mon_equipe.IdEquipe,
                             game.EquipeHome == mon_equipe.IdEquipe ? -1 * game.EquipeAway : game.EquipeHome, game.DateDuMatch);
 
-                        // Requires a recordsJoueurs entry for the top passer. A missing key ends
-                        // the method through the outer catch.
-                        _recordDejaConnu = recordsJoueurs[JoueursTriesParPasses[0].ObjetJoueur.EtatCivil.IdJoueur].Where(u => u.RecordPassesDecisives != null).OrderByDescending(u => u.RecordPassesDecisives.Valeur).FirstOrDefault();
+                        // A top passer with no recordsJoueurs entry has no earlier assist
+                        // record, so null is used.
+                        _recordDejaConnu = recordsJoueurs.ContainsKey(JoueursTriesParPasses[0].ObjetJoueur.EtatCivil.IdJoueur) ? recordsJoueurs[JoueursTriesParPasses[0].ObjetJoueur.EtatCivil.IdJoueur].Where(u => u.RecordPassesDecisives != null).OrderByDescending(u => u.RecordPassesDecisives.Valeur).FirstOrDefault() : null;
 
                         List<object> p = new List<object>()
                         {
@@ -901,7 +899,7 @@ namespace LibSVC.Matchs
                                 game.EquipeHome == mon_equipe.IdEquipe ? -1 * game.EquipeAway : game.EquipeHome, game.DateDuMatch);
 
                             //Permet de vérifier si le joueur avait déjà un record mais pas dans le même critère
-                            _recordDejaConnu = recordsJoueurs[JoueursTriesParPasses[0].ObjetJoueur.EtatCivil.IdJoueur].Where(u => u.RecordPassesDecisives != null).OrderByDescending(u => u.RecordPassesDecisives.Valeur).FirstOrDefault();
+                            _recordDejaConnu = recordsJoueurs.ContainsKey(JoueursTriesParPasses[0].ObjetJoueur.EtatCivil.IdJoueur) ? recordsJoueurs[JoueursTriesParPasses[0].ObjetJoueur.EtatCivil.IdJoueur].Where(u => u.RecordPassesDecisives != null).OrderByDescending(u => u.RecordPassesDecisives.Valeur).FirstOrDefault() : null;
 
                             List<object> p = new List<object>()
                             {
