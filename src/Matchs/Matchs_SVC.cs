@@ -301,7 +301,10 @@ namespace LibSVC.Matchs
                 if (composition == null)
                 {
                     composition = Tactiques_SVC.RechercherLesCompositionsDeLEquipe(equipe.IdEquipe);
-                    formation = (Tactiques_CONSTANTES.OffenseFormation)composition[0].Tactique;
+                    if (composition.Count > 0)
+                        formation = (Tactiques_CONSTANTES.OffenseFormation)composition[0].Tactique;
+                    else
+                        composition = Tactiques_SVC.CreerComposition(equipe.IdEquipe, parent.ObjetMatch, false, out formation);
                 }
 
                 iteration += "count:" + composition.Count;

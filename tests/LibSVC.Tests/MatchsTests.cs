@@ -157,6 +157,21 @@ namespace LibSVC.Tests
         }
 
         [Fact]
+        public void J8_UnAdversaireSansCompositionEnregistreeAligneQuandMemeSonEquipe()
+        {
+            Rechargee();
+            CalendrierMatch cm = Calendrier_SVC.RechercherProchainMatchEquipe(Carriere.IdClub);
+            int lui = cm.EquipeHome == Carriere.IdClub ? 1 : 0;
+            // His coach left, say: the club has no stored line-up, but a full squad.
+            Tactiques_SVC.SupprimerLaCompositionDUneEquipe(lui == 1 ? cm.EquipeAway : cm.EquipeHome);
+            List<CompositionEquipe> compo = Tactiques_SVC.CreerComposition(Carriere.IdClub, cm, false, out Tactiques_CONSTANTES.OffenseFormation formation);
+            var mj = new MatchJoue(cm, new Random(1));
+
+            Assert.True(Matchs_SVC.CreateMatchJoue(mj, cm, Carriere.IdClub, compo, formation));
+            Assert.InRange(mj.Equipes[lui].Joueurs.Count, 5, 12);
+        }
+
+        [Fact]
         public void J14_LEnjeuDuMatchVientDeLaSituationDeLEquipeDansSaLigue()
         {
             Rechargee();
