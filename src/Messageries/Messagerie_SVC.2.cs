@@ -130,7 +130,7 @@ namespace LibSVC.Messageries
                 switch (derniere_palme.Periodicite)
                 {
                     case (int)PeriodicityTypeEnum.Season:
-                        consecutif = derniere_palme.Annee == recompense.Annee;
+                        consecutif = derniere_palme.Annee == recompense.Annee - 1;
                         break;
                     case (int)PeriodicityTypeEnum.Month:
                         // A season starts in the second half of annee_debut. A monthly award
