@@ -69,15 +69,20 @@ namespace LibSVC.Messageries
                     54
                     });
                 }
-                // The subject draw is independent of the rumour type draw: subjects 0, 1 and 4
-                // dereference listejoueurTOTAL.FirstOrDefault() without a count check, so they
-                // expect at least one outgoing player.
+                // The subject draw is independent of the rumour type draw: subjects 0 and 1
+                // dereference listejoueurTOTAL.FirstOrDefault(), so they are only kept when at
+                // least one player moves; subject 4 reads it only for the sex suffix.
                 List<int> types_sujet_3 = new List<int>
                 {
                     0,
                     1,
                     4
                 };
+                if (listejoueurTOTAL.Count == 0)
+                {
+                    types_sujet_3.Remove(0);
+                    types_sujet_3.Remove(1);
+                }
                 // Subject 3 prints the player count (#nb) next to all three team names, and is
                 // only offered when six or more players move.
                 if (listejoueurTOTAL.Count >= 6)
@@ -121,7 +126,8 @@ namespace LibSVC.Messageries
 
                     case 4:
                     default:
-                        sexe_traduction = LibSVC.Design.Design_SVC.RechercherStringSexe(listejoueurTOTAL.FirstOrDefault().EtatCivil.Sexe);
+                        if (listejoueurTOTAL.Count > 0)
+                            sexe_traduction = LibSVC.Design.Design_SVC.RechercherStringSexe(listejoueurTOTAL.FirstOrDefault().EtatCivil.Sexe);
                         LibMETIER.Equipes.Equipe equipe5 = LibSVC.Equipes.Equipes_SVC.RechercherEquipeParId(_trade.Idt1);
                         LibMETIER.Equipes.Equipe equipe6 = LibSVC.Equipes.Equipes_SVC.RechercherEquipeParId(_trade.Idt2);
                         LibMETIER.Equipes.Equipe equipe7 = LibSVC.Equipes.Equipes_SVC.RechercherEquipeParId(_trade.Idt3);
@@ -154,24 +160,24 @@ namespace LibSVC.Messageries
                     types_rumeur.Add(0);
                 }
                 nb_equipes = 2;
-                // Subjects 1, 2, 3, 5, 7 and 8 are always offered. Several of them read
-                // listejoueur1 and listejoueur2 by FirstOrDefault and dereference the result,
-                // unlike 0 and 4 which are guarded below.
+                // Subjects 2 and 5 are always offered. The others read listejoueur1 and
+                // listejoueur2 by FirstOrDefault and dereference the result, so they are
+                // guarded below.
                 List<int> types_sujet_2 = new List<int>
                 {
-                    1,
                     2,
-                    3,
-                    5,
-                    7,
-                    8
+                    5
                 };
                 if (listejoueur1.Count > 0 && listejoueur2.Count > 0)
                 {
                     types_sujet_2.AddRange(new int[]
                     {
                     0,
-                    4
+                    4,
+                    1,
+                    3,
+                    7,
+                    8
                     });
                 }
                 // Subject 6 needs a player from team 1 and more than two from team 2; the sum test
