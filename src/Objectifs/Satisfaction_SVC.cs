@@ -219,7 +219,7 @@ namespace LibSVC.Objectifs
                         sat.Renommee_mondiale = sat.Renommee_mondiale + 0.5f;
                     }
                     else
-                        sat.Satisfaction_supporter = sat.Satisfaction_supporter + 2 * (1 - (classement.Position + ob.Poid_competition - 1) / 50);
+                        sat.Satisfaction_supporter = sat.Satisfaction_supporter + 2 * (1 - (classement.Position + ob.Poid_competition - 1) / 50f);
                     
                     Satisfaction_DAO.UpdateUneSatisfaction(sat);
                 }
@@ -430,6 +430,7 @@ namespace LibSVC.Objectifs
                         sat.Satisfaction_supporter = 45f;
                     else if (sat.Satisfaction_supporter >= 60f)
                         sat.Satisfaction_supporter = 60f;
+                    Satisfaction_DAO.UpdateUneSatisfaction(sat);
                 }
             }
             catch (Exception e)

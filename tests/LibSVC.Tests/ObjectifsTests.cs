@@ -65,6 +65,18 @@ namespace LibSVC.Tests
             Assert.True(Objectifs_SVC.RechercherObjectifEnFonctionDesparametres(102, 1).Note_satisfaction > Objectifs_SVC.RechercherObjectifEnFonctionDesparametres(103, 1).Note_satisfaction);
         }
 
+        [Fact]
+        public void J34_LesSupportersRepartentEntre45Et60AuDebutDuChampionnat()
+        {
+            Carriere.Demarree();
+            Satisfaction sat = LibDAO.Objectifs.Satisfaction_DAO.RechercheSatisfactionByIdEquipe(Carriere.IdClub);
+            sat.Satisfaction_supporter = 80f;
+            LibDAO.Objectifs.Satisfaction_DAO.UpdateUneSatisfaction(sat);
+
+            Satisfaction_SVC.ResetSatisfactionDebutChampCLub(1);
+            Assert.Equal(60, Satisfaction_SVC.GetSatisfactionSupporterByIdEquipe(Carriere.IdClub));
+        }
+
         [Theory]
         [InlineData(104, 1, true)]
         [InlineData(105, 10, false)]
