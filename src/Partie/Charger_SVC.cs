@@ -483,6 +483,7 @@ namespace LibSVC.Partie
             catch (Exception ex)
             {
                 Monitoring.Exception(ex, nomClasse + " > " + LibTRANSVERSE.Helper.MethodInfoHelper.GetCurrentMethod(), Partie_Memoire.DateActuelle);
+                throw;
             }
         }
     
