@@ -26,10 +26,9 @@ namespace LibSVC.Equipes
                     bool match = true;
                     for (j = 0; j < nom.Length; j++)
                     {
-                        // Only the team names lose their accents, so a search word that still
-                        // carries one finds no match.
-                        if (!amj[i].NomCourtEquipe.ToLower().RemoveDiacritics().Contains(nom[j].ToLower()) &&
-                            !amj[i].NomEquipe.ToLower().RemoveDiacritics().Contains(nom[j].ToLower()))
+                        // Accents are stripped from both the team names and the search words.
+                        if (!amj[i].NomCourtEquipe.ToLower().RemoveDiacritics().Contains(nom[j].ToLower().RemoveDiacritics()) &&
+                            !amj[i].NomEquipe.ToLower().RemoveDiacritics().Contains(nom[j].ToLower().RemoveDiacritics()))
                         {
                             match = false;
                         }

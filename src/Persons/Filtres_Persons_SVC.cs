@@ -23,10 +23,10 @@ namespace LibSVC.Persons
                     while (j < nom.Length)
                     {
                         // A person matches a word if the word occurs in either the last or first
-                        // name. Accents are stripped only from the names, not from the search
-                        // words, so an accented search word will not match.
-                        if (!String_Utils.RemoveDiacritics(amj[i].Nom.ToLower()).Contains(nom[j].ToLower())
-                            && !String_Utils.RemoveDiacritics(amj[i].Prenom.ToLower()).Contains(nom[j].ToLower()))
+                        // name. Accents are stripped from both the names and the search
+                        // words before comparing.
+                        if (!String_Utils.RemoveDiacritics(amj[i].Nom.ToLower()).Contains(String_Utils.RemoveDiacritics(nom[j].ToLower()))
+                            && !String_Utils.RemoveDiacritics(amj[i].Prenom.ToLower()).Contains(String_Utils.RemoveDiacritics(nom[j].ToLower())))
                         {
                             isEquiv = false;
                         }
