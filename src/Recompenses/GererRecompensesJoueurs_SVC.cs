@@ -590,7 +590,7 @@ namespace LibSVC.Recompenses
                 if (nombre5 > 3)
                     nombre5 = 3;
                 int nombre5Jeunes = InformationsRecompenses.Nombre5JeuneAGenererAnnee;
-                if (nombre5Jeunes > 3)
+                if (nombre5Jeunes > 2)
                     nombre5Jeunes = 2;
                 switch (InformationsRecompenses.Type5AGenererAnnee)
                 {
@@ -635,24 +635,22 @@ namespace LibSVC.Recompenses
                             int b = a * 5;
                             for (int c = b; c < (b + 5); c++)
                             {
-                                this.addRecompense(ref list, tab[c], recomps[a], 0, 0);
+                                this.addRecompense(ref list, tab[c], recomps5Joueurs[a], 0, 0);
                             }
                         }
                         break;
                     case 2:
                         foreach (ConferenceChampionnat item in LibSVC.Competitions.Clubs.CompetitionsClubs_SVC.RechercherLesConferencesDuChampionnat(competition.Id))
                         {
-                            // In the per-conference young fives, the array is refilled only when
-                            // the young choice is "rookie" (1). Otherwise the ids left from the
-                            // previous selection are awarded.
-                            if (InformationsRecompenses.TypeChoixJeune == 1)
-                                tab = GetMeilleurs5Rookies(this._nombreDeMatchsAJouerPourEtreDansLesRecompenses, item.Id, 0, nombre5Jeunes * 5, InformationsRecompenses.AgeMaxJeune);
+                            // In the per-conference young fives, the array is refilled for each
+                            // conference.
+                            tab = GetMeilleurs5Rookies(this._nombreDeMatchsAJouerPourEtreDansLesRecompenses, item.Id, 0, nombre5Jeunes * 5, InformationsRecompenses.AgeMaxJeune);
                             for (int a = 0; a < nombre5Jeunes; a++)
                             {
                                 int b = a * 5;
                                 for (int c = b; c < (b + 5); c++)
                                 {
-                                    this.addRecompense(ref list, tab[c], recomps[a], item.Id, 0);
+                                    this.addRecompense(ref list, tab[c], recomps5Joueurs[a], item.Id, 0);
                                 }
                             }
                         }
@@ -849,6 +847,11 @@ namespace LibSVC.Recompenses
             {
                 List<StatistiquesMoyennes> listext = GetMeilleursExterieurs(nb);
                 List<StatistiquesMoyennes> listint = GetMeilleursInterieurs(nb);
+                if (id_conference != 0)
+                {
+                    listext = listext.Where(u => u.EquipeObjet.Conference == id_conference).ToList();
+                    listint = listint.Where(u => u.EquipeObjet.Conference == id_conference).ToList();
+                }
                 int NbJoueursInseres = 0;
                 int ia = 0, ii = 0;
                 // Both pools must be large enough before anything is picked. Otherwise the array
@@ -910,6 +913,11 @@ namespace LibSVC.Recompenses
             {
                 List<StatistiquesMoyennes> listext = GetMeilleursExterieursRookies(nb, nb_annees_max);
                 List<StatistiquesMoyennes> listint = GetMeilleursInterieursRookies(nb, nb_annees_max);
+                if (id_conference != 0)
+                {
+                    listext = listext.Where(u => u.EquipeObjet.Conference == id_conference).ToList();
+                    listint = listint.Where(u => u.EquipeObjet.Conference == id_conference).ToList();
+                }
                 int NbJoueursInseres = 0;
                 int ia = 0, ii = 0;
                 if (listext.Count >= 15 && listint.Count >= 10)
