@@ -267,7 +267,7 @@ namespace LibSVC.Recompenses
                             if (matchs.Count > 0)
                             {
                                 GererRecompensesJoueurs_SVC gererRecompensesJoueurs_svc = new GererRecompensesJoueurs_SVC(matchs);
-                                liste = gererRecompensesJoueurs_svc.CreerRecompenses(competition.Regles.InformationsRecompenses, competition, 1,  week, year, Classements_SVC.GetLatestYearFromCompetitionOrYearStart(competition));
+                                liste = gererRecompensesJoueurs_svc.CreerRecompenses(competition.Regles.InformationsRecompenses, competition, 1,  week, id_phase, Classements_SVC.GetLatestYearFromCompetitionOrYearStart(competition));
                             }
                             //on sauvegarde chaque récompense
                             if (liste.Count > 0)
