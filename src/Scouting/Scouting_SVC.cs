@@ -542,7 +542,7 @@ namespace LibSVC.Scouting
             try
             {
                 //ON TESTE CHACUN DES ATTRIBUTS UN A UN POUR COMPARER LE RESULTAT AVEC CEUX DU JOUEUR
-                for (int i = 0; i <= 6; i++)
+                for (int i = 0; i <= 13; i++)
                 {
                     AvancerLeRapportDUnScout(rapport, equipe, joueur, scout,nb_rapports_faits, i,deactivate_errors);
                 }
@@ -833,7 +833,7 @@ namespace LibSVC.Scouting
            
 
 
-                        rapport.MentalBesoinSocial = GetNoteMental(joueur.Mental.Travail, renomeeScout,nbRapportsFaitsSurCeJoueur,deactivate_errors);
+                        rapport.MentalTravail = GetNoteMental(joueur.Mental.Travail, renomeeScout,nbRapportsFaitsSurCeJoueur,deactivate_errors);
                         break;
                     case 8:
                         
@@ -857,7 +857,7 @@ namespace LibSVC.Scouting
                         break;
                     case 12:
                         
-                        rapport.MentalPatience = GetNoteMental(joueur.Mental.BesoinSociabilite, renomeeScout, nbRapportsFaitsSurCeJoueur, deactivate_errors);
+                        rapport.MentalPatience = GetNoteMental(joueur.Mental.Patience, renomeeScout, nbRapportsFaitsSurCeJoueur, deactivate_errors);
                         break;
                     case 13:
 
@@ -1430,7 +1430,7 @@ namespace LibSVC.Scouting
                         //SI DEF SUPERIEURE A LA NORMALE
                         if (nbJoueursAttributs >= 20 && attributs != null)
                         {
-                            double moyenne = attributs.Where(u => u.Item1 == 1).FirstOrDefault().Item2;
+                            double moyenne = attributs.Where(u => u.Item1 == 2).FirstOrDefault().Item2;
                             if (joueurSelonsaPosEstGrand)
                             {
                                 moyenne = attributs.Where(u => u.Item1 == 1).FirstOrDefault().Item2;
@@ -1901,7 +1901,7 @@ namespace LibSVC.Scouting
                                     {
                                         note = 25;
                                     }
-                                    rapport.Items.Add(new ItemScoutingTravailleur(rapport.Id, Convert.ToByte(note)));
+                                    rapport.Items.Add(new ItemScoutingNotSociable(rapport.Id, Convert.ToByte(note)));
                                 }
                             }
 
@@ -1936,6 +1936,7 @@ namespace LibSVC.Scouting
 
                 List<RapportScouting> list = new List<RapportScouting>();
                 string email = null;
+                EquipeClub monEquipe = Partie_Memoire.Equipe_id > 0 ? EquipesClubs_SVC.RechercherEquipeParId(Partie_Memoire.Equipe_id) : null;
 
                 for (int i = 0; i < joueurs.Count; i++)
                 {
@@ -1954,7 +1955,7 @@ namespace LibSVC.Scouting
 
                     // The report is filled but not saved there. It is collected and inserted in
                     // one batch below.
-                    FaireUnRapportCompletDuJoueur(joueur,false,rs,false,false,true);
+                    CreerUnRapport(rs, monEquipe, joueur, scout, rs.Nb, false, true);
 
                     //ON NE SUPPRIME PAS LES RAPPORTS MAIS ON LES TERMINE POUR POUVOIR RECUPERER LES INFOS DU RAPPORT : VOIR SP_CHARGE_LES_INFORMATIONS_DUN_RAPPORT_PAYS
 

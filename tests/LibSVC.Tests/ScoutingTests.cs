@@ -38,6 +38,8 @@ namespace LibSVC.Tests
             Assert.NotNull(fait);
             Assert.NotEmpty(fait.Items);
             Assert.Equal(joueur.RapportSurLeJoueur.Items.Select(i => i.GetType()), fait.Items.Select(i => i.GetType()));
+            // Every mental trait is noted, from the trait it names.
+            Assert.All(new[] { fait.MentalTravail, fait.MentalPatience, fait.MentalDiplomatie, fait.MentalBesoinSocial }, note => Assert.NotEqual(0, note));
             Assert.NotNull(joueur.RapportSurLeJoueur);
             Assert.NotEmpty(LibSVC.Messageries.Messagerie_SVC.RechercherLesMessagesParTypeEtInfo2(6, joueur.Id));
         }
