@@ -662,10 +662,10 @@ namespace LibSVC.Tactiques
 						{
 							Tuple<int, int, bool> tuple = EstCeQueLesQuotasSontRespectes(joueur, item3, item2, num9, num8, pays);
 							bool item4 = tuple.Item3;
-							item3 = tuple.Item1;
-							item2 = tuple.Item2;
 							if (item4)
 							{
+								item3 = tuple.Item1;
+								item2 = tuple.Item2;
 								CompositionEquipe compositionEquipe = new CompositionEquipe(equipe.IdEquipe, joueur.EtatCivil.IdJoueur, 0, formation, (byte)(i + 1), 0);
 								compositionEquipe.JoueurObjetMatch = new JoueurMatch(joueur, equipe.IdEquipe, game.IdCompetition, game.IdPhase, 1, compositionEquipe);
 								list.Add(compositionEquipe);
@@ -689,10 +689,10 @@ namespace LibSVC.Tactiques
 						{
 							Tuple<int, int, bool> tuple2 = EstCeQueLesQuotasSontRespectes(list3[k], item3, item2, num9, num8, pays);
 							bool item5 = tuple2.Item3;
-							item3 = tuple2.Item1;
-							item2 = tuple2.Item2;
 							if (item5)
 							{
+								item3 = tuple2.Item1;
+								item2 = tuple2.Item2;
 								CompositionEquipe compositionEquipe2 = new CompositionEquipe(equipe.IdEquipe, list3[k].EtatCivil.IdJoueur, 0, formation, (byte)poste2, 0);
 								compositionEquipe2.JoueurObjetMatch = new JoueurMatch(list3[k], equipe.IdEquipe, game.IdCompetition, game.IdPhase, 1, compositionEquipe2);
 								list.Add(compositionEquipe2);
@@ -711,10 +711,10 @@ namespace LibSVC.Tactiques
 					}
 					Tuple<int, int, bool> tuple3 = EstCeQueLesQuotasSontRespectes(item6, item3, item2, num9, num8, pays);
 					bool item7 = tuple3.Item3;
-					item3 = tuple3.Item1;
-					item2 = tuple3.Item2;
 					if (item7)
 					{
+						item3 = tuple3.Item1;
+						item2 = tuple3.Item2;
 						CompositionEquipe compositionEquipe3 = new CompositionEquipe(equipe.IdEquipe, item6.EtatCivil.IdJoueur, 0, formation, 6, 0);
 						compositionEquipe3.JoueurObjetMatch = new JoueurMatch(item6, equipe.IdEquipe, game.IdCompetition, game.IdPhase, 0, compositionEquipe3);
 						list.Add(compositionEquipe3);
@@ -1165,9 +1165,13 @@ namespace LibSVC.Tactiques
 							{
 								if (num11 <= 120000)
 								{
-									for (int j = 0; _composition[index2].JoueurObjetMatch.Stats.TempsDeJeu + num11 > num4 && j < 50; j++)
+									for (int j = 0; (_composition[index2].JoueurObjetMatch.Stats.TempsDeJeu + num11 > num4 || _composition[index2].Poste == 7) && j < 50; j++)
 									{
 										index2 = Partie_Memoire.random.Next(0, _composition.Count);
+									}
+									if (_composition[index2].Poste == 7)
+									{
+										continue;
 									}
 									_composition[index2].JoueurObjetMatch.Stats.TempsDeJeu += num11;
 									if (_composition[index2].JoueurObjetMatch.Stats.TempsDeJeu > num4)
@@ -1177,9 +1181,13 @@ namespace LibSVC.Tactiques
 								}
 								else
 								{
-									for (int k = 0; _composition[index2].JoueurObjetMatch.Stats.TempsDeJeu + 120000 > num4 && k < 50; k++)
+									for (int k = 0; (_composition[index2].JoueurObjetMatch.Stats.TempsDeJeu + 120000 > num4 || _composition[index2].Poste == 7) && k < 50; k++)
 									{
 										index2 = Partie_Memoire.random.Next(0, _composition.Count);
+									}
+									if (_composition[index2].Poste == 7)
+									{
+										continue;
 									}
 									if (_composition[index2].JoueurObjetMatch.Stats.TempsDeJeu + 120000 < num4)
 									{
@@ -1189,9 +1197,13 @@ namespace LibSVC.Tactiques
 							}
 							else if (num11 < 150000)
 							{
-								for (int l = 0; _composition[index2].JoueurObjetMatch.Stats.TempsDeJeu + num11 > num4 && l < 50; l++)
+								for (int l = 0; (_composition[index2].JoueurObjetMatch.Stats.TempsDeJeu + num11 > num4 || _composition[index2].Poste == 7) && l < 50; l++)
 								{
 									index2 = Partie_Memoire.random.Next(0, _composition.Count);
+								}
+								if (_composition[index2].Poste == 7)
+								{
+									continue;
 								}
 								_composition[index2].JoueurObjetMatch.Stats.TempsDeJeu += num11;
 								if (_composition[index2].JoueurObjetMatch.Stats.TempsDeJeu > num4)
@@ -1201,9 +1213,13 @@ namespace LibSVC.Tactiques
 							}
 							else
 							{
-								for (int m = 0; _composition[index2].JoueurObjetMatch.Stats.TempsDeJeu + 150000 > num4 && m < 50; m++)
+								for (int m = 0; (_composition[index2].JoueurObjetMatch.Stats.TempsDeJeu + 150000 > num4 || _composition[index2].Poste == 7) && m < 50; m++)
 								{
 									index2 = Partie_Memoire.random.Next(0, _composition.Count);
+								}
+								if (_composition[index2].Poste == 7)
+								{
+									continue;
 								}
 								_composition[index2].JoueurObjetMatch.Stats.TempsDeJeu += 150000;
 								if (_composition[index2].JoueurObjetMatch.Stats.TempsDeJeu > num4)
