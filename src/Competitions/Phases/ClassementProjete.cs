@@ -1,6 +1,6 @@
 namespace LibSVC.Competitions.Phases
 {
-    /// <summary>A ranking row with four projections relative to our team's row (see Phases_SVC.5).</summary>
+    /// <summary>A ranking row with four projections relative to our team's row (see Phases_SVC.EnjeuPoule).</summary>
     public class ClassementProjete<TClassement, TNotre, TDevant, TDerriere, TDevantAvecVictoire>
     {
         public ClassementProjete(TClassement classement, TNotre notreEquipe, TDevant assureeDeFinirDevant,

@@ -1,6 +1,0 @@
-namespace LibSVC.Contrats
-{
-    public partial class GestionContrats
-    {
-    }
-}
