@@ -1446,7 +1446,7 @@ namespace LibSVC.Objectifs
                         if (competition is CompetitionInternationale)
                         {
                             //comment finis ton championnat
-                            var tt = _classements.Select(u => new bo<int, float>(u.IdEquipe, Equipes_SVC.RechercherEquipeParId(u.IdEquipe).Renomee)).OrderByDescending(u => u.Renomee).ToList();
+                            var tt = _classements.Select(u => new EquipeRenommee<int, float>(u.IdEquipe, Equipes_SVC.RechercherEquipeParId(u.IdEquipe).Renomee)).OrderByDescending(u => u.Renomee).ToList();
                             // A team that hit a relegation spot but was among the weakest by
                             // reputation or budget (the bottom relegation-count slots) gets 8
                             // instead of 5.
@@ -1462,7 +1462,7 @@ namespace LibSVC.Objectifs
                         else
                         {
                             // ta relegation classique en France/allemagne...
-                            var tt = _classements.Select(u => new bp<int, int>(u.IdEquipe, EquipesClubs_SVC.RechercherEquipeParId(u.IdEquipe).Budget)).OrderByDescending(u => u.Budget).ToList();
+                            var tt = _classements.Select(u => new EquipeBudget<int, int>(u.IdEquipe, EquipesClubs_SVC.RechercherEquipeParId(u.IdEquipe).Budget)).OrderByDescending(u => u.Budget).ToList();
                             if (tt.Count - 1 - tt.FindIndex(u => u.IdEquipe == obj.Id_equipe) < relegations.Count)
                             {
                                 note = 8;
@@ -1555,7 +1555,7 @@ namespace LibSVC.Objectifs
                         if (competition is CompetitionInternationale)
                         {
                             //comment finis ton championnat
-                            var tt = _classements.Select(u => new bo<int, float>(u.IdEquipe, Equipes_SVC.RechercherEquipeParId(u.IdEquipe).Renomee)).OrderByDescending(u => u.Renomee).ToList();
+                            var tt = _classements.Select(u => new EquipeRenommee<int, float>(u.IdEquipe, Equipes_SVC.RechercherEquipeParId(u.IdEquipe).Renomee)).OrderByDescending(u => u.Renomee).ToList();
                             // This uses <= where the mid-table variant uses <, which leaves one
                             // more weak team protected at 8.
                             if (tt.Count - 1 - tt.FindIndex(u => u.IdEquipe == obj.Id_equipe) <= relegations.Count)
@@ -1570,7 +1570,7 @@ namespace LibSVC.Objectifs
                         else
                         {
                             // ta relegation classique en France/allemagne...
-                            var tt = _classements.Select(u => new bp<int, int>(u.IdEquipe, EquipesClubs_SVC.RechercherEquipeParId(u.IdEquipe).Budget)).OrderByDescending(u => u.Budget).ToList();
+                            var tt = _classements.Select(u => new EquipeBudget<int, int>(u.IdEquipe, EquipesClubs_SVC.RechercherEquipeParId(u.IdEquipe).Budget)).OrderByDescending(u => u.Budget).ToList();
                             if (tt.Count - 1 - tt.FindIndex(u => u.IdEquipe == obj.Id_equipe) <= relegations.Count)
                             {
                                 note = 8;

@@ -270,7 +270,7 @@ namespace LibSVC.Objectifs
                 // Youth teams are grouped by championship so the competition and its budget split
                 // are loaded once per league, not once per team. Teams with ChampionnatId 0 form
                 // one group.
-                List<BuListByDate<int, List<EquipeClub>>> groups = equipesJeunes.GroupBy(u => u.ChampionnatId).Select(u => new BuListByDate<int, List<EquipeClub>>(u.Key, u.ToList())).ToList();
+                List<EquipesDuChampionnat<int, List<EquipeClub>>> groups = equipesJeunes.GroupBy(u => u.ChampionnatId).Select(u => new EquipesDuChampionnat<int, List<EquipeClub>>(u.Key, u.ToList())).ToList();
                 for (int i = 0; i < groups.Count; i++)
                 {
                     Competition competition = null;

@@ -1348,7 +1348,7 @@ namespace LibSVC.Scouting
                             {
                                 //on va chercher l'id de la ville la plus proche et sa distance
                                 Ville villeEquipe = LibSVC.Geographie.Villes_SVC.RechercherVilleParId(equipe.IdVille);
-                                List<cd<Ville, double>> villesJoueursProches = listeVillesJeune.Select(u => new cd<Ville, double>(u, LibSVC.Geographie.Villes_SVC.RechercherLaDistanceEntreDeuxVilles(u, villeEquipe))).OrderBy(u => u.Distance).ToList();
+                                List<VilleDistance<Ville, double>> villesJoueursProches = listeVillesJeune.Select(u => new VilleDistance<Ville, double>(u, LibSVC.Geographie.Villes_SVC.RechercherLaDistanceEntreDeuxVilles(u, villeEquipe))).OrderBy(u => u.Distance).ToList();
 
                                 if (villesJoueursProches.Count > 0)
                                 {

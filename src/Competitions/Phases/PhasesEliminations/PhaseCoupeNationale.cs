@@ -231,10 +231,10 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
 
                 // Stored brackets for this round take precedence. Default brackets are generated
                 // only when none exist.
-                List<ab<byte, List<CompetitionBracket>>> clubs_par_groupe = _listeBrackets.Where(u => u.Tour == tour).GroupBy(u => u.IdGroupe).Select(u => new ab<byte, List<CompetitionBracket>>(u.Key, u.ToList())).ToList();
+                List<BracketsDuGroupe<byte, List<CompetitionBracket>>> clubs_par_groupe = _listeBrackets.Where(u => u.Tour == tour).GroupBy(u => u.IdGroupe).Select(u => new BracketsDuGroupe<byte, List<CompetitionBracket>>(u.Key, u.ToList())).ToList();
                 if (clubs_par_groupe == null || clubs_par_groupe.Count == 0)
                 {
-                    clubs_par_groupe = CompetitionBrackets_SVC.GenererDesBracketsTourSuivantParDefaut(competition.Id, tour, this, this_phase, nombre_match_round, ancien_tour).GroupBy(u => u.IdGroupe).Select(u => new ab<byte, List<CompetitionBracket>>(u.Key, u.ToList())).ToList();
+                    clubs_par_groupe = CompetitionBrackets_SVC.GenererDesBracketsTourSuivantParDefaut(competition.Id, tour, this, this_phase, nombre_match_round, ancien_tour).GroupBy(u => u.IdGroupe).Select(u => new BracketsDuGroupe<byte, List<CompetitionBracket>>(u.Key, u.ToList())).ToList();
                 }
                 LibSVC.Calendriers.DeterminerDateMatch determinateur = new LibSVC.Calendriers.DeterminerDateMatch(new List<int>(), -3, 15, false);
                 for (int i = 0; i < clubs_par_groupe.Count; i++)

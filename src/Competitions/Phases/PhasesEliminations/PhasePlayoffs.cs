@@ -302,7 +302,7 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
 
                 //Récupération de la liste des bracckets par groupe
                 var listGroupByBrackets = _listeBrackets.Where(u => u.Tour == tour_actuel)
-                    .GroupBy(u => u.IdGroupe).Select(u => new ab<byte, List<CompetitionBracket>>(u.Key, u.ToList())).ToList();
+                    .GroupBy(u => u.IdGroupe).Select(u => new BracketsDuGroupe<byte, List<CompetitionBracket>>(u.Key, u.ToList())).ToList();
 
                 //Lorsque la liste est vide
                 //Génération d'un bracket pour la phase souhaitée
@@ -310,7 +310,7 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                 {
                     listGroupByBrackets = CompetitionBrackets_SVC.GenererDesBracketsPremierTourParDefaut(competition.Id, tour_actuel, this,
                         phase, NombreEquipesTotal, 0, 0
-                        ).GroupBy(u => u.IdGroupe).Select(u => new ab<byte, List<CompetitionBracket>>(u.Key, u.ToList())).ToList();
+                        ).GroupBy(u => u.IdGroupe).Select(u => new BracketsDuGroupe<byte, List<CompetitionBracket>>(u.Key, u.ToList())).ToList();
                 }
 
                 //Permet de calculer des dates correctes, et voir s'il n'y aurait pas de possibilités qu'il y a des matchs en décalage de dates à la fin
@@ -569,7 +569,7 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
 
                 //Récupération de la liste des bracckets par groupe
                 var listGroupByBrackets = _listeBrackets.Where(u => u.Tour == tour)
-                    .GroupBy(u => u.IdGroupe).Select(u => new ab<byte, List<CompetitionBracket>>(u.Key, u.ToList())).ToList();
+                    .GroupBy(u => u.IdGroupe).Select(u => new BracketsDuGroupe<byte, List<CompetitionBracket>>(u.Key, u.ToList())).ToList();
 
                 //Si la liste des brackets est vide
                 //Génération d'un bracket pour la phase souhaitée
@@ -577,7 +577,7 @@ namespace LibSVC.Competitions.Phases.PhasesEliminations
                 {
                     listGroupByBrackets = CompetitionBrackets_SVC.GenererDesBracketsTourSuivantParDefaut(competition.Id,
                        tour, this, phase, nb_matchs, ancien_tour, 0, 0).GroupBy(u => u.IdGroupe)
-                       .Select(u => new ab<byte, List<CompetitionBracket>>(u.Key, u.ToList())).ToList();
+                       .Select(u => new BracketsDuGroupe<byte, List<CompetitionBracket>>(u.Key, u.ToList())).ToList();
                 }
 
                 //Calcul de la date de fin de saison estimée 

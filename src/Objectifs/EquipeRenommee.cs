@@ -1,9 +1,9 @@
 namespace LibSVC.Objectifs
 {
     /// <summary>A team and its reputation, for ranking teams by reputation.</summary>
-    public class bo<TEquipe, TRenomee>
+    public class EquipeRenommee<TEquipe, TRenomee>
     {
-        public bo(TEquipe idEquipe, TRenomee renomee)
+        public EquipeRenommee(TEquipe idEquipe, TRenomee renomee)
         {
             IdEquipe = idEquipe;
             Renomee = renomee;

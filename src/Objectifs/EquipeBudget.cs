@@ -1,9 +1,9 @@
 namespace LibSVC.Objectifs
 {
     /// <summary>A team and its budget, for ranking teams by budget.</summary>
-    public class bp<TEquipe, TBudget>
+    public class EquipeBudget<TEquipe, TBudget>
     {
-        public bp(TEquipe idEquipe, TBudget budget)
+        public EquipeBudget(TEquipe idEquipe, TBudget budget)
         {
             IdEquipe = idEquipe;
             Budget = budget;

@@ -1,9 +1,9 @@
 namespace LibSVC.Scouting
 {
     /// <summary>A city and its distance to a reference city.</summary>
-    public class cd<TVille, TDistance>
+    public class VilleDistance<TVille, TDistance>
     {
-        public cd(TVille villeObjet, TDistance distance)
+        public VilleDistance(TVille villeObjet, TDistance distance)
         {
             VilleObjet = villeObjet;
             Distance = distance;

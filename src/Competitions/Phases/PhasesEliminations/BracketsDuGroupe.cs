@@ -1,9 +1,9 @@
 namespace LibSVC.Competitions.Phases.PhasesEliminations
 {
     /// <summary>Brackets of one group: the group number and its list.</summary>
-    public class ab<TGroupe, TListe>
+    public class BracketsDuGroupe<TGroupe, TListe>
     {
-        public ab(TGroupe groupe, TListe liste)
+        public BracketsDuGroupe(TGroupe groupe, TListe liste)
         {
             Groupe = groupe;
             Liste = liste;

@@ -1,9 +1,9 @@
 namespace LibSVC.Objectifs
 {
     /// <summary>The teams of one championship: its id and the list of its teams.</summary>
-    public class BuListByDate<TCompetition, TListe>
+    public class EquipesDuChampionnat<TCompetition, TListe>
     {
-        public BuListByDate(TCompetition idCompetition, TListe listeEquipes)
+        public EquipesDuChampionnat(TCompetition idCompetition, TListe listeEquipes)
         {
             IdCompetition = idCompetition;
             ListeEquipes = listeEquipes;
