@@ -62,7 +62,7 @@ namespace Exemple
             Achievements_SVC.CreerLesAchievementsEnLocal();
             Modding_SVC.CopierLeModParDefautDansMesDocuments(Path.Combine(Options_CONSTANTES.dossierMesDocuments, "Mods", "Default"));
 
-            // J1: a new career on the default reference database.
+            // A new career on the default reference database.
             string nomBase = NouvellePartie_SVC.RechercherToutesLesBasesLocales().First(b => b[1] == "BM_database")[1];
             string nomPartie = "exemple";
             Connexion_Bdd.CreerUneSauvegarde(Path.Combine(Connexion_Bdd.FOLDER_LOCAL_DATABASE, nomBase + ".pbmsave"),
@@ -79,7 +79,7 @@ namespace Exemple
             NouvellePartie_SVC.ValiderLeChoixDeLEquipe(null, "Coach", "Example", 1, 1, 1980, 0, idClub, 0, club.PaysId, choix, 0, 0, 0, 0);
             Console.WriteLine("New career: " + club.NomEquipe + " (" + Partie_Memoire.DateActuelle.ToString("yyyy-MM-dd") + ")");
 
-            // J3: one day at a time.
+            // One day at a time.
             for (int i = 0; i < jours; i++)
             {
                 Partie_SVC.SimulerUnJourWorker(null, null);
@@ -106,11 +106,11 @@ namespace Exemple
                         Console.WriteLine("   " + ligne.Position + ". " + Nom(ligne.IdEquipe) + " " + ligne.Victoires + "-" + ligne.Defaites);
             }
 
-            // J4: save.
+            // Save.
             ParametresPartie_SVC.MettreAJourTousLesParametres();
             Connexion_Bdd.SauvegarderPartie();
 
-            // J2: load the save again.
+            // Load the save again.
             var infos = Charger_SVC.RechercherLesInformationsDeLaPartie(nomPartie);
             Partie_Memoire.info_db = nomPartie;
             Connexion_Bdd.MettreString(nomPartie);

@@ -17,7 +17,7 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>The season's schedule (J10), fixtures, moves and deletions, betting odds (J11).</summary>
+    /// <summary>The season's schedule, fixtures, moves and deletions, betting odds.</summary>
     [Collection("Carriere")]
     public class CalendrierTests
     {
@@ -39,7 +39,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J10_ChaqueCompetitionALeBonNombreDeMatchsParEquipeEtPersonneNeJoueDeuxFoisLeMemeJour()
+        public void ChaqueCompetitionALeBonNombreDeMatchsParEquipeEtPersonneNeJoueDeuxFoisLeMemeJour()
         {
             CarriereAvecCalendrier();
             try
@@ -91,7 +91,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J10_ApresLaDeriveDUneSaisonDeRenommeeChaqueEquipeNcaaGardeSesMatchs()
+        public void ApresLaDeriveDUneSaisonDeRenommeeChaqueEquipeNcaaGardeSesMatchs()
         {
             Carriere.Demarree();
             try
@@ -116,7 +116,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J11_LeProchainMatchPuisSonResultatSeRetrouventDansLeCalendrier()
+        public void LeProchainMatchPuisSonResultatSeRetrouventDansLeCalendrier()
         {
             CarriereAvecCalendrier();
             try
@@ -148,7 +148,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J11_UnMatchDecaleEmporteLaFinDePhaseEtUnMatchSupprimePrevientLeCoach()
+        public void UnMatchDecaleEmporteLaFinDePhaseEtUnMatchSupprimePrevientLeCoach()
         {
             CarriereAvecCalendrier();
             try
@@ -176,7 +176,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J11_UnMatchQuiTombeLeJourDUnAutreVaAilleursSansDeplacerSesVoisins()
+        public void UnMatchQuiTombeLeJourDUnAutreVaAilleursSansDeplacerSesVoisins()
         {
             Carriere.Demarree();
             Competition proA = Competitions_SVC.RechercherCompetitionParId(ProA);
@@ -196,7 +196,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J11_LesCotesDeLaSemaineSuivanteFavorisentLEquipeLaPlusForte()
+        public void LesCotesDeLaSemaineSuivanteFavorisentLEquipeLaPlusForte()
         {
             CarriereAvecCalendrier();
             try
@@ -235,7 +235,7 @@ namespace LibSVC.Tests
         [InlineData(0.25, 1, "+300")]
         [InlineData(0.5, 1, "+100")]
         [InlineData(0.0, 0, "-")]
-        public void J11_LaCoteSAfficheSelonLOption(double probabilite, byte typeAffichage, string attendu)
+        public void LaCoteSAfficheSelonLOption(double probabilite, byte typeAffichage, string attendu)
         {
             byte avant = Options_Memoire.Params.TYPE_AFFICHAGE_COTE;
             Options_Memoire.Params.TYPE_AFFICHAGE_COTE = typeAffichage;

@@ -15,7 +15,7 @@ namespace LibSVC.Tests
 {
     /// <summary>
     /// Test helper: one documents folder for the run, bare saves made from the shipped reference databases, and one
-    /// career started as the front end starts it (J1) with the club <see cref="IdClub"/>, loaded in memory.
+    /// career started as the front end starts it with the club <see cref="IdClub"/>, loaded in memory.
     /// </summary>
     internal static class Carriere
     {

@@ -22,12 +22,12 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>The career's jobs: new career (J1), load (J2), one day (J3), save (J4), season turn-over (J5).</summary>
+    /// <summary>The career's jobs: new career, load, one day, save, season turn-over.</summary>
     [Collection("Carriere")]
     public class CarriereTests
     {
         [Fact]
-        public void J1_LaNouvelleCarriereEngageLeCoachEtPrepareLeMonde()
+        public void LaNouvelleCarriereEngageLeCoachEtPrepareLeMonde()
         {
             Assert.Contains(NouvellePartie_SVC.RechercherToutesLesBasesLocales(), b => b[1] == "BM_database");
             Carriere.Demarree();
@@ -52,7 +52,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J2_LeChargementRemplitLaMemoireEtRattrapeLesMatchsEnRetard()
+        public void LeChargementRemplitLaMemoireEtRattrapeLesMatchsEnRetard()
         {
             Carriere.Demarree();
             Partie_SVC.SimulerUnJourWorker(null, null); // the season's schedules are made
@@ -91,7 +91,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J3_UnJourSimuleLanceLesEvenementsAvanceLaDateEtJoueLesMatchs()
+        public void UnJourSimuleLanceLesEvenementsAvanceLaDateEtJoueLesMatchs()
         {
             Carriere.Demarree();
             DateTime jour = Partie_Memoire.DateActuelle.Date;
@@ -112,7 +112,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J4_LaSauvegardeEcritLaPartieEtSesParametresEtLAutoSauvegardeSuitLaFrequence()
+        public void LaSauvegardeEcritLaPartieEtSesParametresEtLAutoSauvegardeSuitLaFrequence()
         {
             Carriere.Demarree();
             Partie_Memoire.FrequenceAutoSave = 1;
@@ -142,7 +142,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J5_LaSaisonSeTermineEtLaSuivanteCommenceEnJuillet()
+        public void LaSaisonSeTermineEtLaSuivanteCommenceEnJuillet()
         {
             Carriere.Demarree();
             long debutLog = TailleDuLog();

@@ -14,14 +14,14 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>Standings: updated after the matches of a day and shown, ties broken (J12).</summary>
+    /// <summary>Standings: updated after the matches of a day and shown, ties broken.</summary>
     [Collection("Carriere")]
     public class ClassementsTests
     {
         private const int ProA = 1;
 
         [Fact]
-        public void J12_ApresTroisJourneesChaqueClubAUneLigneEtLesEgalitesSeDepartagent()
+        public void ApresTroisJourneesChaqueClubAUneLigneEtLesEgalitesSeDepartagent()
         {
             CalendrierTests.CarriereAvecCalendrier();
             try
@@ -70,7 +70,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J12_LeBilanDeConferenceNBANeCompteQueLesMatchsDeLaSaison()
+        public void LeBilanDeConferenceNBANeCompteQueLesMatchsDeLaSaison()
         {
             CalendrierTests.CarriereAvecCalendrier();
             try

@@ -28,14 +28,14 @@ using Xunit;
 namespace LibSVC.Tests
 {
     /// <summary>
-    /// Competitions: browsing and labels (J15), playable switch (J16), promotion and relegation (J17), recruitment
-    /// windows (J18), round summaries and league news (J19), rules editing and reference levels (J22).
+    /// Competitions: browsing and labels, playable switch, promotion and relegation, recruitment
+    /// windows, round summaries and league news, rules editing and reference levels.
     /// </summary>
     [Collection("Carriere")]
     public class CompetitionsTests
     {
         [Fact]
-        public void J15_LesCompetitionsSeParcourentParIdPaysNomEtDivision()
+        public void LesCompetitionsSeParcourentParIdPaysNomEtDivision()
         {
             Carriere.Demarree();
             Assert.IsType<CompetitionAmicale>(Competitions_SVC.RechercherCompetitionParId(0));
@@ -58,7 +58,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J16_UneCompetitionDevientJouableLeTrenteJuinSuivantEtLePassagePeutEtreAnnule()
+        public void UneCompetitionDevientJouableLeTrenteJuinSuivantEtLePassagePeutEtreAnnule()
         {
             Carriere.Demarree();
             Competition liga = Competitions_SVC.RechercherCompetitionParId(10);
@@ -84,7 +84,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J17_LeDernierDeProADescendEtLePremierDeProBMonte()
+        public void LeDernierDeProADescendEtLePremierDeProBMonte()
         {
             Carriere.Demarree();
             short annee = Classements_SVC.GetLatestYearFromCompetitionOrYearStart(1);
@@ -114,7 +114,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J18_LaFenetreDeRecrutementDeProADateLesSignaturesEtInterditLesRenouvellements()
+        public void LaFenetreDeRecrutementDeProADateLesSignaturesEtInterditLesRenouvellements()
         {
             Carriere.Demarree();
             Competition proA = Competitions_SVC.RechercherCompetitionParId(1);
@@ -132,7 +132,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J19_LaPremiereJourneeDeLaLigaEstResumeeDansLesInfosDeLaLigue()
+        public void LaPremiereJourneeDeLaLigaEstResumeeDansLesInfosDeLaLigue()
         {
             Carriere.Demarree();
             while (Partie_Memoire.DateActuelle < new DateTime(2024, 10, 8))

@@ -30,12 +30,12 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>The content the jobs open: faces and images (J32), team logos (J36), mods (J47), plays, currencies and tutorials (J48).</summary>
+    /// <summary>The content the jobs open: faces and images, team logos, mods, plays, currencies and tutorials.</summary>
     [Collection("Carriere")]
     public class ContenusTests
     {
         [Fact]
-        public void J32_LesVisagesSontComposesDeLeursPartiesEtLesImagesSontLues()
+        public void LesVisagesSontComposesDeLeursPartiesEtLesImagesSontLues()
         {
             Carriere.Demarree();
             Joueur joueur = Joueurs_Memoire.ListeJoueurs.First(j => j != null && j.EtatCivil.IdEquipe == Carriere.IdClub);
@@ -58,7 +58,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J36_LeLogoDUneEquipeEstGenereDeSesCouleursEtEnregistre()
+        public void LeLogoDUneEquipeEstGenereDeSesCouleursEtEnregistre()
         {
             Carriere.Nouvelle("logos");
             EquipeClub equipe = EquipeClub_DAO.RechercherToutesLesEquipes(null, false).First();
@@ -79,7 +79,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J47_LeModParDefautEstCopieEtLesModsSontListes()
+        public void LeModParDefautEstCopieEtLesModsSontListes()
         {
             string docs = Carriere.Documents;
             string defaut = Path.Combine(docs, "Mods", "Default"), mien = Path.Combine(docs, "Mods", "Mine");
@@ -105,7 +105,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J48_LesSystemesLesDevisesEtLesTutoriels()
+        public void LesSystemesLesDevisesEtLesTutoriels()
         {
             Carriere.Nouvelle("systemes");
             Systemes_SVC.InitialiserLeDossierDesSystemes();

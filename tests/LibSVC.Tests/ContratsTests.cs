@@ -22,7 +22,7 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>Contracts: offers and the player's decision (J23), releases (J24), coaching jobs (J27).</summary>
+    /// <summary>Contracts: offers and the player's decision, releases, coaching jobs.</summary>
     [Collection("Carriere")]
     public class ContratsTests
     {
@@ -44,7 +44,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J23_UneOffreGenereuseEstSigneeLeJourDeLaDecision()
+        public void UneOffreGenereuseEstSigneeLeJourDeLaDecision()
         {
             Carriere.Demarree();
             Joueur joueur = Liberer(102);
@@ -64,7 +64,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J23_UneOffreDontLeSalaireChangeVautLaMemeOffreFaiteAvecCeSalaire()
+        public void UneOffreDontLeSalaireChangeVautLaMemeOffreFaiteAvecCeSalaire()
         {
             Carriere.Demarree();
             ContratJoueurSimple offre = Offre(Liberer(102), Carriere.IdClub, 20000);
@@ -79,7 +79,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J23_UneOffreRetireeNeLaissePlusNiOffreNiDecision()
+        public void UneOffreRetireeNeLaissePlusNiOffreNiDecision()
         {
             Carriere.Demarree();
             Joueur joueur = Liberer(103);
@@ -91,7 +91,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J23_UnMembreDuStaffAccepteLeSalaireQueLeMondePaieEtRefuseBienMoins()
+        public void UnMembreDuStaffAccepteLeSalaireQueLeMondePaieEtRefuseBienMoins()
         {
             Carriere.Demarree();
             // The club pays its physiotherapist the world's going wage; two free persons are offered that job.
@@ -111,7 +111,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J24_LeJoueurLicencieEstLibreEtLIndemniteEstPayee()
+        public void LeJoueurLicencieEstLibreEtLIndemniteEstPayee()
         {
             Carriere.Demarree();
             EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(Carriere.IdClub);
@@ -134,7 +134,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J24_LeCoachLicencieDevientAgentLibre()
+        public void LeCoachLicencieDevientAgentLibre()
         {
             Carriere.Demarree();
             EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(104);
@@ -150,7 +150,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J27_LeCoachDemissionnePostuleEtReprendUnClub()
+        public void LeCoachDemissionnePostuleEtReprendUnClub()
         {
             Carriere.Demarree();
             Person moi = Persons_SVC.GetPersonById(Partie_Memoire.Coach_id);
@@ -175,7 +175,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J27_LeClubSansCoachEnEngageUnEtLeCoachSansPosteRecoitUneOffre()
+        public void LeClubSansCoachEnEngageUnEtLeCoachSansPosteRecoitUneOffre()
         {
             Carriere.Demarree();
             // Club 104 sacks its coach; a free coach is worth what the club pays one (as it answers an application).
@@ -197,7 +197,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J27_LUtilisateurAccepteLOffreDuClubLeCoachLibreNySignePlus()
+        public void LUtilisateurAccepteLOffreDuClubLeCoachLibreNySignePlus()
         {
             ContratPerson offre = OffresDuClubSansCoachALUtilisateurEtACoachLibre();
             Person moi = Persons_SVC.GetPersonById(Partie_Memoire.Coach_id), autre = Persons_SVC.GetPersonById(189);
@@ -212,7 +212,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J27_LeCoachLibreSigneLePremierLOffreALUtilisateurEstRetiree()
+        public void LeCoachLibreSigneLePremierLOffreALUtilisateurEstRetiree()
         {
             ContratPerson offre = OffresDuClubSansCoachALUtilisateurEtACoachLibre();
             EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(Carriere.IdClub);

@@ -20,12 +20,12 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>Competition editing (J22): a league created with its phases and rules, loaded and scheduled.</summary>
+    /// <summary>Competition editing: a league created with its phases and rules, loaded and scheduled.</summary>
     [Collection("Carriere")]
     public class EditionTests
     {
         [Fact]
-        public void J22_UneLigueCreeeAvecSaPhaseEtSaRegleEstChargeeEtRecoitSonCalendrier()
+        public void UneLigueCreeeAvecSaPhaseEtSaRegleEstChargeeEtRecoitSonCalendrier()
         {
             Carriere.Demarree();
             // A third division made from the Pro B row, as the editor copies a league.
@@ -84,7 +84,7 @@ namespace LibSVC.Tests
         [InlineData(Calendrier_CONSTANTES.TypePhase.ROUND_ROBIN, 10, 3, 5, 1, 10, 5)]
         [InlineData(Calendrier_CONSTANTES.TypePhase.GROUPES_GROUPE, 10, 3, 5, 3, 3, 3)]
         [InlineData(Calendrier_CONSTANTES.TypePhase.GROUPES_ELIMINATOIRE, 8, 2, 1, 2, 4, 1)]
-        public void J22_UnePhaseEditeeEstRemiseEnCoherence(byte type, byte total, byte groupes, byte qualifies, int groupesAttendus, int parGroupe, int qualifiesAttendus)
+        public void UnePhaseEditeeEstRemiseEnCoherence(byte type, byte total, byte groupes, byte qualifies, int groupesAttendus, int parGroupe, int qualifiesAttendus)
         {
             var phase = new PhaseClassement(0, 1, 0, 0, 7, 0, 0, 0, type, 6, total, 0, 0, groupes, 0, qualifies, 9);
             Phases_SVC.FixPhase(phase);

@@ -19,7 +19,7 @@ using Joueur = LibMETIER.Joueurs.Joueur;
 
 namespace LibSVC.Tests
 {
-    /// <summary>Teams: browsing, rosters and shirt numbers (J35), creating a club (J36), finances and cohesion (J37).</summary>
+    /// <summary>Teams: browsing, rosters and shirt numbers, creating a club, finances and cohesion.</summary>
     [Collection("Carriere")]
     public class EquipesTests
     {
@@ -38,7 +38,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J35_LesEquipesSeParcourentEtChaqueJoueurAUnNumeroUnique()
+        public void LesEquipesSeParcourentEtChaqueJoueurAUnNumeroUnique()
         {
             Carriere.Demarree();
             Assert.Equal(new[] { 101, 102, 103, 104, 105, 106 }, EquipesClubs_SVC.RechercherEquipeParChampionnat(1).Select(e => e.IdEquipe).OrderBy(i => i));
@@ -67,7 +67,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J36_UnClubCreeReprendLaPlaceDUnAutreSansSesJoueurs()
+        public void UnClubCreeReprendLaPlaceDUnAutreSansSesJoueurs()
         {
             Carriere.Demarree();
             try
@@ -99,7 +99,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J37_LaBanqueDuMoisPreleveLesFraisDeChaqueClub()
+        public void LaBanqueDuMoisPreleveLesFraisDeChaqueClub()
         {
             Carriere.Demarree();
             var avant = EquipesClubs_SVC.RechercherToutesLesEquipes(100, true, true).ToDictionary(e => e.IdEquipe, e => Budgets_SVC.GetBudgetActuelByIdEquipe(e.IdEquipe));
@@ -121,7 +121,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J37_LeBudgetSeDepenseEtLaSalleSeRemplitSelonLEnjeu()
+        public void LeBudgetSeDepenseEtLaSalleSeRemplitSelonLEnjeu()
         {
             Carriere.Demarree();
             EquipeClub equipe = EquipesClubs_SVC.RechercherEquipeParId(103);
@@ -142,7 +142,7 @@ namespace LibSVC.Tests
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void J37_LaCohesionMonteApresUneVictoireEtLAttaqueBaisseApresUneDefaite(bool victoire)
+        public void LaCohesionMonteApresUneVictoireEtLAttaqueBaisseApresUneDefaite(bool victoire)
         {
             Carriere.Demarree();
             Equipe a = Equipes_SVC.RechercherEquipeParId(104), b = Equipes_SVC.RechercherEquipeParId(106);

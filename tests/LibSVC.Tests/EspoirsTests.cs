@@ -18,12 +18,12 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>Schooling and youth (J31): college years, youth players at the age limit, the club's approaches to a prospect.</summary>
+    /// <summary>Schooling and youth: college years, youth players at the age limit, the club's approaches to a prospect.</summary>
     [Collection("Carriere")]
     public class EspoirsTests
     {
         [Fact]
-        public void J31_LaFinDeSaisonFaitAvancerLesEtudiantsQuiOntJoueEtLibereLesSeniors()
+        public void LaFinDeSaisonFaitAvancerLesEtudiantsQuiOntJoueEtLibereLesSeniors()
         {
             Carriere.Demarree();
             Carriere.Simuler(new DateTime(2024, 11, 20));
@@ -47,7 +47,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J31_LesEspoirsALAgeLimitePassentProsOuQuittentLeClub()
+        public void LesEspoirsALAgeLimitePassentProsOuQuittentLeClub()
         {
             Carriere.Demarree();
             EquipeClub espoirs = EquipesClubs_SVC.RechercherEquipeParId(401);
@@ -81,7 +81,7 @@ namespace LibSVC.Tests
         [InlineData(3, 5, 3)]
         [InlineData(4, 6, 15)]
         [InlineData(4, 2, 5)]
-        public void J31_LAppelDuClubFaitMonterLInteretDuJeuneSelonSaPromesse(byte sujet, byte promesse, int effet)
+        public void LAppelDuClubFaitMonterLInteretDuJeuneSelonSaPromesse(byte sujet, byte promesse, int effet)
         {
             Carriere.Demarree();
             EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(Carriere.IdClub);
@@ -101,7 +101,7 @@ namespace LibSVC.Tests
         [Theory]
         [InlineData(90, 15)]
         [InlineData(50, -7)]
-        public void J31_UnJeuneAppeleSurSesCoequipiersRepondSelonSonAmitiePourUnJoueurDuClub(byte amitie, int effet)
+        public void UnJeuneAppeleSurSesCoequipiersRepondSelonSonAmitiePourUnJoueurDuClub(byte amitie, int effet)
         {
             Carriere.Demarree();
             Joueur espoir = Joueurs_SVC.RechercherJoueurParId(133);
@@ -113,7 +113,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J31_LaVisiteDuCoachChezLeJeuneCouteSelonLaDistanceEtFaitMonterSonInteret()
+        public void LaVisiteDuCoachChezLeJeuneCouteSelonLaDistanceEtFaitMonterSonInteret()
         {
             Carriere.Demarree();
             EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(Carriere.IdClub);
@@ -132,7 +132,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J31_UnClubDeLIAApprocheTroisFoisUnJeunePuisLuiFaitUneOffre()
+        public void UnClubDeLIAApprocheTroisFoisUnJeunePuisLuiFaitUneOffre()
         {
             Carriere.Demarree();
             EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(102);

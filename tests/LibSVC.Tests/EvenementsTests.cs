@@ -11,12 +11,12 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>The event engine (J38): events stored, loaded again by their handler's name, and run on their day.</summary>
+    /// <summary>The event engine: events stored, loaded again by their handler's name, and run on their day.</summary>
     [Collection("Carriere")]
     public class EvenementsTests
     {
         [Fact]
-        public void J38_UnEvenementEstStockeDeplaceRechargeEtSupprime()
+        public void UnEvenementEstStockeDeplaceRechargeEtSupprime()
         {
             Carriere.Demarree();
             DateTime jour = Partie_Memoire.DateActuelle.Date.AddDays(3);
@@ -41,7 +41,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J38_ChaqueGestionnaireEstRetrouveParSonNomAuChargement()
+        public void ChaqueGestionnaireEstRetrouveParSonNomAuChargement()
         {
             Carriere.Demarree();
             Type[] gestionnaires = typeof(Evenement).Assembly.GetTypes()
@@ -55,7 +55,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J38_LesEvenementsDuJourSontLancesSaufCeuxSupprimes()
+        public void LesEvenementsDuJourSontLancesSaufCeuxSupprimes()
         {
             Carriere.Demarree();
             foreach (int idEquipe in new[] { 201, 202 })

@@ -12,12 +12,12 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>Countries, continents, cities, flags and languages (J42).</summary>
+    /// <summary>Countries, continents, cities, flags and languages.</summary>
     [Collection("Carriere")]
     public class GeographieTests
     {
         [Fact]
-        public void J42_LeMondeSeParcourtParContinentPaysVilleEtLangue()
+        public void LeMondeSeParcourtParContinentPaysVilleEtLangue()
         {
             Carriere.Demarree();
             Pays france = Pays_SVC.RechercherPaysParId(1);
@@ -43,7 +43,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J42_LesLanguesDuCoachEtDesJoueursProgressentEtSontEnregistrees()
+        public void LesLanguesDuCoachEtDesJoueursProgressentEtSontEnregistrees()
         {
             Carriere.Demarree();
             // The user's coach (French) speaks French natively and English at 70.
@@ -64,7 +64,7 @@ namespace LibSVC.Tests
         [InlineData(80, "Fluent")]
         [InlineData(30, "Basic")]
         [InlineData(29, "")]
-        public void J42_LaMaitriseDUneLangueSAfficheParPalier(int apprentissage, string texte)
+        public void LaMaitriseDUneLangueSAfficheParPalier(int apprentissage, string texte)
         {
             Assert.Equal(texte, Langues_SVC.RechercherLeNiveauDeMaitriseDeLaLangue(new LangueDuJoueur(1, 1, apprentissage)));
         }

@@ -20,12 +20,12 @@ using static LibSVC.Online.OnlineStandings_SVC;
 
 namespace LibSVC.Tests
 {
-    /// <summary>The hosts' jobs: Steam and achievements (J44), online standings (J45), metrics and version check (J46).</summary>
+    /// <summary>The hosts' jobs: Steam and achievements, online standings, metrics and version check.</summary>
     [Collection("Carriere")]
     public class HotesTests
     {
         [Fact]
-        public void J44_LeControleSteamSignaleLeJeuEtLesSuccesVontAuClientSteam()
+        public void LeControleSteamSignaleLeJeuEtLesSuccesVontAuClientSteam()
         {
             ServeursLocaux.Brancher();
             string dossierJeu = Utils.RechercherLePathDeLApplication(), courant = Environment.CurrentDirectory;
@@ -70,7 +70,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J45_CompteCarriereMatchsTropheesEtSuccesArriventAuServeur()
+        public void CompteCarriereMatchsTropheesEtSuccesArriventAuServeur()
         {
             ServeursDuJeu serveur = ServeursLocaux.Brancher();
             Assert.True(Directory.Exists(Path.Combine(Carriere.Documents, "Parameters")));
@@ -120,7 +120,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J46_MetriquesEnvoyeesEtReponseDuControleDeVersion()
+        public void MetriquesEnvoyeesEtReponseDuControleDeVersion()
         {
             ServeursDuJeu serveur = ServeursLocaux.Brancher();
             int avant = serveur.Metriques.Count;

@@ -20,12 +20,12 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>Players: find and show them (J29), their daily routines (J30), youth, free agents and retirement (J31).</summary>
+    /// <summary>Players: find and show them, their daily routines, youth, free agents and retirement.</summary>
     [Collection("Carriere")]
     public class JoueursTests
     {
         [Fact]
-        public void J29_LesJoueursSeTrouventSeMesurentEtSeSuivent()
+        public void LesJoueursSeTrouventSeMesurentEtSeSuivent()
         {
             Carriere.Demarree();
             List<Joueur> garnier = Joueurs_SVC.RechercherTousLesJoueurs(new[] { "garnier" });
@@ -52,7 +52,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J29_UnJoueurAppeleEnSelectionDevoileToutesSesNotes()
+        public void UnJoueurAppeleEnSelectionDevoileToutesSesNotes()
         {
             Carriere.Demarree();
             // A Liga player seen from Pro A: a foreign league shows only part of his ratings.
@@ -69,7 +69,7 @@ namespace LibSVC.Tests
         [Theory]
         [InlineData(0, 198, "198", 198)]
         [InlineData(1, 198, "6'5", 196)]
-        public void J29_LaTailleSuitLUniteChoisie(byte unite, int taille, string texte, int retour)
+        public void LaTailleSuitLUniteChoisie(byte unite, int taille, string texte, int retour)
         {
             byte avant = Options_Memoire.Params.TYPE_UNITE_TAILLE_JOUEURS;
             Options_Memoire.Params.TYPE_UNITE_TAILLE_JOUEURS = unite;
@@ -85,7 +85,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J30_LaJourneeReposeLesJoueursEtGueritLesBlesses()
+        public void LaJourneeReposeLesJoueursEtGueritLesBlesses()
         {
             Carriere.Demarree();
             Joueur fatigue = Joueurs_SVC.RechercherJoueurParId(1);
@@ -107,7 +107,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J30_LEntrainementFatigueEtLeMoisFaitProgresserLaLangue()
+        public void LEntrainementFatigueEtLeMoisFaitProgresserLaLangue()
         {
             Carriere.Demarree();
             Partie_Memoire.EntrainementOn = true;
@@ -141,7 +141,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J30_UnJoueurSupprimeSortDesAmitiesDesAutres()
+        public void UnJoueurSupprimeSortDesAmitiesDesAutres()
         {
             Carriere.Demarree();
             Joueur ami = Joueurs_SVC.RechercherJoueurParId(6);
@@ -154,7 +154,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J31_LaSaisonApporteDesEspoirsEtDesAgentsLibres()
+        public void LaSaisonApporteDesEspoirsEtDesAgentsLibres()
         {
             Carriere.Demarree();
             Func<List<Joueur>> espoirsLibres = () => Joueurs_SVC.RechercherTousLesJoueursJeunes().Where(j => j.EtatCivil.IdEquipe == 0).ToList();
@@ -171,7 +171,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J31_UnPaysRecoitAutantDAgentsLibresQueDemande()
+        public void UnPaysRecoitAutantDAgentsLibresQueDemande()
         {
             Carriere.Demarree();
             int libres = Joueurs_SVC.RechercherJoueursEquipe(0).Count;
@@ -186,7 +186,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J31_LesJoueursQuiVeulentPartirPrennentLeurRetraite()
+        public void LesJoueursQuiVeulentPartirPrennentLeurRetraite()
         {
             Carriere.Demarree();
             Joueur vieux = Joueurs_SVC.RechercherJoueurParId(12);
@@ -201,7 +201,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J31_LeClubInviteUnEspoirAVisiterSesInstallations()
+        public void LeClubInviteUnEspoirAVisiterSesInstallations()
         {
             Carriere.Demarree();
             var club = EquipesClubs_SVC.RechercherEquipeParId(Carriere.IdClub);

@@ -21,7 +21,7 @@ using Xunit;
 namespace LibSVC.Tests
 {
     /// <summary>
-    /// The AI market (J26): needs of the computer's clubs, their offers to free agents, recruitment of non-playable teams.
+    /// The AI market: needs of the computer's clubs, their offers to free agents, recruitment of non-playable teams.
     /// </summary>
     [Collection("Carriere")]
     public class MarcheTests
@@ -53,7 +53,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J26_UnClubDeLIAAnalyseSonBesoinEtUnAgentLibreSigneChezLui()
+        public void UnClubDeLIAAnalyseSonBesoinEtUnAgentLibreSigneChezLui()
         {
             Carriere.Demarree();
             EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(ClubProB);
@@ -82,7 +82,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J26_UnClubDontUnJoueurEstLongtempsBlesseOffreSonSalaireAUnPigisteMedical()
+        public void UnClubDontUnJoueurEstLongtempsBlesseOffreSonSalaireAUnPigisteMedical()
         {
             Carriere.Demarree();
             Joueur blesse = Joueurs_SVC.RechercherJoueurParId(EquipesClubs_SVC.RechercherEquipeParId(ClubProB).ListeJoueurs.Max());
@@ -95,7 +95,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J26_LeRecrutementDesEquipesNonJouablesCompleteUneEquipeIncomplete()
+        public void LeRecrutementDesEquipesNonJouablesCompleteUneEquipeIncomplete()
         {
             Carriere.Demarree();
             LigaNonJouable();

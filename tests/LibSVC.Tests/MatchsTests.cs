@@ -32,14 +32,14 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>Matches: a simulated match and all it records (J7), a match the user plays (J8), stakes and attendance (J14).</summary>
+    /// <summary>Matches: a simulated match and all it records, a match the user plays, stakes and attendance.</summary>
     [Collection("Carriere")]
     public class MatchsTests
     {
         private const int ProA = 1;
 
         [Fact]
-        public void J7_UnMatchSimuleEnregistreSonResultatSesFeuillesEtLeClassement()
+        public void UnMatchSimuleEnregistreSonResultatSesFeuillesEtLeClassement()
         {
             Rechargee();
             CalendrierMatch cm = Calendrier_SVC.RechercherMatchParChampionnat(ProA)
@@ -74,7 +74,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J7_LeMatchDeMonEquipeEnvoieSesMessagesDeRecords()
+        public void LeMatchDeMonEquipeEnvoieSesMessagesDeRecords()
         {
             Rechargee();
             CalendrierMatch cm = Calendrier_SVC.RechercherProchainMatchEquipe(Carriere.IdClub);
@@ -94,7 +94,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J7_UnAdversaireSansCinqJoueursValidesPerdParForfait()
+        public void UnAdversaireSansCinqJoueursValidesPerdParForfait()
         {
             Rechargee();
             CalendrierMatch cm = Calendrier_SVC.RechercherProchainMatchEquipe(Carriere.IdClub);
@@ -123,7 +123,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J8_LeMatchQueJeJoueEstPrepareAvecMaCompositionEtLesReglesDeLaLigue()
+        public void LeMatchQueJeJoueEstPrepareAvecMaCompositionEtLesReglesDeLaLigue()
         {
             Rechargee();
             CalendrierMatch cm = Calendrier_SVC.RechercherProchainMatchEquipe(Carriere.IdClub);
@@ -157,7 +157,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J8_UnAdversaireSansCompositionEnregistreeAligneQuandMemeSonEquipe()
+        public void UnAdversaireSansCompositionEnregistreeAligneQuandMemeSonEquipe()
         {
             Rechargee();
             CalendrierMatch cm = Calendrier_SVC.RechercherProchainMatchEquipe(Carriere.IdClub);
@@ -172,7 +172,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J14_LEnjeuDuMatchVientDeLaSituationDeLEquipeDansSaLigue()
+        public void LEnjeuDuMatchVientDeLaSituationDeLEquipeDansSaLigue()
         {
             Rechargee();
             // A match of the user's league: each side's stake is its situation in the phase, and its coefficient follows.
@@ -206,7 +206,7 @@ namespace LibSVC.Tests
         [InlineData(Calendrier_CONSTANTES.ImportanceGame.SANS_ENJEU_PLAYOFFS, 102, 103, 50f, 1.1f)]        // 103 is Monaco's rival...
         [InlineData(Calendrier_CONSTANTES.ImportanceGame.SANS_ENJEU_PLAYOFFS, 103, 102, 15f, 1.0f)]        // ...not the other way round
         [InlineData(Calendrier_CONSTANTES.ImportanceGame.PLAYOFFS, 101, 102, 50f, 1.0f)]
-        public void J14_CoefficientsDEnjeuEtDAffluence(Calendrier_CONSTANTES.ImportanceGame importance, int domicile, int exterieur, float enjeu, float affluence)
+        public void CoefficientsDEnjeuEtDAffluence(Calendrier_CONSTANTES.ImportanceGame importance, int domicile, int exterieur, float enjeu, float affluence)
         {
             Carriere.Demarree();
             Assert.Equal(enjeu, Phases_SVC.GetCoefficientImportanceGame(importance, domicile, exterieur), 3);

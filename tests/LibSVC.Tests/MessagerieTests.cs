@@ -17,7 +17,7 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>The inbox and the mails that stop the simulation, award and career texts (J39); news ticker and interviews (J43).</summary>
+    /// <summary>The inbox and the mails that stop the simulation, award and career texts; news ticker and interviews.</summary>
     [Collection("Carriere")]
     public class MessagerieTests
     {
@@ -28,7 +28,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J39_LesMessagesImportantsEtBloquantsArretentLaSimulationJusquALectureOuReponse()
+        public void LesMessagesImportantsEtBloquantsArretentLaSimulationJusquALectureOuReponse()
         {
             Carriere.Demarree();
             int bloquants = Messagerie_SVC.RechercherLeNombreDeMessagesQuiBloquentLaSimulation();
@@ -68,7 +68,7 @@ namespace LibSVC.Tests
         [InlineData(5001, false)]
         [InlineData(5018, true)]
         [InlineData(10002, true)]
-        public void J43_UnNouveauMessageImportantPasseDansLeBandeauDeSimulation(int type, bool affiche)
+        public void UnNouveauMessageImportantPasseDansLeBandeauDeSimulation(int type, bool affiche)
         {
             Carriere.Demarree();
             SimulationInformations_SVC.ResetInformationsSimulation();
@@ -85,7 +85,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J39_LesTextesDeCarriereEtDeRecompenseDecriventLesMatchsJoues()
+        public void LesTextesDeCarriereEtDeRecompenseDecriventLesMatchsJoues()
         {
             try
             {
@@ -107,7 +107,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J43_LInterviewDApresMatchDuCoachEstComposeeEnregistreeEtRetrouvee()
+        public void LInterviewDApresMatchDuCoachEstComposeeEnregistreeEtRetrouvee()
         {
             Carriere.Demarree();
             var match = new LibMETIER.Calendrier.CalendrierMatch(1, 101, 102, 101, new DateTime(2024, 10, 12), 1, 1, 1, 0, 3, 0, 1);

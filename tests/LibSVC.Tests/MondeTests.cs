@@ -30,7 +30,7 @@ namespace LibSVC.Tests
         [InlineData(1001, 30)]
         [InlineData(101, 15)]
         [InlineData(201, -15)]
-        public void J31_AuTelephoneLaRenommeeDuClubPlaitSelonSonRang(int idClub, int effet)
+        public void AuTelephoneLaRenommeeDuClubPlaitSelonSonRang(int idClub, int effet)
         {
             Carriere.Demarree();
             Joueur joueur = Joueurs_SVC.RechercherJoueurParId(20);
@@ -47,7 +47,7 @@ namespace LibSVC.Tests
         [InlineData(101, 505, typeof(ContratChoixJoueurSimple))]
         [InlineData(7101, 133, typeof(ContratChoixJoueurJeune))]
         [InlineData(7101, 505, null)]
-        public void J28_LeContratEnvisageDependDuTypeDeRecrutementDuClub(int idClub, int idJoueur, Type attendu)
+        public void LeContratEnvisageDependDuTypeDeRecrutementDuClub(int idClub, int idJoueur, Type attendu)
         {
             Carriere.Demarree();
             ContratChoix choix = Contrats_SVC.SimulerLEnvoiDUnContrat(Joueurs_SVC.RechercherJoueurParId(idJoueur), EquipesClubs_SVC.RechercherEquipeParId(idClub));
@@ -57,7 +57,7 @@ namespace LibSVC.Tests
         [Fact]
         // A youth team's or a college's next budget comes from its league's split (the NCAA has its own): it pays a
         // season of its staff's wages.
-        public void J37_LeBudgetDeFinDeSaisonDesJeunesEtDesCollegesPaieUneSaisonDeLeurStaff()
+        public void LeBudgetDeFinDeSaisonDesJeunesEtDesCollegesPaieUneSaisonDeLeurStaff()
         {
             Carriere.Demarree();
             var equipes = EquipesClubs_SVC.RechercherToutesLesEquipes(100, true, true).Where(e => e.TypeRecrutement == Recruitment.Jeunes).ToList();

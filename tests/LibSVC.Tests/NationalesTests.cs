@@ -18,14 +18,14 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>National-team competitions: hosts, gatherings and squads, the Intercontinental Cup played (J20).</summary>
+    /// <summary>National-team competitions: hosts, gatherings and squads, the Intercontinental Cup played.</summary>
     [Collection("Carriere")]
     public class NationalesTests
     {
         private const int IdCoupe = 10001, France = 50001;
 
         [Fact]
-        public void J20_LesSelectionsSontReunieesEtLesMatchsDeLaCoupeSontJoues()
+        public void LesSelectionsSontReunieesEtLesMatchsDeLaCoupeSontJoues()
         {
             Carriere.Demarree();
             // Hosts were drawn for the editions to come, among the countries with an active national team.
@@ -67,7 +67,7 @@ namespace LibSVC.Tests
         [InlineData("etranger", false)]
         [InlineData("retraite", false)]
         [InlineData("blesse", false)]
-        public void J20_UnJoueurNEstSelectionnableQueDeSonPaysValideEtSansRetraiteInternationale(string cas, bool attendu)
+        public void UnJoueurNEstSelectionnableQueDeSonPaysValideEtSansRetraiteInternationale(string cas, bool attendu)
         {
             Carriere.Demarree();
             EquipeNationale france = EquipesNationales_SVC.RechercherEquipeNationaleParId(France);

@@ -26,12 +26,12 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>NBA and NCAA: the draft and the drafted players' contracts, trades and their rumours, NCAA RPI (J21); reference levels (J22).</summary>
+    /// <summary>NBA and NCAA: the draft and the drafted players' contracts, trades and their rumours, NCAA RPI; reference levels.</summary>
     [Collection("Carriere")]
     public class NbaNcaaTests
     {
         [Fact]
-        public void J21_LaDraftAttribueLesJoueursEtLeurEnvoieUnContrat()
+        public void LaDraftAttribueLesJoueursEtLeurEnvoieUnContrat()
         {
             Carriere.Demarree();
             Competition nba = Competitions_SVC.RechercherCompetitionParId(44);
@@ -51,7 +51,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J21_LeRpiDUneEquipeNcaaPondereSesVictoiresEtCellesDeSesAdversaires()
+        public void LeRpiDUneEquipeNcaaPondereSesVictoiresEtCellesDeSesAdversaires()
         {
             CalendrierTests.CarriereAvecCalendrier();
             try
@@ -99,7 +99,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J22_LeNiveauMoyenDUneLigueEstCalculeEtGarde()
+        public void LeNiveauMoyenDUneLigueEstCalculeEtGarde()
         {
             Carriere.Demarree();
             Competition proA = Competitions_SVC.RechercherCompetitionParId(1);
@@ -111,7 +111,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J22_LaTrancheDeRenommee100SuitLesSalairesNbaEtLesOffresLaSuivent()
+        public void LaTrancheDeRenommee100SuitLesSalairesNbaEtLesOffresLaSuivent()
         {
             Carriere.Demarree();
             // The top band averages the contracts of the NBA clubs of renown 100: each tier is paid, the better more.
@@ -127,7 +127,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J21_UnTradeAccepteEchangeLesJoueursAvecLeursContratsEtLeChoixDeDraft()
+        public void UnTradeAccepteEchangeLesJoueursAvecLeursContratsEtLeChoixDeDraft()
         {
             Carriere.Demarree();
             int annee = Drafts_SVC.RechercherLaDateDeLaProchaineDraft(Competitions_SVC.RechercherCompetitionParId(44)).Year;
@@ -166,7 +166,7 @@ namespace LibSVC.Tests
         [InlineData("joueur d'une autre equipe", false)]
         [InlineData("salaires trop ecartes au-dessus du cap", false)]
         [InlineData("choix d'une autre equipe", false)]
-        public void J21_UnTradeNEstValideQueSelonLesContratsLeCapEtLesChoixDeChacun(string cas, bool attendu)
+        public void UnTradeNEstValideQueSelonLesContratsLeCapEtLesChoixDeChacun(string cas, bool attendu)
         {
             Carriere.Demarree();
             int annee = Drafts_SVC.RechercherLaDateDeLaProchaineDraft(Competitions_SVC.RechercherCompetitionParId(44)).Year;
@@ -180,7 +180,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J21_UnTradeDesavantageuxEstRefuseEtPersonneNeBouge()
+        public void UnTradeDesavantageuxEstRefuseEtPersonneNeBouge()
         {
             Carriere.Demarree();
             // Boston would give its best player for a lesser one.
@@ -200,7 +200,7 @@ namespace LibSVC.Tests
         [InlineData(ContratType.NBA_Mid_Level_Preferentiel, 8000000, false)]
         [InlineData(ContratType.NBA_Bi_Annual, 3000000, true)]
         [InlineData(ContratType.NBA_Rehire_Round_1, 30000000, true)]
-        public void J21_UneEquipeAuDessusDuCapNeSigneQuAvecLesExceptionsQuiLuiRestent(ContratType exception, int salaireAnnuel, bool disponible)
+        public void UneEquipeAuDessusDuCapNeSigneQuAvecLesExceptionsQuiLuiRestent(ContratType exception, int salaireAnnuel, bool disponible)
         {
             Carriere.Demarree();
             byte refus = ContratNBA_SVC.EstCeQueCetteExceptionEstToujoursDisponible((byte)exception, salaireAnnuel, EquipesClubs_SVC.RechercherEquipeParId(4401));

@@ -14,12 +14,12 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>Board objectives and satisfaction: choose, grade, monthly board and sacking (J34).</summary>
+    /// <summary>Board objectives and satisfaction: choose, grade, monthly board and sacking.</summary>
     [Collection("Carriere")]
     public class ObjectifsTests
     {
         [Fact]
-        public void J34_LObjectifDuClubEstNoteEnFinDeCompetition()
+        public void LObjectifDuClubEstNoteEnFinDeCompetition()
         {
             Carriere.Demarree();
             // Set on the season's first day (teams that already have theirs keep them).
@@ -66,7 +66,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J34_LesSupportersRepartentEntre45Et60AuDebutDuChampionnat()
+        public void LesSupportersRepartentEntre45Et60AuDebutDuChampionnat()
         {
             Carriere.Demarree();
             Satisfaction sat = LibDAO.Objectifs.Satisfaction_DAO.RechercheSatisfactionByIdEquipe(Carriere.IdClub);
@@ -80,7 +80,7 @@ namespace LibSVC.Tests
         [Theory]
         [InlineData(104, 1, true)]
         [InlineData(105, 10, false)]
-        public void J34_UnBureauFurieuxLicencieLeCoachSaufEnDebutDeSaison(int idEquipe, int mois, bool licencie)
+        public void UnBureauFurieuxLicencieLeCoachSaufEnDebutDeSaison(int idEquipe, int mois, bool licencie)
         {
             Carriere.Demarree();
             DateTime date = Partie_Memoire.DateActuelle;

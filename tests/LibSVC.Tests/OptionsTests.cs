@@ -13,12 +13,12 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>The settings files (J6): parameters, options and last career, the coach profile.</summary>
+    /// <summary>The settings files: parameters, options and last career, the coach profile.</summary>
     [Collection("Carriere")]
     public class OptionsTests
     {
         [Fact]
-        public void J6_LesParametresSontCreesPuisRelusEtAppliques()
+        public void LesParametresSontCreesPuisRelusEtAppliques()
         {
             string fichier = Path.Combine(Carriere.Documents, "Parameters", "parameters.pbm");
             Parameters avant = Options_Memoire.Params;
@@ -49,7 +49,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J6_UnFichierDOptionsIlliscibleEstRemplace()
+        public void UnFichierDOptionsIlliscibleEstRemplace()
         {
             string documents = Carriere.Documents;
             string fichier = Options_SVC.GetLienFichierOptions();
@@ -62,7 +62,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J6_LeProfilDuCoachEstEnregistrePuisRetrouve()
+        public void LeProfilDuCoachEstEnregistrePuisRetrouve()
         {
             string fichier = Path.Combine(Carriere.Documents, "Parameters", "coach_profiles.pbm");
             Carriere.Demarree();

@@ -12,12 +12,12 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>Coaches: find them, resign, daily contract ends and seasonal progress (J33).</summary>
+    /// <summary>Coaches: find them, resign, daily contract ends and seasonal progress.</summary>
     [Collection("Carriere")]
     public class PersonsTests
     {
         [Fact]
-        public void J33_LesCoachsSeTrouventEtDemissionnent()
+        public void LesCoachsSeTrouventEtDemissionnent()
         {
             Carriere.Demarree();
             Person notreCoach = Persons_SVC.RechercherCoachParEquipe(Carriere.IdClub);
@@ -38,7 +38,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J33_UnContratEchuLibereLeCoachEtLaSaisonLuiDonneDeLExperience()
+        public void UnContratEchuLibereLeCoachEtLaSaisonLuiDonneDeLExperience()
         {
             Carriere.Demarree();
             Person coach = Persons_SVC.RechercherCoachParEquipe(103);
@@ -58,7 +58,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J33_UnStaffEmbaucheGardeLeBudgetDuClubDansCeluiDeSaLigue()
+        public void UnStaffEmbaucheGardeLeBudgetDuClubDansCeluiDeSaLigue()
         {
             Carriere.Demarree();
             EquipeClub club = EquipesClubs_SVC.RechercherEquipeParId(103);

@@ -21,8 +21,8 @@ using Xunit;
 namespace LibSVC.Tests
 {
     /// <summary>
-    /// Phase progression over a whole season (J13): rounds, ends of phases and waiting phases follow one another up to
-    /// each competition's champion, with its final standings and trophy (J12); texts of the phases and stakes.
+    /// Phase progression over a whole season: rounds, ends of phases and waiting phases follow one another up to
+    /// each competition's champion, with its final standings and trophy; texts of the phases and stakes.
     /// </summary>
     [Collection("Carriere")]
     public class PhasesTests
@@ -30,7 +30,7 @@ namespace LibSVC.Tests
         private const int ProA = 1;
 
         [Fact]
-        public void J13_UneSaisonEnchaineLesPhasesJusquAuChampionDeChaqueCompetition()
+        public void UneSaisonEnchaineLesPhasesJusquAuChampionDeChaqueCompetition()
         {
             // Loaded as the front end loads it, so that the matches the run's career left behind are caught up.
             CalendrierTests.Recharger();

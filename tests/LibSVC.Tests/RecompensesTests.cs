@@ -14,7 +14,7 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>Awards of the matchday, week, month, season and phase, honours and the award race (J40).</summary>
+    /// <summary>Awards of the matchday, week, month, season and phase, honours and the award race.</summary>
     [Collection("Carriere")]
     public class RecompensesTests
     {
@@ -36,7 +36,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J40_LesRecompensesDeLaJourneeDeLaSemaineEtDuMoisSontDonneesParLaSimulation()
+        public void LesRecompensesDeLaJourneeDeLaSemaineEtDuMoisSontDonneesParLaSimulation()
         {
             try
             {
@@ -84,7 +84,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J40_UneCompetitionTermineeDonneSesRecompensesDeLaSaison()
+        public void UneCompetitionTermineeDonneSesRecompensesDeLaSaison()
         {
             try
             {
@@ -106,7 +106,7 @@ namespace LibSVC.Tests
         [InlineData(2024, 9, 2024)]
         [InlineData(2024, 3, 2025)]
         [InlineData(2024, 7, 2024)]
-        public void J40_LAnneeDUneRecompenseDuMoisSuitLaSaison(int annee, int mois, int attendue)
+        public void LAnneeDUneRecompenseDuMoisSuitLaSaison(int annee, int mois, int attendue)
         {
             Assert.Equal(attendue, Recompenses_SVC.RechercherAnneeAAfficherPourLaRecompenseMensuelle(annee, mois));
         }

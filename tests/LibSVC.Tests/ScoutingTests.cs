@@ -17,12 +17,12 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>Scouting (J28): a scout observes a player or a country, and his reports arrive with the events.</summary>
+    /// <summary>Scouting: a scout observes a player or a country, and his reports arrive with the events.</summary>
     [Collection("Carriere")]
     public class ScoutingTests
     {
         [Fact]
-        public void J28_LObservationDUnJoueurDonneUnRapportALaDateDeLEvenement()
+        public void LObservationDUnJoueurDonneUnRapportALaDateDeLEvenement()
         {
             Carriere.Demarree();
             Person scout = Staff_SVC.GetBestScout(Carriere.IdClub);
@@ -45,7 +45,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J28_UneMissionDUnMoisDansUnPaysDonneSonRapportLeJourOuElleFinit()
+        public void UneMissionDUnMoisDansUnPaysDonneSonRapportLeJourOuElleFinit()
         {
             Carriere.Demarree();
             Person scout = Staff_SVC.GetBestScout(Carriere.IdClub);

@@ -11,12 +11,12 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>Match statistics, advanced statistics, single-game records and the end-of-season archive (J41).</summary>
+    /// <summary>Match statistics, advanced statistics, single-game records and the end-of-season archive.</summary>
     [Collection("Carriere")]
     public class StatistiquesTests
     {
         [Fact]
-        public void J41_LesStatistiquesDesMatchsJouesDonnentMoyennesRecordsEtArchives()
+        public void LesStatistiquesDesMatchsJouesDonnentMoyennesRecordsEtArchives()
         {
             try
             {

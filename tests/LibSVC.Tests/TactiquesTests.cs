@@ -20,12 +20,12 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>Line-ups and tactics (J9): the automatic line-up, its check, tactics saved and read, a player lent, tactic texts.</summary>
+    /// <summary>Line-ups and tactics: the automatic line-up, its check, tactics saved and read, a player lent, tactic texts.</summary>
     [Collection("Carriere")]
     public class TactiquesTests
     {
         [Fact]
-        public void J9_LaCompositionAutomatiqueEstValideEtEnregistree()
+        public void LaCompositionAutomatiqueEstValideEtEnregistree()
         {
             MatchsTests.Rechargee();
             CalendrierMatch cm = Calendrier_SVC.RechercherProchainMatchEquipe(Carriere.IdClub);
@@ -54,7 +54,7 @@ namespace LibSVC.Tests
         [InlineData("tout le monde", "COMPOSITION_TOO_MANY_PLAYERS")]
         [InlineData("une minute de trop", "COMPOSITION_MINUTES_ALLOUEES")]
         [InlineData("un blesse", "COMPOSITION_JOUEUR_BLESSE")]
-        public void J9_UneCompositionFautiveEstRefuseeAvecSaRaison(string faute, string cle)
+        public void UneCompositionFautiveEstRefuseeAvecSaRaison(string faute, string cle)
         {
             MatchsTests.Rechargee();
             CalendrierMatch cm = Calendrier_SVC.RechercherProchainMatchEquipe(Carriere.IdClub);
@@ -86,7 +86,7 @@ namespace LibSVC.Tests
         [InlineData(3, 0, 1, 0, true)]
         [InlineData(3, 1, 0, 0, true)]   // a Spaniard with a French passport is not a foreigner
         [InlineData(2, 1, 0, 0, true)]   // nor an American with one
-        public void J9_LesQuotasComptentEtrangersEtAmericains(int nationalite, int nationaliteBis, int etrangers, int americains, bool respectes)
+        public void LesQuotasComptentEtrangersEtAmericains(int nationalite, int nationaliteBis, int etrangers, int americains, bool respectes)
         {
             Carriere.Demarree();
             var joueur = new Joueur();
@@ -100,7 +100,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J9_LesTactiquesSontCreeesEnregistreesEtSuiventLEffectif()
+        public void LesTactiquesSontCreeesEnregistreesEtSuiventLEffectif()
         {
             MatchsTests.Rechargee();
             List<Joueur> joueurs = Joueurs_SVC.RechercherJoueursEquipe(Carriere.IdClub);
@@ -121,7 +121,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J9_UnJoueurPreteAMonEquipePuisRenduEstAnnonce()
+        public void UnJoueurPreteAMonEquipePuisRenduEstAnnonce()
         {
             MatchsTests.Rechargee();
             Joueur joueur = Joueurs_SVC.RechercherJoueursEquipe(102).First();
@@ -142,7 +142,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J9_ChaqueTactiqueASesTextes()
+        public void ChaqueTactiqueASesTextes()
         {
             foreach (Enum famille in new Enum[] { Tactiques_CONSTANTES.OnBallPressureTactic.Gap, Tactiques_CONSTANTES.OffBallPressureTactic.Gap,
                          Tactiques_CONSTANTES.OnBallScreenTactic.Automatic, Tactiques_CONSTANTES.OffBallScreenTactic.Automatic, Tactiques_CONSTANTES.HedgeTactic.Automatic })

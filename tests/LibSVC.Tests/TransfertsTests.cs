@@ -15,7 +15,7 @@ using Xunit;
 
 namespace LibSVC.Tests
 {
-    /// <summary>Transfers and loans (J25).</summary>
+    /// <summary>Transfers and loans.</summary>
     [Collection("Carriere")]
     public class TransfertsTests
     {
@@ -43,7 +43,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J25_LeClubVendeurAccepteLOffreEtLeJoueurSigneContreLIndemnite()
+        public void LeClubVendeurAccepteLOffreEtLeJoueurSigneContreLIndemnite()
         {
             Carriere.Demarree();
             Joueur joueur = JoueurDe(105);
@@ -58,7 +58,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J25_LeContratDuJoueurAchetePrendFinAvecLaFenetreDesOffres()
+        public void LeContratDuJoueurAchetePrendFinAvecLaFenetreDesOffres()
         {
             Carriere.Demarree();
             Joueur joueur = JoueurDe(104);
@@ -72,7 +72,7 @@ namespace LibSVC.Tests
         }
 
         [Fact]
-        public void J25_UnPretAccepteEnvoieLeJoueurPuisLeRameneASonClub()
+        public void UnPretAccepteEnvoieLeJoueurPuisLeRameneASonClub()
         {
             Carriere.Demarree();
             Joueur joueur = JoueurDe(106);
