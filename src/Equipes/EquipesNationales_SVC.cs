@@ -1297,7 +1297,7 @@ namespace LibSVC.Equipes
         {
             // Teams are ranked by the average Moyenne of their 40 best selectable players. A team
             // with no selectable player gets an average of 0.
-            return teams.Select(u => new Tuple<int, double>(u, RechercherTousLesJoueursSelectionnables(RechercherEquipeNationaleParId(u)).Select(v => (double)v.Moyenne).DefaultIfEmpty(0).Average()))
+            return teams.Select(u => new Tuple<int, double>(u, RechercherTousLesJoueursSelectionnables(RechercherEquipeNationaleParId(u)).Select(v => v.Moyenne).DefaultIfEmpty(0).Average()))
                 .OrderByDescending(u => u.Item2)
                 .Select(u => u.Item1)
                 .ToList();

@@ -149,7 +149,7 @@ namespace LibSVC.Evenements
                         continue;
                     AjouterEvenement(0, date, new CreerCalendrierCompetition(), competition.Id);
                 }
-                foreach (var nba in competitions.Where(c => c.Id == 44))
+                foreach (var nba in competitions.Where(c => c.Id == LibCONSTANTES.Competitions.Regles.GAMEPLAY.COMPETITIONS.ID_ASB_LIGUE))
                     AjouterLesEvenementsDeLaDraft(nba);
             }
             catch (Exception e)

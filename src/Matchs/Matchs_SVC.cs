@@ -641,7 +641,7 @@ namespace LibSVC.Matchs
         {
             try
             {
-                if (competition == null || competition.Id <= 0 || game.Type_competition == 2)
+                if (competition == null || competition.Id <= 0 || game.Type_competition == TypeCompetition.Amical)
                     return;
                 int id_adversaire = game.EquipeHome == mon_equipe.IdEquipe ? game.EquipeAway : game.EquipeHome;
                 // Opponent id as stored in records: negative when the side played at home.
