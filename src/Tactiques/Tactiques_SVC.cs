@@ -636,21 +636,21 @@ namespace LibSVC.Tactiques
 				{
 					formation = Tactiques_CONSTANTES.OffenseFormation.Default;
 				}
-				int num7 = 0;
+				int idPaysNational = 0;
 				Pays pays = null;
 				if (competition.Id != 0 && competition.TypeCompetition != 2)
 				{
-					num7 = ((equipe is EquipeNationale) ? 0 : ((competition.Regles.NationaliteJoueursNationaux <= 0) ? competition.ChampionnatPays : competition.Regles.NationaliteJoueursNationaux));
+					idPaysNational = ((equipe is EquipeNationale) ? 0 : ((competition.Regles.NationaliteJoueursNationaux <= 0) ? competition.ChampionnatPays : competition.Regles.NationaliteJoueursNationaux));
 				}
-				if (num7 > 0)
+				if (idPaysNational > 0)
 				{
-					pays = Pays_SVC.RechercherPaysParId(num7);
+					pays = Pays_SVC.RechercherPaysParId(idPaysNational);
 				}
-				int num8 = CompetitionsClubs_SVC.RechercherEtrangerMax(competition);
-				int num9 = CompetitionsClubs_SVC.RechercherUSAMax(competition);
+				int etrangersMax = CompetitionsClubs_SVC.RechercherEtrangerMax(competition);
+				int usaMax = CompetitionsClubs_SVC.RechercherUSAMax(competition);
 				int[] array = new int[5];
-				int item2 = 0;
-				int item3 = 0;
+				int nbUsa = 0;
+				int nbEtrangers = 0;
 				for (int i = 0; i < 5; i++)
 				{
 					int poste_voulu = i + 1;
@@ -660,12 +660,12 @@ namespace LibSVC.Tactiques
 					{
 						if (Joueurs_SVC.EstCeQueLeJoueurEstDisponiblePourJouer(joueur, equipe) && array[i] == 0 && !_joueursDansLaCompo.Contains(joueur.EtatCivil.IdJoueur))
 						{
-							Tuple<int, int, bool> tuple = EstCeQueLesQuotasSontRespectes(joueur, item3, item2, num9, num8, pays);
-							bool item4 = tuple.Item3;
-							if (item4)
+							Tuple<int, int, bool> tuple = EstCeQueLesQuotasSontRespectes(joueur, nbEtrangers, nbUsa, usaMax, etrangersMax, pays);
+							bool quotasRespectes = tuple.Item3;
+							if (quotasRespectes)
 							{
-								item3 = tuple.Item1;
-								item2 = tuple.Item2;
+								nbEtrangers = tuple.Item1;
+								nbUsa = tuple.Item2;
 								CompositionEquipe compositionEquipe = new CompositionEquipe(equipe.IdEquipe, joueur.EtatCivil.IdJoueur, 0, formation, (byte)(i + 1), 0);
 								compositionEquipe.JoueurObjetMatch = new JoueurMatch(joueur, equipe.IdEquipe, game.IdCompetition, game.IdPhase, 1, compositionEquipe);
 								list.Add(compositionEquipe);
@@ -687,12 +687,12 @@ namespace LibSVC.Tactiques
 					{
 						if (!_joueursDansLaCompo.Contains(list3[k].EtatCivil.IdJoueur) && Joueurs_SVC.EstCeQueLeJoueurEstDisponiblePourJouer(list3[k], equipe))
 						{
-							Tuple<int, int, bool> tuple2 = EstCeQueLesQuotasSontRespectes(list3[k], item3, item2, num9, num8, pays);
-							bool item5 = tuple2.Item3;
-							if (item5)
+							Tuple<int, int, bool> tuple2 = EstCeQueLesQuotasSontRespectes(list3[k], nbEtrangers, nbUsa, usaMax, etrangersMax, pays);
+							bool quotasRespectes = tuple2.Item3;
+							if (quotasRespectes)
 							{
-								item3 = tuple2.Item1;
-								item2 = tuple2.Item2;
+								nbEtrangers = tuple2.Item1;
+								nbUsa = tuple2.Item2;
 								CompositionEquipe compositionEquipe2 = new CompositionEquipe(equipe.IdEquipe, list3[k].EtatCivil.IdJoueur, 0, formation, (byte)poste2, 0);
 								compositionEquipe2.JoueurObjetMatch = new JoueurMatch(list3[k], equipe.IdEquipe, game.IdCompetition, game.IdPhase, 1, compositionEquipe2);
 								list.Add(compositionEquipe2);
@@ -709,12 +709,12 @@ namespace LibSVC.Tactiques
 					{
 						continue;
 					}
-					Tuple<int, int, bool> tuple3 = EstCeQueLesQuotasSontRespectes(item6, item3, item2, num9, num8, pays);
-					bool item7 = tuple3.Item3;
-					if (item7)
+					Tuple<int, int, bool> tuple3 = EstCeQueLesQuotasSontRespectes(item6, nbEtrangers, nbUsa, usaMax, etrangersMax, pays);
+					bool quotasRespectes = tuple3.Item3;
+					if (quotasRespectes)
 					{
-						item3 = tuple3.Item1;
-						item2 = tuple3.Item2;
+						nbEtrangers = tuple3.Item1;
+						nbUsa = tuple3.Item2;
 						CompositionEquipe compositionEquipe3 = new CompositionEquipe(equipe.IdEquipe, item6.EtatCivil.IdJoueur, 0, formation, 6, 0);
 						compositionEquipe3.JoueurObjetMatch = new JoueurMatch(item6, equipe.IdEquipe, game.IdCompetition, game.IdPhase, 0, compositionEquipe3);
 						list.Add(compositionEquipe3);
