@@ -66,26 +66,26 @@ namespace LibSVC.Competitions
 
                     // Counts back through consecutive earlier seasons finished first, stopping at
                     // the game's start year; if titles were also won in the two seasons before,
-                    // k10 becomes 3.
+                    // titresDeSuite becomes 3.
                     bool enSerie = position == 1;
-                    int yearsm = saison_debut;
-                    int datead = Partie.NouvellePartie_SVC.RechercherDateDebutPartie();
-                    int k10 = 1;
-                    while (enSerie && yearsm > datead)
+                    int annee = saison_debut;
+                    int anneeDebutPartie = Partie.NouvellePartie_SVC.RechercherDateDebutPartie();
+                    int titresDeSuite = 1;
+                    while (enSerie && annee > anneeDebutPartie)
                     {
-                        yearsm--;
-                        if (Classements.Classements_SVC.RechercherClassementFinalDepuisEquipeId(id_equipe, id_championnat, (short)yearsm) == 1)
+                        annee--;
+                        if (Classements.Classements_SVC.RechercherClassementFinalDepuisEquipeId(id_equipe, id_championnat, (short)annee) == 1)
                         {
-                            k10 += 1;
+                            titresDeSuite += 1;
                         }
                         else
                         {
                             enSerie = false;
                         }
                     }
-                    if (k10 > 1)
+                    if (titresDeSuite > 1)
                     {
-                        Achievements.Achievements_SVC.AjouterAchievment(LibCONSTANTES.Achievements.Achievements_CONSTANTES.GetAchievementRepeat(k10));
+                        Achievements.Achievements_SVC.AjouterAchievment(LibCONSTANTES.Achievements.Achievements_CONSTANTES.GetAchievementRepeat(titresDeSuite));
                     }
                     // Checks whether, in the same season, the coach also won a competition of type
                     // 50 with this team.

@@ -46,23 +46,23 @@ namespace LibSVC.Evenements
                 {
                     // Adds the number of picks in the earlier rounds to its position, e.g. position
                     // 4 in the round after a 30-pick round gives 34.
-                    int num = list[i].position + leDraftComplet.Count<DraftPick>((DraftPick u) => u.tour < list[i].tour);
+                    int rangDraft = list[i].position + leDraftComplet.Count<DraftPick>((DraftPick u) => u.tour < list[i].tour);
                     Joueur joueur = Joueurs_SVC.RechercherJoueurParId(list[i].joueur_choisi);
                     // The chance is truncated to an int before the thresholds below are tested.
-                    int num1 = Convert.ToInt32(Drafts_SVC.RechercherLePourcentageDeChancesDeSInscrire(joueur, competition, num, dateTime));
+                    int chancesInscription = Convert.ToInt32(Drafts_SVC.RechercherLePourcentageDeChancesDeSInscrire(joueur, competition, rangDraft, dateTime));
                     // A top-ten first-round pick always gets message 119, whatever the signing
                     // chance.
                     if (list[i].tour == 1 && list[i].position <= 10)
                     {
-                        Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, Localisation.GetStringFromResources("TITRE_DIRIGEANT"), Localisation.GetStringFromResources("TITRE_MESSAGE_119").Replace("#j1", joueur.EtatCivil.NomCourt), 119, "", competition.Id, joueur.EtatCivil.IdJoueur, list[i].position, num1, 0, 0, 0, 0);
+                        Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, Localisation.GetStringFromResources("TITRE_DIRIGEANT"), Localisation.GetStringFromResources("TITRE_MESSAGE_119").Replace("#j1", joueur.EtatCivil.NomCourt), 119, "", competition.Id, joueur.EtatCivil.IdJoueur, list[i].position, chancesInscription, 0, 0, 0, 0);
                     }
-                    else if (num1 >= 95)
+                    else if (chancesInscription >= 95)
                     {
-                        Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, Localisation.GetStringFromResources("TITRE_DIRIGEANT"), Localisation.GetStringFromResources("TITRE_MESSAGE_120").Replace("#j1", joueur.EtatCivil.NomCourt), 120, "", competition.Id, joueur.EtatCivil.IdJoueur, list[i].position, num1, 0, 0, 0, 0);
+                        Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, Localisation.GetStringFromResources("TITRE_DIRIGEANT"), Localisation.GetStringFromResources("TITRE_MESSAGE_120").Replace("#j1", joueur.EtatCivil.NomCourt), 120, "", competition.Id, joueur.EtatCivil.IdJoueur, list[i].position, chancesInscription, 0, 0, 0, 0);
                     }
                     else
                     {
-                        Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, Localisation.GetStringFromResources("TITRE_DIRIGEANT"), Localisation.GetStringFromResources("TITRE_MESSAGE_121").Replace("#j1", joueur.EtatCivil.NomCourt), 121, "", competition.Id, joueur.EtatCivil.IdJoueur, list[i].position, num1, 0, 0, 0, 0);
+                        Messagerie_SVC.envoyerEmail(Partie_Memoire.DateActuelle, Localisation.GetStringFromResources("TITRE_DIRIGEANT"), Localisation.GetStringFromResources("TITRE_MESSAGE_121").Replace("#j1", joueur.EtatCivil.NomCourt), 121, "", competition.Id, joueur.EtatCivil.IdJoueur, list[i].position, chancesInscription, 0, 0, 0, 0);
                     }
                 }
             }
