@@ -59,320 +59,331 @@ namespace LibSVC.Equipes.Clubs
         //On boucle sur chaque equipes
         for ( int i = 0; i < lListeEquipes.Count; i++ )
         {
-          // Budget_actuel is the running balance and Budget_init the base that most monthly fees
-          // are scaled from.
-          Budget lBudget = Budget_DAO.RechercheObjetBudgetByIdEquipe( lListeEquipes[ i ].IdEquipe );
-
-          int lBudgetCalcul = lBudget.Budget_actuel;
-
-          //Info sur la compétition du club
-          Competition lCompetitionTempo = null;
-          if ( lListeEquipes[ i ].ChampionnatId > 0 )
+          try
           {
-            lCompetitionTempo = Competitions_SVC.RechercherCompetitionParId( lListeEquipes[ i ].ChampionnatId );
-          }
+            // Budget_actuel is the running balance and Budget_init the base that most monthly fees
+            // are scaled from.
+            Budget lBudget = Budget_DAO.RechercheObjetBudgetByIdEquipe( lListeEquipes[ i ].IdEquipe );
 
-          //Factures impayé du mois d'avant
-          lBudgetCalcul += factureDuMoisPrecedentImpayé( lListeEquipes[ i ].IdEquipe, ( byte )lDateTempo1.Month,
-            ( short )lDateTempo1.Year );
+            int lBudgetCalcul = lBudget.Budget_actuel;
 
-          //Frai de scouting
-          int lFraiScouting = 0;
-          // Scouting is charged only to clubs whose CategorieAgeCalendrier is 0 and that have at
-          // least one ClubAssocie link; every other club pays 0.
-          if ( lListeEquipes[ i ].CategorieAgeCalendrier == 0 )
-          {
-            if ( lListeEquipes[ i ].EquipesAssociees.Where(u => u.TypeAssociation == ( int )EnumTypeAssociationEquipe.ClubAssocie).ToList().Count > 0 )
+            //Info sur la compétition du club
+            Competition lCompetitionTempo = null;
+            if ( lListeEquipes[ i ].ChampionnatId > 0 )
             {
+              lCompetitionTempo = Competitions_SVC.RechercherCompetitionParId( lListeEquipes[ i ].ChampionnatId );
+            }
+
+            //Frai de scouting
+            int lFraiScouting = 0;
+            // Scouting is charged only to clubs whose CategorieAgeCalendrier is 0 and that have at
+            // least one ClubAssocie link; every other club pays 0.
+            if ( lListeEquipes[ i ].CategorieAgeCalendrier == 0 )
+            {
+              if ( lListeEquipes[ i ].EquipesAssociees.Where(u => u.TypeAssociation == ( int )EnumTypeAssociationEquipe.ClubAssocie).ToList().Count > 0 )
+              {
+                if ( lCompetitionTempo != null )
+                {
+                  if ( lCompetitionTempo.Reputation > 70 )
+                  {
+                    // Centre_formation / 12 is divided before the conversion to double, so if it is
+                    // an integer the fraction is already dropped; the other tiers multiply by a
+                    // double first and round normally. Example: 1000 gives 83 here, while the 0.75
+                    // tier gives 62.5, which rounds to 62 under banker's rounding.
+                    lFraiScouting = (int)Math.Round(Convert.ToDouble(lBudget.Centre_formation / 12), 0);
+                  }
+                  else if ( lCompetitionTempo.Reputation > 49 )
+                  {
+                    lFraiScouting = (int)Math.Round(Convert.ToDouble(lBudget.Centre_formation * 0.75 / 12), 0);
+                  }
+                  else if ( lCompetitionTempo.Reputation > 30 )
+                  {
+                    lFraiScouting = (int)Math.Round(Convert.ToDouble(lBudget.Centre_formation * 0.5 / 12), 0);
+                  }
+                  else
+                  {
+                    lFraiScouting = (int)Math.Round(Convert.ToDouble(lBudget.Centre_formation * 0.3 / 12), 0);
+                  }
+                }
+                else
+                {
+                  // A club with no championship pays a quarter of the yearly scouting rate, below
+                  // even the lowest reputation tier.
+                  lFraiScouting = (int)Math.Round(Convert.ToDouble(lBudget.Centre_formation * 0.25 / 12), 0);
+                }
+              }
+            }
+            //On enleve les frais de scouting
+            lBudgetCalcul -= lFraiScouting;
+
+            //Frais de payroll
+            bool lCompetitionSalaryStaff = lListeEquipes[ i ].ChampionnatId == 0 ||
+                                           CompetitionsClubs_SVC.RechercherCompetitionParId( lListeEquipes[ i ].ChampionnatId )
+                                             .SalariesStaffInPayroll;
+
+            int lFraisStaffResult = 0;
+            // The player payroll is only looked up when the squad is not empty; otherwise it stays
+            // 0, which also keeps the salary email from being sent.
+            if ( lListeEquipes[ i ].ListeJoueurs.Count > 0 )
+            {
+              //On rajoute le montant des salaires des joueurs
+              lFraisStaffResult = Budgets_SVC.RechercherSalaireParEquipe( lListeEquipes[ i ].IdEquipe, false,
+                ( lListeEquipes[ i ].IdEquipe == Partie_Memoire.Equipe_id ) );
+              //On enleve les salaires du player hors staff
+              lBudgetCalcul -= lFraisStaffResult;
+            }
+
+            //Frai de Logement
+            //On calcul le montant a payer pour les logements'
+            int lPayerLesLogements = 0;
+            for ( int a = 0; a < lListeEquipes[ i ].ListeJoueurs.Count; a++ )
+            {
+              ContratJoueur lContratTempo =
+                Contrats_SVC.RechercherContratJoueurEnCours( lListeEquipes[ i ].ListeJoueurs[ a ] );
+
+              // Housing is paid only for a current ContratJoueurSimple whose Logement flag is set; a
+              // player with no current contract costs nothing.
+              if ( lContratTempo != null && lContratTempo is ContratJoueurSimple &&
+                   ( ( ContratJoueurSimple )lContratTempo ).Logement )
+                lPayerLesLogements += Contrats_SVC.PayerLeLogement( ( ContratJoueurSimple )lContratTempo );
+            }
+            //On enleve les salaires des hotels
+            lBudgetCalcul -= lPayerLesLogements;
+
+            //Frai administratif
+            int lFraiAdministatifTempo = 0;
+            //Frai Administratif - NBA
+            if ( lListeEquipes[ i ].ChampionnatId == 44 )
+            {
+              lFraiAdministatifTempo =
+                (int)
+                  Math.Round(lBudget.Budget_init*Banque_CONSTANTES.FRAIS_ANNUEL_SALAIRE_ADMINISTRATIF_NBA /12);
+            }
+            else if ( lListeEquipes[ i ].ChampionnatId == 71 )//Frai Administratif - NCAA
+            {
+              lFraiAdministatifTempo =
+                (int)
+                  Math.Round(lBudget.Budget_init *
+                                       Banque_CONSTANTES.FRAIS_ANNUEL_SALAIRE_ADMINISTRATIF_NCAA /12);
+            }
+            else if ( lListeEquipes[ i ].CategorieAgeCalendrier != 0 )
+            {
+              lFraiAdministatifTempo =
+                (int)
+                  Math.Round(lBudget.Budget_init * Banque_CONSTANTES.FRAIS_ANNUEL_SALAIRE_ADMINISTRATIF_NON_PRO /12);
+            }
+            else
+            {
+              //Frai Administratif - Championnat Pro
               if ( lCompetitionTempo != null )
               {
                 if ( lCompetitionTempo.Reputation > 70 )
                 {
-                  // Centre_formation / 12 is divided before the conversion to double, so if it is
-                  // an integer the fraction is already dropped; the other tiers multiply by a
-                  // double first and round normally. Example: 1000 gives 83 here, while the 0.75
-                  // tier gives 62.5, which rounds to 62 under banker's rounding.
-                  lFraiScouting = (int)Math.Round(Convert.ToDouble(lBudget.Centre_formation / 12), 0);
+                  lFraiAdministatifTempo =
+                    (int)
+                      Math.Round(lBudget.Budget_init*Banque_CONSTANTES.FRAIS_ANNUEL_SALAIRE_ADMINISTRATIF /12);
                 }
                 else if ( lCompetitionTempo.Reputation > 49 )
                 {
-                  lFraiScouting = (int)Math.Round(Convert.ToDouble(lBudget.Centre_formation * 0.75 / 12), 0);
+                  // Reputation tiers for the administrative fee: above 70 pays the full rate, 50 to
+                  // 70 pays 90 %, 31 to 49 pays 60 %, 30 or less pays 45 %, and a club with no
+                  // championship pays 25 %. Example: Budget_init 1 200 000 at a 0.12 rate and
+                  // reputation 60 gives 1 200 000 × 0.108 / 12 = 10 800.
+                  lFraiAdministatifTempo =
+                    (int)
+                      Math.Round( ( lBudget.Budget_init *
+                                    ( Banque_CONSTANTES.FRAIS_ANNUEL_SALAIRE_ADMINISTRATIF * 0.90 ) /12f ));
                 }
                 else if ( lCompetitionTempo.Reputation > 30 )
                 {
-                  lFraiScouting = (int)Math.Round(Convert.ToDouble(lBudget.Centre_formation * 0.5 / 12), 0);
+                  lFraiAdministatifTempo =
+                    (int)
+                      Math.Round(( lBudget.Budget_init*
+                                   ( Banque_CONSTANTES.FRAIS_ANNUEL_SALAIRE_ADMINISTRATIF * 0.60 )/12f));
                 }
                 else
                 {
-                  lFraiScouting = (int)Math.Round(Convert.ToDouble(lBudget.Centre_formation * 0.3 / 12), 0);
+                  lFraiAdministatifTempo =
+                    (int)
+                      Math.Round(( lBudget.Budget_init*
+                                   ( Banque_CONSTANTES.FRAIS_ANNUEL_SALAIRE_ADMINISTRATIF * 0.45 ) / 12f ));
                 }
               }
               else
               {
-                // A club with no championship pays a quarter of the yearly scouting rate, below
-                // even the lowest reputation tier.
-                lFraiScouting = (int)Math.Round(Convert.ToDouble(lBudget.Centre_formation * 0.25 / 12), 0);
+                lFraiAdministatifTempo =
+                  (int)
+                    Math.Round( ( lBudget.Budget_init *Banque_CONSTANTES.FRAIS_ANNUEL_SALAIRE_ADMINISTRATIF * 0.25 ) / 12f );
               }
             }
-          }
-          //On enleve les frais de scouting
-          lBudgetCalcul -= lFraiScouting;
+            //Frai de fonctionnement
+            int lFraiDeTaxe = 0, lFraiDeFonctionnement = 0;
 
-          //Frais de payroll
-          bool lCompetitionSalaryStaff = lListeEquipes[ i ].ChampionnatId == 0 ||
-                                         CompetitionsClubs_SVC.RechercherCompetitionParId( lListeEquipes[ i ].ChampionnatId )
-                                           .SalariesStaffInPayroll;
-
-          int lFraisStaffResult = 0;
-          // The player payroll is only looked up when the squad is not empty; otherwise it stays
-          // 0, which also keeps the salary email from being sent.
-          if ( lListeEquipes[ i ].ListeJoueurs.Count > 0 )
-          {
-            //On rajoute le montant des salaires des joueurs
-            lFraisStaffResult = Budgets_SVC.RechercherSalaireParEquipe( lListeEquipes[ i ].IdEquipe, false,
-              ( lListeEquipes[ i ].IdEquipe == Partie_Memoire.Equipe_id ) );
-            //On enleve les salaires du player hors staff
-            lBudgetCalcul -= lFraisStaffResult;
-          }
-
-          //Frai de Logement
-          //On calcul le montant a payer pour les logements'
-          int lPayerLesLogements = 0;
-          for ( int a = 0; a < lListeEquipes[ i ].ListeJoueurs.Count; a++ )
-          {
-            ContratJoueur lContratTempo =
-              Contrats_SVC.RechercherContratJoueurEnCours( lListeEquipes[ i ].ListeJoueurs[ a ] );
-
-            // Housing is paid only for a current ContratJoueurSimple whose Logement flag is set; a
-            // player with no current contract costs nothing.
-            if ( lContratTempo != null && lContratTempo is ContratJoueurSimple &&
-                 ( ( ContratJoueurSimple )lContratTempo ).Logement )
-              lPayerLesLogements += Contrats_SVC.PayerLeLogement( ( ContratJoueurSimple )lContratTempo );
-          }
-          //On enleve les salaires des hotels
-          lBudgetCalcul -= lPayerLesLogements;
-
-          //Frai administratif
-          int lFraiAdministatifTempo = 0;
-          //Frai Administratif - NBA
-          if ( lListeEquipes[ i ].ChampionnatId == 44 )
-          {
-            lFraiAdministatifTempo =
-              (int)
-                Math.Round(lBudget.Budget_init*Banque_CONSTANTES.FRAIS_ANNUEL_SALAIRE_ADMINISTRATIF_NBA /12);
-          }
-          else if ( lListeEquipes[ i ].ChampionnatId == 71 )//Frai Administratif - NCAA
-          {
-            lFraiAdministatifTempo =
-              (int)
-                Math.Round(lBudget.Budget_init *
-                                     Banque_CONSTANTES.FRAIS_ANNUEL_SALAIRE_ADMINISTRATIF_NCAA /12);
-          }
-          else if ( lListeEquipes[ i ].CategorieAgeCalendrier != 0 )
-          {
-            lFraiAdministatifTempo =
-              (int)
-                Math.Round(lBudget.Budget_init * Banque_CONSTANTES.FRAIS_ANNUEL_SALAIRE_ADMINISTRATIF_NON_PRO /12);
-          }
-          else
-          {
-            //Frai Administratif - Championnat Pro
-            if ( lCompetitionTempo != null )
+            //Frai de fonctionnement - NBA
+            if ( lListeEquipes[ i ].ChampionnatId == 44 )
             {
-              if ( lCompetitionTempo.Reputation > 70 )
-              {
-                lFraiAdministatifTempo =
-                  (int)
-                    Math.Round(lBudget.Budget_init*Banque_CONSTANTES.FRAIS_ANNUEL_SALAIRE_ADMINISTRATIF /12);
-              }
-              else if ( lCompetitionTempo.Reputation > 49 )
-              {
-                // Reputation tiers for the administrative fee: above 70 pays the full rate, 50 to
-                // 70 pays 90 %, 31 to 49 pays 60 %, 30 or less pays 45 %, and a club with no
-                // championship pays 25 %. Example: Budget_init 1 200 000 at a 0.12 rate and
-                // reputation 60 gives 1 200 000 × 0.108 / 12 = 10 800.
-                lFraiAdministatifTempo =
-                  (int)
-                    Math.Round( ( lBudget.Budget_init *
-                                  ( Banque_CONSTANTES.FRAIS_ANNUEL_SALAIRE_ADMINISTRATIF * 0.90 ) /12f ));
-              }
-              else if ( lCompetitionTempo.Reputation > 30 )
-              {
-                lFraiAdministatifTempo =
-                  (int)
-                    Math.Round(( lBudget.Budget_init*
-                                 ( Banque_CONSTANTES.FRAIS_ANNUEL_SALAIRE_ADMINISTRATIF * 0.60 )/12f));
-              }
-              else
-              {
-                lFraiAdministatifTempo =
-                  (int)
-                    Math.Round(( lBudget.Budget_init*
-                                 ( Banque_CONSTANTES.FRAIS_ANNUEL_SALAIRE_ADMINISTRATIF * 0.45 ) / 12f ));
-              }
+              // In the NBA the tax is a fixed monthly amount; every other club pays a yearly rate on
+              // Budget_init divided by 12.
+              lFraiDeTaxe = Banque_CONSTANTES.FRAIS_MENSUEL_IMPOT_TAXE_CHARGE_NBA;
+              lFraiDeFonctionnement =
+                (int)
+                  Math.Round(lBudget.Budget_init * Banque_CONSTANTES.FRAIS_ANNUEL_FONCTIONNEMENT_CLUB_NBA /12);
+            }
+            else if ( lListeEquipes[ i ].ChampionnatId == 71 ) //Frai de fonctionnement - NCAA
+            {
+              lFraiDeTaxe =
+                (int)
+                  Math.Round( lBudget.Budget_init *Banque_CONSTANTES.FRAIS_ANNUEL_IMPOT_TAXE_CHARGE /12);
+              lFraiDeFonctionnement =
+                (int)
+                  Math.Round(lBudget.Budget_init * Banque_CONSTANTES.FRAIS_ANNUEL_FONCTIONNEMENT_CLUB_NCAA/12 );
             }
             else
             {
-              lFraiAdministatifTempo =
+              lFraiDeTaxe =
                 (int)
-                  Math.Round( ( lBudget.Budget_init *Banque_CONSTANTES.FRAIS_ANNUEL_SALAIRE_ADMINISTRATIF * 0.25 ) / 12f );
-            }
-          }
-          //Frai de fonctionnement
-          int lFraiDeTaxe = 0, lFraiDeFonctionnement = 0;
-
-          //Frai de fonctionnement - NBA
-          if ( lListeEquipes[ i ].ChampionnatId == 44 )
-          {
-            // In the NBA the tax is a fixed monthly amount; every other club pays a yearly rate on
-            // Budget_init divided by 12.
-            lFraiDeTaxe = Banque_CONSTANTES.FRAIS_MENSUEL_IMPOT_TAXE_CHARGE_NBA;
-            lFraiDeFonctionnement =
-              (int)
-                Math.Round(lBudget.Budget_init * Banque_CONSTANTES.FRAIS_ANNUEL_FONCTIONNEMENT_CLUB_NBA /12);
-          }
-          else if ( lListeEquipes[ i ].ChampionnatId == 71 ) //Frai de fonctionnement - NCAA
-          {
-            lFraiDeTaxe =
-              (int)
-                Math.Round( lBudget.Budget_init *Banque_CONSTANTES.FRAIS_ANNUEL_IMPOT_TAXE_CHARGE /12);
-            lFraiDeFonctionnement =
-              (int)
-                Math.Round(lBudget.Budget_init * Banque_CONSTANTES.FRAIS_ANNUEL_FONCTIONNEMENT_CLUB_NCAA/12 );
-          }
-          else
-          {
-            lFraiDeTaxe =
-              (int)
-                Math.Round( lBudget.Budget_init * Banque_CONSTANTES.FRAIS_ANNUEL_IMPOT_TAXE_CHARGE / 12f );
+                  Math.Round( lBudget.Budget_init * Banque_CONSTANTES.FRAIS_ANNUEL_IMPOT_TAXE_CHARGE / 12f );
             
-            if ( lCompetitionTempo != null )
-            {
-              if ( lCompetitionTempo.Reputation > 70 )
+              if ( lCompetitionTempo != null )
               {
-                lFraiDeFonctionnement =
-                  (int)
-                    Math.Round(lBudget.Budget_init *Banque_CONSTANTES.FRAIS_ANNUEL_FONCTIONNEMENT_CLUB /12f );
+                if ( lCompetitionTempo.Reputation > 70 )
+                {
+                  lFraiDeFonctionnement =
+                    (int)
+                      Math.Round(lBudget.Budget_init *Banque_CONSTANTES.FRAIS_ANNUEL_FONCTIONNEMENT_CLUB /12f );
+                }
+                else if ( lCompetitionTempo.Reputation > 49 )
+                {
+                  // Reputation tiers for running costs are 100 %, 85 %, 65 % and 45 %, and a club
+                  // with no championship pays 25 %. These differ from the administrative tiers, so
+                  // they cannot be merged into one table.
+                  lFraiDeFonctionnement =
+                    (int)
+                      Math.Round( lBudget.Budget_init *
+                                  ( Banque_CONSTANTES.FRAIS_ANNUEL_FONCTIONNEMENT_CLUB * 0.85 ) / 12f );
+                }
+                else if ( lCompetitionTempo.Reputation > 30 )
+                {
+                  lFraiDeFonctionnement =
+                    (int)
+                      Math.Round(lBudget.Budget_init *
+                                 ( Banque_CONSTANTES.FRAIS_ANNUEL_FONCTIONNEMENT_CLUB * 0.65 ) / 12f );
+                }
+                else
+                {
+                  lFraiDeFonctionnement =
+                    (int)
+                      Math.Round( lBudget.Budget_init* 
+                                  ( Banque_CONSTANTES.FRAIS_ANNUEL_FONCTIONNEMENT_CLUB * 0.45 ) / 12f );
+                }
               }
-              else if ( lCompetitionTempo.Reputation > 49 )
-              {
-                // Reputation tiers for running costs are 100 %, 85 %, 65 % and 45 %, and a club
-                // with no championship pays 25 %. These differ from the administrative tiers, so
-                // they cannot be merged into one table.
-                lFraiDeFonctionnement =
-                  (int)
-                    Math.Round( lBudget.Budget_init *
-                                ( Banque_CONSTANTES.FRAIS_ANNUEL_FONCTIONNEMENT_CLUB * 0.85 ) / 12f );
-              }
-              else if ( lCompetitionTempo.Reputation > 30 )
+              else
               {
                 lFraiDeFonctionnement =
                   (int)
                     Math.Round(lBudget.Budget_init *
-                               ( Banque_CONSTANTES.FRAIS_ANNUEL_FONCTIONNEMENT_CLUB * 0.65 ) / 12f );
+                               ( Banque_CONSTANTES.FRAIS_ANNUEL_FONCTIONNEMENT_CLUB * 0.25 ) / 12f );
               }
-              else
-              {
-                lFraiDeFonctionnement =
-                  (int)
-                    Math.Round( lBudget.Budget_init* 
-                                ( Banque_CONSTANTES.FRAIS_ANNUEL_FONCTIONNEMENT_CLUB * 0.45 ) / 12f );
-              }
+            }
+
+            //ON enleve les frais administratifs, de charge et d'impot
+            lBudgetCalcul -= lFraiAdministatifTempo + lFraiDeFonctionnement + lFraiDeTaxe;
+
+            //Frai de déplacement
+            int[]
+              lDeplacement = Calendrier_SVC.nbMatchExterieurMensuel( lListeEquipes[ i ].IdEquipe,
+                lListeEquipes[ i ].ChampionnatId, lDateTempo1, Partie_Memoire.DateActuelle );
+            int lFraiDeplacement = 0;
+
+            if ( lListeEquipes[ i ].ChampionnatId == 44 )
+            {
+              // In the NBA only the first count returned by nbMatchExterieurMensuel is charged, at
+              // 12000 per match. Other clubs pay 2000 per match of the first count and 8400 per
+              // match of the second. Example: 3 and 1 give 6000 + 8400 = 14400.
+              lFraiDeplacement = 12000*lDeplacement[0];
+              //NBA
             }
             else
             {
-              lFraiDeFonctionnement =
-                (int)
-                  Math.Round(lBudget.Budget_init *
-                             ( Banque_CONSTANTES.FRAIS_ANNUEL_FONCTIONNEMENT_CLUB * 0.25 ) / 12f );
+              lFraiDeplacement = 2000*lDeplacement[0] + 8400*lDeplacement[1];
+              //Non-NBA
             }
-          }
-
-          //ON enleve les frais administratifs, de charge et d'impot
-          lBudgetCalcul -= lFraiAdministatifTempo + lFraiDeFonctionnement + lFraiDeTaxe;
-
-          //Frai de déplacement
-          int[]
-            lDeplacement = Calendrier_SVC.nbMatchExterieurMensuel( lListeEquipes[ i ].IdEquipe,
-              lListeEquipes[ i ].ChampionnatId, lDateTempo1, Partie_Memoire.DateActuelle );
-          int lFraiDeplacement = 0;
-
-          if ( lListeEquipes[ i ].ChampionnatId == 44 )
-          {
-            // In the NBA only the first count returned by nbMatchExterieurMensuel is charged, at
-            // 12000 per match. Other clubs pay 2000 per match of the first count and 8400 per
-            // match of the second. Example: 3 and 1 give 6000 + 8400 = 14400.
-            lFraiDeplacement = 12000*lDeplacement[0];
-            //NBA
-          }
-          else
-          {
-            lFraiDeplacement = 2000*lDeplacement[0] + 8400*lDeplacement[1];
-            //Non-NBA
-          }
 
 
-          //On enleve le frais de deplacement
-          lBudgetCalcul -= lFraiDeplacement;
+            //On enleve le frais de deplacement
+            lBudgetCalcul -= lFraiDeplacement;
 
-          //C'est le staff qui paye
-          int lPayerLesCompetitions = 0;
+            //C'est le staff qui paye
+            int lPayerLesCompetitions = 0;
 
-          if(lCompetitionSalaryStaff)
-          {
-            // Yearly staff pay is divided by 12 and rounded; the flag is true only for the
-            // player's own club with a positive id.
-            lPayerLesCompetitions = (int)Math.Round(Staff_SVC.RechercherSalaireAnnuelDuStaff(lListeEquipes[i], ( lListeEquipes[ i ].IdEquipe > 0 && lListeEquipes[ i ].IdEquipe == Partie_Memoire.Equipe_id)) / 12d, 0);
-          }
-
-          //On enleve les salaires des competitions
-          lBudgetCalcul -= lPayerLesCompetitions;
-
-          //Ajout des dans la banque les montants payés
-          if ( Partie_Memoire.Equipe_id == ( lListeEquipes[ i ].IdEquipe ) )
-          {
-            // Amounts are stored negated so that costs show as negative entries; each is skipped
-            // if it is zero.
-            addTransaction( lListeEquipes[ i ].IdEquipe,( byte )EnumBanqueType.FraisDeplacement,
-              Partie_Memoire.DateActuelle, -lFraiDeplacement, true );
-            addTransaction( lListeEquipes[ i ].IdEquipe,( byte )EnumBanqueType.ImpotTaxesCharges,
-              Partie_Memoire.DateActuelle, -lFraiDeTaxe, true );
-            addTransaction( lListeEquipes[ i ].IdEquipe,
-              ( byte )EnumBanqueType.FraisFonctionnementFonctionnementAdministratif,
-              Partie_Memoire.DateActuelle, -lFraiAdministatifTempo, true );
-            addTransaction( lListeEquipes[ i ].IdEquipe, ( byte )EnumBanqueType.FraisDeFonctionnement,
-              Partie_Memoire.DateActuelle, -lFraiDeFonctionnement, true );
-            addTransaction( lListeEquipes[ i ].IdEquipe, ( byte )EnumBanqueType.FraisFormationCentre,
-              Partie_Memoire.DateActuelle, -lFraiScouting, true );
-            // The snapshot takes lBudgetCalcul after every deduction, so it matches the balance
-            // written just after.
-            Budgets_SVC.InsertionBudgetMensuel( lListeEquipes[ i ].IdEquipe, Partie_Memoire.DateActuelle, lBudgetCalcul );
-            if ( lFraisStaffResult > 0 )
+            if(lCompetitionSalaryStaff)
             {
-              Messagerie_SVC.envoyerEmail( Partie_Memoire.DateActuelle, Localisation.GetStringFromResources( "MESSAGE_ADMIN" ),
-                Localisation.GetStringFromResources( "TITRE_SALAIRE" ), 24, 0, lListeEquipes[ i ].IdEquipe, 0, 0, 0,
-                0, 0, 0, 0 );
+              // Yearly staff pay is divided by 12 and rounded; the flag is true only for the
+              // player's own club with a positive id.
+              lPayerLesCompetitions = (int)Math.Round(Staff_SVC.RechercherSalaireAnnuelDuStaff(lListeEquipes[i], ( lListeEquipes[ i ].IdEquipe > 0 && lListeEquipes[ i ].IdEquipe == Partie_Memoire.Equipe_id)) / 12d, 0);
             }
 
-            Messagerie_SVC.envoyerEmail( Partie_Memoire.DateActuelle, Localisation.GetStringFromResources( "MESSAGE_ADMIN" ),
-              Localisation.GetStringFromResources( "SUJET_MESSAGE_95" ), 95, 0, lFraisStaffResult, lPayerLesCompetitions,
-              lFraiAdministatifTempo, lFraiDeFonctionnement, lFraiDeTaxe, lFraiDeplacement, lFraiScouting,
-              lPayerLesLogements );
+            //On enleve les salaires des competitions
+            lBudgetCalcul -= lPayerLesCompetitions;
+
+            //Factures impayé du mois d'avant
+            // Settled once the club's costs are worked out, so a club that fails before keeps
+            // them unpaid.
+            lBudgetCalcul += factureDuMoisPrecedentImpayé( lListeEquipes[ i ].IdEquipe, ( byte )lDateTempo1.Month,
+              ( short )lDateTempo1.Year );
+
+            //Ajout des dans la banque les montants payés
+            if ( Partie_Memoire.Equipe_id == ( lListeEquipes[ i ].IdEquipe ) )
+            {
+              // Amounts are stored negated so that costs show as negative entries; each is skipped
+              // if it is zero.
+              addTransaction( lListeEquipes[ i ].IdEquipe,( byte )EnumBanqueType.FraisDeplacement,
+                Partie_Memoire.DateActuelle, -lFraiDeplacement, true );
+              addTransaction( lListeEquipes[ i ].IdEquipe,( byte )EnumBanqueType.ImpotTaxesCharges,
+                Partie_Memoire.DateActuelle, -lFraiDeTaxe, true );
+              addTransaction( lListeEquipes[ i ].IdEquipe,
+                ( byte )EnumBanqueType.FraisFonctionnementFonctionnementAdministratif,
+                Partie_Memoire.DateActuelle, -lFraiAdministatifTempo, true );
+              addTransaction( lListeEquipes[ i ].IdEquipe, ( byte )EnumBanqueType.FraisDeFonctionnement,
+                Partie_Memoire.DateActuelle, -lFraiDeFonctionnement, true );
+              addTransaction( lListeEquipes[ i ].IdEquipe, ( byte )EnumBanqueType.FraisFormationCentre,
+                Partie_Memoire.DateActuelle, -lFraiScouting, true );
+              // The snapshot takes lBudgetCalcul after every deduction, so it matches the balance
+              // written just after.
+              Budgets_SVC.InsertionBudgetMensuel( lListeEquipes[ i ].IdEquipe, Partie_Memoire.DateActuelle, lBudgetCalcul );
+              if ( lFraisStaffResult > 0 )
+              {
+                Messagerie_SVC.envoyerEmail( Partie_Memoire.DateActuelle, Localisation.GetStringFromResources( "MESSAGE_ADMIN" ),
+                  Localisation.GetStringFromResources( "TITRE_SALAIRE" ), 24, 0, lListeEquipes[ i ].IdEquipe, 0, 0, 0,
+                  0, 0, 0, 0 );
+              }
+
+              Messagerie_SVC.envoyerEmail( Partie_Memoire.DateActuelle, Localisation.GetStringFromResources( "MESSAGE_ADMIN" ),
+                Localisation.GetStringFromResources( "SUJET_MESSAGE_95" ), 95, 0, lFraisStaffResult, lPayerLesCompetitions,
+                lFraiAdministatifTempo, lFraiDeFonctionnement, lFraiDeTaxe, lFraiDeplacement, lFraiScouting,
+                lPayerLesLogements );
+            }
+
+
+            //MAJ du budget actuelle
+            lBudget.Budget_actuel = lBudgetCalcul;
+
+            // The balance is only saved here, at the end, so any earlier exception leaves this
+            // club's stored budget unchanged.
+            Budgets_SVC.MiseAJourDYNEquipeETDYNBudget( lListeEquipes[ i ], lBudget );
           }
-
-
-          //MAJ du budget actuelle
-          lBudget.Budget_actuel = lBudgetCalcul;
-
-          // The balance is only saved here, at the end, so any earlier exception leaves this
-          // club's stored budget unchanged.
-          Budgets_SVC.MiseAJourDYNEquipeETDYNBudget( lListeEquipes[ i ], lBudget );
+          catch(Exception e)
+          {
+            // A club that fails is logged and the other clubs are still run.
+            Monitoring.Exception( e,
+              "Banque_SVC > " + MethodInfoHelper.GetCurrentMethod( "FaireBanque" ) + " > team:" + lListeEquipes[ i ].IdEquipe, Partie_Memoire.DateActuelle );
+          }
         }
       }
       catch(Exception e)
       {
-        // Any exception stops the loop at the current club; clubs already processed keep their new
-        // budgets because the finally block still commits.
+        // Only a failure outside the clubs' own runs lands here; clubs already processed keep
+        // their new budgets because the finally block still commits.
         Monitoring.Exception( e,
           "Banque_SVC > " + MethodInfoHelper.GetCurrentMethod( "FaireBanque" ), Partie_Memoire.DateActuelle );
       }
