@@ -92,7 +92,7 @@ namespace LibSVC.Competitions
                 egalite = 0;
                 rk1 = 0;
                 // Second pass: j counts the length of the current run of equal wins; when j stops
-                // growing, the run ending at i - 1 is sent to the ratio tie-break.
+                // growing, or at the end, the run ending at i - 1 is sent to the ratio tie-break.
                 while (i < Victoire.Length)
                 {
                     if (Victoire[i] == vb)
@@ -111,6 +111,11 @@ namespace LibSVC.Competitions
                     rangtempo = i;
                     i++;
                     rk1 = j;
+                }
+                // The run that ends on the last slot is broken in the same way.
+                if (IDL != 44 && j != 1)
+                {
+                    TrierSelonDifference(connev, i - 1, j);
                 }
             #endregion
             }
@@ -157,8 +162,8 @@ namespace LibSVC.Competitions
                     }
                 }
 
-                // The second loop reorders the run; DecalerRangs moves only ListeId and Victoire,
-                // so Difference is not shifted along with them.
+                // The second loop reorders the run, highest ratio first; DecalerRangs moves
+                // Difference along with ListeId and Victoire.
                 j = i - egalite + 1;
                 double vb = Difference[j];
                 int rangtempo = j;
@@ -168,9 +173,9 @@ namespace LibSVC.Competitions
                     if (Difference[j] > vb)
                     {
                         DecalerRangs(rangtempo, j);
-                        rangtempo = j;
                     }
                     vb = Difference[j];
+                    rangtempo = j;
                 }
             #endregion
             }
@@ -222,9 +227,9 @@ namespace LibSVC.Competitions
                     if (Victoire[i] > vb)
                     {
                         DecalerRangs(rangtempo, i);
-                        rangtempo = i;
                     }
                     vb = Victoire[i];
+                    rangtempo = i;
                 }
             #endregion
             }
@@ -312,8 +317,9 @@ namespace LibSVC.Competitions
         }
 
         /// <summary>
-        /// Moves the team at rang2 up to just below the last team that has at least as many wins,
-        /// scanning back from rang1, and shifts the teams between them down by one.
+        /// Moves the team at rang2 up to just below the last team that has at least as many wins
+        /// (on equal wins, at least as high a ratio once the ratios are read), scanning back from
+        /// rang1, and shifts the teams between them down by one.
         /// </summary>
         void DecalerRangs(int rang1, int rang2)
         {
@@ -323,6 +329,7 @@ namespace LibSVC.Competitions
 
                 int vabis = ListeId[rang2];
                 int vO = Victoire[rang2];
+                double dO = Difference != null ? Difference[rang2] : 0;
 
                 int rank1a = rang1;
                 int rtest = 0;
@@ -330,7 +337,7 @@ namespace LibSVC.Competitions
                 // equal teams is kept.
                 for (int jl = rank1a; jl > 0 && rtest == 0; jl--)
                 {
-                    if (Victoire[rang2] > Victoire[jl])
+                    if (Victoire[rang2] > Victoire[jl] || (Difference != null && Victoire[rang2] == Victoire[jl] && dO > Difference[jl]))
                     {
                         rank1a = jl;
                     }
@@ -344,10 +351,14 @@ namespace LibSVC.Competitions
                 {
                     ListeId[l] = ListeId[l - 1];
                     Victoire[l] = Victoire[l - 1];
+                    if (Difference != null)
+                        Difference[l] = Difference[l - 1];
                 }
 
                 ListeId[rank1a] = vabis;
                 Victoire[rank1a] = vO;
+                if (Difference != null)
+                    Difference[rank1a] = dO;
             #endregion
             }
             catch (Exception e)

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SQLite;
 using System.Linq;
+using LibBDD;
 using LibMEMOIRE.Partie;
 using LibMETIER.Calendrier;
 using LibMETIER.Classements;
@@ -67,6 +69,38 @@ namespace LibSVC.Tests
             {
                 CalendrierTests.Recharger();
             }
+        }
+
+        [Fact]
+        public void LesEgalitesDeVictoiresSeDepartagentAuRatioAttaqueDefense()
+        {
+            Carriere.Demarree();
+            SQLiteConnection connexion = Connexion_Bdd.getCurrentSQLiteConnection().Item1;
+            // Attack over defence: 0.9, 1.0 and 1.1 for clubs 1 to 3, 1.2 for club 4.
+            for (int equipe = 1; equipe <= 4; equipe++)
+                using (var commande = Carriere.Commande("INSERT INTO DYN_stat_equipe_moyenne (id_championnat, coupe, id_equipe, attaque, defense) VALUES (@ligue, 0, @equipe, @attaque, 100)",
+                    new { ligue = 999, equipe, attaque = 80 + 10 * equipe }, connexion))
+                    commande.ExecuteNonQuery();
+            int[] Trier(int[] victoires, bool parDivision)
+            {
+                var egalite = new EgaliteClassement(victoires.Length, 999, 0);
+                for (int i = 1; i <= victoires.Length; i++)
+                {
+                    egalite.ListeId[i] = i;
+                    egalite.Victoire[i] = victoires[i - 1];
+                }
+                if (parDivision)
+                    egalite.TrierVictoiresDiv(connexion);
+                else
+                    egalite.TrierVictoires(connexion);
+                return egalite.ListeId.Skip(1).ToArray();
+            }
+
+            // Three level on wins, the best ratio last; then a run that ends the table.
+            Assert.Equal(new[] { 3, 2, 1, 4 }, Trier(new[] { 2, 2, 2, 1 }, false));
+            Assert.Equal(new[] { 1, 4, 3, 2 }, Trier(new[] { 5, 2, 2, 2 }, false));
+            // Without the tie-break, wins alone order the table.
+            Assert.Equal(new[] { 1, 3, 2 }, Trier(new[] { 5, 3, 4 }, true));
         }
 
         [Fact]
