@@ -1803,9 +1803,9 @@ namespace LibSVC.Objectifs
                     }
                     else
                     {
-                        // For other categories the increase uses (m − 0.5), which is at least 52%
-                        // of the initial budget. The wage bill is left unchanged.
-                        facteur = Convert.ToInt32((multiplicateur - 0.5) * budget.Budget_init);
+                        // For other categories the budget rises in the same way, but the wage bill
+                        // is left unchanged.
+                        facteur = Convert.ToInt32((multiplicateur - 1) * budget.Budget_init);
                         budget.Budget_init += facteur;
                         budget.Budget_actuel += facteur;
                     }
@@ -1836,7 +1836,8 @@ namespace LibSVC.Objectifs
             var objectifs = Objectif_DAO.RechercherTousLesObjectifsSTADUneCompetition(competition.Id);
             if (objectifs.Count == 0)
             {
-                objectifs = GenererDesObjectifsSTAPourLaCompetition(competition, phase_actuelle);
+                // At season end (byte.MaxValue) every phase after the first gets its goal.
+                objectifs = GenererDesObjectifsSTAPourLaCompetition(competition, phase_actuelle == byte.MaxValue ? (byte)0 : phase_actuelle);
             }
             if (phase_actuelle != byte.MaxValue)
             {

@@ -1225,7 +1225,8 @@ namespace LibSVC.Objectifs
         }
         /// <summary>
         /// Supporters above 60 add 0.5 to the board, and supporters between 40 and 60 change
-        /// nothing. For example, 37 supporters give diff 3 and -5, and 30 give diff 10 and -1.5.
+        /// nothing. Below 40 the penalty grows with the gap: 37 supporters give diff 3 and -1.5,
+        /// 32 give diff 8 and -3, and 25 give diff 15 and -5.
         /// </summary>
         private static void SatisfactionDiri_SatisSuppMensuel(ref Satisfaction sat)
         {
@@ -1235,12 +1236,12 @@ namespace LibSVC.Objectifs
             if (sat.Satisfaction_supporter < satisfactionMinimale)
             {
                 float diff = satisfactionMinimale - sat.Satisfaction_supporter;
-                if (diff > 5)
-                    toAdd = -1.5f;
-                else if (diff > 10)
+                if (diff > 10)
+                    toAdd = -5f;
+                else if (diff > 5)
                     toAdd = -3f;
                 else
-                    toAdd = -5f;
+                    toAdd = -1.5f;
             }
             else if (sat.Satisfaction_supporter > satisfactionMaximale)
                 toAdd = 0.5f;

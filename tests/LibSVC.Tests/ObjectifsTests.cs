@@ -7,6 +7,7 @@ using LibMETIER.Persons;
 using LibSVC.Classements;
 using LibSVC.Competitions;
 using LibSVC.Equipes;
+using LibSVC.Equipes.Clubs;
 using LibSVC.Evenements;
 using LibSVC.Objectifs;
 using LibSVC.Persons;
@@ -63,6 +64,54 @@ namespace LibSVC.Tests
             Assert.InRange(Objectifs_SVC.RechercherObjectifEnFonctionDesparametres(105, 1).Note_satisfaction, 1, 9);
             // With the same "top 4" goal, second place grades better than third.
             Assert.True(Objectifs_SVC.RechercherObjectifEnFonctionDesparametres(102, 1).Note_satisfaction > Objectifs_SVC.RechercherObjectifEnFonctionDesparametres(103, 1).Note_satisfaction);
+            // The goals that the season end weighs include reaching the play-offs.
+            Assert.Contains(Objectifs_SVC.RechercherTousLesObjectifsSTADUneCompetition(proA, byte.MaxValue), o => o.TypeObjectif == 5 && o.OrdrePhaseObjectif == 1);
+        }
+
+        [Fact]
+        public void PlusLesSupportersSontDecusPlusLeBureauPerdDePoints()
+        {
+            Carriere.Demarree();
+            float BureauEnFinDeSaison(float supporters)
+            {
+                var sat = new Satisfaction(Carriere.IdClub, supporters, 50, 0, 0);
+                Satisfaction_SVC.SatisfactionDirigeantFinSaison(ref sat);
+                return sat.Satisfaction_dirigeant;
+            }
+            Assert.True(BureauEnFinDeSaison(37) > BureauEnFinDeSaison(32));
+            Assert.True(BureauEnFinDeSaison(32) > BureauEnFinDeSaison(25));
+        }
+
+        [Fact]
+        public void UneEquipeDeJeunesQuiViseUnObjectifPlusDurVoitSonBudgetMonterDeQuelquesPourcents()
+        {
+            Carriere.Demarree();
+            Evenements_SVC.DefinirObjectifs(false);
+            const int espoirs = 401;
+            var possibles = Objectifs_SVC.RechercherTousLesObjectifsPossiblePourUneCompetition(Competitions_SVC.RechercherCompetitionParId(4), true);
+            Objectif objectif = Objectifs_SVC.RechercherObjectifEnFonctionDesparametres(espoirs, 4);
+            ObjectifCompetition haut = possibles.First(), bas = possibles.Last();
+            objectif.Objectif_coach = haut.TypeObjectif;
+            objectif.OrdrePhaseObjectifCoach = haut.OrdrePhaseObjectif;
+            objectif.IdCompetitionObjectifCoach = haut.IdCompetitionObjectif;
+            objectif.Objectif_dirigeant = bas.TypeObjectif;
+            objectif.OrdrePhaseObjectif = bas.OrdrePhaseObjectif;
+            objectif.IdCompetitionObjectif = bas.IdCompetitionObjectif;
+            Objectifs_SVC.UpdateUnObjectif(objectif);
+            int budget = Budgets_SVC.RechercherBudgetParEquipe(espoirs).Budget_init;
+
+            // The user coaches the youth team when its objective's window closes.
+            int club = Partie_Memoire.Equipe_id;
+            Partie_Memoire.Equipe_id = espoirs;
+            try
+            {
+                Evenements_SVC.GererJourSuivant(null, Evenements_SVC.AjouterEvenement(0, Partie_Memoire.DateActuelle, new FinDeModificationDesObjectifs(), espoirs, 4));
+            }
+            finally
+            {
+                Partie_Memoire.Equipe_id = club;
+            }
+            Assert.InRange(Budgets_SVC.RechercherBudgetParEquipe(espoirs).Budget_init, budget * 1.02 - 1, budget * 1.4 + 1);
         }
 
         [Fact]
