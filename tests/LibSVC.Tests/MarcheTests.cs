@@ -179,6 +179,13 @@ namespace LibSVC.Tests
         }
 
         [Fact]
+        public void UnClubSansChampionnatRecruteAuNiveauQueSonBudgetPermet()
+        {
+            Carriere.Demarree();
+            Assert.NotNull(CompetitionNiveauMoyen_SVC.RechercherCompetitionProNiveauMoyenDeLEquipePourRecrutement(EquipesClubs_SVC.RechercherEquipeParId(ClubProB), null));
+        }
+
+        [Fact]
         public void SeulsLesClubsJouablesDeLIASontAnalyses()
         {
             Carriere.Demarree();

@@ -86,18 +86,17 @@ namespace LibSVC.Competitions.Clubs
                     }
                     reputation = champ.Reputation;
                 }
-                return RechercherCompetitionProNiveauMoyen(reputation, champ.Sexe);
+                return RechercherCompetitionProNiveauMoyen(reputation, champ != null ? champ.Sexe : equipe.Sexe);
             }
             catch (Exception e)
             {
                 // On failure the error is logged and the lookup is repeated with whatever
                 // reputation was reached, 0 if the budget step failed.
-                Monitoring.Exception(e, "CompetitionNiveauMoyen_SVC > " + MethodInfoHelper.GetCurrentMethod() + "> team:" + equipe.IdEquipe.ToString() + ">comp:" + champ.Id.ToString());
+                Monitoring.Exception(e, "CompetitionNiveauMoyen_SVC > " + MethodInfoHelper.GetCurrentMethod() + "> team:" + equipe.IdEquipe.ToString() + ">comp:" + (champ != null ? champ.Id : 0).ToString());
             }
 
-            // The championship is dereferenced for its sex here and in the try block, so it must
-            // not be null.
-            return RechercherCompetitionProNiveauMoyen(reputation, champ.Sexe);
+            // With no championship, the level is looked up for the team's own sex.
+            return RechercherCompetitionProNiveauMoyen(reputation, champ != null ? champ.Sexe : equipe.Sexe);
         }
 
 
