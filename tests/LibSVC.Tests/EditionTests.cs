@@ -13,6 +13,7 @@ using LibSVC.Competitions;
 using LibSVC.Competitions.Clubs;
 using LibSVC.Competitions.Phases;
 using LibSVC.Competitions.Phases.PhasesClassements;
+using LibSVC.Competitions.Phases.PhasesEliminations;
 using LibSVC.Competitions.Regles;
 using LibSVC.Equipes;
 using LibSVC.Partie;
@@ -91,6 +92,15 @@ namespace LibSVC.Tests
             Assert.Equal(new[] { groupesAttendus, parGroupe, qualifiesAttendus }, new int[] { phase.NombreGroupes, phase.NombreEquipesParGroupe, phase.NombreEquipesQualifieesParGroupe });
             Assert.Equal((byte)phase.TypeClassement, phase.TypeGroupe);
             Assert.True(phase.NumeroDepartGroupes >= 1 || type == Calendrier_CONSTANTES.TypePhase.ROUND_ROBIN);
+        }
+
+        [Fact]
+        public void UnePhaseEliminatoireEditeeGardeSonNombreDeQualifies()
+        {
+            // A knockout of 8 teams out of which 2 go through, entered as the qualifiers of its one group.
+            var phase = new PhasePlayoffs(0, 1, 1, 0, 2, 0, 0, 0, Calendrier_CONSTANTES.TypePhase.TYPE_5, 3, 8, 0, 0, 3, 0) { NombreEquipesQualifieesParGroupe = 2 };
+            Phases_SVC.FixPhase(phase);
+            Assert.Equal(2, phase.NombreEquipesQualifiees);
         }
 
         private static int Sql(string sql, object parametres = null)

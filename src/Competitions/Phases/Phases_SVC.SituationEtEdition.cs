@@ -623,15 +623,14 @@ namespace LibSVC.Competitions.Phases
                 // Type repartition par défaut
                 if (phaseEdited is PhaseElimination) // eliminatoire (arbre, play-offs, challenge, ...)
                 {
-                    // Elimination phases have a single group with no per-group size.
-                    // NombreEquipesParGroupe is set to 0 just before it is copied, so
-                    // NombreEquipesQualifiees always ends up as 0 here and the cap to the total
-                    // that follows never triggers.
+                    // Elimination phases have a single group with no per-group size. The count
+                    // of qualified teams entered per group becomes the phase's count, capped to
+                    // the total; the per-group count is then capped to 0 below.
                     phaseEdited.TypeClassement = Calendrier_CONSTANTES.ClassementType.BRACKET;
                     phaseEdited.NombreEquipesParGroupe = 0;
                     phaseEdited.NombreGroupes = 1;
                     phaseEdited.NumeroDepartGroupes = 0;
-                    ((PhaseElimination)phaseEdited).NombreEquipesQualifiees = phaseEdited.NombreEquipesParGroupe;
+                    ((PhaseElimination)phaseEdited).NombreEquipesQualifiees = phaseEdited.NombreEquipesQualifieesParGroupe;
                     if (((PhaseElimination)phaseEdited).NombreEquipesQualifiees > phaseEdited.NombreEquipesTotal)
                     {
                         ((PhaseElimination)phaseEdited).NombreEquipesQualifiees = (byte)phaseEdited.NombreEquipesTotal;
