@@ -105,6 +105,14 @@ namespace LibSVC.Tests
             }
         }
 
+        [Fact]
+        public void UnTableauDeSixEquipesOpposeChaqueTeteDeSerieAUneAutre()
+        {
+            var phase = new PhasePlayoffs(0, 1, 1, 0, 2, 0, 0, 0, 5, 3, 6, 0, 1, 3, 0);
+            List<CompetitionBracket> tableau = CompetitionBrackets_SVC.GenererBracketsPremierTourSansProvenance(1, 0, phase, 6);
+            Assert.Equal(Enumerable.Range(1, 6), tableau.Select(b => (int)b.PositionEquipePhasePrecedente).OrderBy(p => p));
+        }
+
         private static int Vainqueur(CalendrierMatch m)
         {
             int[] score = Calendrier_SVC.RechercherResultatMatch(m.IdMatch);

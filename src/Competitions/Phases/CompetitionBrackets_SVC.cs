@@ -237,8 +237,10 @@ namespace LibSVC.Competitions.Phases
                         bracket_2 = new int[] { 4, 3 };
                         break;
                     case 6:
-                    // Six teams use the 16-team arrays, so only their first three columns are
-                    // read: 1v16, 4v13, 6v11.
+                        // Best against worst: 1v6, 2v5, 3v4.
+                        bracket_1 = new int[] { 1, 2, 3 };
+                        bracket_2 = new int[] { 6, 5, 4 };
+                        break;
                     case 16:
                         bracket_1 = new int[] { 1, 4, 6, 8, 7, 5, 3, 2 };
                         bracket_2 = new int[] { 16, 13, 11, 9, 10, 12, 14, 15 };
@@ -376,13 +378,18 @@ namespace LibSVC.Competitions.Phases
                 // Ligne deuxième (opposition)
                 int[] bracket_2 = new int[] { 8, 5, 6, 7 };
 
-                // Only 4 and 16 teams replace the 8-team default pairing here. Every pairing in
+                // Only 4, 6 and 16 teams replace the 8-team default pairing here. Every pairing in
                 // this method carries group 1 and the previous phase's Ordre, because the seeds
                 // come from one overall ranking.
                 if (nombre_equipe == 4)
                 {
                     bracket_1 = new int[] { 1, 2 };
                     bracket_2 = new int[] { 4, 3 };
+                }
+                else if (nombre_equipe == 6)
+                {
+                    bracket_1 = new int[] { 1, 2, 3 };
+                    bracket_2 = new int[] { 6, 5, 4 };
                 }
                 else if (nombre_equipe == 16)
                 {
@@ -512,13 +519,17 @@ namespace LibSVC.Competitions.Phases
                 // Ligne deuxième (opposition)
                 int[] bracket_2 = new int[] { 8, 5, 6, 7 };
 
-                // The 4 and 16 team layouts match the other generators, so the same seeds meet
+                // The 4, 6 and 16 team layouts match the other generators, so the same seeds meet
                 // whether or not there is a phase of origin.
                 switch (nombre_equipe)
                 {
                     case 4:
                         bracket_1 = new int[] { 1, 2 };
                         bracket_2 = new int[] { 4, 3 };
+                        break;
+                    case 6:
+                        bracket_1 = new int[] { 1, 2, 3 };
+                        bracket_2 = new int[] { 6, 5, 4 };
                         break;
                     case 16:
                         bracket_1 = new int[] { 1, 4, 6, 8, 7, 5, 3, 2 };
