@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Data.SQLite;
 using LibBDD;
+using LibLOCA;
 using LibMEMOIRE.Partie;
 using LibMETIER.Championnat;
 using LibMETIER.Competitions;
@@ -136,7 +137,13 @@ namespace LibSVC.Tests
         {
             Carriere.Demarree();
             while (Partie_Memoire.DateActuelle < new DateTime(2024, 10, 8))
+            {
+                // Until the round, each club of the league has lost its last six league games.
+                foreach (var equipe in EquipesClubs_SVC.RechercherToutesLesEquipes(100, false, false).Where(e => e.ChampionnatId == 10 && e.RechercherStatParIdCompetition(10) > -1))
+                    if (equipe.StatsComplementaires[equipe.RechercherStatParIdCompetition(10)].Serie == 0)
+                        equipe.StatsComplementaires[equipe.RechercherStatParIdCompetition(10)].Serie = -6;
                 Partie_SVC.SimulerUnJourWorker(null, null);
+            }
             // Saved, so that the save the next tests select again matches the days simulated in memory.
             Connexion_Bdd.SauvegarderPartie();
 
@@ -148,6 +155,8 @@ namespace LibSVC.Tests
             // Sentences hold their text, or their resource key for the screen to write, and their links.
             Assert.All(phrases, p => Assert.True(p.Key.StartsWith("SUMMARY_LEAGUE_") || p.Text.Length > 0));
             Assert.All(phrases, p => Assert.NotEmpty(p.Links));
+            // A loser's seventh league defeat in a row is told.
+            Assert.Contains(phrases, p => p.Text == Localisation.GetStringFromResources("SUMMARY_LEAGUE_6_282").Replace("#nb", "7"));
 
             // League news older than 25 days are purged.
             int avant = InformationsChampionnat_SVC.RechercherLeNombreDInformationsDeLaCompetition(10);

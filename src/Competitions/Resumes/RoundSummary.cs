@@ -2396,6 +2396,7 @@ namespace LibSVC.Competitions.Resumes
                                 // A positive value counts wins and a negative value counts losses
                                 // in the current streak across all competitions.
                                 int serie = Equipes_SVC.RechercherSerieToutesCompetitionsConfonduesEnCours(winningTeam);
+                                int serieDefaites = Equipes_SVC.RechercherSerieToutesCompetitionsConfonduesEnCours(loosingTeam);
 
                                 #region Serie globales de victoires
                                 // More than 8 straight wins across all competitions.
@@ -2416,12 +2417,12 @@ namespace LibSVC.Competitions.Resumes
                                     resume = true;
                                 }
 
-                                // A streak of more than 7 losses. When this fires too, a second
-                                // sentence is added for the same game.
-                                if (serie < -7)
+                                // The losing team on a streak of more than 7 losses. When this
+                                // fires too, a second sentence is added for the same game.
+                                if (serieDefaites < -7)
                                 {
                                     Sentence tmpSentence = new Sentence();
-                                    string serieChaine = Localisation.GetStringFromResources("SERIE_CONSECUTIVE_DEFEATS_ALL").Replace("#nb", Math.Abs(serie).ToString());
+                                    string serieChaine = Localisation.GetStringFromResources("SERIE_CONSECUTIVE_DEFEATS_ALL").Replace("#nb", Math.Abs(serieDefaites).ToString());
                                     string text = Localisation.GetStringFromResources("SUMMARY_LEAGUE_6_283").Replace("#serie", serieChaine);
 
                                     tmpSentence.Links.Add(new LinkSentence("#t1", loosingTeam.NomCourtEquipe, loosingTeam, false));
@@ -2444,6 +2445,7 @@ namespace LibSVC.Competitions.Resumes
                                 if (!resume)
                                 {
                                     int serieLeague = Equipes_SVC.RechercherSerieEnCours(winningTeam, competition.Id);
+                                    int serieLeagueDefaites = Equipes_SVC.RechercherSerieEnCours(loosingTeam, competition.Id);
                                     if (serieLeague >= 5)
                                     {
                                         string serieChaine = Localisation.GetStringFromResources("SERIE_CONSECUTIVE_WINS").Replace("#nb", serieLeague.ToString());
@@ -2463,10 +2465,10 @@ namespace LibSVC.Competitions.Resumes
                                         resume = true;
 
                                     }
-                                    else if (serieLeague <= -5)
+                                    else if (serieLeagueDefaites <= -5)
                                     {
                                         Sentence tmpSentence = new Sentence();
-                                        string text = Localisation.GetStringFromResources("SUMMARY_LEAGUE_6_282").Replace("#nb", Math.Abs(serieLeague).ToString());
+                                        string text = Localisation.GetStringFromResources("SUMMARY_LEAGUE_6_282").Replace("#nb", Math.Abs(serieLeagueDefaites).ToString());
 
                                         tmpSentence.Links.Add(new LinkSentence("#t1", loosingTeam.NomCourtEquipe, loosingTeam, false));
                                         tmpSentence.Links.Add(new LinkSentence("#t2", winningTeam.NomCourtEquipe, winningTeam, false));
