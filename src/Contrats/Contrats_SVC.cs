@@ -2596,14 +2596,13 @@ namespace LibSVC.Contrats
 
                                 double pps = 0;
 
-                                // Salaries that are not marked are not excluded from the split
-                                // below. The budget is reduced by their total and the rest is
-                                // spread over all players with a contract.
+                                // Salaries that are not marked are kept: the budget is reduced by
+                                // their total and the rest is spread over the marked ones.
                                 int m_sal_jdl_g = m_sal_jdl - parDefaut;
 
                                 foreach (var u in listContratsPlayers)
                                 {
-                                    if (u.Contract != null)
+                                    if (u.Contract != null && u.Contract.Salaire == 1234)
                                     {
                                         // The weight is rating cubed. For example, ratings 80 and
                                         // 60 give 512,000 and 216,000 (×500), so the first player
@@ -2614,7 +2613,7 @@ namespace LibSVC.Contrats
 
                                 foreach (var u in listContratsPlayers)
                                 {
-                                    if (u.Contract != null)
+                                    if (u.Contract != null && u.Contract.Salaire == 1234)
                                     {
                                         double ppsdujou = u.Player.EtatCivil.Moyenne * u.Player.EtatCivil.Moyenne * u.Player.EtatCivil.Moyenne * 500;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using LibMEMOIRE.Equipes;
 using LibMEMOIRE.Partie;
@@ -76,6 +77,23 @@ namespace LibSVC.Tests
             var neuve = new ContratChoixJoueurSimple(offre);
             Assert.Equal(neuve.InteretGlobalNonArrondi, choix.InteretGlobalNonArrondi, 6);
             Assert.Equal(neuve.RaisonsDuRefus.Count, choix.RaisonsDuRefus.Count);
+        }
+
+        [Fact]
+        public void LHarmonisationDesSalairesNeFixeQueCeuxQuiRestentAFixer()
+        {
+            Carriere.Demarree();
+            // The club's salaries well below its budget, one of them still to be set (1234).
+            List<ContratJoueur> contrats = EquipesClubs_SVC.RechercherEquipeParId(105).ListeJoueurs.Select(Contrats_SVC.RechercherContratJoueurEnCours).Where(c => c != null).ToList();
+            foreach (ContratJoueur contrat in contrats)
+            {
+                contrat.Salaire = contrat == contrats[0] ? 1234 : 1000;
+                Contrats_SVC.PersistContratJoueur(contrat);
+            }
+
+            Contrats_SVC.HarmonizeSalaries();
+            Assert.All(contrats.Skip(1), c => Assert.Equal(1000, Contrats_SVC.RechercherContratJoueurEnCours(c.Id_joueur).Salaire));
+            Assert.NotEqual(1234, Contrats_SVC.RechercherContratJoueurEnCours(contrats[0].Id_joueur).Salaire);
         }
 
         [Fact]
