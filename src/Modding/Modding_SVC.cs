@@ -204,11 +204,11 @@ namespace LibSVC.Modding
 
                     string previewFile = Path.Combine(pathDefaultMod, "preview.png");
                     if (File.Exists(previewFile))
-                        File.Copy(previewFile, Path.Combine(pathNewMod, "preview.png"));
+                        File.Copy(previewFile, Path.Combine(pathNewMod, "preview.png"), true);
 
                     Debug.Log("LOCALPATH - pathDatabase:" + Connexion_Bdd.FOLDER_LOCAL_DATABASE);
                     File.Copy(Path.Combine(Connexion_Bdd.FOLDER_LOCAL_DATABASE, "BM_database.pbmsave"), DatabasePath);
-                    File.Copy(Path.Combine(Connexion_Bdd.FOLDER_LOCAL_DATABASE, "BM_database_stats.pbmsave"), StatsPath);
+                    File.Copy(Path.Combine(Connexion_Bdd.FOLDER_LOCAL_DATABASE, "BM_database_stats.pbmsave"), StatsPath, true);
                     Files.CopyFilesFromDirectory(Path.Combine(pathDefaultMod, "player_faces"), playerFaces);
                     Files.CopyFilesFromDirectory(Path.Combine(pathDefaultMod, "coach_faces"), coachFaces);
                     Files.CopyFilesFromDirectory(Path.Combine(pathDefaultMod, "team_logos"), teamLogos, true);

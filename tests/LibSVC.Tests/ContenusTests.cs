@@ -86,6 +86,10 @@ namespace LibSVC.Tests
             Modding_SVC.CopierLeModParDefautDansMesDocuments(defaut);
             foreach (string fichier in new[] { "Database.pbmsave", "Stats.pbmsave", "preview.png", "flags/FRA.png" })
                 Assert.True(File.Exists(Path.Combine(defaut, fichier)), fichier);
+            // A folder that lost its database gets it back, beside the files that it kept.
+            File.Delete(Path.Combine(defaut, "Database.pbmsave"));
+            Modding_SVC.CopierLeModParDefautDansMesDocuments(defaut);
+            Assert.True(File.Exists(Path.Combine(defaut, "Database.pbmsave")));
 
             Directory.CreateDirectory(mien);
             using (var ecrivain = new StreamWriter(Path.Combine(mien, "mod_info.xml")))
