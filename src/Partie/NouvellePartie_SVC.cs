@@ -199,10 +199,11 @@ namespace LibSVC.Partie
                 // league are looked up, because those read the session values.
                 Partie_Memoire.Coach_id = person.IdPerson;
 
-                Evenements_SVC.DefinirObjectifs(true);
-
                 Partie_Memoire.Equipe_id = id_equipe_choisie;
                 Partie_Memoire.EquipeNationaleId = id_equipe_nationale_choisie;
+
+                Evenements_SVC.DefinirObjectifs(true);
+
                 //ajout equipeclub et equipenat
                 if (id_equipe_choisie > 0)
                 {
