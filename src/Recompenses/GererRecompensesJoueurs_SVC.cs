@@ -1480,33 +1480,27 @@ namespace LibSVC.Recompenses
         private List<StatistiquesMoyennes> GetMeilleursExterieursRookies(int nb, int nb_annees_max_ligue)
         {
             List<StatistiquesMoyennes> ret = new List<StatistiquesMoyennes>();
-            // The exterior rookie pool is built only for competition id 44. For any other
-            // competition it stays empty, so the rookie all-star five there returns all zeros and
-            // awards nothing.
-            if (this._competition.Id == 44)
+            for (int a = 0; a < liste.Count; a++)
             {
+
+                // "Rookie" here means at most nb_annees_max_ligue completed years in this
+                // competition. It is not limited to first-year players, unlike
+                // GetMeilleurRookie.
+                if (liste[a].Joueur != null && liste[a].Joueur.RechercherLeCursusDuJoueurDansLaCompetition(this._competition.Id, true).AnneesEffectuees <= nb_annees_max_ligue && liste[a].Nb_match >= nb)
+                    if (liste[a].Joueur.Aptitudes.Aptitude_meneur >= 80 || liste[a].Joueur.Aptitudes.Aptitude_arriere >= 80 || liste[a].Joueur.Aptitudes.Aptitude_ailier >= 80)
+                        ret.Add(liste[a]);
+            }
+            while (ret.Count < 10 && nb > 0)
+            {
+                nb = nb - 1;
                 for (int a = 0; a < liste.Count; a++)
                 {
-
-                    // "Rookie" here means at most nb_annees_max_ligue completed years in this
-                    // competition. It is not limited to first-year players, unlike
-                    // GetMeilleurRookie.
                     if (liste[a].Joueur != null && liste[a].Joueur.RechercherLeCursusDuJoueurDansLaCompetition(this._competition.Id, true).AnneesEffectuees <= nb_annees_max_ligue && liste[a].Nb_match >= nb)
                         if (liste[a].Joueur.Aptitudes.Aptitude_meneur >= 80 || liste[a].Joueur.Aptitudes.Aptitude_arriere >= 80 || liste[a].Joueur.Aptitudes.Aptitude_ailier >= 80)
                             ret.Add(liste[a]);
                 }
-                while (ret.Count < 10 && nb > 0)
-                {
-                    nb = nb - 1;
-                    for (int a = 0; a < liste.Count; a++)
-                    {
-                        if (liste[a].Joueur != null && liste[a].Joueur.RechercherLeCursusDuJoueurDansLaCompetition(this._competition.Id, true).AnneesEffectuees <= nb_annees_max_ligue && liste[a].Nb_match >= nb)
-                            if (liste[a].Joueur.Aptitudes.Aptitude_meneur >= 80 || liste[a].Joueur.Aptitudes.Aptitude_arriere >= 80 || liste[a].Joueur.Aptitudes.Aptitude_ailier >= 80)
-                                ret.Add(liste[a]);
-                    }
-                }
-                ret.Sort(TrierJoueursParMVPDesc);
             }
+            ret.Sort(TrierJoueursParMVPDesc);
             return ret;
         }
 
