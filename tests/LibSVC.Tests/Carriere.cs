@@ -48,12 +48,14 @@ namespace LibSVC.Tests
         /// <summary>
         /// The career of the run as it stood once started (new save, creation, loading, choice of the club, which
         /// simulates the first day and saves): started once, then, at every later call, its save put back as it was
-        /// then and loaded again, so that every test begins from the same game.
+        /// then and loaded again, so that every test begins from the same game. The game's draws (free agents' choices,
+        /// simulated matches) start from a set seed each time, so that a run gives the same result every time.
         /// </summary>
         public static void Demarree()
         {
             if (!_demarree)
             {
+                Partie_Memoire.random = new Random(1);
                 Nouvelle(NomCarriere);
                 NouvellePartie_SVC.ValiderLaCreationDeLaPartie(0, NomCarriere, 0, false, null, 0, 100);
                 Charger_SVC.InitialiserLaPartie(true);
@@ -71,6 +73,7 @@ namespace LibSVC.Tests
                 Connexion_Bdd.MettreString(NomCarriere);
                 Charger_SVC.InitialiserLaPartie(false);
             }
+            Partie_Memoire.random = new Random(1);
         }
 
         /// <summary>A command on the connection, its values given as parameters (new { id = 3 } gives @id).</summary>
